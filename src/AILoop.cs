@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.IO;
 using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
 using System.Diagnostics;
 
 #pragma warning disable 162 //ignore this problem, it is just to let us have unreachable code for debug purposes

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZenmevelTypes;
 using Zenmevel.Universal;
-using Zenmevel.HotM.External;
 
 public class AIPlanet
 {

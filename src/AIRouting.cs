@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZenmevelTypes;
 using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalClientWrapper;
-using Zenmevel.HotM.External;
 
 public static class AIRouting
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO.Compression;
 using System.IO;
-using Zenmevel.FAF.API;
 
 public static partial class AIStartup
 {

@@ -1,7 +1,6 @@
 using System;
 using Steamworks;
 using Zenmevel.Universal;
-using Zenmevel.FAWC.AI;
 
 /// <summary>
 /// Names which mission was chosen, at which planet, and what to build. It round-trips through a

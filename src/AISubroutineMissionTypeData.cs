@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Steamworks;
 using Zenmevel.Universal;
-using Zenmevel.FAWC.AI;
 
 /// <summary>
 /// One shared, immutable record per mission type. It holds no per-fleet state and answers the

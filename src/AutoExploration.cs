@@ -5,9 +5,6 @@ using System.IO;
 using System.Security.Cryptography;
 
 using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.ExternalVis.UI;
 
 /// <summary>
 /// Decides, once per call, whether a ship should get a new automatic movement order; scouts and

@@ -1,9 +1,6 @@
 using Zenmevel.Universal;
-using Zenmevel.HeavensVault;
 using UnityEngine;
-using Zenmevel.HeavensVault.Tooltips;
 using System.Collections.Generic;
-using Zenmevel.HeavensVault.Globals;
 
 /// <summary>
 /// Lobby preview of a bonus ship prototype's text lines. It is drawn over the lobby options window

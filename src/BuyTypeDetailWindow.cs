@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.HeavensVault;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalVis;
 
 /// <summary>
 /// A menu item that passes its click data to a callback; when there is no callback, a click does

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 
-using ExcelLibrary.SpreadSheet;
 
 public class DatabaseContent {
     const int MAXIMUM_REUSABLES_PER_POOL = 2000;

@@ -1,6 +1,5 @@
 using Zenmevel.Universal;
 using System.Collections.Generic;
-using Zenmevel.Common;
 using System.Text;
 
 /// <summary>

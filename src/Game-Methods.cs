@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ionic.Zip;
-using Lidgren.Network;
 using Steamworks;
 using UnityEngine;
 

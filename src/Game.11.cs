@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.IO;
 using UnityEngine;
+using Zenmevel.Universal;
 
 public partial class Game
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ZenmevelExtensions;
 using UnityEngine;
+using Zenmevel.Universal;
 
 public partial class Game
 {

@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Text;
 using UnityEngine;
-using AI;
 using Steamworks;
 
 public partial class Game 

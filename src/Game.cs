@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
-using Lidgren.Network;
 using Steamworks;
 using UnityEngine;
 

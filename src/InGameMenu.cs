@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.Unversal;
 using UnityEngine;
 
 /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.ExternalVis; //required for all Unity game UIs
 
 public partial class InGameStatsWindow : AbstractZenmevelWindow {
 	/// <summary>

@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalVis;
 
 public class KeyBindContextMenuItem : ContextMenuItem
 {

@@ -1,10 +1,7 @@
 using Zenmevel.Universal;
-using Zenmevel.Common;
-using Zenmevel.Universal.Shapes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenmevel.Assets;
 
 public partial class OffroadScenario {
   public OffroadScenarioTypeData TypeData;

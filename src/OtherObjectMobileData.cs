@@ -2,10 +2,7 @@ using System;
 using System.IO;
 using Zenmevel.Universal;
 using UnityEngine;
-using Zenmevel.Globals;
 using Zenmevel;
-using Zenmevel.MissionBuilding;
-using Zenmevel.FarzoomObjects;
 
 
 public class OtherObjectShotData //REMINDER: This also applies to some OtherObject CounterShot type items

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Text;
-using Zenmevel.FarzoomObjects;
-using Zenmevel.Globals;
 
 public static class PerformanceThrottling
 {

@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.HotM.External;
 using System;
 using System.Collections.Generic;
 

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenmevel.Universal;
-using Zenmevel.Planetary;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.External;
 
 
 public partial class Planet

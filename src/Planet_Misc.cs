@@ -4,14 +4,8 @@ using System.Linq;
 using UnityEngine;
 using System.IO;
 using Ionic.Zip;
-using ExcelLibrary.SpreadSheet;
 using Zenmevel.Universal;
-using Zenmevel.Planetary;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.External;
 using Steamworks;
-using Lidgren.Network;
 using IEnumerator = System.Collections.IEnumerator;
 
 public partial class Planet

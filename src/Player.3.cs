@@ -1,4 +1,3 @@
-using ZenmevelDoubles;
 using System;
 using System.Text;
 using System.Collections.Generic;

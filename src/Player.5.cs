@@ -1,6 +1,4 @@
 using System;
-using ZenmevelExtensions;
-using Lidgren.Network;
 using UnityEngine;
 
 public partial class Player

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DataKeys;
 
 public partial class Player
 {
-    public FInt StoredMetal { get; set; }
 
     public void DoConstructionEvent()
     {

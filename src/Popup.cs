@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZenmevelGUIUtils;
 
 public class Popup : AbstractZenmevelWindow
 {

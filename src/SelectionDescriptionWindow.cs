@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zenmevel.Universal;
 
 public class SelectionDescriptionWindow : AbstractZenmevelWindow {
 

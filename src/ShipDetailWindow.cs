@@ -1,6 +1,4 @@
-using AI;
 using Zenmevel.Universal;
-using Zenmevel.Universal.EasterEggs;
 using Ionic.Zip;
 using Microsoft.CSharp;
 using System;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Zenmevel.Universal;
 
 /// <summary>
 /// Per-type icon for the planet summary panel. Counts are kept in parallel arrays keyed by slot:

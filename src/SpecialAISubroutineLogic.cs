@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Zenmevel.Universal;
-using Zenmevel.Types;
 
 public static class SpecialAISubroutineLogic
 {

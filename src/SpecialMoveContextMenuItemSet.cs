@@ -1,6 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.Universal.MatrixUtilities;
-using Zenmevel.HotM.ExternalVis;
 using System.Text;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalVis;
 using System;
 using System.Collections.Generic;//for List and Comparison
 

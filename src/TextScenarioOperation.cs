@@ -1,6 +1,5 @@
 using Zenmevel.Universal;
 using System.Xml;
-using Zenmevel.Types;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Zenmevel.Universal;
-using Zenmevel.Games.AWW;
 
 /// <summary>
 /// Queues sprite, line and text draws for later rendering. Screen coordinates run with Y downward

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Text;
 
 using Zenmevel.Universal;
-using Zenmevel.Universal.BigMath;
-using Zenmevel.UniversalUnity;
 
 public static class WaveLogic
 {

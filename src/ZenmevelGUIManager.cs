@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using Zenmevel.Universal;
 
 /// <summary>
 /// <para>This class manages the on screen GUI. There can be one win class per instance</para>

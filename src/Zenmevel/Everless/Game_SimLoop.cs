@@ -8,8 +8,6 @@ using Zenmevel.Universal;
 
 using Steamworks;
 
-namespace Zenmevel.Everless
-{
 	public partial class Game
 	{
 		/// <summary>
@@ -2592,4 +2590,3 @@ namespace Zenmevel.Everless
 			return false;
 		}
 	}
-}

@@ -48,7 +48,7 @@ namespace Zenmevel.Universal
                 || Game.Instance.IsExportingUnitRelativeChart
                 || !Game.Instance.ShowGalaxyView
                 || Game.Instance.HoverPlanet == null
-                || Zenmevel.Universal.ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()
+                || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()
                 || Game.miniMap.DrewMiniMapLastFrame
                 ) {
                 ShouldBeDrawnNextGUIFrame = false;

@@ -54,7 +54,7 @@ namespace Zenmevel.Universal
                 || Game.Instance.InputMode != InputMode.Normal
                 || this.SummaryItem == null
                 || this.SummaryItem.GlobalProtoType == null 
-                || Zenmevel.Universal.ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()
+                || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()
                 || !PlanetarySummaryWindow.Instance.ShouldBeDrawnNextGUIFrame
                 ) {
                 ShouldBeDrawnNextGUIFrame = false;

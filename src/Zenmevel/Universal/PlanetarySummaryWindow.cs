@@ -195,7 +195,7 @@ namespace Zenmevel.Universal
                 || Game.planetarySummary == null 
                 || Game.planetarySummary.CurrentPlanetShipTypes == null 
                 || Game.planetarySummary.CurrentPlanetShipTypes.Count == 0
-                || Zenmevel.Universal.ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()
+                || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow()
                 ) {
                 ShouldBeDrawnNextGUIFrame = false;
                 return;

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic.NonSim;
 using UnityEngine;
 
 using Zenmevel.Universal;
-using Zenmevel.Games.AGame;
-using Zenmevel.Ho;
-using Zenmevel.Games.AGame.ForMods;
 
-namespace Zenmevel.Games.AGame
-{
     public partial class Planet
     {
         /// <summary>
@@ -1444,4 +1438,3 @@ namespace Zenmevel.Games.AGame
             }
         }
     }
-}

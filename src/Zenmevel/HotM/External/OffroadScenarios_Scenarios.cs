@@ -1,8 +1,5 @@
 using Zenmevel.Universal;
-using Zenmevel.HotM.External;
 using System;
-namespace Zenmevel.HotM.External
-{
     public partial class OffroadScenario
     {
         #region Seeding Logic
@@ -1114,4 +1111,3 @@ namespace Zenmevel.HotM.External
         }
         #endregion
     }
-}

@@ -1,14 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.UI;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.Data;
-using Zenmevel.Universal.KeySettings;
 
-namespace Zenmevel.HotM.ForRendering
-{
     /// <summary>
     /// Base of every context menu page; each subclass keeps a single static Instance and declares
     /// which input context its key binds belong to.
@@ -715,4 +708,3 @@ namespace Zenmevel.HotM.ForRendering
         }
     }
 
-}
