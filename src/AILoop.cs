@@ -404,7 +404,7 @@ public sealed class AILoop
                     {
                         AICommand command = commands[i];
                         // Commands whose type is _None are skipped.
-                        if (command.CommandType != AICommand.CommandType._None)
+                        if (command.CommandType != AICommandType.None)
                         {
                             try
                             {

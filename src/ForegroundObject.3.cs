@@ -856,11 +856,11 @@ public partial class ForegroundObject {
     public GameImage GetCamouflageImage() {
         // The image index comes from the object number modulo the number of images. Index 0 is
         // reserved, so a result of 0 becomes 1. Images are loaded on first use and cached.
-        int which = this.FGObjectNumber % this.CamouflageImages.Length;
+        int which = this.FGObjectNumber % CamouflageImages.Length;
         if (which < 1) which = 1;//number 0 is a specialty camouflage, and we should just never get it otherwise
-        if (this.CamouflageImages[which] == null) {
-            this.CamouflageImages[which] = Game.Instance.GetGameImage("Junk/" + which, UnityEngine.TextureWrapMode.Clamp);
+        if (CamouflageImages[which] == null) {
+            CamouflageImages[which] = Game.Instance.GetGameImage("Junk/" + which, UnityEngine.TextureWrapMode.Clamp);
         }
-        return this.CamouflageImages[which];
+        return CamouflageImages[which];
     }
 }

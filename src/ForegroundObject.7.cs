@@ -971,7 +971,7 @@ public partial class ForegroundObject
 						maxUnitStrength = strengthToSpawn;
 					}
 					int spawnTechLevel = this.UnitData.Player.AITechLevel + 1;
-					BuyCategory buyCategory = null;
+					Buy buyCategory = null;
 					// AI tech level plus 1 chooses the buy category. Levels above 4 use category
 					// 17.
 					switch (spawnTechLevel)
@@ -1054,7 +1054,7 @@ public partial class ForegroundObject
 							{
 								// A nuclear eye raises AI progression by 50, destroys its planet
 								// and then starts its recharge.
-								this.Player.IncrementAIProgression(50, Language.Current.GetValue("AIPChangeDescription_DetonationOf") + " " + this.UnitData.Immutable.ShortName);
+								Player.IncrementAIProgression(50, Language.Current.GetValue("AIPChangeDescription_DetonationOf") + " " + this.UnitData.Immutable.ShortName);
 								this.CurrentPlanet.DestroyPlanet(true, true, true, true, true);
 								this.SetAbilityRecharge(false);
 							}
@@ -1062,7 +1062,7 @@ public partial class ForegroundObject
 						case ForegroundObjectType.ThreateningEye:
 							if (this.CurrentPlanet != null && this.AbilityRechargeSeconds <= 0)
 							{
-								this.temp_EligibleSpawnTargets.Clear();
+								temp_EligibleSpawnTargets.Clear();
 								Planet planet = null;
 								// A threatening eye gathers every command station owned by its own
 								// team and sends reinforcements to one of them chosen at random.
@@ -1071,13 +1071,13 @@ public partial class ForegroundObject
 									planet = Game.Instance.planets[planetIndex];
 									if (planet.OrbitalCommandStation != null && planet.OrbitalCommandStation.CurrentPlanet != null && Player.AreSameTeam(this.UnitData.PlayerNumber, planet.OrbitalCommandStation.UnitData.PlayerNumber))
 									{
-										this.temp_EligibleSpawnTargets.Add(planet.OrbitalCommandStation);
+										temp_EligibleSpawnTargets.Add(planet.OrbitalCommandStation);
 									}
 								}
-								if (this.temp_EligibleSpawnTargets.Count > 0)
+								if (temp_EligibleSpawnTargets.Count > 0)
 								{
 									planet = this.CurrentPlanet;
-									BuyCategory threatCategory = null;
+									Buy threatCategory = null;
 									int threatTechLevel = this.UnitData.Player.AITechLevel + 1;
 									// Core and home planets always use level 5. Other levels are
 									// clamped to between 1 and 5, and level 5 maps to category 17.
@@ -1126,7 +1126,7 @@ public partial class ForegroundObject
 										{
 											spawnCount = 1;
 										}
-										ForegroundObject spawnTarget = this.temp_EligibleSpawnTargets[Game.Instance.GameRandomSim.Next(0, this.temp_EligibleSpawnTargets.Count)];
+										ForegroundObject spawnTarget = temp_EligibleSpawnTargets[Game.Instance.GameRandomSim.Next(0, temp_EligibleSpawnTargets.Count)];
 										for (int spawnIndex = 0; spawnIndex < spawnCount; spawnIndex++)
 										{
 											if (Game.Instance.IsGameHostNonSim)
@@ -1147,7 +1147,7 @@ public partial class ForegroundObject
 										}
 									}
 								}
-								this.temp_EligibleSpawnTargets.Clear();
+								temp_EligibleSpawnTargets.Clear();
 								this.SetAbilityRecharge(false);
 							}
 							break;
@@ -1476,8 +1476,8 @@ public partial class ForegroundObject
 				if (RecalculateFull && !MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown() && this.CurrentPlanet != null && this.AbilityRechargeSeconds <= 0 && this.CurrentPlanet.HasEverBeenControlledByHumanPlayer && !Game.Instance.IsExportingUnitRelativeChart)
 				{
 					this.SetAbilityRecharge(true);
-					this.Player.IncrementAIProgression(1, Language.Current.GetValue("AIPChangeDescription_SuperTerminal"));
-					this.Player.AddAIProgressionAlert(-2, Game.Instance.GameSecond, Language.Current.GetValue("AIPChangeDescription_SuperTerminal"));
+					Player.IncrementAIProgression(1, Language.Current.GetValue("AIPChangeDescription_SuperTerminal"));
+					Player.AddAIProgressionAlert(-2, Game.Instance.GameSecond, Language.Current.GetValue("AIPChangeDescription_SuperTerminal"));
 					// Every player's negative progression offset grows by 2 for each super
 					// terminal tick.
 					foreach (Player eachPlayer in Game.Instance.players)
@@ -1662,11 +1662,11 @@ public partial class ForegroundObject
 				{
 					if (this.UnitData.Player.Type == PlayerType.AI && this.CurrentPlanet != null && this.CurrentPlanet.OrbitalCommandStation != null && this.CurrentPlanet.OrbitalCommandStation.UnitData.Player.Type == PlayerType.AI)
 					{
-						this.Player.IncrementAIProgression(1, Language.Current.GetValue("AIPChangeDescription_SpireCivilianLeaders"));
+						Player.IncrementAIProgression(1, Language.Current.GetValue("AIPChangeDescription_SpireCivilianLeaders"));
 					}
 					else
 					{
-						this.Player.AddAIProgressionAlert(-3, Game.Instance.GameSecond, Language.Current.GetValue("AIPChangeDescription_SpireCivilianLeaders"));
+						Player.AddAIProgressionAlert(-3, Game.Instance.GameSecond, Language.Current.GetValue("AIPChangeDescription_SpireCivilianLeaders"));
 						for (int playerIndex = 0; playerIndex < Game.Instance.players.Length; playerIndex++)
 						{
 							Player spirePlayer = Game.Instance.players[playerIndex];

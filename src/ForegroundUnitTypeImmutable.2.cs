@@ -1698,7 +1698,7 @@ public partial class ForegroundUnitTypeImmutable
         HasExoticMoveCase = ShotIsBeamWeapon || ShotIsRailgun || SelfAttritionIfNotNearThisType != NegativeEnergyAurasType.Length
             || ShotIsMelee || ExplosionsEqualsDeath || SelfDestructsAtGravLimit || AutoScrapsAfterThisManySeconds > 0;
         HasExoticRunNextCycleCase = AICoordinatorPoints > 0 || IsScout || BaseKnowledgeProduction > 0 || ShipAttachmentPoints != null || TransportCapacity > 0
-            || AutoCreatesOutsidePossibilities != null || AutoCreatesShipsOfThisTechLevelForHybridHives != TechLevel.Length || UsesAISubroutineLogic
+            || AutoCreatesOutsidePossibilities != null || AutoCreatesShipsOfThisTechLevelForHybridHives != 0 || UsesAISubroutineLogic
             || BaseAbstractedAutoFactoryBuildPointsPerShip > 0 || IsRoamingEnclave || IsPreservationWarden || IsRelatedToFallenSpireSpecialLogic
             || ChasesAllHumanCommandStations || ShipType == ShipType.ShipModule;
         HasExoticCheckForTargetListUpdateCase = (ExplosionRange > 0 && !AutoTargetsClosest) || (HasCloaking || ShotIsMelee || ExplosionsEqualsDeath || MustBeManuallyTargeted);

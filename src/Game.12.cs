@@ -633,7 +633,7 @@ public partial class Game
             }
             else if (!IgnoreDisabled && uVarForTypeMaxPossibleChecking.Immutable.ShipLevel < 5 )
             {
-                if ( DatabaseContent.IsTriangleOrBonusShipTypeDisabled( uVarForTypeMaxPossibleChecking.Immutable.ShipType, uVarForTypeMaxPossibleChecking.Immutable.IsMercenaryShip ) )
+                if ( DatabaseContent.IsTriangleOrBonusShipTypeDisabled( uVarForTypeMaxPossibleChecking.Immutable.ShipType, uVarForTypeMaxPossibleChecking.Immutable.IsMercenaryShip, false ) )
                 {
                     FailureReason = AddFGObjectFailureReason.DisabledShipType;
                     return null;

@@ -118,36 +118,36 @@ private void DrawDebugText()
 
 	public void InitializeImages()
 	{
-		if ( this.metalImageSmall == null )
-			this.metalImageSmall = this.GetGameImage( "MetalSmall", TextureWrapMode.Clamp );
+		if ( metalImageSmall == null )
+			metalImageSmall = this.GetGameImage( "MetalSmall", TextureWrapMode.Clamp );
 
-		if ( this.aiLevelImageSmall == null )
-			this.aiLevelImageSmall = this.GetGameImage( "AILevelSmall", TextureWrapMode.Clamp );
+		if ( aiLevelImageSmall == null )
+			aiLevelImageSmall = this.GetGameImage( "AILevelSmall", TextureWrapMode.Clamp );
 
-		if ( this.knowledgeImageSmall == null )
-			this.knowledgeImageSmall = this.GetGameImage( "KnowledgeSmall", TextureWrapMode.Clamp );
+		if ( knowledgeImageSmall == null )
+			knowledgeImageSmall = this.GetGameImage( "KnowledgeSmall", TextureWrapMode.Clamp );
 
-		if ( this.hackingImageSmall == null )
-			this.hackingImageSmall = this.GetGameImage( "HackingSmall", TextureWrapMode.Clamp );
+		if ( hackingImageSmall == null )
+			hackingImageSmall = this.GetGameImage( "HackingSmall", TextureWrapMode.Clamp );
 
 		// The whole array is reloaded if any slot is missing, so a partly filled array is never
 		// used.
-		if ( this.energyImages == null || this.energyImages[0] == null || this.energyImages[1] == null || this.energyImages[2] == null )
+		if ( energyImages == null || energyImages[0] == null || energyImages[1] == null || energyImages[2] == null )
 		{
-			this.energyImages = new GameImage[3];
-			this.energyImages[0] = this.GetGameImage( "Energy1", TextureWrapMode.Clamp );
-			this.energyImages[1] = this.GetGameImage( "Energy2", TextureWrapMode.Clamp );
-			this.energyImages[2] = this.GetGameImage( "Energy3", TextureWrapMode.Clamp );
+			energyImages = new GameImage[3];
+			energyImages[0] = this.GetGameImage( "Energy1", TextureWrapMode.Clamp );
+			energyImages[1] = this.GetGameImage( "Energy2", TextureWrapMode.Clamp );
+			energyImages[2] = this.GetGameImage( "Energy3", TextureWrapMode.Clamp );
 		}
 
-		if ( this.gatherPointImages == null || this.gatherPointImages[0] == null || this.gatherPointImages[1] == null || this.gatherPointImages[2] == null || this.gatherPointImages[3] == null || this.gatherPointImages[4] == null )
+		if ( gatherPointImages == null || gatherPointImages[0] == null || gatherPointImages[1] == null || gatherPointImages[2] == null || gatherPointImages[3] == null || gatherPointImages[4] == null )
 		{
-			this.gatherPointImages = new GameImage[5];
-			this.gatherPointImages[0] = this.GetGameImage( "Resources/GatherPoint/1", TextureWrapMode.Clamp );
-			this.gatherPointImages[1] = this.GetGameImage( "Resources/GatherPoint/2", TextureWrapMode.Clamp );
-			this.gatherPointImages[2] = this.GetGameImage( "Resources/GatherPoint/3", TextureWrapMode.Clamp );
-			this.gatherPointImages[3] = this.GetGameImage( "Resources/GatherPoint/4", TextureWrapMode.Clamp );
-			this.gatherPointImages[4] = this.GetGameImage( "Resources/GatherPoint/5", TextureWrapMode.Clamp );
+			gatherPointImages = new GameImage[5];
+			gatherPointImages[0] = this.GetGameImage( "Resources/GatherPoint/1", TextureWrapMode.Clamp );
+			gatherPointImages[1] = this.GetGameImage( "Resources/GatherPoint/2", TextureWrapMode.Clamp );
+			gatherPointImages[2] = this.GetGameImage( "Resources/GatherPoint/3", TextureWrapMode.Clamp );
+			gatherPointImages[3] = this.GetGameImage( "Resources/GatherPoint/4", TextureWrapMode.Clamp );
+			gatherPointImages[4] = this.GetGameImage( "Resources/GatherPoint/5", TextureWrapMode.Clamp );
 		}
 	}
 
@@ -156,7 +156,7 @@ private void DrawDebugText()
 	private void DrawMinimap()
 	{
 		// The minimap is created before the HUD check, so it exists even while the HUD is hidden.
-		if ( this.miniMap == null ) this.miniMap = new MiniMap();
+		if ( miniMap == null ) miniMap = new MiniMap();
 
 		if ( !this.IsHUDEnabled )
 			return;
@@ -164,11 +164,11 @@ private void DrawDebugText()
 		this.IsDrawingMinimap = true;
 
 		//Make sure it gets set correctly every time.
-		this.miniMap.OverridePlanet = null;
+		miniMap.OverridePlanet = null;
 		if ( Instance.ActiveKeyBinds[160] && Instance.ShowGalaxyView )
-			this.miniMap.OverridePlanet = Instance.HoverPlanet;
+			miniMap.OverridePlanet = Instance.HoverPlanet;
 
-		this.miniMap.Render( this.renderer );
+		miniMap.Render( this.renderer );
 	}
 
 	private void RenderOtherMoving()

@@ -474,7 +474,7 @@ public partial class Game
 					                        // EnabledExpansions must hold at least 7 entries.
 					                        for (Expansion e = Expansion.None; (int)e < 7; e++) {
 						                            if (Options.EnabledExpansions[(int)e]) {
-							                                switch (this.GetExpansionStatus(e)) {							                                   
+							                                switch (GetExpansionStatus(e)) {							                                   
 								                                        case (ExpansionsStatus.TrialOnly):
 								                                        case (ExpansionsStatus.Available): break;
 								                                        default: {

@@ -76,8 +76,8 @@ public partial class Game
     public static ScoreDisplay scoreDisplay = null;
     public static PlanetarySummary planetarySummary = null;
 
-    private static DateTime RunFrame_LastDateTime = DateTime.Now;
-    private static TimeSpan RunFrame_AccumulatedSubSecondRealTime = TimeSpan.Zero;
+    private DateTime RunFrame_LastDateTime = DateTime.Now;
+    private TimeSpan RunFrame_AccumulatedSubSecondRealTime = TimeSpan.Zero;
     public static System.Diagnostics.Stopwatch HyperspeedStopwatch = new System.Diagnostics.Stopwatch();
     public static double TimeSinceLastSimFrame = 0d;
     public static bool DESYNC_LOG = false;

@@ -14,10 +14,10 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 
 		this.BeginRow();
 
-		// Walks every tab value up to EndOfValues, so a new enum member gets a button
+		// Walks every tab value up to Length, so a new enum member gets a button
 		// automatically. Its label comes from "StatsWindowTab_Name_" plus the enum name, so
 		// renaming a member also needs a new language key.
-		for ( StatsWindowTab tab = StatsWindowTab.Scores; tab < StatsWindowTab.EndOfValues; tab++ )
+		for ( StatsWindowTab tab = StatsWindowTab.Scores; tab < StatsWindowTab.Length; tab++ )
 		{
 			// The tab buttons are split into two rows. Every tab before StatsMilitary goes in the
 			// first row, and StatsMilitary and everything after it go in the second, so reordering
@@ -32,7 +32,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 			StatsWindowTab tabForDelegate = tab;
 
 			// The tab's integer value is the slot index in tabButtons, so that array must hold at
-			// least EndOfValues entries.
+			// least Length entries.
 			this.tabButtons[(int)tab] = this.AddButton( 120, 26, Language.Current.GetValue( "StatsWindowTab_Name_" + tab.ToString() ), delegate
 			{
 				this.SwitchToTab( tabForDelegate, false );
@@ -474,10 +474,10 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 
 			this.AddControlToCurrentTab( this.AddLabel( 20, 20, string.Empty ) );
 
-			// Each filter list is built from the enum values 0 up to EndOfValues, so a new member
+			// Each filter list is built from the enum values 0 up to Length, so a new member
 			// shows up automatically. Its label key is the prefix plus the member name.
 			List<ReferenceComparisonType> comparisonTypeOptions = new List<ReferenceComparisonType>();
-			for ( int tIx = 0; tIx < (int)ReferenceComparisonType.EndOfValues; tIx++ )
+			for ( int tIx = 0; tIx < (int)ReferenceComparisonType.Length; tIx++ )
 				comparisonTypeOptions.Add( (ReferenceComparisonType)tIx );
 			this.AddControlToCurrentTab( this.AddLabel( 80, 40, Language.Current.GetValue( "Reference_referenceComparisonTypeSelect" ) ) );
 			this.AddControlToCurrentTab( this.referenceComparisonTypeSelect = this.AddSingleSelect<ReferenceComparisonType>(200, 26,
@@ -496,7 +496,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 
 			this.BeginRow();
 			List<ReferenceMarkFilter> markReferenceOptions = new List<ReferenceMarkFilter>();
-			for ( int tIx = 0; tIx < (int)ReferenceMarkFilter.EndOfValues; tIx++ )
+			for ( int tIx = 0; tIx < (int)ReferenceMarkFilter.Length; tIx++ )
 				markReferenceOptions.Add( (ReferenceMarkFilter)tIx );
 			this.AddControlToCurrentTab( this.AddLabel( 50, 40, Language.Current.GetValue( "Reference_referenceMarkFilterSelect" ) ) );
 			this.AddControlToCurrentTab( this.referenceMarkFilterSelect = this.AddSingleSelect<ReferenceMarkFilter>(200, 26,
@@ -513,7 +513,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 			this.AddControlToCurrentTab( this.AddLabel( 20, 20, string.Empty ) );
 
 			List<ReferenceCategoryFilter> categoryReferenceOptions = new List<ReferenceCategoryFilter>();
-			for ( int tIx = 0; tIx < (int)ReferenceCategoryFilter.EndOfValues; tIx++ )
+			for ( int tIx = 0; tIx < (int)ReferenceCategoryFilter.Length; tIx++ )
 				categoryReferenceOptions.Add( (ReferenceCategoryFilter)tIx );
 			this.AddControlToCurrentTab( this.AddLabel(55, 40, Language.Current.GetValue( "Reference_referenceCategoryFilterSelect" ) ) );
 			this.AddControlToCurrentTab( this.referenceCategoryFilterSelect = this.AddSingleSelect<ReferenceCategoryFilter>(200, 26,
@@ -530,7 +530,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 			this.AddControlToCurrentTab( this.AddLabel( 20, 20, string.Empty ) );
 
 			List<ReferenceScopeFilter> scopeReferenceOptions = new List<ReferenceScopeFilter>();
-			for ( int tIx = 0; tIx < (int)ReferenceScopeFilter.EndOfValues; tIx++ )
+			for ( int tIx = 0; tIx < (int)ReferenceScopeFilter.Length; tIx++ )
 				scopeReferenceOptions.Add( (ReferenceScopeFilter)tIx );
 			this.AddControlToCurrentTab( this.AddLabel(50, 40, Language.Current.GetValue( "Reference_referenceScopeSelect" ) ) );
 			this.AddControlToCurrentTab( this.referenceScopeFilterSelect = this.AddSingleSelect<ReferenceScopeFilter>(200, 26,

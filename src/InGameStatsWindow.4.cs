@@ -89,12 +89,12 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow {
                         } else if (fg.ObjectToAssist != null) {
                             // Assisting a target with nothing queued to build is counted as
                             // repairing it.
-                            if (fg.ObjectToAssist.NextBuildType == FGBuildType.None) {
+                            if (fg.ObjectToAssist.NextBuildType == ForegroundObjectType.None) {
                                 reason = ResourceFlowReason.Repairing;
                             } else {
                                 reason = ResourceFlowReason.Assisting;
                             }
-                        } else if (fg.NextBuildType != FGBuildType.None) {
+                        } else if (fg.NextBuildType != ForegroundObjectType.None) {
                             reason = ResourceFlowReason.BuyQueue;
                         } else {
                             reason = ResourceFlowReason.NormalOperation;

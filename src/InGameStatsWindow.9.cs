@@ -139,7 +139,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             lineItem.MyType = MyUnitData.Immutable.Type;
             // The count stays at 1 when the type has no ship cap, when no comparison type is
             // chosen, or when only the opponent side is scaled to its cap.
-            if (!MyUnitData.Immutable.UsesShipCap || ComparisonType == ReferenceComparisonType.None || ComparisonType == ReferenceComparisonType.OneVsCap)
+            if (!MyUnitData.Immutable.UsesShipCap || ComparisonType == ReferenceComparisonType.OneVsOne || ComparisonType == ReferenceComparisonType.OneVsCap)
             {
                 lineItem.MyTypeShortName = MyUnitData.Immutable.TypeName;
                 lineItem.MyShipCount = 1;
@@ -155,7 +155,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             lineItem.OpponentType = OpponentUnitData.Immutable.Type;
             // Mirror of the rule above: the opponent stays at 1 for CapVsOne, where only my side
             // is scaled.
-            if (!OpponentUnitData.Immutable.UsesShipCap || ComparisonType == ReferenceComparisonType.None || ComparisonType == ReferenceComparisonType.CapVsOne)
+            if (!OpponentUnitData.Immutable.UsesShipCap || ComparisonType == ReferenceComparisonType.OneVsOne || ComparisonType == ReferenceComparisonType.CapVsOne)
             {
                 lineItem.OpponentTypeShortName = OpponentUnitData.Immutable.TypeName;
                 lineItem.OpponentShipCount = 1;

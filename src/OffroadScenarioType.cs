@@ -14,4 +14,5 @@ public enum OffroadScenarioType
 	BrawlRoyale = 7,
 	MournersArcade = 8,
 	GraySpireArcade = 9,
+	Length,
 }

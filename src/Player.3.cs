@@ -98,7 +98,7 @@ public partial class Player
                 // by this player's team. Otherwise it reports zero.
                 if (fg.CurrentPlanet.OrbitalCommandStation == null ||
                     fg.CurrentPlanet.OrbitalCommandStation.IsSelfBuilding ||
-                    !this.AreSameTeam(this.Number, fg.CurrentPlanet.OrbitalCommandStation.UnitData.Player.Number))
+                    !AreSameTeam(this.Number, fg.CurrentPlanet.OrbitalCommandStation.UnitData.Player.Number))
                 {
                     fg.LastMetalProduced = 0;//since it is not being protected by us, no good!
                     continue; 
@@ -189,7 +189,7 @@ public partial class Player
                 }
                 // A producer at a station not on its own team is treated as raiding. Only
                 // knowledge hackers produce there; any other type skips normal production.
-                hackingTarget = fg.CurrentPlanet.OrbitalCommandStation != null && !this.AreSameTeam(fg.UnitData.PlayerNumber, fg.CurrentPlanet.OrbitalCommandStation.UnitData.PlayerNumber);
+                hackingTarget = fg.CurrentPlanet.OrbitalCommandStation != null && !AreSameTeam(fg.UnitData.PlayerNumber, fg.CurrentPlanet.OrbitalCommandStation.UnitData.PlayerNumber);
                 if (hackingTarget && fg.UnitData.Immutable.HackerType != HackerType.KnowledgeHacker)
                 {
                     continue;//ignore the usual knowledge production
@@ -565,7 +565,7 @@ public partial class Player
                             // at one station chosen at random, not on the deep-strike planet
                             // itself.
                             if (planetXX.OrbitalCommandStation != null && planetXX.OrbitalCommandStation.CurrentPlanet != null
-                                && this.AreSameTeam(this.Number, planetXX.OrbitalCommandStation.UnitData.PlayerNumber))
+                                && AreSameTeam(this.Number, planetXX.OrbitalCommandStation.UnitData.PlayerNumber))
                             {
                                 temp_EligibleSpawnTargets.Add(planetXX.OrbitalCommandStation);
                             }
@@ -833,12 +833,12 @@ public partial class Player
                                                 Game.Instance.GameSecond + 240, false, (Mat.One * GetBaseWaveStrength(null)), true, -1, Language.Current.GetValue("HackingWave"));
                                             break;
                                         case Hacking_WildRollResultType.TriggerMiniExo:
-                                            EventAttackLogic.Instance.TriggerQuickExo(5000, false);
+                                            EventAttackLogic.Instance.TriggerQuickExo(5000, false, null);
                                             TextLine line = new TextLine(string.Empty, Language.Current.GetValue("HackingResponse_SmallExo"), FontType.ChatText, ColorMath.LightRed);
                                             ZenmevelGUIManager.Instance.AddLocalMessage(line);
                                             break;
                                         case Hacking_WildRollResultType.TriggerExo:
-                                            EventAttackLogic.Instance.TriggerQuickExo(25000, false);
+                                            EventAttackLogic.Instance.TriggerQuickExo(25000, false, null);
                                             TextLine line2 = new TextLine(string.Empty, Language.Current.GetValue("HackingResponse_NonSmallExo"), FontType.ChatText, ColorMath.LightRed);
                                             ZenmevelGUIManager.Instance.AddLocalMessage(line2);
                                             break;

@@ -151,7 +151,7 @@ public partial class Player
 
             if (planet.OrbitalCommandStation == null) continue;   //no CS, then it won't matter if it's an enemy
 
-            if (this.AreSameTeam(8, planet.OrbitalCommandStation.UnitData.PlayerNumber))
+            if (AreSameTeam(8, planet.OrbitalCommandStation.UnitData.PlayerNumber))
                 continue; //this is an AI planet
 
             if (planet.OrbitalCommandStation.UnitData.Immutable.IsWarpJammer)
@@ -258,8 +258,8 @@ public partial class Player
         {
             // Only planets controlled by this AI's team are considered, and their homeworlds are
             // excluded.
-            if (!this.AreSameTeam(planet.ControllingPlayer, this.Number)) continue; //must be owned by an AI who likes me
-            if (this.AreSameTeam(planet.PlayerHomePlanet, this.Number)) continue; //not AI homeworlds
+            if (!AreSameTeam(planet.ControllingPlayer, this.Number)) continue; //must be owned by an AI who likes me
+            if (AreSameTeam(planet.PlayerHomePlanet, this.Number)) continue; //not AI homeworlds
 
             PlanetUnitRollup rollup = planet.TeamUnits[1];
             // Using >= means a tie goes to the later planet in the list. The null test makes sure
@@ -577,7 +577,7 @@ public partial class Player
                         if (planet.IsCoreAIPlanet) continue;
                         PlanetUnitRollup rollup = planet.TeamUnits[1];
 
-                        if (planet.ControllingPlayer < 0 || this.AreSameTeam(planet.ControllingPlayer, this.Number))
+                        if (planet.ControllingPlayer < 0 || AreSameTeam(planet.ControllingPlayer, this.Number))
                         {
                             //if it's an AI, or neutral, we check int human military units. We need at least a decent number of them for us to care
                             if (rollup.EnemyHumanMilitaryUnits.Count < 100)
@@ -865,7 +865,7 @@ public partial class Player
 
                 if (this.PreservationWardenCounter >= counterMax || forcePreservationWardenSpawn)
                 {
-                    this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
+                    CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
                     foreach (Planet planet in Game.Instance.planets)
                     {
                         // The spawn is restricted to planets controlled by AI players, and only
@@ -878,23 +878,23 @@ public partial class Player
 
                         if (planet.PlayerHomePlanet < 0 && !planet.IsCoreAIPlanet) continue; //only homeworlds or core AI planets
 
-                        this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Add(planet);
+                        CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Add(planet);
                     }
 
-                    if (this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 0)
+                    if (CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 0)
                         return;
 
                     Planet spawnAt;
-                    if (this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 1)
-                        spawnAt = this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[0];
+                    if (CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 1)
+                        spawnAt = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[0];
                     else
                     {
                         // The pick uses the simulation random stream so that every machine chooses
                         // the same planet.
-                        spawnAt = this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[Game.Instance.GameRandomSim.Next(0, this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count)];
+                        spawnAt = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[Game.Instance.GameRandomSim.Next(0, CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count)];
                     }
 
-                    this.CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
+                    CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
 
                     // One spawn command is sent per point of the total special difficulty
                     // modifier. If that is zero, the counter is still reduced and nothing spawns.

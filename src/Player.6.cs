@@ -617,7 +617,7 @@ public partial class Player
                             {
                                 if (!fOrb.UnitData.Immutable.IsCapturedOnPlanetOwnershipChange)
                                     continue;
-                                if(this.AreSameTeam(fOrb.UnitData.PlayerNumber, builder.UnitData.PlayerNumber))
+                                if(AreSameTeam(fOrb.UnitData.PlayerNumber, builder.UnitData.PlayerNumber))
                                     continue; 
                                 if (fOrb.Health > fOrb.UnitData.StartingHealth)
                                     fOrb.SetHealth(fOrb.UnitData.StartingHealth, false, false, false, null);

@@ -243,8 +243,8 @@ public partial class Player {
     public readonly PlayerControlGroupSettings[] PerControlGroupSettings = new PlayerControlGroupSettings[10];
 
     public PlayerSyncedLocalData SyncedLocalDataSim = new PlayerSyncedLocalData();
-    private static readonly List<ShipType> workingShipTypes = new List<ShipType>();
-    private static readonly List<ForegroundObjectType> workingSpecialTypes = new List<ForegroundObjectType>();
+    private readonly List<ShipType> workingShipTypes = new List<ShipType>();
+    private readonly List<ForegroundObjectType> workingSpecialTypes = new List<ForegroundObjectType>();
     
     private static readonly List<int> NewGuardianTypeThresholds = new List<int>();
     private static readonly List<int> NewBonusShipTypeThresholds = new List<int>();

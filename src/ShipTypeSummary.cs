@@ -612,7 +612,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 			// Control groups and the summary with group identifier 10 get no comparison text.
 			if ( !this.IsControlGroup && this.GroupIdentifierNumber != 10 && this.GlobalProtoType != null )
 			{
-				InGameStatsWindow.ReferenceCombatMatchupLineItem Match = InGameStatsWindow.ReferenceCombatMatchupLineItem.Create( GlobalProtoType.UnitData, Game.Instance.objectWithCursorOver.UnitData, Game.Instance.ActiveKeyBinds[(int)KeyBindingTypes.HighlightDPSComparisonSort] ? InGameStatsWindow.ReferenceComparisonType.DPS : InGameStatsWindow.ReferenceComparisonType.SingleUnitCombat );
+				InGameStatsWindow.ReferenceCombatMatchupLineItem Match = InGameStatsWindow.ReferenceCombatMatchupLineItem.Create( GlobalProtoType.UnitData, Game.Instance.objectWithCursorOver.UnitData, Game.Instance.ActiveKeyBinds[(int)KeyBindingTypes.HighlightDPSComparisonSort] ? InGameStatsWindow.ReferenceComparisonType.CapVsCap : InGameStatsWindow.ReferenceComparisonType.OneVsOne );
 				LabelText = Language.Current.GetValue( "ReferenceComparisonResultType_" + Match.ResultType );
 				// When a magnitude exists, the label becomes two lines and is drawn smaller and
 				// higher up.

@@ -357,6 +357,11 @@ public class ZenmevelGUIManager
     /// <summary>  
     /// <para>Adds a line to the tooltip rendered in the next GUI frame. Since the tooltip text is reset every frame, standard practice is to call this whenever a control's childBounds contains the current mouse position.</para>  
     /// </summary>
+    public void AddLineToNextTooltip( string Line )
+    {
+        this.AddLineToNextTooltip( Line, TooltipLinePriorityType.Normal );
+    }
+
     public void AddLineToNextTooltip( string Line, TooltipLinePriorityType PriorityType )
     {
         this.AddLineToNextTooltip( Line, FontType.LightNormal, PriorityType, 0, 0 );

@@ -1118,9 +1118,9 @@ using Zenmevel.Universal;
                                         // name appears once in the text.
                                         List<string> alreadyCounted = new List<string>();
                                         ZenmevelCharacterBuffer textToUse = new ZenmevelCharacterBuffer();
-                                        for (int i = 0; i < Planet.AllUnitLists.Length; i++)
+                                        for (int i = 0; i < this.AllUnitLists.Length; i++)
                                         {
-                                            List<ForegroundObject> listToCount = Planet.AllUnitLists[i];
+                                            List<ForegroundObject> listToCount = this.AllUnitLists[i];
                                             for (int j = 0; j < listToCount.Count; j++)
                                             {
                                                 ForegroundObject obj = listToCount[j];
@@ -1144,9 +1144,9 @@ using Zenmevel.Universal;
                                     {
                                         List<string> alreadyCounted = new List<string>();
                                         ZenmevelCharacterBuffer textToUse = new ZenmevelCharacterBuffer();
-                                        for (int i = 0; i < Planet.AllUnitLists.Length; i++)
+                                        for (int i = 0; i < this.AllUnitLists.Length; i++)
                                         {
-                                            List<ForegroundObject> listToCount = Planet.AllUnitLists[i];
+                                            List<ForegroundObject> listToCount = this.AllUnitLists[i];
                                             for (int j = 0; j < listToCount.Count; j++)
                                             {
                                                 ForegroundObject obj = listToCount[j];
