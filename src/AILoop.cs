@@ -289,7 +289,7 @@ public sealed class AILoop
         {
             // A running AI is stopped if this process is no longer the non-sim host, the game has
             // stopped, or a tutorial whose level is None is active.
-            if (!Game.Instance.IsGameHostNonSim || Game.Instance.RunStatus == GameRunStatus.Stopped || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == TutorialLevel.None))
+            if (!Game.Instance.IsGameHostNonSim || Game.Instance.RunStatus == RunStatus.Stopped || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == TutorialLevel.None))
             {
                 IsAIRunning = false;
             }
@@ -297,7 +297,7 @@ public sealed class AILoop
         else
         {
             // The same conditions, plus a frozen game loop, keep a stopped AI from starting.
-            if (!Game.Instance.IsGameHostNonSim || ((Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == TutorialLevel.None) || Game.Instance.RunStatus == GameRunStatus.Stopped || Game.Instance.FreezeGameLoop))
+            if (!Game.Instance.IsGameHostNonSim || ((Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == TutorialLevel.None) || Game.Instance.RunStatus == RunStatus.Stopped || Game.Instance.FreezeGameLoop))
                 return;
             // This draws one value so that the generator is built from the seed before the thread
             // starts using it.

@@ -214,7 +214,7 @@ public class AIPlanet
   {
     get
     {
-      AIUnitRollup rollup = TeamUnits[(int)PlayerCategory.AI];
+      AIUnitRollup rollup = TeamUnits[1];
       if ( rollup.AlliedAIWarpGatesReinforce.Count <= 0 )
         return false; //they have nothing to reinforce with!
       if ( rollup.EnemyToAIMajorWeapons.Count > 0 )
@@ -230,14 +230,14 @@ public class AIPlanet
       for ( int i = 0; i < LinkedPlanets.Count; i++ )
       {
         AIPlanet neighbor = LinkedPlanets[i];
-        rollup = neighbor.TeamUnits[(int)PlayerCategory.AI];
+        rollup = neighbor.TeamUnits[1];
         // A neighbour with warp jammers or an offroad neighbour is skipped before the human-planet
         // test, so even a human-held neighbour with jammers does not count.
         if ( rollup.EnemyToAIWarpJammers.Count > 0 )
           continue; //nothing warping from here is trying to reinforce
         if ( neighbor.IsOffroad )
           continue; //can't reinforce from there
-        bool isAIControlled = AIPlayer.AreSameTeam(neighbor.ControllingPlayer, (int)SpecialPlayer.NonCampaignAI);
+        bool isAIControlled = AIPlayer.AreSameTeam(neighbor.ControllingPlayer, 8);
         if ( isAIControlled == false )
           return true; //it's a human planet, so likely to reinforce
         //it's AI controlled

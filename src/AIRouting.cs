@@ -203,8 +203,8 @@ public static class AIRouting
           {
             // Human planets are left unreached unless an exception applies: a starting planet when
             // that is allowed, the named planet, or human strength under the given threshold.
-            if ( linkedPlanet.ControllingPlayer >= (int)PlayerCategory.HumanFirst &&
-                 linkedPlanet.ControllingPlayer <= (int)PlayerCategory.HumanLast )//skip it for now
+            if ( linkedPlanet.ControllingPlayer >= 0 &&
+                 linkedPlanet.ControllingPlayer <= 7 )//skip it for now
             {
               bool continueAnyway = false;
               if (IgnoreHostilityOfStartingPlanets)
@@ -249,7 +249,7 @@ public static class AIRouting
       // TeamUnits[1] is the AI rollup, so this skips planets where the AI sees too many enemies.
       if ( IgnorePlanetIfHasThisManyHostileShips > 0 && p.TeamUnits[1].EnemyUnits.Count >= IgnorePlanetIfHasThisManyHostileShips )
         continue;
-      int[] typeList = p.TeamUnits[(int)PlayerCategory.AI].AlliedShipTypeCounts;
+      int[] typeList = p.TeamUnits[1].AlliedShipTypeCounts;
       if ( typeList[(int)TypeToFind] > 0 )
       {
         ListToFill.Add( p );

@@ -21,7 +21,7 @@ public static partial class AIStartup
         if ( Planet.IsOffroad )
             return; // no need to generate an AI for this, it can't do anything
 
-        if (Planet.PrimaryReinforcementType == FGReinforcementType.None)
+        if (Planet.PrimaryReinforcementType == ShipType.None)
             Planet.PickNewReinforcementTypes();
 
         // Player counts and the highest AI difficulty are gathered across every player, so a
@@ -269,11 +269,11 @@ public static partial class AIStartup
             // or gets three assault mechs if every category is zero.
             if (!p.AITypeData.UsesOnlyGuardians || p.AITypeData.UsesOnlyStarships)
             {
-                typesForGuardianArmy = supportBuyCategories[(int)Buy.GuardianArmy].SubTypes;
+                typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.MainCombatGuardiansI].SubTypes;
                 // Planets that are core, or whose home owner number is 8 or more, draw from the
                 // strong guardian list.
                 if (Planet.IsCoreAIPlanet || Planet.PlayerHomePlanet >= 8)
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.GuardianArmyStrong].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.MainCombatGuardiansV].SubTypes;
                 if ( p.AITypeData.UsesOnlyStarships )
                 {
                     if ( extraGuardianShips > 0 )
@@ -294,12 +294,12 @@ public static partial class AIStartup
                 // each.
                 if (extraGuardianShips > 0)
                     unbuiltShipsToBuild += extraGuardianShips * 40;
-                typesForGuardianArmy = supportBuyCategories[(int)Buy.GuardianSupport].SubTypes;
+                typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.SupportCorps].SubTypes;
                 for (; assaultMechsToMake > 0 && typesForGuardianArmy.Count > 0; assaultMechsToMake--)
                     undefendedOffensiveShipsToCreate.Add(typesForGuardianArmy[AILoop.Instance.AIRandom.Next(0, typesForGuardianArmy.Count)]);
                 if (assaultMechsToMake > 0)
                     unbuiltShipsToBuild += assaultMechsToMake * 20;
-                typesForGuardianArmy = supportBuyCategories[(int)Buy.GuardianBatterUp].SubTypes;
+                typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.AIGuardiansI].SubTypes;
                 for (; swarmersToMake > 0 && typesForGuardianArmy.Count > 0; swarmersToMake--)
                     undefendedOffensiveShipsToCreate.Add(typesForGuardianArmy[AILoop.Instance.AIRandom.Next(0, typesForGuardianArmy.Count)]);
                 if (swarmersToMake > 0)
@@ -309,7 +309,7 @@ public static partial class AIStartup
 
             if (!p.AITypeData.UsesOnlyStarships && !p.AITypeData.UsesOnlyGuardians)
             {
-                typesForGuardianArmy = supportBuyCategories[(int)Buy.Barricade].SubTypes;
+                typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.Defense].SubTypes;
                 typesForGuardianArmy = ReinforcementLogic.PruneFGTypeListAccordingToPlanetReinforcementTypes(typesForGuardianArmy, Planet, p);
 
                 for (; RemainingBarricades > 0 && typesForGuardianArmy.Count > 0; RemainingBarricades--)
@@ -326,7 +326,7 @@ public static partial class AIStartup
             }
 
             ForegroundObjectType fgoType = ForegroundObjectType.None;
-            typesForGuardianArmy = supportBuyCategories[(int)Buy.Experimental].SubTypes;
+            typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.Experimental].SubTypes;
             if ( p.AITypeData.GetsExperimentalistLogic && typesForGuardianArmy.Count > 0 )
             {
                 for (int i = 0; i < 4; i++)
@@ -336,7 +336,7 @@ public static partial class AIStartup
                 }
             }
 
-            typesForGuardianArmy = supportBuyCategories[(int)Buy.MineField].SubTypes;
+            typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.Turret].SubTypes;
             if ( typesForGuardianArmy.Count > 0 && p.AITypeData.GetsMineEnthusiastLogic )
             {
                 // Mine count is difficulty times 8 times (strength plus 20) divided by 100. For
@@ -353,13 +353,13 @@ public static partial class AIStartup
                 // exactly the highest, 3 or 2 falls back to tier 1, while the garrison lists below
                 // fall back to tier 4 instead.
                 if ( Planet.AIOriginalTechLevel == BalanceConstants.AI_TECH_HIGHEST)
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.SentinelTier4].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.AIGuardPostsIV].SubTypes;
                 else if (Planet.AIOriginalTechLevel == 3)
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.SentinelTier3].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.AIGuardPostsIII].SubTypes;
                 else if (Planet.AIOriginalTechLevel == 2)
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.SentinelTier2].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.AIGuardPostsII].SubTypes;
                 else
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.SentinelTier1].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.AIGuardPostsI].SubTypes;
 
                 typesForGuardianArmy = ReinforcementLogic.PruneFGTypeListAccordingToPlanetReinforcementTypes(typesForGuardianArmy, Planet, p);
 
@@ -371,13 +371,13 @@ public static partial class AIStartup
                 }
 
                 if ( Planet.AIOriginalTechLevel == 1 )
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.GarrisonTier1].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.TL1Posts].SubTypes;
                 else if (Planet.AIOriginalTechLevel == 2)
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.GarrisonTier2].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.TL2Posts].SubTypes;
                 else if (Planet.AIOriginalTechLevel == 3)
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.GarrisonTier3].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.TL3Posts].SubTypes;
                 else
-                    typesForGuardianArmy = supportBuyCategories[(int)Buy.GarrisonTier4].SubTypes;
+                    typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.TL4Posts].SubTypes;
 
                 typesForGuardianArmy = ReinforcementLogic.PruneFGTypeListAccordingToPlanetReinforcementTypes(typesForGuardianArmy, Planet, p);
 

@@ -226,7 +226,7 @@ public class AISubroutineMissionTypeData
                 // The team number is used directly as an index into TeamUnits. The planet
                 // qualifies only if the asking team has at least one of this golem type there.
                 AIUnitRollup rollup = Planet.TeamUnits[ ShipLookingForMissionBasicTeamNumber ];
-                if ( rollup.AlliedShipTypeCounts[ (int)ShipTypeID.PRIVATE_IX_Failed_Paragon_Poorly_Assembled_Golem ] > 0 )
+                if ( rollup.AlliedShipTypeCounts[ (int)ForegroundObjectType.DysonAntagonizer ] > 0 )
                     return true;
 
                 return false;
@@ -234,7 +234,7 @@ public class AISubroutineMissionTypeData
             case AISubroutineMissionType.BuildDysonAnnihilator:
             {
                 AIUnitRollup rollup = Planet.TeamUnits[ ShipLookingForMissionBasicTeamNumber ];
-                if ( rollup.AlliedShipTypeCounts[ (int)ShipTypeID.PRIVATE_XI_Ominous_Gestalt_Paragon_Train_Wreck_Golem ] > 0 )
+                if ( rollup.AlliedShipTypeCounts[ (int)ForegroundObjectType.DysonConverter ] > 0 )
                     return true;
 
                 return false;

@@ -94,7 +94,7 @@ public class AlertsWindow : AbstractZenmevelWindow
         if ( Game.Instance == null ||
             Game.Instance.InLobby ||
             Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == ApplicationRunStatus.SetupScreen ||
+            Game.Instance.RunStatus == RunStatus.NewGameSetup ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
         {
             this.ShouldBeDrawnNextGUIFrame = false;
@@ -530,7 +530,7 @@ public class AlertsWindow : AbstractZenmevelWindow
                 local.CheckForAlertsToAdd(Game.Instance.incomingWaveInfo);
             }
 
-            if ( !Game.Instance.Options.AIMods[(int)AIModType.NoInboundWarningReadouts] )
+            if ( !Game.Instance.Options.AIMods[(int)AIModifier.NoInboundWarningReadouts] )
             {//only proceed if we haven't set it to hide inbound warnings
                 if (Game.Instance.InboundWavesSorted == null)
                     Game.Instance.InboundWavesSorted = new List<InboundWave>();

@@ -257,7 +257,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow
               thisLine.AddedText = Language.Locked;
               // Locked hero modules with a prerequisite tech that costs something also show that
               // tech's purchase cost.
-              if (SpecialModuleTypeExtensionMethods.GetIsHeroType(itemToShow.Immutable.SpecialModuleType) && itemToShow.Immutable.Prerequisite != ObjectType.Nothing)
+              if (SpecialModuleTypeExtensionMethods.GetIsHeroType(itemToShow.Immutable.SpecialModuleType) && itemToShow.Immutable.Prerequisite != TechType.None)
               {
                 Tech tech = DatabaseContent.TechPrototypes[(int)itemToShow.Immutable.Prerequisite];
                 if (tech.PurchaseCost > 0)

@@ -136,7 +136,7 @@ public class Cheats {
                 Text == Language.Current.GetValue( "Cheat_EMPPlanet" ) ||
                 Text == Language.Current.GetValue( "Cheat_DestroyAllUnitsOnPlanet" ) ||
                 Text.StartsWith( Language.Current.GetValue( "Cheat_SpawnSpecificFGType" ) ) ||
-                ( Game.Instance.Options.EnabledExpansions[(int)Milestone.ScaledUnits] &&
+                ( Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] &&
                     ( Text == Language.Current.GetValue( "Cheat_BustedTeensy" ) ||
                       Text == Language.Current.GetValue( "Cheat_Teensy" ) ||
                       Text == Language.Current.GetValue( "Cheat_BustedOhm" ) ||
@@ -155,15 +155,15 @@ public class Cheats {
                       Text == Language.Current.GetValue( "Cheat_SpawnMiners" ) ||
                       Text == Language.Current.GetValue( "Cheat_CallingMrMiles" ) ||
                       Text == Language.Current.GetValue( "Cheat_InvokeUnicron" ) ) ) ||
-                ( Game.Instance.Options.EnabledExpansions[(int)Milestone.SigilOfChains] &&
+                ( Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] &&
                     Text == Language.Current.GetValue( "Cheat_ForceFriendlyEnclaveSpawn" ) ) ||
-                ( Game.Instance.Options.EnabledExpansions[(int)Milestone.SigilOfSpires] &&
+                ( Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] &&
                     ( Text == Language.Current.GetValue( "Cheat_SetTestingTimesFlagForFallenSpire" ) ||
                         Text == Language.Current.GetValue( "Cheat_SpawnAsteroids" ) ||
                         Text == Language.Current.GetValue( "Cheat_SpawnAllSpirecraft" ) ||
                         Text == Language.Current.GetValue( "Cheat_SpawnImperialSpireVengeanceFleet" ) ||
                         Text == Language.Current.GetValue( "Cheat_SpawnAllFallenSpireMilitaryVessels" ) ) ) ||
-                ( Game.Instance.Options.EnabledExpansions[(int)Milestone.OffroadHighway] &&
+                ( Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] &&
                     ( Text == Language.Current.GetValue( "Cheat_GainXP" ) ||
                       Text == Language.Current.GetValue( "Cheat_GiveAllChampionUnlocks" ) ||
                       Text == Language.Current.GetValue( "Cheat_GiveChampionManyLevels" ) ||
@@ -200,7 +200,7 @@ public class Cheats {
         {
             if ( Text == Language.Current.GetValue( "Cmd_ActivateExpansion1" ) )
             {
-                Game.Instance.Options.EnabledExpansions[(int)Milestone.ScaledUnits] = true;
+                Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] = true;
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
                 // After an expansion or option change, only the host saves to a fixed autosave
                 // file and immediately reloads it. Each use overwrites the same file, and other
@@ -214,7 +214,7 @@ public class Cheats {
             }
             else if ( Text == Language.Current.GetValue( "Cmd_ActivateExpansion2" ) )
             {
-                Game.Instance.Options.EnabledExpansions[(int)Milestone.SigilOfChains] = true;
+                Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] = true;
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
                 if ( Game.Instance.IsGameHostNonSim )
                 {
@@ -225,7 +225,7 @@ public class Cheats {
             }
             else if ( Text == Language.Current.GetValue( "Cmd_ActivateExpansion3" ) )
             {
-                Game.Instance.Options.EnabledExpansions[(int)Milestone.SigilOfSpires] = true;
+                Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] = true;
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
                 if ( Game.Instance.IsGameHostNonSim )
                 {
@@ -236,7 +236,7 @@ public class Cheats {
             }
             else if ( Text == Language.Current.GetValue( "Cmd_ActivateExpansion4" ) )
             {
-                Game.Instance.Options.EnabledExpansions[(int)Milestone.OffroadHighway] = true;
+                Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] = true;
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
                 if ( Game.Instance.IsGameHostNonSim )
                 {
@@ -247,7 +247,7 @@ public class Cheats {
             }
             else if ( Text == Language.Current.GetValue( "Cmd_ActivateExpansion5" ) )
             {
-                Game.Instance.Options.EnabledExpansions[(int)Milestone.RiftOfTheTeleporters] = true;
+                Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] = true;
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
                 if ( Game.Instance.IsGameHostNonSim )
                 {
@@ -258,7 +258,7 @@ public class Cheats {
             }
             else if ( Text == Language.Current.GetValue( "Cmd_ActivateExpansion6" ) )
             {
-                Game.Instance.Options.EnabledExpansions[(int)Milestone.HoundsOfTerror] = true;
+                Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] = true;
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
                 if ( Game.Instance.IsGameHostNonSim )
                 {
@@ -295,7 +295,7 @@ public class Cheats {
             {
                 // Broken-golem factions need the ScaledUnits expansion. Without it the option is
                 // left untouched and only a local message is shown.
-                if ( !Game.Instance.Options.EnabledExpansions[(int)Milestone.ScaledUnits] )
+                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] )
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "Cmd_ActivateMinorFactionExpansionNotEnabled" ) );
                     return;
@@ -337,7 +337,7 @@ public class Cheats {
             {
                 // The same rule as the golems applies here, using SigilOfSpires and the
                 // minor-faction slots 15 to 17.
-                if ( !Game.Instance.Options.EnabledExpansions[(int)Milestone.SigilOfSpires] )
+                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] )
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "Cmd_ActivateMinorFactionExpansionNotEnabled" ) );
                     return;
@@ -633,7 +633,7 @@ public class Cheats {
             {
                 // Each of the ten spawns picks its building by whether ScaledUnits is enabled.
                 for ( int i = 0; i < 10; i++ )
-                    if ( Game.Instance.Options.EnabledExpansions[(int)Milestone.ScaledUnits] )
+                    if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] )
                         BuyShip(ForegroundObjectType.ZenithPowerGenerator, PlayerNumber, Planet.PlanetNumber, whereToPlaceThingsWithoutExplicitLocations );
                     else
                         BuyShip(ForegroundObjectType.EnergyCollector, PlayerNumber, Planet.PlanetNumber, whereToPlaceThingsWithoutExplicitLocations );
@@ -686,9 +686,9 @@ public class Cheats {
             {
                 // The minor-faction option is raised to at least 1 before spawning, so a faction
                 // that was off becomes active. An existing higher value is kept.
-                if(Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.RebelColony] < 1)
+                if(Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanColonyRebellions] < 1)
                 {
-                    Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.RebelColony] = 1;
+                    Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanColonyRebellions] = 1;
                 }
                 // Minor-faction spawns and forced waves are all driven through player slot 8.
                 Game.Instance.players[8].SpawnRebelColony(Planet);
@@ -698,15 +698,15 @@ public class Cheats {
                 // space is passed both by ref and as the value, and both start at 100. The callee
                 // may change the ref copy, but it is discarded afterwards.
                 int space = 100;
-                if ( Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.VagabondWave] < 1 )
-                    Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.VagabondWave] = 1;
+                if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanMarauders] < 1 )
+                    Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanMarauders] = 1;
                 Game.Instance.players[8].SpawnMarauders( Planet, ref space, space, 80000 );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnTheConners") )
             {
                 int space = 100;
-                if ( Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.TheConners] < 1 )
-                    Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.TheConners] = 1;
+                if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanResistanceFighters] < 1 )
+                    Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanResistanceFighters] = 1;
                 Game.Instance.players[8].SpawnResistanceFighters( Planet, ref space, space, 80000 );
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnCPA") )
@@ -872,7 +872,7 @@ public class Cheats {
                     currentProto = DatabaseContent.FgPrototypes[(int)type];
                     if ( currentProto == null )
                         continue;
-                    if ( currentProto.UnitData.Immutable.AssociatedExpansion != Milestone.None &&
+                    if ( currentProto.UnitData.Immutable.AssociatedExpansion != Expansion.None &&
                         !Game.Instance.Options.EnabledExpansions[(int)currentProto.UnitData.Immutable.AssociatedExpansion] )
                         continue;
                     BuyShip( type, PlayerNumber, Planet.PlanetNumber, whereToPlaceThingsWithoutExplicitLocations );
@@ -883,7 +883,7 @@ public class Cheats {
                 int count = 0;
                 foreach ( ForegroundObject fgo in Game.Instance.globalFgObjectsInternal.Values )
                 {
-                    if ( fgo.UnitData.Immutable.AIEyeBehaviorType == EyeBehaviorType.None )
+                    if ( fgo.UnitData.Immutable.AIEyeBehaviorType == AIEyeBehaviorType.None )
                         continue;
                     // Units already marked for removal or at zero health are skipped, so the count
                     // reports only the kills made here. The message is shown only when the count
@@ -959,7 +959,7 @@ public class Cheats {
             // The expansion blocks form a fall-through chain. Each block first assumes a match,
             // then resets foundCheat in its final else. A later block is tried only when no
             // earlier one matched and its own expansion is enabled.
-            if(!foundCheat && Game.Instance.Options.EnabledExpansions[(int)Milestone.ScaledUnits] )
+            if(!foundCheat && Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] )
             {
                 foundCheat = true;
                 if ( Text == Language.Current.GetValue( "Cheat_BustedTeensy" ) )
@@ -1020,30 +1020,30 @@ public class Cheats {
                 }
                 else if(Text == Language.Current.GetValue("Cheat_GoGoTradePact"))
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.ZenithEnvoy] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.ZenithEnvoy] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithTraders] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithTraders] = 1;
                     // Minor-faction spawns go through BuyShipMinorFaction, which sends a different
                     // extra value from BuyShip.
                     BuyShipMinorFaction( ForegroundObjectType.ZenithTradeShip, 8, Planet.PlanetNumber, whereToPlaceThingsWithoutExplicitLocations );
                 }
                 else if(Text == Language.Current.GetValue("Cheat_SpawnMiners"))
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.MinerGolem] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.MinerGolem] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithMiners] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithMiners] = 1;
                     Game.Instance.players[8].SpawnMiningGolem(Planet);
                 }
                 else if(Text == Language.Current.GetValue("Cheat_CallingMrMiles"))
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.DysonSphereGolem] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.DysonSphereGolem] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDysonSphere] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDysonSphere] = 1;
                     // These golems are requested for player 0, unlike the trade ship, which uses
                     // slot 8.
                     BuyShipMinorFaction( ForegroundObjectType.DysonSphereGolem, 0, Planet.PlanetNumber, whereToPlaceThingsWithoutExplicitLocations );
                 }
                 else if ( Text == Language.Current.GetValue("Cheat_InvokeUnicron") )
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.DevourerGolem] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.DevourerGolem] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDevourer] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDevourer] = 1;
                     BuyShipMinorFaction( ForegroundObjectType.DevourerGolem, 0, Planet.PlanetNumber, whereToPlaceThingsWithoutExplicitLocations );
                 }
                 else
@@ -1052,7 +1052,7 @@ public class Cheats {
                 }
             }
 
-            if(!foundCheat && Game.Instance.Options.EnabledExpansions[(int)Milestone.SigilOfChains] )
+            if(!foundCheat && Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] )
             {
                 foundCheat = true;
                 if ( Text == Language.Current.GetValue( "Cheat_ForceFriendlyEnclaveSpawn" ) )
@@ -1065,7 +1065,7 @@ public class Cheats {
                 }
             }
 
-            if ( !foundCheat && Game.Instance.Options.EnabledExpansions[(int)Milestone.SigilOfSpires] )
+            if ( !foundCheat && Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] )
             {
                 foundCheat = true;
                 if(Text == Language.Current.GetValue("Cheat_SetTestingTimesFlagForFallenSpire"))
@@ -1117,7 +1117,7 @@ public class Cheats {
                 }
             }
 
-            if ( !foundCheat && Game.Instance.Options.EnabledExpansions[(int)Milestone.OffroadHighway] )
+            if ( !foundCheat && Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] )
             {
                 foundCheat = true;
                 if ( Text == Language.Current.GetValue( "Cheat_GainXP" ) )
@@ -1157,8 +1157,8 @@ public class Cheats {
                 {
                     // The dark spire option is raised to 4 rather than 1 when it is below 1. A
                     // value already at 1 or more is kept.
-                    if ( Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.DarkSpireVengeance] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)GlobalTrigger.DarkSpireVengeance] =
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] =
                             4;
 
                     BuyShipMinorFaction( ForegroundObjectType.DarkSpireVengeanceSpawner, 0, Planet.PlanetNumber, whereToPlaceThingsWithoutExplicitLocations );

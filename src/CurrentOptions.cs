@@ -711,13 +711,13 @@ public class CurrentOptions
         //Migrate old stuff to new data.
         if (OldHasUnits)
         {
-            if (FirstAIPlayerPlots[(int)AIPlot.Enemies] < AIPlotData.Dictionary[(int)AIPlot.Enemies].DefaultIntensity)
+            if (FirstAIPlayerPlots[(int)AIPlot.Avenger] < AIPlotData.Dictionary[(int)AIPlot.Avenger].DefaultIntensity)
             {
-                FirstAIPlayerPlots[(int)AIPlot.Enemies] = AIPlotData.Dictionary[(int)AIPlot.Enemies].DefaultIntensity;
+                FirstAIPlayerPlots[(int)AIPlot.Avenger] = AIPlotData.Dictionary[(int)AIPlot.Avenger].DefaultIntensity;
             }
-            if (SecondAIPlayerPlots[(int)AIPlot.Enemies] < AIPlotData.Dictionary[(int)AIPlot.Enemies].DefaultIntensity)
+            if (SecondAIPlayerPlots[(int)AIPlot.Avenger] < AIPlotData.Dictionary[(int)AIPlot.Avenger].DefaultIntensity)
             {
-                SecondAIPlayerPlots[(int)AIPlot.Enemies] = AIPlotData.Dictionary[(int)AIPlot.Enemies].DefaultIntensity;
+                SecondAIPlayerPlots[(int)AIPlot.Avenger] = AIPlotData.Dictionary[(int)AIPlot.Avenger].DefaultIntensity;
             }
         }
 
@@ -726,8 +726,8 @@ public class CurrentOptions
         if (AIMods[(int)AIModifier.BorgCubes])
         {
             AIMods[(int)AIModifier.BorgCubes] = false;
-            AIMinorFactions[(int)AIMinorFaction.Worms] = 1;
-            AIMinorFactions[(int)AIMinorFaction.Parasites] = 1;
+            AIMinorFactions[(int)AIMinorFaction.ZenithDevourer] = 1;
+            AIMinorFactions[(int)AIMinorFaction.BotnetGolemEasy] = 1;
         }
 
         if (UpdateLobby)

@@ -11,7 +11,7 @@ public partial class ForegroundObject {
 
             // Command lines show either globally or per selected unit, depending on which key bind
             // is active. The same gate is repeated for the destination and queue lines below.
-            if (Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.GlobalShowCommandLines] || (Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.ShowCommandLinesPerUnit] && this.IsSelectedNonSim ) ) {
+            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.GlobalShowCommandLines] || (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowCommandLinesPerUnit] && this.IsSelectedNonSim ) ) {
                 // Lines of other teams, and of minor factions that are not player allies, are
                 // hidden unless in test mode.
                 if ( ( !Player.AreSameTeam(UnitData.PlayerNumber, Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) ||
@@ -50,7 +50,7 @@ public partial class ForegroundObject {
                 }
             }
 
-            if (Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.GlobalShowCommandLines] || (Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.ShowCommandLinesPerUnit] && this.IsSelectedNonSim ) ) {
+            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.GlobalShowCommandLines] || (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowCommandLinesPerUnit] && this.IsSelectedNonSim ) ) {
 
                 // Destination and queue lines apply only to units that can move or that can set a
                 // gather point, either through a build menu with a queue or directly.
@@ -409,7 +409,7 @@ public partial class ForegroundObject {
             return;
 
         if( hasCounterShotRadius ) {
-            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.ShowUnitRangeAtMousePoint] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : LocationCenter;
+            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowUnitRangeAtMousePoint] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : LocationCenter;
             int radius = UnitData.Immutable.CounterShooterRadius;
 
             ZenmevelPoint localCenter = Game.Instance.PointToCursor( center );
@@ -439,7 +439,7 @@ public partial class ForegroundObject {
             R.DrawImageScaled( Filled ? ForegroundObject.CounterShotImage : Circle.RangeImage, center.X, center.Y, UnitData.GetPlayerColorPartTrans( this.ActionStatus == ActionStatus.MinorFaction ),
                 ShaderType.Normal, Filled ? 0f : Circle.RotationDegreesFloatNonSim, mult.ToFloatNonSim(), DrawFrom.CenterGameUnits, DrawLayer.ShipRangesAndDestinations_CirclesUnsorted );
         } else {
-            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.ShowUnitRangeAtMousePoint] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : LocationCenter;
+            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowUnitRangeAtMousePoint] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : LocationCenter;
 
             //this is an engineering range, so draw that.  cause it can't have a counter-shot one, because this is an else of that
             FInt mult = (FInt)( UnitData.Immutable.EngineeringRange > 0 ? UnitData.Immutable.EngineeringRange : UnitData.Immutable.SecondaryEngineeringRange ) / 512;
@@ -566,7 +566,7 @@ public partial class ForegroundObject {
         bool isOnOurTeam = this.GetIsOnPlayersTeam( Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) ); //note that this, if we're running a AI process, isnt really accurate, because its the local player number for THAT one, not yours. That's okay here
         // In test mode, holding the detailed hover key treats every unit as friendly, so fully
         // cloaked enemy ranges become visible.
-        if ( Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.DetailedHoverInfo] )
+        if ( Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowDetailedTooltip] )
             isOnOurTeam = true;
 
         // A fully cloaked unit hides its range from every non-team viewer. The check happens
@@ -576,7 +576,7 @@ public partial class ForegroundObject {
 
         // With the range-at-mouse key held, the circle follows the cursor's world point instead of
         // the unit. The same applies to the counter-shot and engineering circles.
-        ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBindCommand.ShowUnitRangeAtMousePoint] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : LocationCenter;
+        ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowUnitRangeAtMousePoint] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : LocationCenter;
         ZenmevelPoint localCenter = Game.Instance.PointToCursor( center );
         // The screen radius is used only as the dedup key. Drawing goes through mult, which is
         // scaled by zoom separately.

@@ -585,7 +585,7 @@ public partial class ForegroundObject {
         // through fields, ship modules, and units with no rollup are exempt.
         if (this.CurrentPlanet != null && !this.UnitData.Immutable.CanMoveThroughForcefields
            && this.UnitData.Immutable.ShipType != ShipType.ShipModule && this.CurrentRollup != null) {
-            PlanetRollup rollup = this.CurrentRollup;
+            PlanetUnitRollup rollup = this.CurrentRollup;
             List<ForegroundObject> objects = rollup.EnemyStrongForceFields;
             if (objects.Count > 0) {
                 int rangeToTestBespoke;

@@ -560,7 +560,7 @@ public partial class ForegroundObject
         if (!DoesSelectionHaveNonTeleporters)
             return false;
         bool unitSaysGroup = this.UnitData.Player.GalaxySettings.IsShipMovementGrouped;
-        bool controlKeyDown = Game.Instance.ActiveKeyBinds[(int)GameActiveKeyBind.GroupShipMovement];
+        bool controlKeyDown = Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl];
         if (this.ControlGroup == null)
             return controlKeyDown ? !unitSaysGroup : unitSaysGroup;
         PlayerControlGroupSettings[] groupSettings = this.UnitData.Player.PerControlGroupSettings;

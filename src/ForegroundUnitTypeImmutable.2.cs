@@ -564,7 +564,7 @@ public partial class ForegroundUnitTypeImmutable
             BaseMaxHealth = BaseMaxHealth * 7;
 
         ExpansionsStatus status = ExpansionsStatus.Available;
-        if (AssociatedExpansion != ObjectExpansion.None) status = Game.GetExpansionStatus(AssociatedExpansion);
+        if (AssociatedExpansion != Expansion.None) status = Game.GetExpansionStatus(AssociatedExpansion);
 
         // Hidden expansions load no localised names, descriptions or wave names. Those fields keep
         // their empty defaults, although BuyText is still filled in below.
@@ -1695,7 +1695,7 @@ public partial class ForegroundUnitTypeImmutable
         }
         // These cached flags let the per-cycle code skip the uncommon cases when none of them
         // apply. They have to be recomputed if any of the fields they read change.
-        HasExoticMoveCase = ShotIsBeamWeapon || ShotIsRailgun || SelfAttritionIfNotNearThisType != NegativeEnergyAurasType.Length
+        HasExoticMoveCase = ShotIsBeamWeapon || ShotIsRailgun || SelfAttritionIfNotNearThisType != ForegroundObjectType.Length
             || ShotIsMelee || ExplosionsEqualsDeath || SelfDestructsAtGravLimit || AutoScrapsAfterThisManySeconds > 0;
         HasExoticRunNextCycleCase = AICoordinatorPoints > 0 || IsScout || BaseKnowledgeProduction > 0 || ShipAttachmentPoints != null || TransportCapacity > 0
             || AutoCreatesOutsidePossibilities != null || AutoCreatesShipsOfThisTechLevelForHybridHives != 0 || UsesAISubroutineLogic

@@ -550,7 +550,7 @@ public partial class ForegroundUnitTypeImmutable
                     return true;
                 if (ShipDoingTheTargetingOrNull == null)
                     return false; //don't auto target if we don't know what's doing the targeting and we don't know their prefs, for safety
-                if (ShipDoingTheTargetingOrNull.ActionStatus != ForegroundObjectActionStatus.UndergoingReinforcementNotYetComplete)
+                if (ShipDoingTheTargetingOrNull.ActionStatus != ActionStatus.Normal)
                     return false;
                 if (PlayerDoingTheTargeting.GalaxySettings.AutoTargetCarriers)
                     return true;
@@ -562,7 +562,7 @@ public partial class ForegroundUnitTypeImmutable
                 // minor faction stance.
                 if (PlayerDoingTheTargeting != null && PlayerDoingTheTargeting.Type == PlayerType.AI)
                     return true;
-                if (ShipDoingTheTargetingOrNull != null && ShipDoingTheTargetingOrNull.ActionStatus != ForegroundObjectActionStatus.UndergoingReinforcementNotYetComplete)
+                if (ShipDoingTheTargetingOrNull != null && ShipDoingTheTargetingOrNull.ActionStatus != ActionStatus.Normal)
                 {
                     switch (ShipDoingTheTargetingOrNull.UnitData.Immutable.MinorFactionStance)
                     {

@@ -183,7 +183,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow
     {
         // Hidden outside a running game, while a HUD-suppressing window is open, or when the
         // galaxy view is off.
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == GameRunStatus.NotStarted ||
+        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.NotStarted ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || !Game.Instance.ShowGalaxyView )
             ShouldBeDrawnNextGUIFrame = false;
         else
@@ -280,7 +280,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow
         {
             // Searches for an asteroid type fall through to the ship type branch, or to an empty
             // label.
-            if ( Game.Instance.FindShipType != null && Game.Instance.FindShipType.Immutable.Type != ForegroundUnitDatabaseType.Asteroid )
+            if ( Game.Instance.FindShipType != null && Game.Instance.FindShipType.Immutable.Type != ForegroundObjectType.Resource_OreField )
                 findLabel.SetText( Language.Current.GetValue("GalaxyMapHelperWindow_Finding") + " " + Game.Instance.FindShipType.Immutable.ShortName );
             else if ( Game.Instance.FindShipShipType != ShipType.Invalid && ShipTypeData.Dictionary[ ( int ) Game.Instance.FindShipShipType ] != null )
                 findLabel.SetText( Language.Current.GetValue("GalaxyMapHelperWindow_Finding") + " " + ShipTypeData.Dictionary[ ( int ) Game.Instance.FindShipShipType ].Name );

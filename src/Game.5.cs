@@ -102,7 +102,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != UnitActionStatus.None )
+                 unit.ActionStatus != ActionStatus.None )
                 continue;
             
             // ControllingPlayer > 0 means the team check is applied only when some player controls
@@ -116,7 +116,7 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == UnitActionStatus.None &&
+                 unit.ActionStatus == ActionStatus.None &&
                  unit.UnitData.Immutable.ShouldCauseDoubleConfirmationOfScrapping )
                 return true;
         }
@@ -131,7 +131,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != UnitActionStatus.None )
+                 unit.ActionStatus != ActionStatus.None )
                 continue;
 
             if ( unit.UnitData.Immutable.CannotScrapOnEnemyPlanet &&
@@ -143,15 +143,15 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == UnitActionStatus.None &&
+                 unit.ActionStatus == ActionStatus.None &&
                  unit.UnitData.Immutable.ShipType == ShipType.Command_Station )
             {
                 // The decolonize option is offered only when either AI player has one of the
                 // gifted-command-station plots enabled.
-                if ( Instance.Options.FirstAIPlayerPlots[(int)PlotArchetype.AIPlot_GoAfterAGiftedCommandStation] > 0 ||
-                     Instance.Options.FirstAIPlayerPlots[(int)PlotArchetype.AIPlot_FindIdlePlanetForGiftedCommandStation] > 0 ||
-                     Instance.Options.SecondAIPlayerPlots[(int)PlotArchetype.AIPlot_GoAfterAGiftedCommandStation] > 0 ||
-                     Instance.Options.SecondAIPlayerPlots[(int)PlotArchetype.AIPlot_FindIdlePlanetForGiftedCommandStation] > 0 )
+                if ( Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP6_Preemption] > 0 ||
+                     Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP6_Preemption] > 0 ||
+                     Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP6_Preemption] > 0 ||
+                     Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP6_Preemption] > 0 )
                     return true;
             }
         }
@@ -168,7 +168,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != UnitActionStatus.None )
+                 unit.ActionStatus != ActionStatus.None )
                 continue;
             
             if ( unit.UnitData.Immutable.CannotScrapOnEnemyPlanet &&
@@ -180,7 +180,7 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == UnitActionStatus.None )
+                 unit.ActionStatus == ActionStatus.None )
             {
                 if ( scrapList.Length > 0 )
                     scrapList.Append( "," );
@@ -206,7 +206,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != UnitActionStatus.None )
+                 unit.ActionStatus != ActionStatus.None )
                 continue;
             
             if ( unit.UnitData.Immutable.CannotScrapOnEnemyPlanet &&
@@ -218,7 +218,7 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == UnitActionStatus.None &&
+                 unit.ActionStatus == ActionStatus.None &&
                  unit.UnitData.Immutable.ShipType == ShipType.Command_Station )
             {
                 // One qualifying command station is enough; the command names the current planet,

@@ -46,7 +46,7 @@ public partial class Game
             if (Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
             {
                 if (Instance.PlanetCurrentlyBeingDragged != null &&
-                    ActiveKeyBinds[(int)KeyBindType.MoveViewMode])
+                    ActiveKeyBinds[(int)KeyBind.Shift])
                 {
                     Instance.PlanetCurrentlyBeingDragged.DisplayOnly_MoveAlternateLayoutPositionTo(this.ComputeInGameGalaxyMapPointFromScreenPoint(ZenmevelMouseInput.NonGUIInstance.ScreenPoint), false);
                 }
@@ -79,7 +79,7 @@ public partial class Game
                 // held frame only records the position.
                 if ( lastMiddleDragPoint != ZenmevelMouseInput.NonGUIInstance.ScreenPoint && lastMiddleDragPoint.X != -9999)
                 {
-                    if(!ActiveKeyBinds[(int)KeyBindType.MoveViewMode] )
+                    if(!ActiveKeyBinds[(int)KeyBind.Shift] )
                     {
                         int deltaX = ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X - lastMiddleDragPoint.X;
                         int deltaY = ZenmevelMouseInput.NonGUIInstance.ScreenPoint.Y - lastMiddleDragPoint.Y;
@@ -217,14 +217,14 @@ public partial class Game
         // or leaves it as is.
         if (this.GameSettings.ReverseZoomSpeed)
         {
-            if (!ActiveKeyBinds[(int)KeyBindType.NormalSpeedKey])
+            if (!ActiveKeyBinds[(int)KeyBind.Shift])
             {
                 Ticks *= 2;
             }
         }
         else
         {
-            if (ActiveKeyBinds[(int)KeyBindType.NormalSpeedKey])
+            if (ActiveKeyBinds[(int)KeyBind.Shift])
             {
                 Ticks *= 2;
             }
@@ -289,14 +289,14 @@ public partial class Game
 
         if (this.GameSettings.ReversePanSpeed)
         {
-            if (!ActiveKeyBinds[(int)KeyBindType.NormalSpeedKey])
+            if (!ActiveKeyBinds[(int)KeyBind.Shift])
             {
                 scrollSpeed *= 2;
             }
         }
         else
         {
-            if (ActiveKeyBinds[(int)KeyBindType.NormalSpeedKey])
+            if (ActiveKeyBinds[(int)KeyBind.Shift])
             {
                 scrollSpeed *= 2;
             }
@@ -607,7 +607,7 @@ public partial class Game
                     continue;
                 }
                 if (FGUnit.AttackPower <= 0) continue;//some really weak units just are not worth even exporting
-                if (FGUnit.Immutable.MinorFactionStance != MinorFaction.None) continue;//minor factions don't appear to have a general relative strength
+                if (FGUnit.Immutable.MinorFactionStance != MinorFactionStance.None) continue;//minor factions don't appear to have a general relative strength
                 typesList.Add(FGUnit);
             }
             typesList.Sort(delegate(ForegroundUnitType r1,

@@ -381,11 +381,11 @@ public partial class Game
                     SlowestBoostableGroupMoveSpeed = moveUnit.UnitData.MoveSpeed;
             }
         }
-        bool IsFormationModifierDown = this.ActiveKeyBinds[(int)CommonKeyBindName.GroupSpacingModifier];
+        bool IsFormationModifierDown = this.ActiveKeyBinds[(int)KeyBind.GroupSpacingModifier];
         // Command override takes priority over simple queue. The value sent is 2 for override, 1
         // for queue and 0 for neither.
-        int IsSimpleQueueModifierDown = this.ActiveKeyBinds[(int)CommonKeyBindName.CommandOverrideModifier] ? 2 : this.ActiveKeyBinds[(int)CommonKeyBindName.SimpleQueueModifier] ? 1 : 0;
-        int IsFighterEscortModifierDown = this.ActiveKeyBinds[(int)CommonKeyBindName.FighterEscortModifier] ? 1 : 0;
+        int IsSimpleQueueModifierDown = this.ActiveKeyBinds[(int)KeyBind.CommandOverrideModifier] ? 2 : this.ActiveKeyBinds[(int)KeyBind.ShiftQueue] ? 1 : 0;
+        int IsFighterEscortModifierDown = this.ActiveKeyBinds[(int)KeyBind.FighterEscortModifier] ? 1 : 0;
         StringBuilder oneModuleToTransportIDList = new StringBuilder();
         StringBuilder oneModuleToTransportIDList_NotGroupMove = new StringBuilder();
         StringBuilder oneModuleToAssistIDList = new StringBuilder();
@@ -876,8 +876,8 @@ public partial class Game
             }
         }
 
-        int IsSimpleQueueModifierDown = this.ActiveKeyBinds[(int)CommonKeyBindName.CommandOverrideModifier] ? 2 : this.ActiveKeyBinds[(int)CommonKeyBindName.SimpleQueueModifier] ? 1 : 0;
-        int IsHoldFireModifierDown = this.ActiveKeyBinds[(int)CommonKeyBindName.HoldFire] ? 1 : 0;
+        int IsSimpleQueueModifierDown = this.ActiveKeyBinds[(int)KeyBind.CommandOverrideModifier] ? 2 : this.ActiveKeyBinds[(int)KeyBind.ShiftQueue] ? 1 : 0;
+        int IsHoldFireModifierDown = this.ActiveKeyBinds[(int)KeyBind.HoldFire] ? 1 : 0;
         StringBuilder stringBuilder;
         foreach (ForegroundObject attacker in attackUnits)
         {
@@ -912,7 +912,7 @@ public partial class Game
     private void SendWormholeCommand(Planet DestinationPlanet, bool IsImplicitWormholeChoice)
     {
         List<ForegroundObject> units = LocalCurrentPlanetNonSim.FgPlayerUnits;
-        bool IsHoldFireModifierDown = this.ActiveKeyBinds[(int)CommonKeyBindName.HoldFire];
+        bool IsHoldFireModifierDown = this.ActiveKeyBinds[(int)KeyBind.HoldFire];
         List<ForegroundObject> enterUnits = new List<ForegroundObject>();
         int SlowestBoostableGroupMoveSpeed = 0;
         int SlowestNonBoostableGroupMoveSpeed = 0;
@@ -973,7 +973,7 @@ public partial class Game
             SlowestBoostableGroupMoveSpeed = 0;
         }
 
-        int IsSimpleQueueModifierDown = this.ActiveKeyBinds[(int)CommonKeyBindName.CommandOverrideModifier] ? 2 : this.ActiveKeyBinds[(int)CommonKeyBindName.SimpleQueueModifier] ? 1 : 0;
+        int IsSimpleQueueModifierDown = this.ActiveKeyBinds[(int)KeyBind.CommandOverrideModifier] ? 2 : this.ActiveKeyBinds[(int)KeyBind.ShiftQueue] ? 1 : 0;
         if (attackNormalList.Length > 0)
         {
             GameCommand gameCommand = GameCommand.Create(GameCommandType.SetWormholePath, false);

@@ -154,13 +154,13 @@ public partial class Game
                     co.ParasitesSkipShipCap = false;
                     co.UseShipCap = true;
                     //ensure that there is at least one first ai plot when starting the game
-                    if (gameSettings.LastFirstAIPlayerPlots[(int)AIPlot.MartyrCommit] >= 1 && co.FirstAIPlayerPlots[(int)AIPlot.AttractPlayer] <= 0)
+                    if (gameSettings.LastFirstAIPlayerPlots[(int)AIPlot.Avenger] >= 1 && co.FirstAIPlayerPlots[(int)AIPlot.Avenger] <= 0)
                     {
-                        co.FirstAIPlayerPlots[(int)AIPlot.AttractPlayer] = 1;
+                        co.FirstAIPlayerPlots[(int)AIPlot.Avenger] = 1;
                     }
-                    if (gameSettings.LastSecondAIPlayerPlots[(int)AIPlot.MartyrCommit] >= 1 && co.SecondAIPlayerPlots[(int)AIPlot.AttractPlayer] <= 0)
+                    if (gameSettings.LastSecondAIPlayerPlots[(int)AIPlot.Avenger] >= 1 && co.SecondAIPlayerPlots[(int)AIPlot.Avenger] <= 0)
                     {
-                        co.SecondAIPlayerPlots[(int)AIPlot.AttractPlayer] = 1;
+                        co.SecondAIPlayerPlots[(int)AIPlot.Avenger] = 1;
                     }
                     // Derived option values are recalculated after the plot and cap changes above.
                     co.CalculateNonSerializedMembers();
@@ -245,17 +245,17 @@ public partial class Game
                     if (Instance.players[8].AITypeData.GetsTrainMasterLogic)
                     {
                         Instance.players[8].ResetUnitTypes();
-                        if (Instance.Options.FirstAIPlayerPlots[(int)AIPlot.TrainMasterCommit] < AIPlotData.Dictionary[AIPlot.TrainMasterCommit].DefaultIntensity)
+                        if (Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains] < AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity)
                         {
-                            Instance.Options.FirstAIPlayerPlots[(int)AIPlot.TrainMasterCommit] = AIPlotData.Dictionary[AIPlot.TrainMasterCommit].DefaultIntensity;
+                            Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains] = AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity;
                         }
                     }
                     if (Instance.players[9].AITypeData.GetsTrainMasterLogic)
                     {
                         Instance.players[9].ResetUnitTypes();
-                        if (Instance.Options.SecondAIPlayerPlots[(int)AIPlot.TrainMasterCommit] < AIPlotData.Dictionary[AIPlot.TrainMasterCommit].DefaultIntensity)
+                        if (Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains] < AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity)
                         {
-                            Instance.Options.SecondAIPlayerPlots[(int)AIPlot.TrainMasterCommit] = AIPlotData.Dictionary[AIPlot.TrainMasterCommit].DefaultIntensity;
+                            Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains] = AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity;
                         }
                     }
                     //remove overlapping minor factions

@@ -32,12 +32,12 @@ public class LoadGameMenu : AbstractZenmevelWindow
         saveGameToggleSet = AddButtonFileDataSet( 800, 400, ZenmevelSize.Create( 400, 20 ), null, delegate ( ZenmevelButtonFileDataSet.FileData Item, bool IsDoubleClick ) {
             // A double left click loads at once, but only while at most one save is selected, so a
             // double click inside a multi-selection never loads an arbitrary file.
-            if ( ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() == ClickType.LeftClick && IsDoubleClick && saveGameToggleSet.SelectedItemCount <= 1 )
+            if ( ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() == ClickType.Left && IsDoubleClick && saveGameToggleSet.SelectedItemCount <= 1 )
             {
                 saveGameToggleSet.AddSelectedItem( Item );
                 HandleRequestToActuallyLoadGame();
             }
-            else if ( saveGameToggleSet.SelectedItemCount > 1 && !Game.Instance.ActiveKeyBinds[(int)KeyBindCategory.AddKeyToSelectionHotKey] && !Game.Instance.ActiveKeyBinds[(int)KeyBindCategory.ContiguousSelectHotKey] )
+            else if ( saveGameToggleSet.SelectedItemCount > 1 && !Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] && !Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift] )
             {
                 saveGameToggleSet.ClearSelection();
                 saveGameToggleSet.AddSelectedItem( Item );
@@ -53,7 +53,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
             tempFileDataList.Clear();
             tempFileDataList.AddRange( saveGameToggleSet.GetSelectedItems() );
             // Dumping needs exactly one selected save and no running game.
-            if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == GameRunStatus.NotStarted )
+            if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == RunStatus.NotStarted )
             {
                 string path = ( Configuration.CurrentDirectory + "Save/" ) + tempFileDataList[0].Filename + ".sav";
                 string[] readLines = File.ReadAllLines( path );
@@ -180,7 +180,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
         tempFileDataList.Clear();
         tempFileDataList.AddRange( saveGameToggleSet.GetSelectedItems() );
         // Loading is ignored unless exactly one save is selected and no game has started.
-        if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == GameRunStatus.NotStarted )
+        if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == RunStatus.NotStarted )
         {
             ShouldBeDrawnNextGUIFrame = false;
             Game.Instance.DoLoadGame( ( Configuration.CurrentDirectory + "Save/" ) + tempFileDataList[0].Filename + ".sav" );

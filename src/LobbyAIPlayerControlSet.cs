@@ -74,7 +74,7 @@ public class LobbyAIPlayerControlSet
             PlayerSecondaryAITypeSelect.SetItemMouseoverDelegate(delegate (AITypeData Item)
             {
                 //mouseover second-level
-                if (!PlayerSecondaryAITypeSelect.IsVisible || !Game.Instance.Options.EnabledExpansions[(int)ExpansionType.Aurora])
+                if (!PlayerSecondaryAITypeSelect.IsVisible || !Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance])
                     return;
                 if (ZenmevelGUIManager.Instance.ExpandedDropdown == null || ZenmevelGUIManager.Instance.ExpandedDropdown == PlayerSecondaryAITypeSelect)
                 {
@@ -296,7 +296,7 @@ public class LobbyAIPlayerControlSet
                 PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)ExpansionType.Aurora])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance])
             {
                 //Secondary AI will be added
                 AITypeData SelectedSecondaryAIType = this.PlayerSecondaryAITypeSelect.GetSelectedItem();
@@ -335,7 +335,7 @@ public class LobbyAIPlayerControlSet
     /// </summary>
     public void UpdatePositionForPreRender()
     {
-        bool TwoAIsEnabled = Game.Instance.Options.EnabledExpansions[(int)ExpansionType.Aurora];
+        bool TwoAIsEnabled = Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance];
         // The row for player number 9 is lined up below the first AI row's primary type, or below
         // its secondary type when that is shown.
         if (PlayerNumber == 9)

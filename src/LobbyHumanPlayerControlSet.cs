@@ -178,7 +178,7 @@ public class LobbyHumanPlayerControlSet
                         // For an occupied slot the Open entry shows the player's name plus a trial
                         // tag; when empty, the label depends on the Wurm expansion and on whether
                         // the list is expanded.
-                        return Player.Type == PlayerType.Player ? Player.Name + (Player.IsTrialPlayer || (Player.Number == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && Game.IsTrialMode) ? Language.Current.GetValue("TrialPlayer") : string.Empty) : (Game.Instance.Options.EnabledExpansions[(int)ExpansionType.Wurm] && !IsForExpandedList ? Language.Current.GetValue("SlotOpenCanAddChampion") : Language.Current.GetValue("SlotOpen"));
+                        return Player.Type == PlayerType.Player ? Player.Name + (Player.IsTrialPlayer || (Player.Number == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && Game.IsTrialMode) ? Language.Current.GetValue("TrialPlayer") : string.Empty) : (Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] && !IsForExpandedList ? Language.Current.GetValue("SlotOpenCanAddChampion") : Language.Current.GetValue("SlotOpen"));
                     default:
                         return "Error: unexpected state";
                 }

@@ -57,7 +57,7 @@ public partial class LobbyOptions : AbstractZenmevelWindow
             this.tabButtons[(int)this.currentTab].Style = null;
             this.currentTab = NewTab;
             this.tabButtons[(int)this.currentTab].TextColor = ColorMath.Yellow;
-            this.tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomButtonStyle.Tab];
+            this.tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomStyle.Tab];
             this.HideAllTabSpecificElements();
             // Any open dropdown or active textbox is closed before the tab's controls are hidden,
             // so no hidden control keeps focus.

@@ -393,7 +393,7 @@ public class MainCameraLogic : MonoBehaviour {
             return;
         }
         try {
-            bool isStillProcessing = (Game.Instance.CurrentMultiStageProcess != MultiStageProcess.None);
+            bool isStillProcessing = (Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None);
             if (isStillProcessing) {
                 if (Game.Instance.currentMusic != null) {
                     Game.Instance.currentMusic.Pause(0.2f);
@@ -518,7 +518,7 @@ public class MainCameraLogic : MonoBehaviour {
             return;
         }
 
-        bool isStillProcessing = (Game.Instance.CurrentMultiStageProcess != MultiStageProcess.None);
+        bool isStillProcessing = (Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None);
         if (isStillProcessing) {
             Game.Instance.ContinueMultiStageProcess();
             return;

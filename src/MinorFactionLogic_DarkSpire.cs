@@ -95,9 +95,9 @@ public class MinorFactionLogic_DarkSpire
 
     public void PerformPerGameSecondMainThreadLogic()
     {
-        if (!Game.Instance.Options.EnabledExpansions[(int)ExpansionType.DarkSpire])
+        if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             return;
-        if (Game.Instance.Options.AIMinorFactions[(int)StationaryMinorFaction.DarkSpire] <= 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] <= 0)
             return;
 
         // The base list is built once, and only while it is empty. Spawners that appear later are
@@ -305,7 +305,7 @@ public class MinorFactionLogic_DarkSpire
                         .Add(isPlanetCausingSpawnMultiplier.ReadableString).Add(Environment.NewLine);
                 }
 
-                FInt factionIntensityMultiplier = (FInt)Game.Instance.Options.AIMinorFactions[(int)StationaryMinorFaction.DarkSpire];
+                FInt factionIntensityMultiplier = (FInt)Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire];
                 if (Game.Instance.GameSettings.EnableAdvancedLogging)
                 {
                     this.loggingBuffer.Add("factionIntensityMultiplier = ")
@@ -478,7 +478,7 @@ public class MinorFactionLogic_DarkSpire
             if (Game.Instance.GameSettings.EnableAdvancedLogging)
             {
                 Configuration.WriteToInfoFile("LogicLog_MinorFaction_DarkSpire.txt", "During on-death Dark Spire logic check, faction intensity set at " +
-                    Game.Instance.Options.AIMinorFactions[(int)StationaryMinorFaction.DarkSpire] + "; Game Time: " + Configuration.ToTimespanString(Game.Instance.GameSecond) + Environment.NewLine + this.loggingBuffer.ToString());
+                    Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] + "; Game Time: " + Configuration.ToTimespanString(Game.Instance.GameSecond) + Environment.NewLine + this.loggingBuffer.ToString());
             }
         }
     }

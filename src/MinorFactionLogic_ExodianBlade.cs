@@ -113,7 +113,7 @@ public class MinorFactionLogic_ExodianBlade
     if (!Game.Instance.Options.EnabledExpansions[6]) 
       return; //showdown expansion
 
-    if (Game.Instance.Options.AIMinorFactions[(int)ZenmevelTwoMinorFactionType.ExodianBladeDevice] <= 0)
+    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ExodianBlade] <= 0)
       return; //off at the start of the game
 
     // Journal - The Game Begins
@@ -210,8 +210,8 @@ public class MinorFactionLogic_ExodianBlade
                 // repeat, but those calls are guarded or idempotent.
                 this.ExodianBladeHasBeenDeployedToWinTheGame = true;
 
-                Planet ArkLocation = Game.Instance.players[(int)PlayerIdentifier.Black].AIPlayerOnly_GetHomeworld();
-                Planet genocideLocation = Game.Instance.players[(int)PlayerIdentifier.Red].AIPlayerOnly_GetHomeworld();
+                Planet ArkLocation = Game.Instance.players[8].AIPlayerOnly_GetHomeworld();
+                Planet genocideLocation = Game.Instance.players[9].AIPlayerOnly_GetHomeworld();
 
                 if (ArkLocation != null && genocideLocation != null)
                 {//ark always perishes here, if both exist
@@ -333,7 +333,7 @@ public class MinorFactionLogic_ExodianBlade
     if (secondsUntilNextExo == 0)
     {
       List<Planet> AILocations = new List<Planet>();
-      for (int i = (int)ZenmevelTwoPlayerID.AIBlack; i <= (int)ZenmevelTwoPlayerID.AIRed; i++)
+      for (int i = 8; i <= 9; i++)
       { 
         Player ip = Game.Instance.players[i];
         Planet homeworld = ip.AIPlayerOnly_GetHomeworld();

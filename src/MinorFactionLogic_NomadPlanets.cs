@@ -70,7 +70,7 @@ public class MinorFactionLogic_NomadPlanets
     if (!Game.Instance.Options.EnabledExpansions[6]) 
       return; //showdown expansion
 
-    if (Game.Instance.Options.AIMinorFactions[(int)ZenmevelTwoMinorFactionType.Nomads] <= 0)
+    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NomadPlanets] <= 0)
       return; //off at the start of the game
 
     // Journal - The Game Begins
@@ -264,7 +264,7 @@ public class MinorFactionLogic_NomadPlanets
     if (secondsUntilNextExo <= 0)
     {
       List<Planet> AILocations = new List<Planet>();
-      for (int i = (int) ZenmevelTwoPlayerID.AIBlack; i <= (int) ZenmevelTwoPlayerID.AIRed; i++)
+      for (int i = 8; i <= 9; i++)
       { 
         Player ip = Game.Instance.players[i];
         Planet homeworld = ip.AIPlayerOnly_GetHomeworld();

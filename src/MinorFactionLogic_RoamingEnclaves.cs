@@ -107,10 +107,10 @@ public class MinorFactionLogic_RoamingEnclaves {
   }
 
   public void PerformPerGameSecondMainThreadLogic() {
-    if ( !Game.Instance.Options.EnabledExpansions[ (int)MissableExpansions.ReverseInvasion ] )
+    if ( !Game.Instance.Options.EnabledExpansions[ (int)Expansion.ChildrenOfNeinzul ] )
       return;
 
-    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFactions.RoamingEnclaves] <= 0 )
+    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulRoamingEnclaves] <= 0 )
       return;
 
     temp_Units.Clear();
@@ -671,7 +671,7 @@ public class MinorFactionLogic_RoamingEnclaves {
     }
 
     if ( loggingBuffer.GetLength() > 0 && Game.Instance.GameSettings.EnableAdvancedLogging )
-      Configuration.WriteToInfoFile( "LogicLog_MinorFaction_RoamingEnclaves.txt", "During on-death logic check, faction intensity set at " + Game.Instance.Options.AIMinorFactions[(int)AIMinorFactions.RoamingEnclaves] + "; Game Time: " + Configuration.ToTimespanString( Game.Instance.GameSecond ) + Environment.NewLine + loggingBuffer.ToString() );
+      Configuration.WriteToInfoFile( "LogicLog_MinorFaction_RoamingEnclaves.txt", "During on-death logic check, faction intensity set at " + Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulRoamingEnclaves] + "; Game Time: " + Configuration.ToTimespanString( Game.Instance.GameSecond ) + Environment.NewLine + loggingBuffer.ToString() );
   }
 
   private void AddToRelationsWithHumans( int Amount ) {
@@ -906,7 +906,7 @@ public class MinorFactionLogic_RoamingEnclaves {
         ++nonControlledPlanetsSoFar;
     }
     FInt result = (FInt) nonControlledPlanetsSoFar;
-    switch ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFactions.RoamingEnclaves ] ) {
+    switch ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.NeinzulRoamingEnclaves ] ) {
       case 1://very low | 50%
         result *= FInt.FromParts( 0, 500 );
         break;

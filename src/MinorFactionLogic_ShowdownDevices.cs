@@ -74,10 +74,10 @@ public class MinorFactionLogic_ShowdownDevices
     {
         // Both the expansion and the minor faction setting must be on; an intensity of zero or
         // less disables this logic.
-        if (!Game.Instance.Options.EnabledExpansions[(int)ExpansionID.ShowdownDevices])
+        if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance])
             return;
 
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.ShowdownDevices] <= 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ShowdownDevices] <= 0)
             return;
 
         if (HaveActivatedDevices)
@@ -170,9 +170,9 @@ public class MinorFactionLogic_ShowdownDevices
 
             // The Spirecraft player sends the waves only when the machine empire does not and the
             // Spirecraft player does.
-            Player player = Game.Instance.players[(int)FactionID.MachineEmpire];
-            if( player.AITypeData.DoesNotSendWaves && !Game.Instance.players[(int)FactionID.Spirecraft].AITypeData.DoesNotSendWaves )
-                player = Game.Instance.players[(int)FactionID.Spirecraft];
+            Player player = Game.Instance.players[8];
+            if( player.AITypeData.DoesNotSendWaves && !Game.Instance.players[9].AITypeData.DoesNotSendWaves )
+                player = Game.Instance.players[9];
 
             // Minimum travel time passed to both normal and counter waves.
             int minEETA = 400;
@@ -215,7 +215,7 @@ public class MinorFactionLogic_ShowdownDevices
                 FInt strengthMultiplier = scaleByStrengthMultiplier - FInt.FromParts(0, 900);
                 // Every AI player from the machine empire through Spirecraft launches from each of
                 // its live AI home command stations.
-                for (int p = (int)FactionID.MachineEmpire; p <= (int)FactionID.Spirecraft; p++)
+                for (int p = 8; p <= 9; p++)
                 {
                     Player playerPrime = Game.Instance.players[p];
                     for (int f = 0; f < playerPrime.CommandStationsHome.Count; f++)
@@ -251,18 +251,18 @@ public class MinorFactionLogic_ShowdownDevices
     {
         FInt ret = Mat.One;
 
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.FallenSpire] > 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.FallenSpire] > 0)
             ret += SpecialLogic_FallenSpire.Instance.GetSuperweaponMultiplierBasedOnCurrentState();
 
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.BrokenGolems_Armored] > 0 ||
-            Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.BrokenGolems_Artillery] > 0 ||
-            Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.BrokenGolems_Regenerator] > 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsEasy] > 0 ||
+            Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsModerate] > 0 ||
+            Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsHard] > 0)
         {
             // Each golem held by a human player adds 0.125, capped at 0.5, so four golems reach
             // the cap.
             FInt brokenGolemCountMultiplier = Mat.Zero;
             // Player slots below the machine empire are the human players.
-            for (int f = 0; f < (int)FactionID.MachineEmpire; f++)
+            for (int f = 0; f < 8; f++)
             {
                 Player player = Game.Instance.players[f];
 
@@ -280,13 +280,13 @@ public class MinorFactionLogic_ShowdownDevices
             ret += brokenGolemCountMultiplier;
         }
 
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Botnet_Laser] > 0 ||
-            Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Botnet_Repulse] > 0 ||
-            Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Botnet_Snare] > 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BotnetGolemEasy] > 0 ||
+            Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BotnetGolemModerate] > 0 ||
+            Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BotnetGolemHard] > 0)
         {
             // One botnet golem adds 0.25, which is already the cap.
             FInt botnetGolemCountMultiplier = Mat.Zero;
-            for (int f = 0; f < (int)FactionID.MachineEmpire; f++)
+            for (int f = 0; f < 8; f++)
             {
                 Player player = Game.Instance.players[f];
 
@@ -299,14 +299,14 @@ public class MinorFactionLogic_ShowdownDevices
             ret += botnetGolemCountMultiplier;
         }
 
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Spirecraft_Anti] > 0 ||
-            Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Spirecraft_Standard] > 0 ||
-            Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Spirecraft_Stasis] > 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftEasy] > 0 ||
+            Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftModerate] > 0 ||
+            Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftHard] > 0)
         {
             // Each Spirecraft unit of any type or mark adds 0.075, capped at 1.75, so about 24
             // units reach the cap.
             FInt spirecraftCountMultiplier = Mat.Zero;
-            for (int f = 0; f < (int)FactionID.MachineEmpire; f++)
+            for (int f = 0; f < 8; f++)
             {
                 const int PER_UNIT_MULTIPLIER = 75;
 

@@ -61,10 +61,10 @@ public class MinorFactionLogic_Spirecraft
     #region PerformPerGameSecondMainThreadLogic
     public void PerformPerGameSecondMainThreadLogic()
     {
-        if (!Game.Instance.Options.EnabledExpansions[(int)ExpansionID.SpirecraftMinorFaction])
+        if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
             return;
 
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Spirecraft_Standard] <= 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftModerate] <= 0)
             return;
 
         //no spawns for the first couple of minutes
@@ -78,7 +78,7 @@ public class MinorFactionLogic_Spirecraft
         // Adds once per minute, at second 22 of each minute.
         if (Game.Instance.GameSecond % 60 == 22)
         {
-            Player player = Game.Instance.players[(int)FactionID.MachineEmpire];
+            Player player = Game.Instance.players[8];
             int effectiveAIP = player.AIProgressionLevelEffective;
             int minimumEffectiveAIPForExo = MinorFactionLogic_BrokenGolems.GetMinimumEffectiveAIPForGolemOrSpirecraftExo(player.AIDifficulty);
             if (effectiveAIP < minimumEffectiveAIPForExo)
@@ -139,7 +139,7 @@ public class MinorFactionLogic_Spirecraft
 
                 // Faction intensity scales the size: 1 gives a quarter, 4 full size, 10 six times.
                 // Other values leave it unchanged.
-                switch (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.Spirecraft_Standard])
+                switch (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftModerate])
                 {
                     case 1:
                         actual /= 4;

@@ -1280,7 +1280,7 @@ public partial class OffroadScenario
                                 // The count is twice the modifier, at least 1.
                                 ForegroundObject HumanHomeCommandStation = EventAttackLogic.Instance.GetHumanHomeCommandStation();
                                 if( HumanHomeCommandStation != null && HumanHomeCommandStation.CurrentPlanet != null
-                                    && Game.Instance.Options.EnabledExpansions[(int)ExpansionNumber.A_Collapse] )
+                                    && Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] )
                                 {
                                     int HowManyToSpawn = ((FInt)2 * modifier).IntValue;
                                     if( HowManyToSpawn < 1 ) HowManyToSpawn = 1;

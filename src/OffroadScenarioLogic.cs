@@ -71,7 +71,7 @@ public class OffroadScenarioLogic
         // decides which variant is used.
         if (Instance.GetDoesGameHaveAnyChampionPlayers())
         {
-            if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.PreAlphaShadows] > 0)
+            if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ChampionAltProgress] > 0)
             {
                 if (!JournalEntry.CheckForExistenceOfJournalEntry(JournalEntryType.Flavor_StartingWithAShadowShip_Alternate))
                     JournalEntry.GenerateNewJournalEntry(JournalEntryType.Flavor_StartingWithAShadowShip_Alternate);
@@ -420,13 +420,13 @@ public class OffroadScenarioLogic
 
         // The highest level is captured before XP is added, so rewards fire for every level
         // crossed in this grant. Levels passed in earlier grants are never revisited.
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.PreAlphaShadows] > 0 )
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ChampionAltProgress] > 0 )
             AltProgress_CheckForLevelUpReward( maxExpBeforeIncrement );
     }
     private void AltProgress_CheckForLevelUpReward(int previousLevel)
     {
         int levelNow = this.GetHighestLevelOfChampion();
-        int altProgressionDifficulty = Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.PreAlphaShadows];
+        int altProgressionDifficulty = Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ChampionAltProgress];
 
         // Each level from previous + 1 to the current level is walked in turn. A large XP gain
         // that jumps from 1 to 10 therefore applies the rewards for levels 2, 4, 6, 8 and 10 in
@@ -540,8 +540,8 @@ public class OffroadScenarioLogic
         }
 
         //Secret Alternate Progression
-        if (Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.PreAlphaShadows] > 0)
-            Instance.GrantBonusExperienceToAllChampions(Knowledge * Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.PreAlphaShadows]);
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ChampionAltProgress] > 0)
+            Instance.GrantBonusExperienceToAllChampions(Knowledge * Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ChampionAltProgress]);
     }
 
     public void AltProgress_TryGrantHullRace(int ForLevel)

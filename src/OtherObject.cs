@@ -1331,7 +1331,7 @@ public class OtherObject
                             // Every hit of a staggered strike type adds to the rollup's delay for
                             // that stagger type, pushing the next strike back; the simultaneous
                             // type is left alone.
-                            if (MobileData.ShotData.ShotBy.UnitData.Immutable.AreaOfEffectPlanetChargeStaggerType != CurrentAreaOfEffectPlanetStag.SimultaneousOnlyFirstUnitIsChecked)
+                            if (MobileData.ShotData.ShotBy.UnitData.Immutable.AreaOfEffectPlanetChargeStaggerType != AreaOfEffectStaggerType.SimultaneousOnlyFirstUnitIsChecked)
                             {
                                 MobileData.ShotData.ShotBy.CurrentRollup.CurrentAreaOfEffectPlanetDelay[(int)MobileData.ShotData.ShotBy.UnitData.Immutable.AreaOfEffectPlanetChargeStaggerType] += MobileData.ShotData.ShotBy.UnitData.Immutable.AreaOfEffectPlanetChargeTime;
                             }

@@ -297,7 +297,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
         this.tabButtons[(int)this.currentTab].Style = null;
         this.currentTab = NewTab;
         tabButtons[(int)this.currentTab].TextColor = ColorMath.Yellow;
-        tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomStyle.WarningPopup];
+        tabButtons[(int)this.currentTab].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomStyle.Tab];
         HideAllTabSpecificElements();
         // Closes any dropdown or textbox left open on the previous tab, whose controls are now
         // hidden.
@@ -1519,7 +1519,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
                 continue;
             }
             //with fog of war on, only planets that have been scouted are offered
-            if (Game.Instance.Options.FowType != FowType.None && planet.LastScoutedGameSecond <= 0)
+            if (Game.Instance.Options.FowType != FogOfWarType.None && planet.LastScoutedGameSecond <= 0)
             {
                 continue;
             }
@@ -2458,7 +2458,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
                 button = shipModuleSlotButtons[i];
                 if (i == shipDesignSelectedSlotIndex)
                 {
-                    button.Style = UnityEngine.GUI.skin.customStyles[(int)CustomStyle.WarningPopup];
+                    button.Style = UnityEngine.GUI.skin.customStyles[(int)CustomStyle.Tab];
                 }
                 else
                 {

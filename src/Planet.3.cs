@@ -325,7 +325,7 @@ public partial class Planet {
 			listToUse = this.AllUnitLists[i];
 			foreach ( ForegroundObject FG in listToUse ) {
 				// Only icon-flagged units that are not cloaked are considered for the icon lines.
-				if ( !FG.UnitData.Immutable.ShowIconOnIntelSummary || FG.CloakingLevel != CloakingVisibilityLevel.NoCloaking ) continue;
+				if ( !FG.UnitData.Immutable.ShowIconOnIntelSummary || FG.CloakingLevel != CloakingLevel.None ) continue;
 				//if it is mine, or it was already there when last scouted
 				if ( ( Player.AreSameTeam(FG.UnitData.Player.Number, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)) && FG.ActionStatus != ActionStatus.MinorFaction) ||
 					( FG.ExistedSinceGameSecond <= this.LastScoutedGameSecond && (shouldShowIntel || imPlayerOwned) ) ) {

@@ -169,7 +169,7 @@ public partial class Planet
     {
         if (PlayerNumber >= 8)
             return true;
-        if (Game.Instance.Options.FowType == FowOptionType.NoFow)
+        if (Game.Instance.Options.FowType == FogOfWarType.None)
             return true;
         PlanetUnitRollup rollup = this.TeamUnits[0];
         if (rollup == null)

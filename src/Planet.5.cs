@@ -199,7 +199,7 @@ public partial class Planet {
             tertiaryType = ShipType.Fighter;
         } else {
             Player player = Game.Instance.players[ControllingPlayer];
-            Buy fgBuy = player.AIBuyCategoriesBase[(int)AIFactoryCategory.FightingShip];
+            Buy fgBuy = player.AIBuyCategoriesBase[(int)BuyCategory.I];
             List<ShipType> fallbackList = new List<ShipType>();
             List<ShipType> antiBomberList = new List<ShipType>();
             List<ShipType> longRangeList = new List<ShipType>();

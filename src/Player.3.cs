@@ -213,7 +213,7 @@ public partial class Player
                     ++LastExhaustedKnowledge;
                     if (fg.UnitData.Immutable.UsesSpireArchiveKnowledgeProductionRules)
                     {
-                        fg.Die(Attacks.DeathCause.ExhaustedSpireArchive, null);
+                        fg.Die(DeathCause.ExhaustedSpireArchive, null);
                     }
                     continue;
                 }

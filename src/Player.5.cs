@@ -715,7 +715,7 @@ public partial class Player
                 {
                     Planet bestPlanet = null;
                     int mostUnits = 0;
-                    var buy = this.AIBuyCategoriesBase[(int)Shark_B_Buys.ResistanceFighters];
+                    var buy = this.AIBuyCategoriesBase[(int)BuyCategory.SupportCorps];
                     // This returns after the counter has already risen. With no resistance-fighter
                     // subtypes the counter keeps building, up to its cap.
                     if (buy.SubTypes.Count == 0)
@@ -870,7 +870,7 @@ public partial class Player
                     {
                         // The spawn is restricted to planets controlled by AI players, and only
                         // their homeworlds or core planets.
-                        if (planet.ControllingPlayer < (int)AI.One) continue;
+                        if (planet.ControllingPlayer < 8) continue;
 
                         if (planet.IsObstacle) continue;
 

@@ -1004,7 +1004,7 @@ public partial class Player
 
             // Mirroring re-runs the naming without re-randomizing, so the name shows the types
             // just chosen.
-            if (Game.Instance.Options.AIMods[(int)AIMod_Enum.Mirroring])
+            if (Game.Instance.Options.AIMods[(int)AIModifier.Schizophrenic])
             {
                 this.InitializeAIType(false);
             }

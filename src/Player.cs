@@ -587,23 +587,23 @@ public partial class Player {
             #region AIMods
             // Only the first matching mod in this chain applies. The minor faction and
             // Combo/Hurricane checks below stack on top of it.
-            if ( Game.Instance.Options.AIMods[ (int)AIModType.FortressWorlds ] )
+            if ( Game.Instance.Options.AIMods[ (int)AIModifier.FortressWorlds ] )
                 resultInt /= 50;
-            else if ( Game.Instance.Options.AIMods[ (int)AIModType.WaveRelie ] )
+            else if ( Game.Instance.Options.AIMods[ (int)AIModifier.HalfWaves ] )
                 resultInt /= 25;
-            else if ( Game.Instance.Options.AIMods[ (int)AIModType.MoreProduction ] )
+            else if ( Game.Instance.Options.AIMods[ (int)AIModifier.MoreProduction ] )
                 resultInt *= 25;
 
-            if ( Game.Instance.Options.AIMinorFactions[ (int)SplinterFactionType.HumanResistance ] >= 1 )
+            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.HumanResistanceFighters ] >= 1 )
                 resultInt /= 2; //since it's fixed now
-            if ( Game.Instance.Options.AIMinorFactions[ (int)SplinterFactionType.ZenithRefugee ] >= 1 )
+            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.FallenSpire ] >= 1 )
                 resultInt /= 2; //since it pumps tons of rescue ships out
-            if ( Game.Instance.Options.AIMinorFactions[ (int)SplinterFactionType.NeinzulMourner ] >= 1 )
+            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.NeinzulRoamingEnclaves ] >= 1 )
                 resultInt /= 2; //since it's more harmless than other options
 
-            if ( Game.Instance.Options.AIMods[ (int)AIModType.Combo ] )
+            if ( Game.Instance.Options.AIMods[ (int)AIModifier.Combo ] )
                 resultInt = resultInt * 3 / 2;
-            if ( Game.Instance.Options.AIMods[ (int)AIModType.Hurricane ] )
+            if ( Game.Instance.Options.AIMods[ (int)AIModifier.Hurricane ] )
                 resultInt = resultInt * 7 / 6;
             #endregion
             #region Handicap
@@ -709,7 +709,7 @@ public partial class Player {
                 (object)fo.CurrentPlanet == null ||
                 !fo.IsBuyQueueEnabled ||
                 !fo.HasSupply ||
-                fo.ActionStatus != ForegroundObjectStatusType.Normal ) {
+                fo.ActionStatus != ActionStatus.Normal ) {
                 fo.LastEnergyProduced = 0;
             } else {
                 fo.LastEnergyProduced = fo.ComputeActualEnergyOutput();
@@ -726,7 +726,7 @@ public partial class Player {
             int LocalEnergyUse = 0;
 
             foreach ( ForegroundObject fo in this.HumanAllShips ) {
-                if ( fo.ActionStatus != ForegroundObjectStatusType.Normal )
+                if ( fo.ActionStatus != ActionStatus.Normal )
                     continue;
                 // Ships with their buy queue disabled are charged their low-power use instead of
                 // full use.

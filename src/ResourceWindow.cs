@@ -104,10 +104,10 @@ public class ResourceWindow : AbstractZenmevelWindow
   protected override void SubclassInit()
   {
     this.planetLabel = this.AddDoubleBufferedLabel( 90, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.planetLabel.InnerColor = ZenmevelUI.ColorMath.White;
+    this.planetLabel.InnerColor = ColorMath.White;
 
     this.timeLabel = this.AddDoubleBufferedLabel( 90, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.timeLabel.InnerColor = ZenmevelUI.ColorMath.White;
+    this.timeLabel.InnerColor = ColorMath.White;
     this.timeLabel.SetMouseoverDelegate( this.DisplayTimeTooltip );
 
     this.EndLayoutColumnAndStartAnother();
@@ -120,18 +120,18 @@ public class ResourceWindow : AbstractZenmevelWindow
     this.EndLayoutColumnAndStartAnother();
 
     this.metalHeaderLabel = this.AddDoubleBufferedLabel( 120, LABEL_HEIGHT, FontType.MediumInfo );
-    this.metalHeaderLabel.InnerColor = ZenmevelUI.ColorMath.MetalInner;
+    this.metalHeaderLabel.InnerColor = ColorMath.MetalInner;
     this.metalHeaderLabel.SetMouseoverDelegate( this.DisplayMetalTooltip );
 
     this.metalFlowLabel = this.AddDoubleBufferedLabel( 120, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.metalFlowLabel.InnerColor = ZenmevelUI.ColorMath.MetalInner;
+    this.metalFlowLabel.InnerColor = ColorMath.MetalInner;
     this.metalFlowLabel.SetMouseoverDelegate( this.DisplayMetalTooltip );
 
     this.EndLayoutColumnAndStartAnother();
 
     // This label is two rows tall, so it spans both the header and flow rows.
     this.metalUnusedResourcesLabel = this.AddDoubleBufferedLabel( 30, 34, FontType.MediumInfo );
-    this.metalUnusedResourcesLabel.InnerColor = ZenmevelUI.ColorMath.MetalInner;
+    this.metalUnusedResourcesLabel.InnerColor = ColorMath.MetalInner;
     this.metalUnusedResourcesLabel.SetMouseoverDelegate( this.DisplayMetalTooltip );
 
     this.EndLayoutColumnAndStartAnother();
@@ -144,7 +144,7 @@ public class ResourceWindow : AbstractZenmevelWindow
     this.EndLayoutColumnAndStartAnother();
 
     this.energyNetLabel = this.AddDoubleBufferedLabel( 120, LABEL_HEIGHT, FontType.MediumInfo );
-    this.energyNetLabel.InnerColor = ZenmevelUI.ColorMath.EnergyInner;
+    this.energyNetLabel.InnerColor = ColorMath.EnergyInner;
     this.energyNetLabel.SetMouseoverDelegate( this.DisplayEnergyTooltip );
 
     this.energyWarningLabel = this.AddDoubleBufferedLabel( 120, LABEL_HEIGHT, FontType.MediumSmallerInfo );
@@ -162,17 +162,17 @@ public class ResourceWindow : AbstractZenmevelWindow
     this.EndLayoutColumnAndStartAnother();
 
     this.knowledgeHeaderLabel = this.AddDoubleBufferedLabel( 60, LABEL_HEIGHT, FontType.MediumInfo );
-    this.knowledgeHeaderLabel.InnerColor = ZenmevelUI.ColorMath.KnowledgeInner;
+    this.knowledgeHeaderLabel.InnerColor = ColorMath.KnowledgeInner;
     this.knowledgeHeaderLabel.SetMouseoverDelegate( this.DisplayKnowledgeTooltip );
 
     this.knowledgeFlowLabel = this.AddDoubleBufferedLabel( 60, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.knowledgeFlowLabel.InnerColor = ZenmevelUI.ColorMath.KnowledgeInner;
+    this.knowledgeFlowLabel.InnerColor = ColorMath.KnowledgeInner;
     this.knowledgeFlowLabel.SetMouseoverDelegate( this.DisplayKnowledgeTooltip );
 
     this.EndLayoutColumnAndStartAnother();
 
     this.knowledgeUnusedCollectorLabel = this.AddDoubleBufferedLabel( 30, 34, FontType.MediumInfo );
-    this.knowledgeUnusedCollectorLabel.InnerColor = ZenmevelUI.ColorMath.KnowledgeInner;
+    this.knowledgeUnusedCollectorLabel.InnerColor = ColorMath.KnowledgeInner;
     this.knowledgeUnusedCollectorLabel.SetMouseoverDelegate( this.DisplayKnowledgeTooltip );
 
     this.EndLayoutColumnAndStartAnother();
@@ -186,11 +186,11 @@ public class ResourceWindow : AbstractZenmevelWindow
 
     this.hackingHeaderLabel = this.AddLabel( 80, LABEL_HEIGHT, string.Empty, FontType.MediumSmallerInfo );
     this.hackingHeaderLabel.SetText( Language.Current.GetValue( "Hacking" ) );
-    this.hackingHeaderLabel.InnerColor = ZenmevelUI.ColorMath.CrystalInner;
+    this.hackingHeaderLabel.InnerColor = ColorMath.CrystalInner;
     this.hackingHeaderLabel.SetMouseoverDelegate( this.DisplayHackingTooltip );
 
     this.hackingCurrentLabel = this.AddDoubleBufferedLabel( 80, LABEL_HEIGHT, FontType.MediumInfo );
-    this.hackingCurrentLabel.InnerColor = ZenmevelUI.ColorMath.CrystalInner;
+    this.hackingCurrentLabel.InnerColor = ColorMath.CrystalInner;
     this.hackingCurrentLabel.SetMouseoverDelegate( this.DisplayHackingTooltip );
 
     this.EndLayoutColumnAndStartAnother();
@@ -204,11 +204,11 @@ public class ResourceWindow : AbstractZenmevelWindow
 
     this.aiProgressHeaderLabel = this.AddLabel( 90, LABEL_HEIGHT, string.Empty, FontType.MediumSmallerInfo );
     this.aiProgressHeaderLabel.SetText( Language.AIProgress );
-    this.aiProgressHeaderLabel.InnerColor = ZenmevelUI.ColorMath.LightGray;
+    this.aiProgressHeaderLabel.InnerColor = ColorMath.LightGray;
     this.aiProgressHeaderLabel.SetMouseoverDelegate( this.DisplayAIProgressTooltip );
 
     this.aiProgressCurrentLabel = this.AddDoubleBufferedLabel( 90, LABEL_HEIGHT, FontType.MediumInfo );
-    this.aiProgressCurrentLabel.InnerColor = ZenmevelUI.ColorMath.LightGray;
+    this.aiProgressCurrentLabel.InnerColor = ColorMath.LightGray;
     this.aiProgressCurrentLabel.SetMouseoverDelegate( this.DisplayAIProgressTooltip );
 
     this.EndLayoutColumnAndStartAnother();
@@ -264,13 +264,13 @@ public class ResourceWindow : AbstractZenmevelWindow
     this.experienceImageLabel.childBounds.y = this.metalImageLabel.childBounds.y;
 
     this.experienceHeaderLabel = this.AddDoubleBufferedLabel( 100, LABEL_HEIGHT, FontType.MediumInfo );
-    this.experienceHeaderLabel.InnerColor = ZenmevelUI.ColorMath.KnowledgeInner;
+    this.experienceHeaderLabel.InnerColor = ColorMath.KnowledgeInner;
     this.experienceHeaderLabel.SetMouseoverDelegate( this.DisplayExperienceTooltip );
     this.experienceHeaderLabel.childBounds.x = this.metalHeaderLabel.childBounds.x;
     this.experienceHeaderLabel.childBounds.y = this.metalHeaderLabel.childBounds.y;
 
     this.experienceSecondLineLabel = this.AddDoubleBufferedLabel( 100, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.experienceSecondLineLabel.InnerColor = ZenmevelUI.ColorMath.KnowledgeInner;
+    this.experienceSecondLineLabel.InnerColor = ColorMath.KnowledgeInner;
     this.experienceSecondLineLabel.SetMouseoverDelegate( this.DisplayExperienceTooltip );
     this.experienceSecondLineLabel.childBounds.x = this.metalFlowLabel.childBounds.x;
     this.experienceSecondLineLabel.childBounds.y = this.metalFlowLabel.childBounds.y;
@@ -278,34 +278,34 @@ public class ResourceWindow : AbstractZenmevelWindow
     this.EndLayoutColumnAndStartAnother();
 
     this.championHealthHeaderLabel = this.AddDoubleBufferedLabel( 100, LABEL_HEIGHT, FontType.MediumInfo );
-    this.championHealthHeaderLabel.InnerColor = ZenmevelUI.ColorMath.CrystalInner;
+    this.championHealthHeaderLabel.InnerColor = ColorMath.CrystalInner;
     // Each champion column starts 10 pixels past the right edge of the one before it. The order
     // these are built in matters, because each one reads the xMax of the previous one.
     this.championHealthHeaderLabel.childBounds.x = this.experienceHeaderLabel.childBounds.xMax + 10f;
     this.championHealthHeaderLabel.childBounds.y = this.metalHeaderLabel.childBounds.y;
 
     this.championHealthSecondLineLabel = this.AddDoubleBufferedLabel( 100, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.championHealthSecondLineLabel.InnerColor = ZenmevelUI.ColorMath.CrystalInner;
+    this.championHealthSecondLineLabel.InnerColor = ColorMath.CrystalInner;
     this.championHealthSecondLineLabel.childBounds.x = this.championHealthHeaderLabel.childBounds.x;
     this.championHealthSecondLineLabel.childBounds.y = this.metalFlowLabel.childBounds.y;
 
     this.championShieldsHeaderLabel = this.AddDoubleBufferedLabel( 100, LABEL_HEIGHT, FontType.MediumInfo );
-    this.championShieldsHeaderLabel.InnerColor = ZenmevelUI.ColorMath.ChampionShieldResourceBarText;
+    this.championShieldsHeaderLabel.InnerColor = ColorMath.ChampionShieldResourceBarText;
     this.championShieldsHeaderLabel.childBounds.x = this.championHealthHeaderLabel.childBounds.xMax + 10f;
     this.championShieldsHeaderLabel.childBounds.y = this.metalHeaderLabel.childBounds.y;
 
     this.championShieldsSecondLineLabel = this.AddDoubleBufferedLabel( 100, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.championShieldsSecondLineLabel.InnerColor = ZenmevelUI.ColorMath.ChampionShieldResourceBarText;
+    this.championShieldsSecondLineLabel.InnerColor = ColorMath.ChampionShieldResourceBarText;
     this.championShieldsSecondLineLabel.childBounds.x = this.championShieldsHeaderLabel.childBounds.x;
     this.championShieldsSecondLineLabel.childBounds.y = this.metalFlowLabel.childBounds.y;
 
     this.championShadowCapacitorHeaderLabel = this.AddDoubleBufferedLabel( 120, LABEL_HEIGHT, FontType.MediumInfo );
-    this.championShadowCapacitorHeaderLabel.InnerColor = ZenmevelUI.ColorMath.EnergyInner;
+    this.championShadowCapacitorHeaderLabel.InnerColor = ColorMath.EnergyInner;
     this.championShadowCapacitorHeaderLabel.childBounds.x = this.championShieldsHeaderLabel.childBounds.xMax + 10f;
     this.championShadowCapacitorHeaderLabel.childBounds.y = this.metalHeaderLabel.childBounds.y;
 
     this.championShadowCapacitorSecondLineLabel = this.AddDoubleBufferedLabel( 120, LABEL_HEIGHT, FontType.MediumSmallerInfo );
-    this.championShadowCapacitorSecondLineLabel.InnerColor = ZenmevelUI.ColorMath.EnergyInner;
+    this.championShadowCapacitorSecondLineLabel.InnerColor = ColorMath.EnergyInner;
     this.championShadowCapacitorSecondLineLabel.childBounds.x = this.championShadowCapacitorHeaderLabel.childBounds.x;
     this.championShadowCapacitorSecondLineLabel.childBounds.y = this.metalFlowLabel.childBounds.y;
 
@@ -321,7 +321,7 @@ public class ResourceWindow : AbstractZenmevelWindow
   /// </summary>
   public override void PerformPreGUILogic()
   {
-    if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == GameRunStatus.Lobby ||
+    if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.NewGameSetup ||
         Game.Instance.IsExportingUnitRelativeChart || !Game.Instance.IsHUDEnabled )
       this.ShouldBeDrawnNextGUIFrame = false;
     else
@@ -330,7 +330,7 @@ public class ResourceWindow : AbstractZenmevelWindow
 
   protected override bool SubclassPreRender()
   {
-    if ( Game.Instance.RunStatus != GameRunStatus.Lobby )
+    if ( Game.Instance.RunStatus != RunStatus.NewGameSetup )
     {
       bool showTime = false;
       if ( Game.Instance.ShowGalaxyView )
@@ -356,9 +356,9 @@ public class ResourceWindow : AbstractZenmevelWindow
             // Colour shows the game speed: white at 0 or on the blink frame, light green above 0,
             // and light red below 0.
             if ( Game.Instance.GameSpeed == 0 || Circle.UseAltColorForBuilding )
-              this.timeLabel.InnerColor = ZenmevelUI.ColorMath.White;
+              this.timeLabel.InnerColor = ColorMath.White;
             else
-              this.timeLabel.InnerColor = ZenmevelUI.ColorMath.LightGreen;
+              this.timeLabel.InnerColor = ColorMath.LightGreen;
           }
         }
         else
@@ -381,11 +381,11 @@ public class ResourceWindow : AbstractZenmevelWindow
           this.timeLabel.Buffer.Add( Game.Instance.GameSpeed > 0 ? " +" : " ").Add( Game.Instance.GameSpeed );
 
         if ( Game.Instance.GameSpeed == 0 || Circle.UseAltColorForBuilding )
-          this.timeLabel.InnerColor = ZenmevelUI.ColorMath.White;
+          this.timeLabel.InnerColor = ColorMath.White;
         else if ( Game.Instance.GameSpeed > 0 )
-          this.timeLabel.InnerColor = ZenmevelUI.ColorMath.LightGreen;
+          this.timeLabel.InnerColor = ColorMath.LightGreen;
         else
-          this.timeLabel.InnerColor = ZenmevelUI.ColorMath.LightRed;
+          this.timeLabel.InnerColor = ColorMath.LightRed;
       }
     }
 
@@ -483,7 +483,7 @@ public class ResourceWindow : AbstractZenmevelWindow
 
       this.metalHeaderLabel.Buffer.Add( player.LastStoredMetal.IntValue, ZenmevelCharacterBufferIntSpecialFormat.ThousandsCommas );
       this.metalHeaderLabel.InnerColor = (player.LastStoredMetal.IntValue < 1000 && Circle.UseAltColorForBuilding) ?
-        ZenmevelUI.ColorMath.Maroon : ZenmevelUI.ColorMath.MetalInner;
+        ColorMath.Maroon : ColorMath.MetalInner;
       if ( player.HasHadResourceEvent )
       {
         // The flow shown lags by one game second. NextMetalFlow collects the newest value on every
@@ -502,7 +502,7 @@ public class ResourceWindow : AbstractZenmevelWindow
         this.metalUnusedResourcesLabel.IsVisible = true;
         this.metalUnusedResourcesLabel.Buffer.Add( player.LastUnusedMetal );
         this.metalUnusedResourcesLabel.InnerColor = (player.LastStoredMetal.IntValue < 1000 && Circle.UseAltColorForBuilding) ?
-          ZenmevelUI.ColorMath.Maroon : ZenmevelUI.ColorMath.MetalInner;
+          ColorMath.Maroon : ColorMath.MetalInner;
       }
       else
         this.metalUnusedResourcesLabel.IsVisible = false;
@@ -564,7 +564,7 @@ public class ResourceWindow : AbstractZenmevelWindow
         // The warning colour alternates with the energy icon frame, so it blinks along with the
         // icon.
         if ( this.energyWarningLabel.IsVisible )
-          this.energyWarningLabel.InnerColor = Game.currentEnergyImage == 0 ? ZenmevelUI.ColorMath.White : ZenmevelUI.ColorMath.Red;
+          this.energyWarningLabel.InnerColor = Game.currentEnergyImage == 0 ? ColorMath.White : ColorMath.Red;
       }
       else
         this.energyWarningLabel.IsVisible = false;
@@ -595,7 +595,7 @@ public class ResourceWindow : AbstractZenmevelWindow
         NumberOfSecondsLeftToFlashXPIndicator = 3;
       }
       this.experienceSecondLineLabel.InnerColor = NumberOfSecondsLeftToFlashXPIndicator > 0 &&
-        Circle.UseAltColorForBuilding ? ZenmevelUI.ColorMath.KnowledgeOuter : ZenmevelUI.ColorMath.KnowledgeInner;
+        Circle.UseAltColorForBuilding ? ColorMath.KnowledgeOuter : ColorMath.KnowledgeInner;
 
       // Only the first hero ship is shown. With none, the champion labels get no text for this
       // frame.
@@ -628,9 +628,9 @@ public class ResourceWindow : AbstractZenmevelWindow
 
     Color color;
     if ( Game.Instance.EnemyAttackingPlanetCountSim > 0 )
-      color = ZenmevelUI.ColorMath.Beige;
+      color = ColorMath.Beige;
     else
-      color = ZenmevelUI.ColorMath.LightGreen;
+      color = ColorMath.LightGreen;
 
     this.planetsAttackedCurrentLabel.Buffer.Add( Game.Instance.EnemyAttackingPlanetCountSim ).Add( '/' ).Add( Game.Instance.PlayerTotalPlanetCountSim );
     this.planetsAttackedCurrentLabel.InnerColor = color;
@@ -649,13 +649,13 @@ public class ResourceWindow : AbstractZenmevelWindow
     // Colour steps are: above 1000, above 200, above 0, and 0. The alternating colour flag makes
     // the top two bands blink.
     if ( attackCount > 1000 )
-      color = Circle.UseAltColorForBuilding ? ZenmevelUI.ColorMath.LightYellow : ZenmevelUI.ColorMath.Salmon;
+      color = Circle.UseAltColorForBuilding ? ColorMath.LightYellow : ColorMath.Salmon;
     else if ( attackCount > 200 )
-      color = Circle.UseAltColorForBuilding ? ZenmevelUI.ColorMath.Salmon : ZenmevelUI.ColorMath.LightSalmon;
+      color = Circle.UseAltColorForBuilding ? ColorMath.Salmon : ColorMath.LightSalmon;
     else if ( attackCount > 0 )
-      color = ZenmevelUI.ColorMath.Beige;
+      color = ColorMath.Beige;
     else
-      color = ZenmevelUI.ColorMath.LightGreen;
+      color = ColorMath.LightGreen;
 
     if ( Game.Instance.GameSettings.ShowStrengthInsteadOfShipCountsInResourceBar )
       this.attackCurrentLabel.Buffer.Add( Language.StrengthPrefix );
@@ -673,13 +673,13 @@ public class ResourceWindow : AbstractZenmevelWindow
     }
 
     if ( threatCount > 1000 )
-      color = Circle.UseAltColorForBuilding ? ZenmevelUI.ColorMath.LightYellow : ZenmevelUI.ColorMath.Salmon;
+      color = Circle.UseAltColorForBuilding ? ColorMath.LightYellow : ColorMath.Salmon;
     else if ( threatCount > 200 )
-      color = Circle.UseAltColorForBuilding ? ZenmevelUI.ColorMath.Salmon : ZenmevelUI.ColorMath.LightSalmon;
+      color = Circle.UseAltColorForBuilding ? ColorMath.Salmon : ColorMath.LightSalmon;
     else if ( threatCount > 0 )
-      color = ZenmevelUI.ColorMath.Beige;
+      color = ColorMath.Beige;
     else
-      color = ZenmevelUI.ColorMath.LightGreen;
+      color = ColorMath.LightGreen;
 
     if ( Game.Instance.GameSettings.ShowStrengthInsteadOfShipCountsInResourceBar )
       this.threatCurrentLabel.Buffer.Add( Language.StrengthPrefix );
@@ -689,17 +689,17 @@ public class ResourceWindow : AbstractZenmevelWindow
 
     // When the SingularityTime mod is on, the wave count is hidden. The wave header label stays
     // visible.
-    if ( !Game.Instance.Options.AIMods[(int)AIModType.SingularityTime] )
+    if ( !Game.Instance.Options.AIMods[(int)AIModifier.NoInboundWarningReadouts] )
     {
       this.waveCurrentLabel.IsVisible = true;
       if ( Game.Instance.EnemyWaveCountSim > 1000 )
-        color = Circle.UseAltColorForBuilding ? ZenmevelUI.ColorMath.LightYellow : ZenmevelUI.ColorMath.Salmon;
+        color = Circle.UseAltColorForBuilding ? ColorMath.LightYellow : ColorMath.Salmon;
       else if ( Game.Instance.EnemyWaveCountSim > 200 )
-        color = Circle.UseAltColorForBuilding ? ZenmevelUI.ColorMath.Salmon : ZenmevelUI.ColorMath.LightSalmon;
+        color = Circle.UseAltColorForBuilding ? ColorMath.Salmon : ColorMath.LightSalmon;
       else if ( Game.Instance.EnemyWaveCountSim > 0 )
-        color = ZenmevelUI.ColorMath.Beige;
+        color = ColorMath.Beige;
       else
-        color = ZenmevelUI.ColorMath.LightGreen;
+        color = ColorMath.LightGreen;
       this.waveCurrentLabel.Buffer.Add( Game.Instance.EnemyWaveCountSim, ZenmevelCharacterBufferIntSpecialFormat.ThousandsCommas );
       this.waveCurrentLabel.InnerColor = color;
       this.waveHeaderLabel.InnerColor = color;
@@ -1060,7 +1060,7 @@ public class ResourceWindow : AbstractZenmevelWindow
 
       // Unless the fog-of-war type is NoKnowledgeToggle, only planets known to humans and scouted
       // within the last 5 game seconds are listed.
-      if ( Game.Instance.Options.FowType != FOWType.NoKnowledgeToggle &&
+      if ( Game.Instance.Options.FowType != FogOfWarType.None &&
           ( !planet.KnownToHumans() || Game.Instance.GameSecond - planet.LastScoutedGameSecond > 5 ) )
         continue;
 

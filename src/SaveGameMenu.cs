@@ -36,8 +36,8 @@ public class SaveGameMenu : AbstractZenmevelWindow
                 // Holding Ctrl or Shift keeps a multi-selection; a plain click collapses it to the
                 // clicked file. The file name goes into the textbox, so saving reuses that name.
                 if (this.saveGameToggleSet.SelectedItemCount > 1 &&
-                    !Game.Instance.ActiveKeyBinds[(int)ZenmevelKeyBindID.ZenmevelKeyBind_Control] &&
-                    !Game.Instance.ActiveKeyBinds[(int)ZenmevelKeyBindID.ZenmevelKeyBind_Shift])
+                    !Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] &&
+                    !Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift])
                 {
                     this.saveGameToggleSet.ClearSelection();
                     this.saveGameToggleSet.AddSelectedItem(Item);
@@ -103,7 +103,7 @@ public class SaveGameMenu : AbstractZenmevelWindow
         String savePath = Configuration.CurrentDirectory + "Save/" + fileName + ".sav";
 
         // No save is made while the game is initializing; the window stays open in that case.
-        if (Game.Instance.RunStatus != GameRunStatus.Initializing)
+        if (Game.Instance.RunStatus != RunStatus.GameStart)
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             Game.Instance.DoSaveGame(savePath, true);

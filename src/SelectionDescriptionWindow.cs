@@ -61,11 +61,11 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
 					// bind held, the clicked type is removed. With the different-levels bind,
 					// every ship type except the clicked one is removed. With no bind, only the
 					// clicked type is kept.
-					if ( Game.Instance.ActiveKeyBinds[ (int)KeyBindType.SelectSameSpecificMech ] ) {
+					if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ctrl ] ) {
 						if ( obj.UnitData == ClickedItem ) {
 							obj.IsSelectedNonSim = false;
 						}
-					} else if ( Game.Instance.ActiveKeyBinds[ (int)KeyBindType.SelectSameMechTypeDifferentLevels ] ) {
+					} else if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.Shift ] ) {
 						if ( obj.UnitData.Immutable.ShipType != ClickedItem.Immutable.ShipType ) {
 							obj.IsSelectedNonSim = false;
 						}

@@ -333,7 +333,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow
                     // debug text is built.
                     this.debugInfoForTooltipBuffer.Clear();
                     this.debugInfoForTooltipBuffer.Add( " (# " ).Add( Game.Instance.objectWithCursorOver.FGObjectNumber ).Add( ",S" ).Add( Game.Instance.objectWithCursorOver.ExistedSinceGameSecond ).Add( ')' );
-                    if ( Game.Instance.objectWithCursorOver.AIBehaviorType != ShipAIBehaviorType.Default )
+                    if ( Game.Instance.objectWithCursorOver.AIBehaviorType != AIBehaviorType.None )
                         this.debugInfoForTooltipBuffer.Add( "    " ).Add( Game.Instance.objectWithCursorOver.AIBehaviorType.ToString() );
                     if ( Game.Instance.objectWithCursorOver.TargetOfGalaxyWideChase != null )
                         this.debugInfoForTooltipBuffer.Add( "    [GWC " ).Add( Game.Instance.objectWithCursorOver.TargetOfGalaxyWideChase.UnitData.Immutable.ShortName ).Add( ']' );

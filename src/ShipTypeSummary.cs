@@ -95,7 +95,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 		}
 		this.GroupIdentifierNumber = GroupIdentifierNumber;
 		this.GroupAllegianceType = GroupAllegianceType;
-		this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)MainCameraLogic.CustomSkinStyle.PlanetaryButton];
+		this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomStyle.PlanetaryButton];
 	}
 
 	public ShipTypeSummary(int ControlGroupNumber, int GroupIdentifierNumber, int GroupAllegianceType)
@@ -117,7 +117,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 			this.LocalPlayerUnitData = this.GlobalProtoType.UnitData;
 			break;
 		}
-		this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)MainCameraLogic.CustomSkinStyle.PlanetaryButton];
+		this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomStyle.PlanetaryButton];
 	}
 
 	/// <summary>
@@ -607,12 +607,12 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 		bool IsExtraSmall = false;
 		// The comparison overlay takes precedence over the level guide and the counts. It compares
 		// this type against the unit under the cursor.
-		if ( Game.Instance.ActiveKeyBinds[(int)KeyBindingTypes.ShowReferenceComparisonsOverlay] && Game.Instance.objectWithCursorOver != null )
+		if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowReferenceComparisonsOverlay] && Game.Instance.objectWithCursorOver != null )
 		{
 			// Control groups and the summary with group identifier 10 get no comparison text.
 			if ( !this.IsControlGroup && this.GroupIdentifierNumber != 10 && this.GlobalProtoType != null )
 			{
-				InGameStatsWindow.ReferenceCombatMatchupLineItem Match = InGameStatsWindow.ReferenceCombatMatchupLineItem.Create( GlobalProtoType.UnitData, Game.Instance.objectWithCursorOver.UnitData, Game.Instance.ActiveKeyBinds[(int)KeyBindingTypes.HighlightDPSComparisonSort] ? InGameStatsWindow.ReferenceComparisonType.CapVsCap : InGameStatsWindow.ReferenceComparisonType.OneVsOne );
+				InGameStatsWindow.ReferenceCombatMatchupLineItem Match = InGameStatsWindow.ReferenceCombatMatchupLineItem.Create( GlobalProtoType.UnitData, Game.Instance.objectWithCursorOver.UnitData, Game.Instance.ActiveKeyBinds[(int)KeyBind.HighlightDPSComparisonSort] ? InGameStatsWindow.ReferenceComparisonType.CapVsCap : InGameStatsWindow.ReferenceComparisonType.OneVsOne );
 				LabelText = Language.Current.GetValue( "ReferenceComparisonResultType_" + Match.ResultType );
 				// When a magnitude exists, the label becomes two lines and is drawn smaller and
 				// higher up.

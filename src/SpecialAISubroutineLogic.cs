@@ -95,7 +95,7 @@ public static class SpecialAISubroutineLogic
                 {
                     buildPointsForThisSecond += buildPointsForThisSecond;
                 }
-                bool usesMatrix = plots[(int)AIPlot.UsesMatrixBasedAI] >= 1;
+                bool usesMatrix = plots[(int)AIPlot.EXP2_AdvancedSubroutines] >= 1;
                 if (usesMatrix
                     && AIPlotLogic_AdvancedHybrids.Instance.ConvertDefendersToAttackersUntilGameSecond > Game.Instance.GameSecond
                     && !Spawner.UnitData.Immutable.AutoCreatesOutsideInsteadProducesDysonPulse)
@@ -366,7 +366,7 @@ public static class SpecialAISubroutineLogic
         {
             AISubroutineTypeData subroutineTypeData = AISubroutineTypeData.Dictionary[(int)SubroutineAvatar.SubroutineType];
             int[] plots = SubroutineAvatar.UnitData.PlayerNumber == 8 ? Game.Instance.Options.FirstAIPlayerPlots : Game.Instance.Options.SecondAIPlayerPlots;
-            bool usesMatrix = plots[(int)AIPlot.UsesMatrixBasedAI] >= 1;
+            bool usesMatrix = plots[(int)AIPlot.EXP2_AdvancedSubroutines] >= 1;
             if (usesMatrix 
                 && AIPlotLogic_AdvancedHybrids.Instance.ConvertDefendersToAttackersUntilGameSecond > Game.Instance.GameSecond
                 && subroutineTypeData.GlobalRallyCallMaturesThisIntoType != AISubroutineType.None)

@@ -58,7 +58,7 @@ public static class WaveLogic
         {
             useNeinzulYoungsterLogic = true;
         }
-        else if (Game.Instance.Options.AIMods[(int)ZenmevelDLLConfig.ModOption.NeinzulYoungsterMod] )
+        else if (Game.Instance.Options.AIMods[(int)AIModifier.Schizophrenic] )
         {
             if ( Configuration.NonSimRandom.Next( 0, 100 ) < 75 )
                 useNeinzulYoungsterLogic = true;
@@ -90,7 +90,7 @@ public static class WaveLogic
         List<Planet> validPlanetsFromWhichWavesCanBeSent = new List<Planet>();
         if ( forcedWavePlanet != null )
             validPlanetsFromWhichWavesCanBeSent.Add(forcedWavePlanet);
-        else if ( enemyPlanetToValidEntry.Count > 0 && !Game.Instance.Options.AIMods[(int)ZenmevelDLLConfig.ModOption.ExtraStrongNearbyAIs])
+        else if ( enemyPlanetToValidEntry.Count > 0 && !Game.Instance.Options.AIMods[(int)AIModifier.Hurricane])
         {
             foreach ( Planet p in enemyPlanetToValidEntry.Keys )
             {
@@ -98,7 +98,7 @@ public static class WaveLogic
             }
             Configuration.Randomize(validPlanetsFromWhichWavesCanBeSent, Configuration.NonSimRandom );
         }
-        else if (player.AIDifficulty >= (FInt)6 || Game.Instance.Options.AIMods[(int)ZenmevelDLLConfig.ModOption.ExtraStrongNearbyAIs] )
+        else if (player.AIDifficulty >= (FInt)6 || Game.Instance.Options.AIMods[(int)AIModifier.Hurricane] )
         {
             List<Planet> additionalIfNoneExist = FindValidNearbyEnemyPlanetEntryPoints(player, canWarpAnywhere);
             validPlanetsFromWhichWavesCanBeSent.AddRange( additionalIfNoneExist );
@@ -1475,7 +1475,7 @@ public static class WaveLogic
         cpaShips.ToPlanet.InboundWaves.Add(cpaShips);
         Game.Instance.InboundWaves.Add(cpaShips);
 
-        if (!Game.Instance.Options.AIMods[(int)ZenmevelDLLConfig.ModOption.QuietCPAs] )
+        if (!Game.Instance.Options.AIMods[(int)AIModifier.NoInboundWarningReadouts] )
             Game.Instance.PlaySoundIfNotPlaying( "IncomingWaveAdded", SoundType.Interface ); //make a sound to let the players know that something's coming
 	}
 }

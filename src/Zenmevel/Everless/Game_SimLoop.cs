@@ -618,16 +618,16 @@ using Steamworks;
 							if (	Instance.ShipPlacementConstructionTemplate == Instance.DefaultSinglePlacementConstructionTemplate
 									&& !this.GameSettings.DisableHoldShiftToMultiPlace
 									&& this.IsMouseDownLeftOnEmpty 
-									&& this.ActiveKeyBinds[(int)GameKeyMapping.Grid_ModifyShift] 
+									&& this.ActiveKeyBinds[(int)KeyBind.Shift] 
 									&& !this.LastShipPlacementModeRed )
 							{
 								TimeSpan timeSince = DateTime.Now - LastShipPlacementModeTime;
 								if ( timeSince.TotalMilliseconds > 300 )
 								{
 									int mod = 1;
-									if ( ActiveKeyBinds[(int)GameKeyMapping.Grid_ModifyControl] )
+									if ( ActiveKeyBinds[(int)KeyBind.Ctrl] )
 										mod = 5;
-									else if ( ActiveKeyBinds[(int)GameKeyMapping.Grid_ModifyAlt] )
+									else if ( ActiveKeyBinds[(int)KeyBind.Alt] )
 										mod = 10;
 
 									ForegroundObjectType fgType = Instance.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem;
@@ -646,7 +646,7 @@ using Steamworks;
 										this.LastShipPlacementModeTime = DateTime.Now;
 										// Once shift is released, placement mode ends and the
 										// default template is cleared.
-										if ( !ActiveKeyBinds[(int)GameKeyMapping.Grid_ModifyShift] )
+										if ( !ActiveKeyBinds[(int)KeyBind.Shift] )
 										{
 											this.InputMode = InputMode.Normal;
 											Instance.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem = ForegroundObjectType.None;
@@ -877,7 +877,7 @@ using Steamworks;
 									planet.EnsurePlanetHasAvailableBonusTypesIfHasAIControlledARS();
 								if ( IsSimulatingFirstCycleOfGameMinute ) //every minute
 								{
-									if ( planet.PrimaryReinforcementType == ReinforcementType.None ) 
+									if ( planet.PrimaryReinforcementType == ShipType.None ) 
 										planet.PickNewReinforcementTypes();
 									planet.TrimHeapUsageDuringPlay( false );
 								}

@@ -54,7 +54,7 @@ namespace Zenmevel.Universal
                     List<ForegroundObject>[] planetUnits = Game.Instance.LocalCurrentPlanetNonSim.AllUnitLists;
                     // With the subtract key held, a click only deselects units of the clicked
                     // group type and selects nothing.
-                    if ( Game.Instance.ActiveKeyBinds[KeyBinds.SubtractUnitsFromSelection] )
+                    if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] )
                     {
                         foreach ( List<ForegroundObject> list in planetUnits )
                         {
@@ -106,8 +106,8 @@ namespace Zenmevel.Universal
                             //Left clicks
                             Game.Instance.GotoNextSelectedFromGroup( tempList_clickRelatedObjects,
                                                       Game.Instance.LocalCurrentPlanetNonSim.FgPlayerUnits,
-                                                      ( Game.Instance.ActiveKeyBinds[ KeyBinds.AddUnitsToSelection ] || ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != ClickType.Right ),
-                                                      Game.Instance.ActiveKeyBinds[ KeyBinds.JustUnitsHere ],
+                                                      ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.Shift ] || ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != ClickType.Right ),
+                                                      Game.Instance.ActiveKeyBinds[ (int)KeyBind.Alt ],
                                                       ( ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() == ClickType.Right ), true );
                         }
                         // Runs when the left-click pass found nothing, and always on right click,

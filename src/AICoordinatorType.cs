@@ -1,0 +1,6 @@
+/// <summary>
+/// The kind of an AI coordinator.
+/// </summary>
+public enum AICoordinatorType
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Which rules an AI planet search applies.
+/// </summary>
+public enum AIPlanetSearchFlags
+{
+    FullRules,
+    Safest,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The composition of an AI wave.
+/// </summary>
+public enum AIWaveType
+{
+    Normal,
+    Bomber,
+    Stealth,
+    Parasite,
+}

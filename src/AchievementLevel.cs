@@ -1,0 +1,8 @@
+/// <summary>
+/// The grade of an achievement.
+/// </summary>
+public enum AchievementLevel
+{
+    Silver,
+    Gold,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Bitmap font of a SpriteText. None draws nothing.
+/// </summary>
+public enum BitmapFontType
+{
+    None,
+}

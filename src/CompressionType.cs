@@ -1,0 +1,7 @@
+/// <summary>
+/// Texture compression applied when a GameImage is loaded.
+/// </summary>
+public enum CompressionType
+{
+    None,
+}

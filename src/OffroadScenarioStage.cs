@@ -1,0 +1,37 @@
+/// <summary>
+/// The progress of the running offroad scenario. Written to save files as a number and read back.
+/// </summary>
+public enum OffroadScenarioStage
+{
+    NotStarted = 0,
+    NotActive,
+    BrawlRoyale_1_HeroArrived,
+    BrawlRoyale_2_EnemiesDestroyed,
+    BrawlRoyale_Lost_AlliesDestroyed,
+    GraySpireArcade_1_HeroArrived,
+    GraySpireArcade_2_MalfunctionsStopped,
+    GraySpireArcade_Lost_GraySpireDestroyed,
+    HumanMinersAndZenithRefugeesAndGraySpireVsHumanMaraudersAndNeinzulAstrids_1_HeroArrived,
+    HumanMinersAndZenithRefugeesAndGraySpireVsHumanMaraudersAndNeinzulAstrids_2_EnemiesDestroyed,
+    HumanMinersAndZenithRefugeesAndGraySpireVsHumanMaraudersAndNeinzulAstrids_Lost_AlliesDestroyed,
+    HumanMinersVsHumanMarauders_1_HeroArrived,
+    HumanMinersVsHumanMarauders_2_MaraudersDestroyed,
+    HumanMinersVsHumanMarauders_Lost_MinersDestroyed,
+    HumanRebelsAndNeinzulMournersVsZenithArchitectsAndDarkSpire_1_HeroArrived,
+    HumanRebelsAndNeinzulMournersVsZenithArchitectsAndDarkSpire_2_EnemiesDestroyed,
+    HumanRebelsAndNeinzulMournersVsZenithArchitectsAndDarkSpire_Lost_AlliesDestroyed,
+    HumanRebelsRoamingEnclaveRescue_1_HeroArrived,
+    HumanRebelsRoamingEnclaveRescue_2_BossDestroyed,
+    HumanRebelsRoamingEnclaveRescue_Lost_AlliesDestroyed,
+    MournersArcade_1_HeroArrived,
+    MournersArcade_2_PrisonsAndPrisonersCleared,
+    MournersArcade_Lost_MournersDestroyed,
+    ZenithRefugeesVZenithArchitectsAndColonyShips_1_HeroArrived,
+    ZenithRefugeesVZenithArchitectsAndColonyShips_2_ArchitectsDestroyed,
+    ZenithRefugeesVZenithArchitectsAndColonyShips_Lost_RefugeesDestroyed,
+    ZenithRefugeesVsNeinzulAstridsVsDarkSpire_1_HeroArrived,
+    ZenithRefugeesVsNeinzulAstridsVsDarkSpire_2a_AstridsDestroyedFirst,
+    ZenithRefugeesVsNeinzulAstridsVsDarkSpire_2b_DarkSpireDestroyedFirst,
+    ZenithRefugeesVsNeinzulAstridsVsDarkSpire_3_EnemiesDestroyed,
+    ZenithRefugeesVsNeinzulAstridsVsDarkSpire_Lost_RefugeesDestroyed,
+}

@@ -1,0 +1,1 @@
+public delegate void OnChangeDelegate( string OldText, string NewText );

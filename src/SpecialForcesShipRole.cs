@@ -1,0 +1,25 @@
+/// <summary>
+/// The role a ship fills in an AI special forces or strategic reserve fleet
+/// (ForegroundUnitTypeImmutable.GetSpecialForcesRole). The value indexes the per-role tables of
+/// StrategicReservesLogic, which hold SpecialForcesRoleCount (9) slots.
+/// </summary>
+public enum SpecialForcesShipRole
+{
+    None = 0,
+    CopperPlatedBastard,
+    LongRange,
+    DefenseCracker,
+    Tractor,
+    Gravity,
+    Reclamator,
+    AntiBomber,
+
+    // The names the strategic reserve weights use for the same roles.
+    DefenseArmada = CopperPlatedBastard,
+    AntiCapital = LongRange,
+    AntiStructure = DefenseCracker,
+    Transport = Tractor,
+    Jumpdrive = Gravity,
+    Dragoon = Reclamator,
+    Interceptor = AntiBomber,
+}

@@ -1,0 +1,3 @@
+public static class TimeConstants {
+    public const int SECONDS_PER_MINUTE = 60;
+}

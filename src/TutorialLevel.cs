@@ -1,0 +1,7 @@
+/// <summary>
+/// Which tutorial is running.
+/// </summary>
+public enum TutorialLevel
+{
+    None,
+}

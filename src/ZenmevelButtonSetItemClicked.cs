@@ -1,0 +1,1 @@
+public delegate void ZenmevelButtonSetItemClicked<T>( T Item, bool IsDoubleClick );

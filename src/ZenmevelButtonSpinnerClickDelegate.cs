@@ -1,0 +1,1 @@
+public delegate int ZenmevelButtonSpinnerClickDelegate<T>( T Item, int ValueBeforeClick, ClickType MouseClickType );

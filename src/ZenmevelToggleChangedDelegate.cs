@@ -1,0 +1,1 @@
+public delegate bool ZenmevelToggleChangedDelegate( bool NewValue );

@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+
+public class GuiTests {
+    // Lays out its controls the way the game's windows do, and hands them to the test.
+    private class LayoutWindow : AbstractZenmevelWindow {
+        public AbstractZenmevelControl[] Placed;
+        private readonly bool useUnion;
+
+        public LayoutWindow( bool UseUnion ) : base( WindowOrderTier.Top ) {
+            this.useUnion = UseUnion;
+        }
+
+        protected override void SubclassInit() {
+            if ( !this.useUnion ) {
+                this.BeginRow();
+                ZenmevelLabel rowLabel = this.AddLabel( 100, 20 );
+                ZenmevelButton rowButton = this.AddButton( 50, 26, "B", null );
+                this.EndRow();
+                ZenmevelLabel below = this.AddLabel( 30, 20 );
+                this.EndLayoutColumnAndStartAnother();
+                ZenmevelLabel nextColumn = this.AddLabel( 40, 20 );
+                this.Placed = new AbstractZenmevelControl[] { rowLabel, rowButton, below, nextColumn };
+            } else {
+                this.ToolbarText = "Header";
+                this.BeginUnionedArea();
+                this.StartNewAlternateContentForUnionedArea();
+                ZenmevelLabel firstTab = this.AddLabel( 100, 50 );
+                this.StartNewAlternateContentForUnionedArea();
+                ZenmevelLabel secondTabTop = this.AddLabel( 80, 20 );
+                ZenmevelLabel secondTabBottom = this.AddLabel( 80, 40 );
+                this.EndUnionedArea();
+                ZenmevelLabel belowUnion = this.AddLabel( 20, 20 );
+                this.Placed = new AbstractZenmevelControl[] { firstTab, secondTabTop, secondTabBottom, belowUnion };
+            }
+            this.SetFromControls();
+        }
+    }
+
+    [Fact]
+    public void RowsAndColumnsPlaceControlsAndSizeTheWindow() {
+        LayoutWindow window = new LayoutWindow( false );
+        window.PreShow();
+        Assert.True( window.HasInitialized );
+        // The row runs left to right, 20 apart; the next control goes 10 below the row's tallest
+        // control; a new column starts right of the widest one, back at the top.
+        Assert.Equal( new Rect( 10, 10, 100, 20 ), window.Placed[0].childBounds );
+        Assert.Equal( new Rect( 130, 10, 50, 26 ), window.Placed[1].childBounds );
+        Assert.Equal( new Rect( 10, 46, 30, 20 ), window.Placed[2].childBounds );
+        Assert.Equal( new Rect( 200, 10, 40, 20 ), window.Placed[3].childBounds );
+        Assert.Equal( 250f, window.Bounds.width );
+        Assert.Equal( 76f, window.Bounds.height );
+    }
+
+    [Fact]
+    public void UnionedTabsShareTheirCornerAndLayoutContinuesBelowTheTallest() {
+        LayoutWindow window = new LayoutWindow( true );
+        window.PreShow();
+        // The toolbar header takes the top 30 pixels.
+        Assert.Equal( 40f, window.Placed[0].childBounds.y );
+        Assert.Equal( 40f, window.Placed[1].childBounds.y );
+        Assert.Equal( 70f, window.Placed[2].childBounds.y );
+        Assert.Equal( 10f, window.Placed[3].childBounds.x );
+        Assert.Equal( 120f, window.Placed[3].childBounds.y );
+    }
+
+    [Fact]
+    public void DefaultBindingsCoverEveryBindAndDescribeTheirKeys() {
+        InputBindings bindings = InputBindings.CreateDefaultInputBindings();
+        Assert.Equal( (int)KeyBind.MAX_KEYBIND - 1, bindings.Bindings.Count );
+        Assert.Equal( "LeftShift", bindings.Bindings[KeyBind.Shift].GetHumanReadableDescription() );
+        Assert.Equal( string.Empty, bindings.Bindings[KeyBind.Center].GetHumanReadableDescription() );
+        Assert.Equal( InputContext.ContextMenu_SpecialMove, bindings.Bindings[KeyBind.ContextMenu_Move_Execute].Context );
+        Assert.True( bindings.Bindings[KeyBind.ContextMenu_Move_Execute].TriesToAutoCloseContextMenu );
+        Assert.False( bindings.Bindings[KeyBind.ContextMenu_Move_ToggleGroupMove].TriesToAutoCloseContextMenu );
+
+        // What the settings file reads back replaces the keys but keeps the bind's context.
+        bindings.ReassignBinding( KeyBind.ContextMenu_Move_Execute, KeyCode.Return, KeyCode.LeftControl, KeyCode.None, KeyCode.None, KeyCode.None );
+        Assert.Equal( "LeftControl+Return", bindings.Bindings[KeyBind.ContextMenu_Move_Execute].GetHumanReadableDescription() );
+        Assert.Equal( InputContext.ContextMenu_SpecialMove, bindings.Bindings[KeyBind.ContextMenu_Move_Execute].Context );
+    }
+}
