@@ -11,9 +11,10 @@ using UnityEngine;
 public abstract class AbstractZenmevelWindow
 {
     /// <summary>
-    /// Space between the window edge and its controls.
+    /// Space between the window edge and its controls; windows that right-align a control by hand
+    /// leave the same 2 pixels.
     /// </summary>
-    private const int PADDING = 10;
+    private const int PADDING = 2;
     /// <summary>
     /// Height of the header strip that holds ToolbarText.
     /// </summary>

@@ -417,7 +417,7 @@ public partial class ForegroundObject
                         }
 
                         //skip remains whose rebuild is stalled after a human command station died
-                        if ( fgo.UnitData.Immutable.RebuildsInto != ForegroundObjectType.None && DatabaseContent.ImmutableUnitTypes[fgo.UnitData.Immutable.RebuildsInto].OnDeathPreventsConstructionProgressOnHumanCommandStationForThisManySeconds > 0 &&
+                        if ( fgo.UnitData.Immutable.RebuildsInto != ForegroundObjectType.None && DatabaseContent.ImmutableUnitTypes[(int)fgo.UnitData.Immutable.RebuildsInto].OnDeathPreventsConstructionProgressOnHumanCommandStationForThisManySeconds > 0 &&
                                 fgo.CurrentPlanet != null && fgo.CurrentPlanet.HumanCommandStationDeathRebuildStalledUntil > Game.Instance.GameSecond )
                         {
                             continue;
@@ -427,7 +427,7 @@ public partial class ForegroundObject
                         if ( allowableResearchDualUseDistance > 0 && allowableResearchDualUseDistance < fgo.WorkingDistance )
                             continue;
 
-                        if ( fgo.UnitData.Immutable.RebuildsInto != ForegroundObjectType.None && DatabaseContent.ImmutableUnitTypes[fgo.UnitData.Immutable.RebuildsInto].ShipType == ShipType.Command_Station )
+                        if ( fgo.UnitData.Immutable.RebuildsInto != ForegroundObjectType.None && DatabaseContent.ImmutableUnitTypes[(int)fgo.UnitData.Immutable.RebuildsInto].ShipType == ShipType.Command_Station )
                         {
                             //well, we found a command station build, so that is the high priority thing, go with it
                             rebuildTarget = fgo;

@@ -177,7 +177,7 @@ public partial class ForegroundObject {
 				if ( shouldExist ) {
 					//only buy one if this player doesn't already have it here
 					if ( workingPlayerHasThisFoldoutOnThisPlanet[player.Number] == null ) {
-						Cheats.BuyShip( forgroundObjectType, player.Number, CurrentPlanet.PlanetNumber, LocationCenter, DeathCause.ConquestCreateFoldout );
+						Cheats.BuyShip( forgroundObjectType, player.Number, CurrentPlanet.PlanetNumber, LocationCenter, (int)DeathCause.ConquestCreateFoldout );
 					}
 				}
 				else {
@@ -224,7 +224,7 @@ public partial class ForegroundObject {
 					&& player.GetIsEligibleForFoldouts() ) {
 					//only buy one if this player doesn't already have it here
 					if ( workingPlayerHasThisFoldoutOnThisPlanet[player.Number] == null ) {
-						Cheats.BuyShip( forgroundObjectType, player.Number, CurrentPlanet.PlanetNumber, LocationCenter, DeathCause.ConquestCreateFoldout );
+						Cheats.BuyShip( forgroundObjectType, player.Number, CurrentPlanet.PlanetNumber, LocationCenter, (int)DeathCause.ConquestCreateFoldout );
 					}
 				}
 				else if ( ( !OnlyIfPlayerIsNotAI && player.Number == UnitData.PlayerNumber )

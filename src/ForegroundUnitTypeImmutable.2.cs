@@ -1451,7 +1451,7 @@ public partial class ForegroundUnitTypeImmutable
         }
 
 
-        if (DropsOnDeath != TechType.Length)
+        if (DropsOnDeath != ForegroundObjectType.Length)
             IsImmuneToReclamation = true;
         // A radius of 120 or more, or being a force field, blocks translocation.
         if (LoneUnitRadius >= 120 ||

@@ -380,7 +380,7 @@ public partial class ForegroundUnitTypeImmutable {
 		if (GlobalAttackBonusAgainstThis > 0) {
 			AddAbility(Language.CurrentShips.GetValue("Ability_GlobalAttackBonusAgainstThis") + GlobalAttackBonusAgainstThis.ToDoubleNonSim().ToString("##0.##")); // New UI tooltip
 		}
-		if (CanSpawnShipsAtIntragalacticWarpGate != IntragalacticWarpGateType.None) {
+		if (CanSpawnShipsAtIntragalacticWarpGate != ForegroundObjectType.None) {
 			// The language key is built from the enum member's name plus "_Full", so every value
 			// other than None needs a matching entry in the table.
 			AddAbility(Language.CurrentShips.GetValue("Ability_CanSpawnShipsAt") + Language.CurrentShips.GetValue(CanSpawnShipsAtIntragalacticWarpGate + "_Full")); // New UI tooltip

@@ -245,17 +245,17 @@ public partial class Game
                     if (Instance.players[8].AITypeData.GetsTrainMasterLogic)
                     {
                         Instance.players[8].ResetUnitTypes();
-                        if (Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains] < AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity)
+                        if (Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains] < AIPlotData.Dictionary[(int)AIPlot.AstroTrains].DefaultIntensity)
                         {
-                            Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains] = AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity;
+                            Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains] = AIPlotData.Dictionary[(int)AIPlot.AstroTrains].DefaultIntensity;
                         }
                     }
                     if (Instance.players[9].AITypeData.GetsTrainMasterLogic)
                     {
                         Instance.players[9].ResetUnitTypes();
-                        if (Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains] < AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity)
+                        if (Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains] < AIPlotData.Dictionary[(int)AIPlot.AstroTrains].DefaultIntensity)
                         {
-                            Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains] = AIPlotData.Dictionary[AIPlot.AstroTrains].DefaultIntensity;
+                            Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains] = AIPlotData.Dictionary[(int)AIPlot.AstroTrains].DefaultIntensity;
                         }
                     }
                     //remove overlapping minor factions
@@ -832,18 +832,18 @@ public partial class Game
 
         tempOptionalShipCategoryDatas.Clear();
         tempOptionalShipCategoryDatas.AddRange(lobbyOptions.OptionalShipCategoryToggleSet.GetSelectedItems());
-        gameSettings.LastHasCloaking = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.Cloaking]);
-        gameSettings.LastHasHeavyDefense = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.Defenses]);
-        gameSettings.LastHasMines = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.Mines]);
-        gameSettings.LastHasParasites = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.Parasite]);
-        gameSettings.LastHasStarships = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.SpecialCombat]);
-        gameSettings.LastHasTeleporting = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.Teleporting]);
-        gameSettings.LastHasTractorBeams = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.TractorBeams]);
-        gameSettings.LastHasTurrets = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.Turrets]);
-        gameSettings.LastHasCoreShieldGenerators = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.CoreShield]);
-        gameSettings.LastHasSwallowers = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.Swallower]);
-        gameSettings.LastHasFastDrones = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.FastDrone]);
-        gameSettings.LastHasDireGuardianLairs = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategoryData.Type.DireGuardianLairs]);
+        gameSettings.LastHasCloaking = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.Cloaking]);
+        gameSettings.LastHasHeavyDefense = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.Defenses]);
+        gameSettings.LastHasMines = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.Mines]);
+        gameSettings.LastHasParasites = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.Parasite]);
+        gameSettings.LastHasStarships = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.SpecialCombat]);
+        gameSettings.LastHasTeleporting = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.Teleporting]);
+        gameSettings.LastHasTractorBeams = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.TractorBeams]);
+        gameSettings.LastHasTurrets = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.Turrets]);
+        gameSettings.LastHasCoreShieldGenerators = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.CoreShield]);
+        gameSettings.LastHasSwallowers = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.Swallower]);
+        gameSettings.LastHasFastDrones = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.FastDrone]);
+        gameSettings.LastHasDireGuardianLairs = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[(int)OptionalShipCategory.DireGuardianLairs]);
 
         gameSettings.LastCombatStyle = lobbyOptions.CombatStyleSelect.GetSelectedItem().Type;
         gameSettings.LastUnitCapScaleType = lobbyOptions.UnitCapScaleSelect.GetSelectedItem().Type;

@@ -17,7 +17,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         objectivesTextlineSet.ClearItems();
         // Tutorials numbered 0 and 1 show no objectives at all; from tutorial 2 onward, and
         // outside tutorials, the full list is built.
-        if (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.InternalTutorialNumber < 2)
+        if (Game.Instance.CurrentTutorial != null && (int)Game.Instance.CurrentTutorial.InternalTutorialNumber < 2)
         {
             return;
         }

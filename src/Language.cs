@@ -21,7 +21,7 @@ public class Language {
     public static string CloakedEnemyShips, CloakingBoosted, Command_Station, ControlGroup, CurrentArmor, CtrlClickBuild1, CtrlClickBuild2;
     public static string DFind, DFlareGalMap, DFlarePlanet, DGalMap, DMinimapMinus, DMinimapModes, DMinimapPlus, DNotes;
     public static string DPriority0, DPriority1, DPriority2, DPriority3, DPriority4, DPriority5, DPriority6, DPriority7;
-    public static string DPriority8, DPriority9, DTotals, DTotals1, DTotals10, DTotals10a, DTotals11, DTotals2, DTotals3;
+    public static string DPriority8, DPriority9, DTotals1, DTotals10, DTotals10a, DTotals11, DTotals2, DTotals3;
     public static string DTotals4, DTotals5, DTotals6, DTotals7, DTotals7p, DTotals8, DTotals8a, DTotals8aa, DTotals9;
     public static string DTotalsMF, DTotalsPlots1, DTotalsPlots2, Damage, DamageToDo, DockBuildQ, DockClear, DockIsNotPaused;
     public static string DockIsPaused, EmptyQ, EnemyShips, Energy, EngAMove, EngAccelingQ, EngFRD, EngIdle, EngMoving;

@@ -36,6 +36,7 @@ namespace UnityEngine {
             logCallback = handler;
         }
 
+        /// <summary>Hands the message to the registered handler, with the stack from the caller of Debug.Log (two frames up).</summary>
         internal static void Deliver( object message, LogType type ) {
             LogCallback handler = logCallback;
             if ( handler == null ) {
@@ -49,14 +50,6 @@ namespace UnityEngine {
     public static class Debug {
         public static void Log( object message ) {
             Application.Deliver( message, LogType.Log );
-        }
-
-        public static void LogWarning( object message ) {
-            Application.Deliver( message, LogType.Warning );
-        }
-
-        public static void LogError( object message ) {
-            Application.Deliver( message, LogType.Error );
         }
     }
 

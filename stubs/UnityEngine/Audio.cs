@@ -11,7 +11,6 @@ namespace UnityEngine {
 
         public AudioClip clip { get; set; }
         public float volume { get; set; }
-        public bool loop { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() {

@@ -9,23 +9,18 @@ namespace UnityEngine {
 
     /// <summary>
     /// A texture that keeps its size and the pixels written to it. Pixels never written read as
-    /// transparent black; the pixel array is only made on the first write.
+    /// transparent black; the pixel array is only made when pixels are set.
     /// </summary>
     public class Texture2D : Texture {
         private Color[] pixels;
 
-        public Texture2D( int width, int height ) : this( width, height, TextureFormat.ARGB32, true ) {
-        }
-
-        public Texture2D( int width, int height, TextureFormat format, bool mipmap ) {
+        public Texture2D( int width, int height ) {
             this.width = width;
             this.height = height;
             this.wrapMode = TextureWrapMode.Repeat;
-            this.filterMode = FilterMode.Bilinear;
         }
 
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; }
 
         /// <summary>
         /// Takes the size from PNG or JPEG data and leaves the texture blank (nothing is decoded).
@@ -41,23 +36,6 @@ namespace UnityEngine {
             this.height = imageHeight;
             this.pixels = null;
             return true;
-        }
-
-        public Color GetPixel( int x, int y ) {
-            if ( this.pixels == null || x < 0 || y < 0 || x >= this.width || y >= this.height ) {
-                return new Color( 0f, 0f, 0f, 0f );
-            }
-            return this.pixels[y * this.width + x];
-        }
-
-        public void SetPixel( int x, int y, Color color ) {
-            if ( x < 0 || y < 0 || x >= this.width || y >= this.height ) {
-                return;
-            }
-            if ( this.pixels == null ) {
-                this.pixels = new Color[this.width * this.height];
-            }
-            this.pixels[y * this.width + x] = color;
         }
 
         /// <summary>All pixels, row by row from the bottom row up.</summary>
@@ -121,19 +99,6 @@ namespace UnityEngine {
     public enum TextureWrapMode {
         Repeat = 0,
         Clamp = 1,
-    }
-
-    public enum TextureFormat {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
-    }
-
-    public enum FilterMode {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2,
     }
 
     public class Shader : Object {

@@ -3,96 +3,36 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     /// <summary>
-    /// Keys and mouse buttons as the host reports them. SetKey and SetMouseButton change what is
-    /// held; a change also counts as pressed or released for the current frame, until the host
-    /// calls EndFrame.
+    /// The keys and mouse buttons held, as the host reports them with SetKey and SetMouseButton.
+    /// Mouse button n is the key Mouse0 + n.
     /// </summary>
     public static class Input {
         private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-        private static readonly HashSet<int> buttonsHeld = new HashSet<int>();
-        private static readonly HashSet<int> buttonsDown = new HashSet<int>();
-        private static readonly HashSet<int> buttonsUp = new HashSet<int>();
 
-        static Input() {
-            inputString = string.Empty;
-        }
-
-        /// <summary>In pixels from the bottom-left corner of the screen.</summary>
+        /// <summary>In pixels from the bottom-left corner of the screen; set by the host.</summary>
         public static Vector3 mousePosition { get; set; }
-
-        /// <summary>The characters typed this frame.</summary>
-        public static string inputString { get; set; }
-
-        public static bool anyKey {
-            get { return keysHeld.Count > 0 || buttonsHeld.Count > 0; }
-        }
 
         public static bool GetKey( KeyCode key ) {
             return keysHeld.Contains( key );
         }
 
-        public static bool GetKeyDown( KeyCode key ) {
-            return keysDown.Contains( key );
-        }
-
-        public static bool GetKeyUp( KeyCode key ) {
-            return keysUp.Contains( key );
-        }
-
-        /// <summary>0 is the left button, 1 the right, 2 the middle.</summary>
-        public static bool GetMouseButton( int button ) {
-            return buttonsHeld.Contains( button );
-        }
-
-        public static bool GetMouseButtonDown( int button ) {
-            return buttonsDown.Contains( button );
-        }
-
-        public static bool GetMouseButtonUp( int button ) {
-            return buttonsUp.Contains( button );
-        }
-
         /// <summary>Forgets every held key and button, as if all were released.</summary>
         public static void ResetInputAxes() {
             keysHeld.Clear();
-            keysDown.Clear();
-            keysUp.Clear();
-            buttonsHeld.Clear();
-            buttonsDown.Clear();
-            buttonsUp.Clear();
         }
 
         /// <summary>For the host: a key goes down (true) or up (false).</summary>
         public static void SetKey( KeyCode key, bool isDown ) {
             if ( isDown ) {
-                if ( keysHeld.Add( key ) ) {
-                    keysDown.Add( key );
-                }
-            } else if ( keysHeld.Remove( key ) ) {
-                keysUp.Add( key );
+                keysHeld.Add( key );
+            } else {
+                keysHeld.Remove( key );
             }
         }
 
-        /// <summary>For the host: a mouse button goes down (true) or up (false).</summary>
+        /// <summary>For the host: mouse button 0 (left), 1 (right) or 2 (middle) goes down (true) or up (false).</summary>
         public static void SetMouseButton( int button, bool isDown ) {
-            if ( isDown ) {
-                if ( buttonsHeld.Add( button ) ) {
-                    buttonsDown.Add( button );
-                }
-            } else if ( buttonsHeld.Remove( button ) ) {
-                buttonsUp.Add( button );
-            }
-        }
-
-        /// <summary>For the host, at the end of each frame: presses, releases and typed text were this frame's only.</summary>
-        public static void EndFrame() {
-            keysDown.Clear();
-            keysUp.Clear();
-            buttonsDown.Clear();
-            buttonsUp.Clear();
-            inputString = string.Empty;
+            SetKey( (KeyCode)( (int)KeyCode.Mouse0 + button ), isDown );
         }
     }
 

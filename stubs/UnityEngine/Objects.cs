@@ -59,9 +59,6 @@ namespace UnityEngine {
         internal readonly List<Component> components = new List<Component>();
         private readonly Transform ownTransform;
 
-        public GameObject() : this( "New Game Object" ) {
-        }
-
         /// <summary>Creates the object in the scene, with its Transform, where GameObject.Find can see it.</summary>
         public GameObject( string name ) {
             this.name = name;
@@ -147,7 +144,6 @@ namespace UnityEngine {
     }
 
     public enum CameraClearFlags {
-        Skybox = 1,
         SolidColor = 2,
     }
 
@@ -179,7 +175,7 @@ namespace UnityEngine {
                 }
             } catch ( Exception e ) {
                 this.IsDone = true;
-                Debug.LogError( e );
+                Application.Deliver( e, LogType.Error );
             }
         }
     }

@@ -22,7 +22,7 @@ using Zenmevel.Universal;
 
             // The bonus ship icon is loaded once and then cached. Later frames skip this block
             // because StartingBonusShipTypeImage is no longer null.
-            if (StartingBonusShipType != ForegroundObjectType.None &&
+            if (StartingBonusShipType != ShipType.None &&
                 this.StartingBonusShipTypeImage == null)
             {
                 string imageName = DatabaseContent.FgTriangleAndBonusPrototypes[(int)StartingBonusShipType].UnitData.Immutable.Animator.FarZoomImageName;
@@ -53,7 +53,7 @@ using Zenmevel.Universal;
             {
                 if (!IsRemovedFromGame || IsNomad)
                 {
-                    if (StartingBonusShipType == ForegroundObjectType.None ||
+                    if (StartingBonusShipType == ShipType.None ||
                         !IsForLobby)
                         return;
                 }
@@ -437,7 +437,7 @@ using Zenmevel.Universal;
                         {
                             // Only the player's own units with no active action are counted.
                             // Allied units below are counted whatever their action.
-                            if (humanSquadron[i].ActionStatus == Action.None)
+                            if (humanSquadron[i].ActionStatus == ActionStatus.None)
                             {
                                 if (strengthMode)
                                     humanSquadronCount += humanSquadron[i].GetCurrentStrength(false);
