@@ -1,22 +1,24 @@
 /// <summary>
 /// An optional AI behaviour module ("plot"). The value indexes the plot intensity arrays of
-/// CurrentOptions and AIPlotData.Dictionary (Length slots), orders the plot list, is written to save
-/// files, and its name is the localization key. AIPlotData builds entries from Avenger on.
+/// CurrentOptions and AIPlotData.Dictionary (Length slots), orders the plot list and is written to save
+/// files; its name is the localization key. Some callers use the numbers: 0 is Avenger, 5 is the astro
+/// train plot the Train_Master AI needs, 11 is warp relays. Defender and WrathOfNature are retired
+/// (AIPlotData marks them with Expansion.Length).
 /// </summary>
 public enum AIPlot
 {
-    Defender = 0,
-    WrathOfNature = 1,
-    Avenger = 2,
-    AstroTrains,
-    CounterAttackPosts,
-    WarpRelays,
-    EXP2_Subroutines,
-    EXP2_AdvancedSubroutines,
-    EXP3_Beachheads,
-    EXP5_Hunter,
-    EXP5_Shark,
-    EXP5_Shark_B,
-    EXP6_Preemption,
-    Length,
+    Avenger = 0,
+    Defender = 1,
+    WrathOfNature = 2,
+    CounterAttackPosts = 3,
+    EXP2_Subroutines = 4,
+    AstroTrains = 5,
+    EXP2_AdvancedSubroutines = 6,
+    EXP3_Beachheads = 7,
+    EXP5_Hunter = 8,
+    EXP5_Shark = 9,
+    EXP5_Shark_B = 10,
+    WarpRelays = 11,
+    EXP6_Preemption = 12,
+    Length = 13,
 }

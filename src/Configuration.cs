@@ -20,7 +20,7 @@ public static class Configuration {
     public static string CurrentBaseDirectory = string.Empty;
     /// <summary>
     /// When set, the folder GetLocalApplicationDataFolder answers (a host can point it at a folder
-    /// of its own). When empty, the user's local application data folder plus "AIWar/" is used.
+    /// of its own). When empty, the user's local application data folder plus "Game/" is used.
     /// </summary>
     public static string LocalApplicationDataFolder = string.Empty;
 
@@ -31,7 +31,7 @@ public static class Configuration {
     public static string GetLocalApplicationDataFolder() {
         string folder = LocalApplicationDataFolder;
         if ( folder == null || folder == string.Empty )
-            folder = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData ) + "/AIWar";
+            folder = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData ) + "/Game";
         folder = folder.Replace( "\\", "/" );
         if ( !folder.EndsWith( "/" ) )
             folder += "/";

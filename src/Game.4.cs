@@ -118,7 +118,7 @@ public partial class Game {
                     // More than 4 hops from the nearest seed planet counts as a deep strike. The
                     // AmbientWarFire mod and nomad planets never raise it.
                     if ( planet.DistanceFromOtherPlanet > 4 && rollup.EnemyHumanMilitaryUnits.Count > 0 &&
-                        !Instance.Options.AIMods[(int)AIModifier.HalfWaves] && !planet.IsNomad) {
+                        !Instance.Options.AIMods[(int)AIModifier.AmbientWarFire] && !planet.IsNomad) {
                             planet.IsAIAwareOfPlayerDeepStrike = true;
                     }
 

@@ -591,19 +591,19 @@ public partial class Player {
                 resultInt /= 50;
             else if ( Game.Instance.Options.AIMods[ (int)AIModifier.HalfWaves ] )
                 resultInt /= 25;
-            else if ( Game.Instance.Options.AIMods[ (int)AIModifier.MoreProduction ] )
+            else if ( Game.Instance.Options.AIMods[ (int)AIModifier.DoubleWaves ] )
                 resultInt *= 25;
 
-            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.HumanResistanceFighters ] >= 1 )
+            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.BrokenGolemsEasy ] >= 1 )
                 resultInt /= 2; //since it's fixed now
-            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.FallenSpire ] >= 1 )
+            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.BotnetGolemEasy ] >= 1 )
                 resultInt /= 2; //since it pumps tons of rescue ships out
-            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.NeinzulRoamingEnclaves ] >= 1 )
+            if ( Game.Instance.Options.AIMinorFactions[ (int)AIMinorFaction.SpirecraftEasy ] >= 1 )
                 resultInt /= 2; //since it's more harmless than other options
 
             if ( Game.Instance.Options.AIMods[ (int)AIModifier.Combo ] )
                 resultInt = resultInt * 3 / 2;
-            if ( Game.Instance.Options.AIMods[ (int)AIModifier.Hurricane ] )
+            if ( Game.Instance.Options.AIMods[ (int)AIModifier.Schizophrenic ] )
                 resultInt = resultInt * 7 / 6;
             #endregion
             #region Handicap

@@ -825,7 +825,7 @@ public class StrategicReservesLogic
             LogTarget.Add("aiTypeFactor = ").Add(aiTypeFactor.ReadableString).Add(Environment.NewLine);
 
         FInt effectiveAIP;
-        if (Game.Instance.Options.AIMods[(int)AIModifier.HalfWaves])
+        if (Game.Instance.Options.AIMods[(int)AIModifier.Lazy_AI])
         {
             effectiveAIP = (FInt)ForPlayer.AIProgressionLevelEffective;
             if (effectiveAIP > 200)

@@ -90,7 +90,7 @@ public static class WaveLogic
         List<Planet> validPlanetsFromWhichWavesCanBeSent = new List<Planet>();
         if ( forcedWavePlanet != null )
             validPlanetsFromWhichWavesCanBeSent.Add(forcedWavePlanet);
-        else if ( enemyPlanetToValidEntry.Count > 0 && !Game.Instance.Options.AIMods[(int)AIModifier.Hurricane])
+        else if ( enemyPlanetToValidEntry.Count > 0 && !Game.Instance.Options.AIMods[(int)AIModifier.ExtraStrongNearbyAIs])
         {
             foreach ( Planet p in enemyPlanetToValidEntry.Keys )
             {
@@ -98,7 +98,7 @@ public static class WaveLogic
             }
             Configuration.Randomize(validPlanetsFromWhichWavesCanBeSent, Configuration.NonSimRandom );
         }
-        else if (player.AIDifficulty >= (FInt)6 || Game.Instance.Options.AIMods[(int)AIModifier.Hurricane] )
+        else if (player.AIDifficulty >= (FInt)6 || Game.Instance.Options.AIMods[(int)AIModifier.ExtraStrongNearbyAIs] )
         {
             List<Planet> additionalIfNoneExist = FindValidNearbyEnemyPlanetEntryPoints(player, canWarpAnywhere);
             validPlanetsFromWhichWavesCanBeSent.AddRange( additionalIfNoneExist );
