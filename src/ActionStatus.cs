@@ -1,19 +1,19 @@
 /// <summary>
-/// What a unit is doing as far as the simulation is concerned. Written to save files as a number
-/// and read back, so members keep their values.
+/// What state a unit is in: an ordinary unit, a minor faction unit, or a zombie. Written to save
+/// files as a number (ForegroundObject writes it only when it is not the ordinary value) and read back.
 /// </summary>
 public enum ActionStatus
 {
-    None = 0,
-    Normal,
-    Idle,
-    Ready,
-    Guarding,
-    MinorFaction,
-    Zombie,
-    NonNeutral,
-    Self,
+    Normal = 0,
+    MinorFaction = 1,
+    Zombie = 2,
 
-    // Another spelling of the empty value.
-    Null = None,
+    // Other spellings of the ordinary state.
+    None = Normal,
+    Null = Normal,
+    NonNeutral = Normal,
+    Guarding = Normal,
+    Idle = Normal,
+    Ready = Normal,
+    Self = Normal,
 }

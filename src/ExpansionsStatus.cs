@@ -1,14 +1,17 @@
 /// <summary>
-/// Whether an expansion can be used here: answered by Game.GetExpansionStatus.
+/// Whether an expansion can be used here, as answered by Game.GetExpansionStatus. Missing is 0,
+/// the default of Game.ExpansionStatusesInternal; MapStyleEntry shows raw names for status 0.
 /// </summary>
 public enum ExpansionsStatus
 {
-    Missing,
+    Missing = 0,
     Available,
     TrialOnly,
     DisabledFull,
     DisabledTrial,
-    Visible,
-    Playable,
-    Hidden,
+
+    // Other spellings used by callers.
+    Hidden = Missing,
+    Visible = Available,
+    Playable = TrialOnly,
 }

@@ -781,25 +781,54 @@ public class GameCommand
     }
 
     /// <summary>
-    /// Data: player, hero type, the design text. Every hero of that type the player has takes the
-    /// design's modules.
+    /// Data: player, hero type, the design's module types in slot order joined with ','. The
+    /// player's hero of that type takes the modules; with no hero of that type, the first hero is
+    /// rebuilt as that type first, at the same place.
     /// </summary>
     private void ExecuteSwitchHeroShip()
     {
         Player player = Game.Instance.players[GetInt( 0 )];
         ForegroundObjectType heroType = (ForegroundObjectType)GetInt( 1 );
-        PlayerShipDesign design = PlayerShipDesign.DeserializeFromString( GetString( 2 ) );
-        if ( design == null )
-            return;
-        for ( int i = 0; i < player.GalaxySettings.ShipDesigns.Count; i++ )
+        string[] moduleParts = GetString( 2 ).Split( ',' );
+        ForegroundObject hero = null;
+        for ( int i = 0; i < player.HumanHeroShips.Count; i++ )
         {
-            if ( player.GalaxySettings.ShipDesigns[i].ParentShipType == heroType )
+            if ( player.HumanHeroShips[i].UnitData.Immutable.Type == heroType )
             {
-                player.GalaxySettings.ShipDesigns[i] = design;
-                return;
+                hero = player.HumanHeroShips[i];
+                break;
             }
         }
-        player.GalaxySettings.ShipDesigns.Add( design );
+        if ( hero == null )
+        {
+            if ( player.HumanHeroShips.Count == 0 )
+                return;
+            ForegroundObject oldHero = player.HumanHeroShips[0];
+            if ( oldHero.CurrentPlanet == null )
+                return;
+            Game.Instance.GlobalLastFGObjectNumber++;
+            hero = AddShip( Game.Instance.GlobalLastFGObjectNumber, oldHero.LocationCenter.X, oldHero.LocationCenter.Y, oldHero.CurrentPlanet, heroType, player.Number, null, -1 );
+            if ( hero == null )
+                return;
+            oldHero.Die( DeathCause.AutoupgradedUnit, null );
+        }
+        if ( hero.Modules == null || hero.CurrentPlanet == null )
+            return;
+        for ( int slot = 0; slot < moduleParts.Length && slot < hero.Modules.Length; slot++ )
+        {
+            if ( moduleParts[slot].Length == 0 )
+                continue;
+            ForegroundObjectType moduleType = (ForegroundObjectType)Convert.ToInt32( moduleParts[slot] );
+            ForegroundObject current = hero.Modules[slot];
+            if ( current != null && current.UnitData.Immutable.Type == moduleType )
+                continue;
+            if ( current != null )
+                current.Die( DeathCause.AutoupgradedUnit, null );
+            if ( moduleType == ForegroundObjectType.None )
+                continue;
+            Game.Instance.GlobalLastFGObjectNumber++;
+            AddShip( Game.Instance.GlobalLastFGObjectNumber, hero.LocationCenter.X, hero.LocationCenter.Y, hero.CurrentPlanet, moduleType, player.Number, hero, slot );
+        }
     }
     #endregion
 }

@@ -1,17 +1,18 @@
 /// <summary>
-/// How a unit type stands toward the sides when it belongs to a minor faction.
+/// How a unit type stands toward the sides when it belongs to a minor faction; None for unit
+/// types that are not minor faction units.
 /// </summary>
 public enum MinorFactionStance
 {
-    None,
-    NotAMinorFaction,
-    EnemyToAll,
+    None = 0,
     PlayerAlly,
     AIAlly,
     AllyToAll,
+    EnemyToAll,
     Neutral,
 
-    // Other spellings of "not a minor faction".
+    // Other spellings of None.
     Unset = None,
-    NeverAMinorFaction = NotAMinorFaction,
+    NotAMinorFaction = None,
+    NeverAMinorFaction = None,
 }

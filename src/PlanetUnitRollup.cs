@@ -33,7 +33,7 @@ public class PlanetUnitRollup
     /// Indexed by stagger type: the wait before the next planet-wide strike of that type, in game
     /// seconds; each strike adds its charge time and Recalculate counts it down.
     /// </summary>
-    public int[] CurrentAreaOfEffectPlanetDelay = new int[Enum.GetValues( typeof( CurrentAreaOfEffectPlanetStag ) ).Length];
+    public int[] CurrentAreaOfEffectPlanetDelay = new int[Enum.GetValues( typeof( AreaOfEffectStaggerType ) ).Length];
 
     #region Lists
     public List<ForegroundObject> AllAutoUnits = new List<ForegroundObject>();

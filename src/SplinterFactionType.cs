@@ -1,21 +1,21 @@
 /// <summary>
-/// The faction a splinter (offroad scenario) unit belongs to. The value indexes the minor faction
-/// color tables of Player.
+/// The faction a splinter (offroad scenario) unit belongs to; Default for ordinary units. The value
+/// indexes the ten minor faction color tables of Player.
 /// </summary>
 public enum SplinterFactionType
 {
-    None = 0,
-    HumanMiner,
-    HumanResistance,
-    HumanMarauder,
-    ZenithRefugee,
-    ZenithArchitect,
-    NeinzulAstrid,
-    NeinzulMourner,
-    DarkSpire,
-    GraySpire,
+    Default = 0,
+    HumanMarauder = 1,
+    HumanMiner = 2,
+    HumanResistance = 3,
+    ZenithRefugee = 4,
+    ZenithArchitect = 5,
+    NeinzulAstrid = 6,
+    NeinzulMourner = 7,
+    DarkSpire = 8,
+    GraySpire = 9,
 
-    // Other spellings of "no splinter faction".
-    Stock = None,
-    Default = None,
+    // Other spellings of Default.
+    None = Default,
+    Stock = Default,
 }
