@@ -1038,8 +1038,8 @@ public class AIUnit
         this.IsDestinationAIBlocking = unitUpdate.IsDestinationAIBlocking;
         if (doDebug && this.PlanetNumber != unitUpdate.PlanetNumber)
         {
-            AIPlanet planet = AILoop.Instance.TryGetAIPlanet(unitUpdate.PlanetNumber);
-            AILoop.debugBuffer_LogAILogicConcerningUnitID.Add("PlanetNumber: ").Add(this.PlanetNumber).Add(" (").Add(this.CurrentPlanet == null ? "null" : (this.CurrentPlanet.Name)).Add(") => ").Add(unitUpdate.PlanetNumber).Add(" (").Add(planet == null ? "null" : planet.Name).Add(")").Add(Environment.NewLine);
+            AIPlanet newPlanet = AILoop.Instance.TryGetAIPlanet(unitUpdate.PlanetNumber);
+            AILoop.debugBuffer_LogAILogicConcerningUnitID.Add("PlanetNumber: ").Add(this.PlanetNumber).Add(" (").Add(this.CurrentPlanet == null ? "null" : (this.CurrentPlanet.Name)).Add(") => ").Add(unitUpdate.PlanetNumber).Add(" (").Add(newPlanet == null ? "null" : newPlanet.Name).Add(")").Add(Environment.NewLine);
         }
         // This goes through the PlanetNumber setter, which moves the unit between planet rollups.
         // TeamNumber is set above first because the setter uses it to pick the rollup.

@@ -333,7 +333,7 @@ public partial class ForegroundObject
 			IsAttackMoving = false;
 			FocalPoint = ZenmevelPoint.Create(0, 0);
 			IsWaitingAtFocalPoint = false;
-			SetIsFreeRoaming(toValue: false);
+			SetIsFreeRoaming(NewValue: false);
 			OtherObjectToMoveTowards = null;
 			SetObjectToAssist(null, "plc", false);
 			ObjectToTransport = null;

@@ -56,9 +56,9 @@ public class ForegroundUnitType
   public string AddedStoreDescription = string.Empty;
   public int EnemiesWillOverkillBy;
   public int PositiveAIProgressionOnMetamorphosis;
-  public FInt Strength = (FInt) -1;
-  public FInt StrengthIgnoringMark = (FInt) -1;
-  public FInt NumberThatFitInOneStrengthIgnoringMark = (FInt) -1;
+  public FInt Strength = (FInt) (-1);
+  public FInt StrengthIgnoringMark = (FInt) (-1);
+  public FInt NumberThatFitInOneStrengthIgnoringMark = (FInt) (-1);
   private int effectiveShipCap;
   private List<TextLine> textLines;
   private List<TextLine> ignoredPlayerTextLines;

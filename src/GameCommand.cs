@@ -215,6 +215,8 @@ public class GameCommand
                 return this.GetString( 0 ) == Other.GetString( 0 );
             case GameCommandType.SetPlanetPriority:
                 return this.GetString( 0 ) == Other.GetString( 0 ) && this.GetString( 2 ) == Other.GetString( 2 );
+            case GameCommandType.AllocateFgObjectNumber:
+                return this.GetString( 1 ) == Other.GetString( 1 );
             case GameCommandType.SetPlanetName:
             case GameCommandType.SetPlanetNotes:
             case GameCommandType.SyncPlayerGlobalSettings:
@@ -312,8 +314,10 @@ public class GameCommand
                 ExecutePlaceNewShip();
                 break;
             case GameCommandType.AIBuyShip:
-            case GameCommandType.AICreateBarracks:
                 ExecuteAIBuyShip();
+                break;
+            case GameCommandType.AICreateBarracks:
+                ExecuteAICreateBarracks();
                 break;
             case GameCommandType.SpawnEventAttack:
                 ExecuteSpawnEventAttack();
@@ -362,7 +366,13 @@ public class GameCommand
                 ExecuteReplaceModule();
                 break;
             case GameCommandType.AllocateFgObjectNumber:
-                GetNewObjectNumber();
+                {
+                    // The constructor's next build may only come out once it has its number.
+                    ForegroundObject constructor = GetObject( 1 );
+                    int number = GetNewObjectNumber();
+                    if ( constructor != null && constructor.NextBuildFGObjectNumber <= 0 )
+                        constructor.NextBuildFGObjectNumber = number;
+                }
                 break;
             case GameCommandType.AppendAISubroutineMission:
                 {
@@ -693,8 +703,33 @@ public class GameCommand
     }
 
     /// <summary>
-    /// Data: minus the ship count, player, planet, x, y, target object (-1 to patrol), the types as
-    /// a comma list, coordination type. The ships go after the target once placed.
+    /// Data: new object number, carrier type, player, planet, x, y, the types it holds joined with
+    /// ',', behaviour. The ships that were gathered into it are already gone; the carrier holds
+    /// them until it deploys.
+    /// </summary>
+    private void ExecuteAICreateBarracks()
+    {
+        Planet planet = GetPlanet( 3 );
+        if ( planet == null )
+            return;
+        ForegroundObject carrier = AddShip( GetNewObjectNumber(), GetInt( 4 ), GetInt( 5 ), planet, (ForegroundObjectType)GetInt( 1 ), GetInt( 2 ), null, -1 );
+        if ( carrier == null )
+            return;
+        if ( carrier.BarracksContainedUnits == null )
+            carrier.BarracksContainedUnits = new List<ForegroundObjectType>();
+        string[] types = GetString( 6 ).Split( ',' );
+        for ( int i = 0; i < types.Length; i++ )
+        {
+            if ( types[i].Length > 0 )
+                carrier.BarracksContainedUnits.Add( (ForegroundObjectType)Convert.ToInt32( types[i] ) );
+        }
+        carrier.AIBehaviorType = (AIBehaviorType)GetInt( 7 );
+    }
+
+    /// <summary>
+    /// Data: minus the ship count, player, planet, x, y, target object (-1 to patrol), the
+    /// composition as "type,count" entries joined with '$', coordination type. The ships go after the
+    /// target once placed.
     /// </summary>
     private void ExecuteSpawnEventAttack()
     {
@@ -703,15 +738,21 @@ public class GameCommand
             return;
         int playerNumber = GetInt( 1 );
         ForegroundObject target = GetObject( 5 );
-        string[] types = GetString( 6 ).Split( ',' );
-        for ( int i = 0; i < types.Length; i++ )
+        string[] entries = GetString( 6 ).Split( '$' );
+        for ( int i = 0; i < entries.Length; i++ )
         {
-            if ( types[i].Length == 0 )
+            string[] parts = entries[i].Split( ',' );
+            if ( parts.Length < 2 )
                 continue;
-            Game.Instance.GlobalLastFGObjectNumber++;
-            ForegroundObject ship = AddShip( Game.Instance.GlobalLastFGObjectNumber, GetInt( 3 ), GetInt( 4 ), planet, (ForegroundObjectType)Convert.ToInt32( types[i] ), playerNumber, null, -1 );
-            if ( ship != null && target != null )
-                ship.SetObjectToKill( target, true, "evt", true );
+            ForegroundObjectType type = (ForegroundObjectType)Convert.ToInt32( parts[0] );
+            int count = Convert.ToInt32( parts[1] );
+            for ( int j = 0; j < count; j++ )
+            {
+                Game.Instance.GlobalLastFGObjectNumber++;
+                ForegroundObject ship = AddShip( Game.Instance.GlobalLastFGObjectNumber, GetInt( 3 ), GetInt( 4 ), planet, type, playerNumber, null, -1 );
+                if ( ship != null && target != null )
+                    ship.SetObjectToKill( target, true, "evt", true );
+            }
         }
     }
 

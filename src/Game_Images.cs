@@ -27,7 +27,8 @@ public partial class Game
     }
 
     /// <summary>
-    /// An image loaded before under this name (by LoadImage) with this wrap mode, or null.
+    /// The image of this name and wrap mode: the one loaded before, or else the one of the file
+    /// Images/ImageName.png, loaded now at its own size; null when there is no such file.
     /// </summary>
     public GameImage GetGameImage( string ImageName, TextureWrapMode WrapMode )
     {
@@ -42,7 +43,67 @@ public partial class Game
             if ( GameImage.GameImagesRepeat.TryGetValue( ImageName, out image ) )
                 return image;
         }
-        return null;
+        if ( !File.Exists( Configuration.CurrentDirectory + "Images/" + ImageName + ".png" ) )
+            return null;
+        return this.LoadImage( ImageName, 0, 0, WrapMode );
+    }
+
+    /// <summary>
+    /// Loads the interface images that the windows, buttons and the minimap take by name, at the
+    /// size of their files (0), so each is there even when its file is missing (it then draws
+    /// blank). The names of missing files are written to MissingImages.txt.
+    /// </summary>
+    private void LoadImages()
+    {
+        //resources
+        this.LoadImage( "MetalSmall", 0, TextureWrapMode.Clamp );
+        this.LoadImage( "KnowledgeSmall", 0, TextureWrapMode.Clamp );
+        this.LoadImage( "HackingSmall", 0, TextureWrapMode.Clamp );
+        this.LoadImage( "AILevelSmall", 0, TextureWrapMode.Clamp );
+        this.LoadImageList( "Energy", 1, 3, 0, false, TextureWrapMode.Clamp );
+        this.LoadImageList( "Resources/GatherPoint/", 1, 5, 0, false, TextureWrapMode.Clamp );
+
+        //buttons
+        string[] buttons = new string[] { "ButtonBuy", "ButtonColony", "ButtonCommand", "ButtonDisplayMinimap", "ButtonEmpty", "ButtonEngineer",
+            "ButtonFindGalaxy", "ButtonFlare", "ButtonFlareGalaxy", "ButtonGalaxyBlank", "ButtonLowPower", "ButtonMobileBuilder", "ButtonNotesGalaxy",
+            "ButtonQueue", "ButtonReactors", "ButtonScience", "ButtonScouts", "ButtonSmallPanelBottom", "ButtonSmallPanelCenter", "ButtonSmallPanelTop",
+            "ButtonSpaceDock", "ButtonTech", "ButtonUnload", "GiveButton", "MapButton",
+            "BuyQueueOnce", "BuyQueuePause", "BuyQueuePlay", "BuyQueueRepeat", "BuyQueueReset", "Buy/Fighter", "Tech/Check" };
+        for ( int i = 0; i < buttons.Length; i++ )
+            this.LoadImage( buttons[i], 0, TextureWrapMode.Clamp );
+
+        //minimap
+        string[] miniMap = new string[] { "MiniMapArrow", "MiniMapBlip", "MiniMapBlipMetal", "MiniMapMinus", "MiniMapPlus", "MiniMapWormhole",
+            "MiniMapWormholeActive" };
+        for ( int i = 0; i < miniMap.Length; i++ )
+            this.LoadImage( miniMap[i], 0, TextureWrapMode.Clamp );
+        this.LoadImageWithBorder( "MiniMapFlare", 0 );
+
+        //players and planets
+        this.LoadImageWithBorder( "PlayerMe", 0 );
+        this.LoadImageWithBorder( "PlayerAlly", 0 );
+        this.LoadImageWithBorder( "PlayerEnemy", 0 );
+        this.LoadShipIcon( "GalaxyView/Cloaked", 0 );
+        this.LoadImage( "Starfield/Planets/Cloaked", 0, TextureWrapMode.Clamp );
+        this.LoadImage( "Starfield/Planets/Exploded", 0, TextureWrapMode.Clamp );
+        this.LoadImage( "Line", 0, TextureWrapMode.Repeat );
+
+        //planetary summary
+        this.LoadImage( "PlanetarySummary/Inner", 0, TextureWrapMode.Clamp );
+        string[] mobility = new string[] { "Fixed", "Mobile" };
+        string[] kind = new string[] { "Military", "NonMilitary" };
+        string[] owner = new string[] { string.Empty, "My", "Allied", "Enemy" };
+        for ( int m = 0; m < mobility.Length; m++ )
+        {
+            for ( int k = 0; k < kind.Length; k++ )
+            {
+                for ( int o = 0; o < owner.Length; o++ )
+                    this.LoadImage( "PlanetarySummary/Inner" + mobility[m] + kind[k] + owner[o], 0, TextureWrapMode.Clamp );
+            }
+        }
+
+        if ( this.imagesNotFoundList.Length > 0 )
+            Configuration.WriteToErrorFile( "MissingImages.txt", "Missing Images", this.imagesNotFoundList.ToString() );
     }
 
     /// <summary>

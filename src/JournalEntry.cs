@@ -80,4 +80,13 @@ public class JournalEntry
     {
         Builder.Append( (int)this.Type ).Append( ',' ).Append( this.RelatedNumber ).Append( ',' ).Append( this.GameSecondCreated );
     }
+
+    /// <summary>
+    /// Reads what SerializeToStringBuilder wrote.
+    /// </summary>
+    public static JournalEntry DeserializeFromString( string Text )
+    {
+        string[] parts = Text.Split( ',' );
+        return new JournalEntry( (JournalEntryType)Convert.ToInt32( parts[0] ), Convert.ToInt32( parts[1] ), Convert.ToInt32( parts[2] ) );
+    }
 }

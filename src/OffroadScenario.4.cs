@@ -31,7 +31,7 @@ public partial class OffroadScenario {
 #endregion
 
 	#region QuasiBuild
-	private static void DoStandardLargeStarbaseProductionSelection(OffroadScenarioObjectEntry StarbaseEntry, ForegroundObjectType BasicType, ForegroundObjectType AdvancedType, ForegroundObjectType CommandType,
+	private void DoStandardLargeStarbaseProductionSelection(OffroadScenarioObjectEntry StarbaseEntry, ForegroundObjectType BasicType, ForegroundObjectType AdvancedType, ForegroundObjectType CommandType,
 		int LowRandomThreshold, int LowCommandCount, int LowAdvancedCount, int LowBasicCount, int LowTotalCost,
 		int MediumRandomThreshold, int MediumCommandCount, int MediumAdvancedCount, int MediumBasicCount, int MediumTotalCost,
 		int HighRandomThreshold, int HighCommandCount, int HighAdvancedCount, int HighBasicCount, int HighTotalCost
@@ -72,7 +72,7 @@ public partial class OffroadScenario {
 			StarbaseEntry.AccumulatedQuasiBuildPointGoal = HighTotalCost;
 		}
 	}
-	private static void RemoveAllOfType(Planet FromPlanet, ForegroundObjectType TypeToRemove, bool DoExplosionsAndDyingActions) {
+	private void RemoveAllOfType(Planet FromPlanet, ForegroundObjectType TypeToRemove, bool DoExplosionsAndDyingActions) {
 		for (int i = 0; i < FromPlanet.FgPlayerUnits.Count; i++) {
 			ForegroundObject fg = FromPlanet.FgPlayerUnits[i];
 			if (fg.ToBeRemoved)
@@ -86,7 +86,7 @@ public partial class OffroadScenario {
 				fg.Die(DeathCause.OffroadScenario_RemoveAllOfType_NoExplosionAndDyingActions, null);
 		}
 	}
-	private static void MakeSureIsChasingNearestOfTypes(Planet OnPlanet, ForegroundObject Chaser, params ForegroundObjectType[] ChaseeTypes) {
+	private void MakeSureIsChasingNearestOfTypes(Planet OnPlanet, ForegroundObject Chaser, params ForegroundObjectType[] ChaseeTypes) {
 		ForegroundObject nearestChaseeFound = null;
 		int nearestChaseeFoundDistance = 0;
 
@@ -111,7 +111,7 @@ public partial class OffroadScenario {
 			 Mat.ApproxDistanceBetweenPointsFast(Chaser.LocationCenter, Chaser.TargetOfGalaxyWideChase.LocationCenter, nearestChaseeFoundDistance + 2000) > nearestChaseeFoundDistance + 2000 /*accounts for rounding*/)
 			Chaser.TargetOfGalaxyWideChase = nearestChaseeFound;
 	}
-	private static void Helper_PickSingleRandomShipType(OffroadScenarioObjectEntry ObjEntry, ForegroundObjectType LowType, int lowRandomThreshold, int LowCost, ForegroundObjectType MediumType, int MediumRandomThreshold, int MediumCost, ForegroundObjectType HighType, int HighRandomThreshold, int HighCost) {
+	private void Helper_PickSingleRandomShipType(OffroadScenarioObjectEntry ObjEntry, ForegroundObjectType LowType, int lowRandomThreshold, int LowCost, ForegroundObjectType MediumType, int MediumRandomThreshold, int MediumCost, ForegroundObjectType HighType, int HighRandomThreshold, int HighCost) {
 		if (ObjEntry.GetHasAnyQuasiBuildingType())
 			return;
 
@@ -190,7 +190,7 @@ public partial class OffroadScenario {
 	}
 
 	#region Spawning Operations
-	private static void Helper_SpawnMinorFactionOrFirstNormalPlayerUnit(Planet Planet, ZenmevelPoint Location, ForegroundObjectType UnitType, int Quantity) {
+	private void Helper_SpawnMinorFactionOrFirstNormalPlayerUnit(Planet Planet, ZenmevelPoint Location, ForegroundObjectType UnitType, int Quantity) {
 		int setAlly = 0;
 		ForegroundUnitType data = DatabaseContent.UnitTypes[(int)UnitType];
 		int setSplinterType = -97;

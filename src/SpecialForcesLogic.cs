@@ -39,6 +39,13 @@ public class SpecialForcesLogic
         Builder.Append(',').Append(this.GameSecondCurrentTargetPlanetIDWasSet);
     }
 
+    public void ReadStateFromString(string SerializedString)
+    {
+        string[] pieces = SerializedString.Split(',');
+        this.CurrentTargetPlanetID = Convert.ToInt32(pieces[1]);
+        this.GameSecondCurrentTargetPlanetIDWasSet = Convert.ToInt32(pieces[2]);
+    }
+
     public void PerformPerGameSecondMainThreadLogic()
     {
         if (Game.Instance.GameSecond % SECONDS_BETWEEN_TARGET_CHOICES != 11)

@@ -238,12 +238,8 @@ public class SpecialLogic_FallenSpire
             }
         }
         StringBuilder types = new StringBuilder();
-        for ( int i = 0; i < Count; i++ )
-        {
-            if ( types.Length > 0 )
-                types.Append( ',' );
-            types.Append( (int)Type );
-        }
+        int totalShips = 0;
+        EventAttackLogic.AddEntryToCompositionStringBuilder( types, Type, Count, ref totalShips );
         GameCommand command = GameCommand.Create( GameCommandType.SpawnEventAttack, false );
         command.Fill( -Count, IMPERIAL_SPIRE_PLAYER, planet.PlanetNumber, entry.X, entry.Y, Target.FGObjectNumber, types.ToString(), (int)ArmadaCoordinationType.CoordinateAgainstAllTargets );
         Game.Instance.RequestGameCommand( command );

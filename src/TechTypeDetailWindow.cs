@@ -89,7 +89,7 @@ public class TechTypeDetailWindow : AbstractZenmevelWindow
 
             this.mouseOverLines.Clear();
 
-            this.workingLines = this.Item.GetTextLines(R, UnitTypeTextLinesType.Normal);
+            this.workingLines = this.Item.GetTextLines(R, UnitTypeTextLinesType.Normal, null);
 
             this.mouseOverLines.Add(new TextLine("", Language.Current.GetValue("Unlock") + " " + this.Item.Immutable.TypeName + (this.IsAlreadyUnlocked ? Language.AlreadyUnlocked : ""), FontType.MediumTooltip, ColorMath.UnlockTextColor));
 

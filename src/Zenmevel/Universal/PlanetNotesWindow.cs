@@ -45,11 +45,11 @@ namespace Zenmevel.Universal
                 GameCommand command = GameCommand.Create( GameCommandType.SetPlanetNotes );
                 // Text is gzip-compressed before being put in the command. Notes and name go as
                 // two separate commands, notes first.
-                command.Fill( planetNumber, Compressor.CompressStringGZip( planetNotesTextArea.GetText() ) );
+                command.Fill( planetNumber, Compressor.CompressStringGZip( planetNotesTextArea.GetText(), false ) );
                 Game.Instance.RequestGameCommand( command );
 
                 command = GameCommand.Create( GameCommandType.SetPlanetName );
-                command.Fill( planetNumber, Compressor.CompressStringGZip( planetNameTextbox.GetText() ) );
+                command.Fill( planetNumber, Compressor.CompressStringGZip( planetNameTextbox.GetText(), false ) );
                 Game.Instance.RequestGameCommand( command );
 
         

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class Game
+{
+    /// <summary>
+    /// Draws the game world of this frame: the galaxy map, or the planet the local player looks at.
+    /// </summary>
+    private void DrawGame()
+    {
+        // IsRendering keeps the draw from running again while it is already in progress.
+        if ( this.IsRendering ) return;
+        this.IsRendering = true;
+        try
+        {
+            if ( this.ShowGalaxyView )
+                this.DrawGalaxyView();
+            else
+                this.DrawPlanetView();
+        }
+        finally
+        {
+            this.IsRendering = false;
+        }
+    }
+
+    private void DrawGalaxyView()
+    {
+        this.ApplyNoZoomTransform();
+        Starfield.RenderGalaxyView( this.renderer, false );
+
+        // Obstacles first, then the circles, the hover path and the other planets on top, as in
+        // the lobby.
+        foreach ( Planet p in this.planets )
+        {
+            if ( p.IsObstacle )
+                p.RenderGalaxyView( this.renderer, false );
+        }
+        foreach ( Planet p in this.planets )
+            p.RenderGalaxyViewCircle( this.renderer, false );
+
+        if ( this.HoverPlanetPathNonSim != null && this.HoverPlanetPathNonSim.Count > 1 )
+        {
+            // The path is drawn only if every link along it is visible to humans.
+            bool showPath = true;
+            Planet last = null;
+            foreach ( Planet p in this.HoverPlanetPathNonSim )
+            {
+                if ( last != null && !last.HumansCanSeeLinkTo( p ) )
+                {
+                    showPath = false;
+                    break;
+                }
+                last = p;
+            }
+            if ( showPath )
+            {
+                last = null;
+                foreach ( Planet p in this.HoverPlanetPathNonSim )
+                {
+                    if ( last != null )
+                        this.renderer.DrawLineAngled( last.DisplayOnly_EffectiveGalaxyLocationCenter.X, last.DisplayOnly_EffectiveGalaxyLocationCenter.Y,
+                            p.DisplayOnly_EffectiveGalaxyLocationCenter.X, p.DisplayOnly_EffectiveGalaxyLocationCenter.Y, 4, ColorMath.HoverPlanetPath, DrawIn.ScreenUnits, DrawLayer.GalaxyViewHighlightedPaths );
+                    last = p;
+                }
+            }
+        }
+
+        foreach ( Planet p in this.planets )
+        {
+            if ( !p.IsObstacle )
+                p.RenderGalaxyView( this.renderer, false );
+        }
+    }
+
+    private void DrawPlanetView()
+    {
+        Planet planet = this.LocalCurrentPlanetNonSim;
+        if ( planet == null )
+            return;
+
+        this.ApplyNoZoomTransform();
+        Starfield.RenderStarfield( this.renderer, planet.StarfieldStyle, false, false, planet.IsDestroyed, planet.PlanetRotationDegreesNonSim, planet.IsOffroad );
+
+        this.RenderShipToShipLines( planet.AllUnitLists );
+        this.RenderOtherMoving();
+    }
+
+    //Junk and rocks are scattered up to this far from the centre of a planet.
+    private const int JUNK_SCATTER_RADIUS = 60000;
+
+    /// <summary>
+    /// Scatters junk and rocks over the planets as scenery: AmountPerPlanet of each on every planet
+    /// that is not an obstacle, at random points drawn from the sim random, so every process that
+    /// runs this places them alike. OnlyPlanetsWithoutJunk leaves planets that already have some.
+    /// </summary>
+    public void PopulateJunk( bool OnlyPlanetsWithoutJunk, int AmountPerPlanet )
+    {
+        MersenneTwister random = this.GameRandomSim;
+        if ( random == null )
+            return;
+        foreach ( Planet planet in this.planets )
+        {
+            if ( planet.IsObstacle || planet.IsRemovedFromGame )
+                continue;
+            if ( OnlyPlanetsWithoutJunk && GetHasJunk( planet ) )
+                continue;
+            for ( int i = 0; i < AmountPerPlanet; i++ )
+            {
+                ForegroundObjectType junkType = (ForegroundObjectType)random.NextWithInclusiveUpperBound( (int)ForegroundObjectType.Junk1, (int)ForegroundObjectType.Junk38 );
+                ZenmevelPoint junkPoint = Mat.GetRandomPointFromCircleCenter( random, ZenmevelPoint.ZeroZeroInstance, 0, JUNK_SCATTER_RADIUS, false );
+                this.AddOtherObject( junkPoint.X, junkPoint.Y, planet, junkType );
+
+                ForegroundObjectType rockType = (ForegroundObjectType)random.NextWithInclusiveUpperBound( (int)ForegroundObjectType.Rock1, (int)ForegroundObjectType.Rock9 );
+                ZenmevelPoint rockPoint = Mat.GetRandomPointFromCircleCenter( random, ZenmevelPoint.ZeroZeroInstance, 0, JUNK_SCATTER_RADIUS, false );
+                this.AddOtherObject( rockPoint.X, rockPoint.Y, planet, rockType );
+            }
+        }
+    }
+
+    private static bool GetHasJunk( Planet P )
+    {
+        foreach ( OtherObject other in P.FgOther )
+        {
+            int type = (int)other.TypeData.Type;
+            if ( ( type >= (int)ForegroundObjectType.Junk1 && type <= (int)ForegroundObjectType.Junk38 )
+                || ( type >= (int)ForegroundObjectType.Rock1 && type <= (int)ForegroundObjectType.Rock9 ) )
+                return true;
+        }
+        return false;
+    }
+}
