@@ -17,6 +17,8 @@ public class GameCommand
     /// </summary>
     public int AICommand;
 
+    private const int MINOR_FACTION_PURCHASE_MARKER = -97;
+
     private GameCommand() {}
 
     public static GameCommand Create( GameCommandType Type )
@@ -273,9 +275,18 @@ public class GameCommand
                 break;
             case GameCommandType.UnloadTransport:
                 {
+                    // Data: transport, then optionally a type and how many of it to let out;
+                    // without them everything comes out.
                     ForegroundObject obj = GetObject( 0 );
-                    if ( obj != null )
-                        obj.Unloading = true;
+                    if ( obj == null )
+                        break;
+                    if ( this.Data.Length >= 3 )
+                    {
+                        if ( obj.TransportUnloadQueue == null )
+                            obj.TransportUnloadQueue = new List<TransportUnloadQueueItem>();
+                        obj.TransportUnloadQueue.Add( new TransportUnloadQueueItem( (ForegroundObjectType)GetInt( 1 ), GetInt( 2 ) ) );
+                    }
+                    obj.Unloading = true;
                 }
                 break;
             case GameCommandType.SetBuyQueueEnabled:
@@ -305,8 +316,14 @@ public class GameCommand
             case GameCommandType.ScrapUnits:
                 foreach ( ForegroundObject obj in GetObjectList( 0 ) )
                 {
-                    if ( obj.UnitData.Immutable.CanScrap )
-                        obj.Die( DeathCause.Instakilled, null );
+                    if ( !obj.UnitData.Immutable.CanScrap )
+                        continue;
+                    // A unit still building gives back the metal put into it so far.
+                    if ( obj.IsSelfBuilding )
+                        obj.UnitData.ReturnCostsToPlayer( obj.UnitData.Player, obj.StoredBuildMetal );
+                    if ( obj.UnitData.Player != null )
+                        obj.UnitData.Player.Stats.TotalShipsSold++;
+                    obj.Die( DeathCause.Instakilled, null );
                 }
                 break;
             case GameCommandType.PlaceNewShip:
@@ -689,7 +706,8 @@ public class GameCommand
     }
 
     /// <summary>
-    /// Data: new object number, type, player, planet, x, y, then a marker of who asked for it.
+    /// Data: new object number, type, player, planet, x, y, then a marker of who asked for it (for
+    /// example -33 for the AI's normal buying, -97 for a minor faction's own spawn).
     /// </summary>
     private void ExecuteAIBuyShip()
     {
@@ -699,7 +717,11 @@ public class GameCommand
         int playerNumber = GetInt( 2 );
         if ( playerNumber < 0 || playerNumber >= Game.Instance.players.Length )
             return;
-        AddShip( GetNewObjectNumber(), GetInt( 4 ), GetInt( 5 ), planet, (ForegroundObjectType)GetInt( 1 ), playerNumber, null, -1 );
+        // -97 marks a minor faction's own spawn.
+        ActionStatus status = GetIntOrDefault( 6, 0 ) == MINOR_FACTION_PURCHASE_MARKER ? ActionStatus.MinorFaction : ActionStatus.Normal;
+        AddFGObjectFailureReason reason;
+        Game.Instance.AddFgObject( GetNewObjectNumber(), GetInt( 4 ), GetInt( 5 ), planet, (ForegroundObjectType)GetInt( 1 ), playerNumber, false, false, false, false, false, true, false,
+            status, null, -1, false, false, false, false, null, out reason );
     }
 
     /// <summary>
@@ -757,7 +779,8 @@ public class GameCommand
     }
 
     /// <summary>
-    /// Data: new object number, reclaiming player, planet, amount, x, y, then the dying ship's type.
+    /// Data: new object number, reclaiming player, planet, amount, x, y, the dying ship's type, and 1
+    /// for a zombie reclamator.
     /// </summary>
     private void ExecuteReclaimUnits()
     {
@@ -765,8 +788,12 @@ public class GameCommand
         if ( planet == null || this.Data.Length < 7 )
             return;
         AddFGObjectFailureReason reason;
-        Game.Instance.AddFgObject( GetNewObjectNumber(), GetInt( 4 ), GetInt( 5 ), planet, (ForegroundObjectType)GetInt( 6 ), GetInt( 1 ), false, false, false, true, false, true, false,
-            ActionStatus.Normal, null, -1, false, false, true, false, null, out reason );
+        // A zombie reclamator raises the ship as a zombie.
+        ActionStatus status = GetIntOrDefault( 7, 0 ) == 1 ? ActionStatus.Zombie : ActionStatus.Normal;
+        ForegroundObject reclaimed = Game.Instance.AddFgObject( GetNewObjectNumber(), GetInt( 4 ), GetInt( 5 ), planet, (ForegroundObjectType)GetInt( 6 ), GetInt( 1 ), false, false, false, true, false, true, false,
+            status, null, -1, false, false, true, false, null, out reason );
+        if ( reclaimed != null )
+            reclaimed.UnitData.Player.Stats.TotalShipsReclaimed++;
     }
 
     /// <summary>
@@ -795,8 +822,11 @@ public class GameCommand
         AddFGObjectFailureReason reason;
         ForegroundObject given = Game.Instance.AddFgObject( GetNewObjectNumber(), unit.LocationCenter.X, unit.LocationCenter.Y, unit.CurrentPlanet, unit.UnitData.Immutable.Type, GetInt( 2 ),
             false, false, false, false, true, true, true, ActionStatus.Normal, null, -1, false, true, false, false, null, out reason );
-        if ( given != null )
-            unit.Die( DeathCause.CommandStationBeingGifted, null );
+        if ( given == null )
+            return;
+        unit.UnitData.Player.Stats.TotalShipsGiven++;
+        given.UnitData.Player.Stats.TotalShipsReceived++;
+        unit.Die( DeathCause.CommandStationBeingGifted, null );
     }
 
     /// <summary>

@@ -158,4 +158,21 @@ public partial class Game
         if ( !StayInGalaxyView && this.ShowGalaxyView )
             this.SwitchBetweenPlanetAndGalaxyView();
     }
+
+    [System.Runtime.InteropServices.DllImport( "user32.dll" )]
+    private static extern IntPtr GetForegroundWindow();
+
+    [System.Runtime.InteropServices.DllImport( "user32.dll" )]
+    private static extern uint GetWindowThreadProcessId( IntPtr WindowHandle, out uint ProcessID );
+
+    /// <summary>
+    /// The ID of the process that owns the window with the keyboard focus (Windows only; elsewhere
+    /// the call throws DllNotFoundException, which the caller catches).
+    /// </summary>
+    private static uint GetProcessIDThatHasFocusInternal()
+    {
+        uint processID;
+        GetWindowThreadProcessId( GetForegroundWindow(), out processID );
+        return processID;
+    }
 }

@@ -20,7 +20,8 @@ public partial class Game
         if ( separator <= 0 )
             return false;
         int typeNumber;
-        if ( !int.TryParse( EncodedData.Substring( 0, separator ), out typeNumber ) )
+        // The type is sent as a byte; anything else (such as the version line of a save) is no message.
+        if ( !int.TryParse( EncodedData.Substring( 0, separator ), out typeNumber ) || typeNumber < 0 || typeNumber > byte.MaxValue )
             return false;
         Type = (NetworkMessageType)typeNumber;
         Content = EncodedData.Substring( separator + 1 );

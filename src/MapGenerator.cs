@@ -438,9 +438,11 @@ public class MapGenerator
     {
         ZenmevelPoint center = GetGalacticCenter();
         Planet hub = PlacePlanet( center );
-        int arms = Math.Max( 3, Math.Min( 8, ( Count - 1 ) / 5 ) );
+        int arms = Math.Max( 3, Math.Min( 12, ( Count - 1 ) / 8 ) );
         int perArm = ( Count - 1 + arms - 1 ) / arms;
         int maxRadius = MAP_HEIGHT / 2 - EDGE_MARGIN;
+        // The arms start a little out from the hub, so neighbouring arms do not crowd it.
+        int minRadius = 60;
         int startAngle = this.random.Next( 0, 360 );
         for ( int a = 0; a < arms && this.planets.Count < Count; a++ )
         {
@@ -448,8 +450,11 @@ public class MapGenerator
             Planet previous = hub;
             for ( int i = 1; i <= perArm && this.planets.Count < Count; i++ )
             {
-                int radius = maxRadius * i / perArm;
-                Planet planet = PlacePlanet( PointAtAngle( center, angle + this.random.Next( -6, 7 ), radius ) );
+                int radius = minRadius + ( maxRadius - minRadius ) * i / perArm;
+                ZenmevelPoint point = PointAtAngle( center, angle + this.random.Next( -4, 5 ), radius );
+                // The arms are stretched to the map's width.
+                point.X = center.X + ( point.X - center.X ) * ( MAP_WIDTH / 2 - EDGE_MARGIN ) / maxRadius;
+                Planet planet = PlacePlanet( point );
                 Link( previous, planet );
                 previous = planet;
             }

@@ -11,11 +11,13 @@ using System.Threading;
 /// </summary>
 public static class MapUntangling
 {
-    private const int MAX_ROUNDS = 400;
-    private const int MILLISECONDS_BETWEEN_ROUNDS = 15;
-    private const int CROSSING_PUSH = 6;
-    private const int MIN_SPACING = 40;
-    private const int LINK_LENGTH_WANTED = 90;
+    private const int MAX_ROUNDS = 300;
+    private const int MILLISECONDS_BETWEEN_ROUNDS = 10;
+    private const int EDGE_MARGIN = 20;
+    /// <summary>
+    /// Each round the largest allowed move shrinks by this factor.
+    /// </summary>
+    private const double COOLING = 0.985;
 
     private static Thread untanglingThread;
     private static volatile bool stopRequested;
@@ -57,7 +59,7 @@ public static class MapUntangling
 
     private static void SetLocation( Planet Planet, int PlayerNumber, ZenmevelPoint Location )
     {
-        Location = MapGenerator.ConstrainPlanetLocationToMapArea( Location, 20 );
+        Location = MapGenerator.ConstrainPlanetLocationToMapArea( Location, EDGE_MARGIN );
         if ( PlayerNumber < 0 )
         {
             Planet.GalaxyLocationOriginalCenter = Location;
@@ -67,127 +69,139 @@ public static class MapUntangling
             Planet.DisplayOnly_MoveAlternateLayoutPositionTo( PlayerNumber, Location, false, true );
     }
 
+    /// <summary>
+    /// A force layout: all planets push each other away, linked planets pull together, and the
+    /// moves shrink round by round. The positions are written back after each round, so the map can
+    /// be watched settling; at the end the layout with the fewest crossing links seen is kept.
+    /// </summary>
     private static void Untangle( int PlayerNumber )
     {
         List<Planet> planets = new List<Planet>( Game.Instance.planets );
-        for ( int round = 0; round < MAX_ROUNDS && !stopRequested; round++ )
-        {
-            if ( !DoOneRound( planets, PlayerNumber ) )
-                return;
-            Thread.Sleep( MILLISECONDS_BETWEEN_ROUNDS );
-        }
-    }
-
-    /// <summary>
-    /// One step: the ends of each pair of crossing links are pushed apart, crowded planets are
-    /// pushed away from each other, and over-long links pull their ends together. Returns false
-    /// once nothing crosses and nothing is crowded.
-    /// </summary>
-    private static bool DoOneRound( List<Planet> Planets, int PlayerNumber )
-    {
-        int count = Planets.Count;
-        int[] moveX = new int[count];
-        int[] moveY = new int[count];
-        bool anythingToFix = false;
+        int count = planets.Count;
+        if ( count < 2 )
+            return;
         Dictionary<Planet, int> indexOf = new Dictionary<Planet, int>();
         for ( int i = 0; i < count; i++ )
-            indexOf[Planets[i]] = i;
-
+            indexOf[planets[i]] = i;
         List<int[]> links = new List<int[]>();
         for ( int i = 0; i < count; i++ )
         {
-            for ( int j = 0; j < Planets[i].LinkedPlanets.Count; j++ )
+            for ( int j = 0; j < planets[i].LinkedPlanets.Count; j++ )
             {
                 int other;
-                if ( indexOf.TryGetValue( Planets[i].LinkedPlanets[j], out other ) && other > i )
+                if ( indexOf.TryGetValue( planets[i].LinkedPlanets[j], out other ) && other > i )
                     links.Add( new int[] { i, other } );
             }
         }
 
-        for ( int a = 0; a < links.Count; a++ )
-        {
-            for ( int b = a + 1; b < links.Count; b++ )
-            {
-                int[] first = links[a];
-                int[] second = links[b];
-                if ( first[0] == second[0] || first[0] == second[1] || first[1] == second[0] || first[1] == second[1] )
-                    continue;
-                if ( !MapGenerator.SegmentsCross( GetLocation( Planets[first[0]], PlayerNumber ), GetLocation( Planets[first[1]], PlayerNumber ),
-                    GetLocation( Planets[second[0]], PlayerNumber ), GetLocation( Planets[second[1]], PlayerNumber ) ) )
-                    continue;
-                anythingToFix = true;
-                PushApart( Planets, PlayerNumber, first, second, moveX, moveY );
-                PushApart( Planets, PlayerNumber, second, first, moveX, moveY );
-            }
-        }
-
+        double[] x = new double[count];
+        double[] y = new double[count];
         for ( int i = 0; i < count; i++ )
         {
-            ZenmevelPoint here = GetLocation( Planets[i], PlayerNumber );
-            for ( int j = i + 1; j < count; j++ )
+            ZenmevelPoint location = GetLocation( planets[i], PlayerNumber );
+            x[i] = location.X;
+            y[i] = location.Y;
+        }
+        double width = MapGenerator.MAP_WIDTH - 2 * EDGE_MARGIN;
+        double height = MapGenerator.MAP_HEIGHT - 2 * EDGE_MARGIN;
+        double idealDistance = Math.Sqrt( width * height / count ) * 0.75;
+        double temperature = idealDistance;
+
+        int bestCrossings = CountCrossings( x, y, links );
+        double[] bestX = (double[])x.Clone();
+        double[] bestY = (double[])y.Clone();
+
+        for ( int round = 0; round < MAX_ROUNDS && !stopRequested && bestCrossings > 0; round++ )
+        {
+            double[] moveX = new double[count];
+            double[] moveY = new double[count];
+            for ( int i = 0; i < count; i++ )
             {
-                ZenmevelPoint there = GetLocation( Planets[j], PlayerNumber );
-                int distance = Mat.DistanceBetweenPoints( here, there );
-                if ( distance >= MIN_SPACING )
-                    continue;
-                anythingToFix = true;
-                int dx = here.X - there.X;
-                int dy = here.Y - there.Y;
-                if ( dx == 0 && dy == 0 )
-                    dx = i < j ? -1 : 1;
-                moveX[i] += Math.Sign( dx ) * 3;
-                moveY[i] += Math.Sign( dy ) * 3;
-                moveX[j] -= Math.Sign( dx ) * 3;
-                moveY[j] -= Math.Sign( dy ) * 3;
+                for ( int j = i + 1; j < count; j++ )
+                {
+                    double dx = x[i] - x[j];
+                    double dy = y[i] - y[j];
+                    double distance = Math.Sqrt( dx * dx + dy * dy );
+                    if ( distance < 0.01 )
+                    {
+                        // Planets on the same spot are parted by their order.
+                        dx = 0.01 * ( j - i );
+                        dy = 0.01;
+                        distance = Math.Sqrt( dx * dx + dy * dy );
+                    }
+                    double push = idealDistance * idealDistance / distance;
+                    moveX[i] += dx / distance * push;
+                    moveY[i] += dy / distance * push;
+                    moveX[j] -= dx / distance * push;
+                    moveY[j] -= dy / distance * push;
+                }
             }
-        }
+            for ( int l = 0; l < links.Count; l++ )
+            {
+                int a = links[l][0];
+                int b = links[l][1];
+                double dx = x[a] - x[b];
+                double dy = y[a] - y[b];
+                double distance = Math.Sqrt( dx * dx + dy * dy );
+                if ( distance < 0.01 )
+                    continue;
+                double pull = distance * distance / idealDistance;
+                moveX[a] -= dx / distance * pull;
+                moveY[a] -= dy / distance * pull;
+                moveX[b] += dx / distance * pull;
+                moveY[b] += dy / distance * pull;
+            }
+            for ( int i = 0; i < count; i++ )
+            {
+                double length = Math.Sqrt( moveX[i] * moveX[i] + moveY[i] * moveY[i] );
+                if ( length < 0.01 )
+                    continue;
+                double step = Math.Min( length, temperature );
+                x[i] = Math.Max( EDGE_MARGIN, Math.Min( MapGenerator.MAP_WIDTH - EDGE_MARGIN, x[i] + moveX[i] / length * step ) );
+                y[i] = Math.Max( EDGE_MARGIN, Math.Min( MapGenerator.MAP_HEIGHT - EDGE_MARGIN, y[i] + moveY[i] / length * step ) );
+            }
+            temperature = Math.Max( 1, temperature * COOLING );
 
-        if ( !anythingToFix )
-            return false;
-
-        for ( int l = 0; l < links.Count; l++ )
-        {
-            ZenmevelPoint from = GetLocation( Planets[links[l][0]], PlayerNumber );
-            ZenmevelPoint to = GetLocation( Planets[links[l][1]], PlayerNumber );
-            int distance = Mat.DistanceBetweenPoints( from, to );
-            if ( distance <= LINK_LENGTH_WANTED )
-                continue;
-            moveX[links[l][0]] += Math.Sign( to.X - from.X );
-            moveY[links[l][0]] += Math.Sign( to.Y - from.Y );
-            moveX[links[l][1]] -= Math.Sign( to.X - from.X );
-            moveY[links[l][1]] -= Math.Sign( to.Y - from.Y );
+            int crossings = CountCrossings( x, y, links );
+            if ( crossings < bestCrossings )
+            {
+                bestCrossings = crossings;
+                bestX = (double[])x.Clone();
+                bestY = (double[])y.Clone();
+            }
+            WritePositions( planets, PlayerNumber, x, y );
+            Thread.Sleep( MILLISECONDS_BETWEEN_ROUNDS );
         }
-
-        for ( int i = 0; i < count; i++ )
-        {
-            if ( moveX[i] == 0 && moveY[i] == 0 )
-                continue;
-            ZenmevelPoint location = GetLocation( Planets[i], PlayerNumber );
-            location.X += Math.Max( -CROSSING_PUSH * 2, Math.Min( CROSSING_PUSH * 2, moveX[i] ) );
-            location.Y += Math.Max( -CROSSING_PUSH * 2, Math.Min( CROSSING_PUSH * 2, moveY[i] ) );
-            SetLocation( Planets[i], PlayerNumber, location );
-        }
-        return true;
+        if ( !stopRequested )
+            WritePositions( planets, PlayerNumber, bestX, bestY );
     }
 
-    /// <summary>
-    /// Pushes both ends of Moved away from the line through Other, toward the side its middle lies
-    /// on, so the whole link slides off the other one.
-    /// </summary>
-    private static void PushApart( List<Planet> Planets, int PlayerNumber, int[] Moved, int[] Other, int[] MoveX, int[] MoveY )
+    private static void WritePositions( List<Planet> Planets, int PlayerNumber, double[] X, double[] Y )
     {
-        ZenmevelPoint a = GetLocation( Planets[Other[0]], PlayerNumber );
-        ZenmevelPoint b = GetLocation( Planets[Other[1]], PlayerNumber );
-        int normalX = -( b.Y - a.Y );
-        int normalY = b.X - a.X;
-        ZenmevelPoint p = GetLocation( Planets[Moved[0]], PlayerNumber );
-        ZenmevelPoint q = GetLocation( Planets[Moved[1]], PlayerNumber );
-        long side = (long)( ( p.X + q.X ) / 2 - a.X ) * normalX + (long)( ( p.Y + q.Y ) / 2 - a.Y ) * normalY;
-        int sign = side >= 0 ? 1 : -1;
-        for ( int k = 0; k < 2; k++ )
+        for ( int i = 0; i < Planets.Count; i++ )
+            SetLocation( Planets[i], PlayerNumber, ZenmevelPoint.Create( (int)Math.Round( X[i] ), (int)Math.Round( Y[i] ) ) );
+    }
+
+    private static int CountCrossings( double[] X, double[] Y, List<int[]> Links )
+    {
+        int crossings = 0;
+        for ( int a = 0; a < Links.Count; a++ )
         {
-            MoveX[Moved[k]] += sign * Math.Sign( normalX ) * CROSSING_PUSH;
-            MoveY[Moved[k]] += sign * Math.Sign( normalY ) * CROSSING_PUSH;
+            for ( int b = a + 1; b < Links.Count; b++ )
+            {
+                int[] first = Links[a];
+                int[] second = Links[b];
+                if ( first[0] == second[0] || first[0] == second[1] || first[1] == second[0] || first[1] == second[1] )
+                    continue;
+                if ( MapGenerator.SegmentsCross( ToPoint( X, Y, first[0] ), ToPoint( X, Y, first[1] ), ToPoint( X, Y, second[0] ), ToPoint( X, Y, second[1] ) ) )
+                    crossings++;
+            }
         }
+        return crossings;
+    }
+
+    private static ZenmevelPoint ToPoint( double[] X, double[] Y, int Index )
+    {
+        return ZenmevelPoint.Create( (int)Math.Round( X[Index] ), (int)Math.Round( Y[Index] ) );
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shown while game updates are being downloaded; the game's update loop opens and closes it. It
-/// names the version being fetched and how many more are waiting.
+/// tells whether the current update is still downloading or being saved, and how many more wait.
 /// </summary>
 public class UpdateProgress : AbstractZenmevelWindow
 {
