@@ -11,7 +11,4 @@ public enum AIBehaviorType
     ThreatFleet,
     PlantaryRoamer,
     ShouldBeConsideredForColdStorage,
-
-    // Another spelling of Normal.
-    Standard = Normal,
 }

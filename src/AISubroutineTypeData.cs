@@ -142,8 +142,8 @@ public class AISubroutineTypeData
         // Otherwise the raw enum name with a trailing "*" is used, so hidden content still gets a
         // distinct label.
         if (AssociatedExpansion == Expansion.None ||
-            Game.GetExpansionStatus(AssociatedExpansion) == ExpansionsStatus.Visible ||
-            Game.GetExpansionStatus(AssociatedExpansion) == ExpansionsStatus.Playable)
+            Game.GetExpansionStatus(AssociatedExpansion) == ExpansionsStatus.Available ||
+            Game.GetExpansionStatus(AssociatedExpansion) == ExpansionsStatus.TrialOnly)
         {
             Name = Language.Current.GetValue("AISubroutineType_Name_" + AISubroutineType.ToString());
         }

@@ -84,8 +84,4 @@ public enum AIType
     Random_Moderate_And_Easier,
     Random_Harder_Non_Technologist,
     Random_All_Non_Technologist,
-
-    // Other spellings used by the lobby.
-    Null = None,
-    StandardMedium = Random_Moderate,
 }

@@ -6,7 +6,7 @@ public class AITypeData {
     public readonly string Name = string.Empty;
     public string Description = string.Empty;
     public readonly List<AIType> AITypes = new List<AIType>();
-    public Expansion AssociatedExpansion = Expansion.BaseGame;
+    public Expansion AssociatedExpansion = Expansion.None;
     public bool IsEasier = false;
     public bool IsModerate = false;
     public bool IsHarder = false;
@@ -303,7 +303,7 @@ public class AITypeData {
             Name = "_NONE_";
         } else {
             ExpansionsStatus Status = ExpansionsStatus.Available;
-            if (AssociatedExpansion != Expansion.BaseGame) {
+            if (AssociatedExpansion != Expansion.None) {
                 Status = Game.GetExpansionStatus(AssociatedExpansion);
             }
             // When the expansion is missing, the enum name plus "*" is shown instead of a
@@ -1867,7 +1867,7 @@ public class AITypeData {
             if (MustBeEnabledInCurrentOptions) {
                 // Each option check below removes types that depend on a feature the current game
                 // has switched off.
-                if (AITypeData.AssociatedExpansion != Expansion.BaseGame &&
+                if (AITypeData.AssociatedExpansion != Expansion.None &&
                     Game.Instance.Options.EnabledExpansions[(int)AITypeData.AssociatedExpansion] == false) {
                     continue;
                 }
@@ -1900,7 +1900,7 @@ public class AITypeData {
             // MustBeEnabledInCurrentOptions is false. Only the TrialOnly and Available expansion
             // statuses pass; every other status drops the type. The flag is reset per type, so one
             // type's result never carries over to the next.
-            if (AITypeData.AssociatedExpansion != Expansion.BaseGame) {
+            if (AITypeData.AssociatedExpansion != Expansion.None) {
                 IncludedByCurrentSelectedExpansions = false;
                 switch (Game.GetExpansionStatus(AITypeData.AssociatedExpansion)) {
                     case ExpansionsStatus.TrialOnly:

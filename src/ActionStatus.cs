@@ -7,13 +7,4 @@ public enum ActionStatus
     Normal = 0,
     MinorFaction = 1,
     Zombie = 2,
-
-    // Other spellings of the ordinary state.
-    None = Normal,
-    Null = Normal,
-    NonNeutral = Normal,
-    Guarding = Normal,
-    Idle = Normal,
-    Ready = Normal,
-    Self = Normal,
 }

@@ -33,23 +33,4 @@ public enum ActionThrottlingCategory
     PER_FGOBJ_FALLBACK_COLLISION_CHECKS = 22,
     PER_PROTECT_CHECK__NO_UNITS_NEARBY_FLAG = 23,
     PER_PROTECT_CHECK__WEAPONS_RELOADING_FLAG = 24,
-
-    // Names the target and protection code uses for the budgets above. TryProtections is budget 22,
-    // which Game reads by number for its resume check.
-    TryProtections = PER_FGOBJ_FALLBACK_COLLISION_CHECKS,
-    TryFindTractorTargets = FG_AttackTarget,
-    FindAggregateDataSource = GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST_HELPER,
-    FindAggregateDataSource_MINOR_FACTION = GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST_HELPER,
-    GetTargets_AGGREGATE_LEADER_WITH_NO_IN_RANGE_TARGET_LIST = GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST,
-    GetTargets_AGGREGATE_LEADER_WITH_ONLY_OVERKILL_TARGETS = GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST,
-    GetTargets_NON_AGGREGATED_WITH_NO_TARGET_LIST = GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST,
-    GetTargets_AGGREGATE_LEADER_WITH_OLD_TARGET_LIST = GetTargets_MAX_CHUNK,
-    GetTargets_NON_AGGREGATED_WITH_OLD_TARGET_LIST = GetTargets_MAX_CHUNK,
-    GetTargets_EVERYONE_ELSE = GetTargets_MAX_CHUNK,
-    GetTargets_MINOR_FACTION = GetTargets_MAX_CHUNK,
-    UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_CURRENT_TARGET_LIST = AGGREGATE_LEADER_ND_UpdateThrottles,
-    UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_NO_IN_RANGE_TARGET_LIST = AGGREGATE_LEADER_ND_UpdateThrottles,
-    UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_NO_TARGET_LIST = AGGREGATE_LEADER_ND_UpdateThrottles,
-    UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_OLD_TARGET_LIST = AGGREGATE_LEADER_ND_UpdateThrottles,
-    UpdateFromAggregate_MINOR_FACTION = AGGREGATE_LEADER_ND_UpdateThrottles,
 }

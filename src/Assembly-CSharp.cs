@@ -757,7 +757,7 @@ public class AIModifierData
 	/// </summary>
 	public bool GetShouldBeShown()
 	{
-		if (this.RequiresExpansion == Expansion.Null)
+		if (this.RequiresExpansion == Expansion.None)
 		{
 			return true;
 		}

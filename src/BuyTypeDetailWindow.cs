@@ -127,7 +127,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow
     if (this.IsForShipPlacement)
     {
       if (Game.Instance.ShipPlacementConstructionTemplate != null && Game.Instance.ShipPlacementConstructionTemplate.UnitPlacements.Count > 0 &&
-          Game.Instance.ShipPlacementConstructionTemplate.UnitPlacements[0].RightItem != ForegroundObjectType.Nothing)
+          Game.Instance.ShipPlacementConstructionTemplate.UnitPlacements[0].RightItem != ForegroundObjectType.None)
       {
         ForegroundObjectType type = Game.Instance.ShipPlacementConstructionTemplate.UnitPlacements[0].RightItem;
         Player p = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor);

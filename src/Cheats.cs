@@ -666,7 +666,7 @@ public class Cheats {
                 // MAX.
                 player.IsOmnipotent = true;
                 Game.Instance.Options.UseShipCap = false;
-                for ( TechType i = TechType.UnlockSensor; i < TechType.MAX; i++ )
+                for ( TechType i = TechType.UnlockSensor; i < TechType.Length; i++ )
                 {
                     player.ResearchTech( i, true, false, false );
                 }
@@ -865,7 +865,7 @@ public class Cheats {
                 ForegroundObject currentProto;
                 // The loop starts at None, but types that are not player units or that have no
                 // prototype are skipped. Units tied to a disabled expansion are skipped too.
-                for ( ForegroundObjectType type = ForegroundObjectType.None; type < ForegroundObjectType.MAX; type++ )
+                for ( ForegroundObjectType type = ForegroundObjectType.None; type < ForegroundObjectType.Length; type++ )
                 {
                     if ( !DatabaseContent.FgObjectIsPlayerUnit[(int)type] )
                         continue;
@@ -1086,7 +1086,7 @@ public class Cheats {
                 else if(Text == Language.Current.GetValue("Cheat_SpawnAllSpirecraft"))
                 {
                     ForegroundObject currentProto;
-                    for ( ForegroundObjectType type = ForegroundObjectType.None; type < ForegroundObjectType.MAX; type++ )
+                    for ( ForegroundObjectType type = ForegroundObjectType.None; type < ForegroundObjectType.Length; type++ )
                     {
                         if ( !DatabaseContent.FgObjectIsPlayerUnit[(int)type] )
                             continue;

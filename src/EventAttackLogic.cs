@@ -313,7 +313,7 @@ public class EventAttackLogic {
         ForegroundObject fg = unitRollup.AlliedUnits[j];
         // Skips units with any action status, so that objects already being handled in some way
         // are not chosen as targets.
-        if (fg.ActionStatus != ActionStatus.None) continue;
+        if (fg.ActionStatus != ActionStatus.Normal) continue;
 
         bool isIrreplaceable = false;
         if ( fg.UnitData.Immutable.IsFoldout ) continue; //Foldouts are currently irreplaceable, but not worth executing; they are also removed from the stat screen
@@ -945,7 +945,7 @@ public class EventAttackLogic {
         if (unitTypes[(int)typeType] == null) continue;
         ForegroundUnitType unitType = unitTypes[(int)typeType];
         if (unitType.Immutable.AssociatedExpansion == Expansion.Length ||
-            (unitType.Immutable.AssociatedExpansion != Expansion.Uncategorized && !Game.Instance.Options.EnabledExpansions[(int)unitType.Immutable.AssociatedExpansion])) continue;//No expansions disabled
+            (unitType.Immutable.AssociatedExpansion != Expansion.None && !Game.Instance.Options.EnabledExpansions[(int)unitType.Immutable.AssociatedExpansion])) continue;//No expansions disabled
 
         if (Configuration.ArrayContains(DatabaseContent.AllBonusShipTypes, unitType.Immutable.ShipType) && !player.GetCanUseBonusType(unitType.Immutable.ShipType)) continue; //if it isnt a bonus ship type, or it is and you can use those, else not
         if (unitType.Immutable.EventAttackTier == EventAttackTier.None

@@ -15,15 +15,4 @@ public enum Expansion
 
     // Count of the values above; also marks content that no expansion may enable (deprecated).
     Length = 7,
-
-    // Other spellings of the base game (no expansion needed).
-    Base = None,
-    BaseGame = None,
-    Uncategorized = None,
-    Null = None,
-
-    // The later expansions by number.
-    Expansion4 = AncientShadows,
-    Expansion5 = Vengeance,
-    Expansion6 = DestroyerOfWorlds,
 }

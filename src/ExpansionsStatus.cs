@@ -9,9 +9,4 @@ public enum ExpansionsStatus
     TrialOnly,
     DisabledFull,
     DisabledTrial,
-
-    // Other spellings used by callers.
-    Hidden = Missing,
-    Visible = Available,
-    Playable = TrialOnly,
 }

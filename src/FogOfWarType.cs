@@ -8,8 +8,4 @@ public enum FogOfWarType
     PlanetOwnershipAlwaysVisible = 1,
     Full = 2,
     Extra = 3,
-
-    // Other spellings of "no fog".
-    Off = None,
-    Disabled = None,
 }

@@ -510,7 +510,7 @@ public partial class ForegroundObject
             int engineeringRange = this.UnitData.Immutable.EngineeringRange;
             numLooked = 1;
 
-            bool playerNisRelevant = this.ActionStatus == ActionStatus.None && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies;
+            bool playerNisRelevant = this.ActionStatus == ActionStatus.Normal && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies;
             bool isPlayerAI = this.UnitData.Player.Type == PlayerType.AI;
             ForegroundObject repairable;
 
@@ -717,7 +717,7 @@ public partial class ForegroundObject
                 }
 
 
-                bool playerNIsRelevant = this.ActionStatus == ActionStatus.None && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies;
+                bool playerNIsRelevant = this.ActionStatus == ActionStatus.Normal && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies;
                 bool usesTeleporting = this.UnitData.Immutable.UsesTeleportation && Game.Instance.Options.HasTeleporting && this.CurrentRollup.EnemyTeleportPreventers.Count==0;
 
                 //this replaced client prefs cacheing, so that you could set one up per planet to avoid evil shenanigans

@@ -666,56 +666,56 @@ public partial class ForegroundObject {
         ActionThrottlingCategory actionUpToFile, actionRangeUpToFile;
         if ( ActionStatus == ActionStatus.Normal )
         {
-            actionRangeUpToFile = ActionThrottlingCategory.FindAggregateDataSource;
+            actionRangeUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST_HELPER;
             if ( AggregateTargettingDataSubscriberCount > 0 )
             {
                 if ( !listIsFine )
                     actionUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST;
                 else if ( !rangeIsFine )
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_IN_RANGE_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST;
                 else if ( !overkillIsFine )
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_ONLY_OVERKILL_TARGETS;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST;
                 else if ( !timeIsFine )
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_OLD_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_MAX_CHUNK;
                 else
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_EVERYONE_ELSE;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_MAX_CHUNK;
             }
             else if ( AggregateTargettingDataSource != null )
             {
                 if ( !listIsFine )
-                    actionUpToFile = ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_NO_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.AGGREGATE_LEADER_ND_UpdateThrottles;
                 else if ( !rangeIsFine )
-                    actionUpToFile = ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_NO_IN_RANGE_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.AGGREGATE_LEADER_ND_UpdateThrottles;
                 else if ( !timeIsFine )
-                    actionUpToFile = ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_OLD_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.AGGREGATE_LEADER_ND_UpdateThrottles;
                 else
-                    actionUpToFile = ActionThrottlingCategory.UpdateFromAggregate_AGGREGATE_SUBSCRIBER_WITH_CURRENT_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.AGGREGATE_LEADER_ND_UpdateThrottles;
             }
             else
             {
                 if ( !listIsFine )
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_NON_AGGREGATED_WITH_NO_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST;
                 else if ( !timeIsFine )
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_NON_AGGREGATED_WITH_OLD_TARGET_LIST;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_MAX_CHUNK;
                 else
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_EVERYONE_ELSE;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_MAX_CHUNK;
             }
         }
         else
         {
             // Non-normal units use their own minor-faction categories, whatever their list looks
             // like.
-            actionRangeUpToFile = ActionThrottlingCategory.FindAggregateDataSource_MINOR_FACTION;
+            actionRangeUpToFile = ActionThrottlingCategory.GetTargets_AGGREGATE_LEADER_WITH_NO_TARGET_LIST_HELPER;
             if ( ActionStatus == ActionStatus.Zombie )
-                actionUpToFile = ActionThrottlingCategory.GetTargets_MINOR_FACTION;
+                actionUpToFile = ActionThrottlingCategory.GetTargets_MAX_CHUNK;
             else
             {
                 if ( AggregateTargettingDataSubscriberCount > 0 )
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_MINOR_FACTION;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_MAX_CHUNK;
                 else if ( AggregateTargettingDataSource != null )
-                    actionUpToFile = ActionThrottlingCategory.UpdateFromAggregate_MINOR_FACTION;
+                    actionUpToFile = ActionThrottlingCategory.AGGREGATE_LEADER_ND_UpdateThrottles;
                 else
-                    actionUpToFile = ActionThrottlingCategory.GetTargets_MINOR_FACTION;
+                    actionUpToFile = ActionThrottlingCategory.GetTargets_MAX_CHUNK;
             }
         }
 

@@ -501,7 +501,7 @@ public partial class ForegroundObject {
         // experience. On offroad planets the value is divided by the threshold constant with a
         // minimum of 1; elsewhere it is 0. Other units always give their full worth, including
         // when Planet is null.
-        if ( granted > 0 && Planet != null && UnitData.Immutable.SplinterFactionType != SplinterFactionType.None && UnitData.Immutable.BaseMoveSpeed > 0 ) {
+        if ( granted > 0 && Planet != null && UnitData.Immutable.SplinterFactionType != SplinterFactionType.Default && UnitData.Immutable.BaseMoveSpeed > 0 ) {
             if ( Planet.IsOffroad ) {
                 granted /= OLD_TARGET_LIST_THRESHOLD_IN_SECONDS;
                 if ( granted < 1 ) granted = 1;

@@ -405,7 +405,7 @@ public partial class ForegroundObject
         return; //dont want to obscure the CTRL text for manual kill
 
 	  // Status text is shown only for the local team's units with no special action status.
-	  if ( Player.AreSameTeam(this.UnitData.PlayerNumber, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))&& this.ActionStatus == ActionStatus.None )
+	  if ( Player.AreSameTeam(this.UnitData.PlayerNumber, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))&& this.ActionStatus == ActionStatus.Normal )
 	  {
 		int modifierToTop = 0;
 		// This is an exclusive-or. Energy use is shown when net energy is under 2000 and the
@@ -642,7 +642,7 @@ public partial class ForegroundObject
     #region forcefields
     if ( this.CloakingLevel == CloakingLevel.Full )
     {
-      if ( this.ActionStatus != ActionStatus.None ||
+      if ( this.ActionStatus != ActionStatus.Normal ||
         this.UnitData.Player.Type == PlayerType.AI )
         result = true;
       else if ( this.UnitData.Immutable.ShipType != ShipType.ShipModule )

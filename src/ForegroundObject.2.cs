@@ -127,7 +127,7 @@ public partial class ForegroundObject
             AddStateStringValue(Builder, prelength,"18", LastAngeredGameSecond);
         if (!Mat.IsPointEmpty(DestinationPoint))
             AddStateStringValues(Builder, prelength,"19", new int[] { DestinationPoint.X, DestinationPoint.Y });
-        if (AIBehaviorType != AIBehaviorType.Standard)
+        if (AIBehaviorType != AIBehaviorType.Normal)
             AddStateStringValue(Builder, prelength,"20", (int)AIBehaviorType);
         if (IsDestinationAIBlocking)
             AddStateStringValue(Builder, prelength,"21", string.Empty);
@@ -200,7 +200,7 @@ public partial class ForegroundObject
             AddStateStringValue(Builder, prelength,"34", NextBuildFGObjectNumber);
         if (PreferredTargetType != ForegroundObjectType.None)
             AddStateStringValue(Builder, prelength,"35", (int)PreferredTargetType);
-        if (ActionStatus != ActionStatus.Guarding)
+        if (ActionStatus != ActionStatus.Normal)
             AddStateStringValue(Builder, prelength,"36", (int)ActionStatus);
         if (ToBeRegeneratedOnAnotherPlanet)
             AddStateStringValue(Builder, prelength,"37", string.Empty);

@@ -839,7 +839,7 @@ public partial class ForegroundObject {
         }
         // Launched missiles that are idle stay out of free-roaming when the galaxy setting forbids
         // it.
-        if (NewValue && this.UnitData.Immutable.ShipType == ShipType.Launched_Missile && this.ActionStatus == ActionStatus.None && this.UnitData.Player.GalaxySettings.PreventWarheadFRD) {
+        if (NewValue && this.UnitData.Immutable.ShipType == ShipType.Launched_Missile && this.ActionStatus == ActionStatus.Normal && this.UnitData.Player.GalaxySettings.PreventWarheadFRD) {
             return; //prevents player-spawned warheads from becoming FRD when they run out of fuel
         }
         this.IsFreeRoaming = NewValue;

@@ -492,8 +492,8 @@ public partial class ForegroundObject
 				CurrentPlanet.FgCanBeSabotagedUnits.Add(this);
 			}
 			// When this player's remembered controller is out of date, it is refreshed for every
-			// player on the same team. Only an idle unit (ActionStatus.None) does this.
-			if (CurrentPlanet.LastKnownControllingPlayers[UnitData.PlayerNumber] != CurrentPlanet.ControllingPlayer && ActionStatus == ActionStatus.None)
+			// player on the same team. Only an idle unit (ActionStatus.Normal) does this.
+			if (CurrentPlanet.LastKnownControllingPlayers[UnitData.PlayerNumber] != CurrentPlanet.ControllingPlayer && ActionStatus == ActionStatus.Normal)
 			{
 				for (int l = 0; l < CurrentPlanet.LastKnownControllingPlayers.Length; l++)
 				{
@@ -669,7 +669,7 @@ public partial class ForegroundObject
 			{
 				return false;
 			}
-			if (!UnitData.Immutable.CanBePutInColdStorage || !AIBehaviorType.ShouldBeConsideredForColdStorage() || Health < UnitData.MaxHealth || EngineDamage > 0 || UnitData.Player.Type != PlayerType.AI || ToBeRemoved || IsSelfBuilding || ActionStatus != ActionStatus.None || AttackRechargeSeconds > 0 || AbilityRechargeSeconds > 0 || ParalysisSeconds > 0 || !Mat.IsPointEmpty(DestinationPoint) || (CurrentCommands != null && CurrentCommands.Count > 0))
+			if (!UnitData.Immutable.CanBePutInColdStorage || !AIBehaviorType.ShouldBeConsideredForColdStorage() || Health < UnitData.MaxHealth || EngineDamage > 0 || UnitData.Player.Type != PlayerType.AI || ToBeRemoved || IsSelfBuilding || ActionStatus != ActionStatus.Normal || AttackRechargeSeconds > 0 || AbilityRechargeSeconds > 0 || ParalysisSeconds > 0 || !Mat.IsPointEmpty(DestinationPoint) || (CurrentCommands != null && CurrentCommands.Count > 0))
 			{
 				return false;
 			}

@@ -365,7 +365,7 @@ public partial class ForegroundObject {
 
             //as a super fallback check, if this isn't allowed to be issued player commands, we return false immediately
             if ( !UnitData.Immutable.CanBeIssuedPlayerCommands ||
-                this.ActionStatus != ActionStatus.Idle ) {
+                this.ActionStatus != ActionStatus.Normal ) {
                 if ( UnitData.Immutable.IsMinorFactionSelectable ) {
                     Player localPlayer = Game.Instance.GetLocalPlayer( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor );
                     if ( localPlayer.GetShouldShowMetalEnergyKnowledgeOnResourceWindow() ) {
@@ -664,7 +664,7 @@ public partial class ForegroundObject {
             if ( this.ExistedSinceGameSecond < Game.Instance.GameSecond ) {
                 this.LastDamagedGameSecond = Game.Instance.GameSecond;
                 // AI units are angered only by attackers that are idle.
-                if ( this.UnitData.Player.Type != PlayerType.AI || ( ShipResponsibleForChange != null && ShipResponsibleForChange.ActionStatus == ActionStatus.Idle ) ) {
+                if ( this.UnitData.Player.Type != PlayerType.AI || ( ShipResponsibleForChange != null && ShipResponsibleForChange.ActionStatus == ActionStatus.Normal ) ) {
                     if ( CanAngerSelf ) {
                         this.LastAngeredGameSecond = Game.Instance.GameSecond;
                     }

@@ -210,7 +210,7 @@ public partial class ForegroundObject
 		{
 			return;
 		}
-		if (this.UnitData.Immutable.FoldsOutIntoOneOfThesePerExtraPlayerOnceCaptured.Count > 0 && this.UnitData.Player.Type != PlayerType.AI && this.ActionStatus == ActionStatus.NonNeutral && RecalculateFull)
+		if (this.UnitData.Immutable.FoldsOutIntoOneOfThesePerExtraPlayerOnceCaptured.Count > 0 && this.UnitData.Player.Type != PlayerType.AI && this.ActionStatus == ActionStatus.Normal && RecalculateFull)
 		{
 			// GameSecond & 7 is 0 once every 8 seconds, so the foldout check runs at seconds 0, 8,
 			// 16 and so on.
@@ -244,7 +244,7 @@ public partial class ForegroundObject
 		// A non-neutral unit that cannot be paused and has no usable build queue gets its buy
 		// queue enabled. Many other systems, including force fields, auto-creation and counter
 		// reloads, check this flag.
-		if (this.ActionStatus == ActionStatus.NonNeutral && !this.IsBuyQueueEnabled && !this.GetEffectiveCanPause() && (!this.UnitData.Immutable.HasBuildQueue || this.UnitData.Immutable.BuyCategories.Length == 0))
+		if (this.ActionStatus == ActionStatus.Normal && !this.IsBuyQueueEnabled && !this.GetEffectiveCanPause() && (!this.UnitData.Immutable.HasBuildQueue || this.UnitData.Immutable.BuyCategories.Length == 0))
 		{
 			this.IsBuyQueueEnabled = true;
 		}
@@ -317,7 +317,7 @@ public partial class ForegroundObject
 			}
 			else
 			{
-				if (this.AIBehaviorType == AIBehaviorType.ThreatFleet && this.ActionStatus == ActionStatus.NonNeutral)
+				if (this.AIBehaviorType == AIBehaviorType.ThreatFleet && this.ActionStatus == ActionStatus.Normal)
 				{
 					// A negative threat-fleet speed limit clears both group caps, which leaves the
 					// unit uncapped.
@@ -430,7 +430,7 @@ public partial class ForegroundObject
 					this.EffectiveMoveSpeed = this.CoordinatingShip.EffectiveMoveSpeed + 5;
 				}
 			}
-			if (this.UnitData.Player.Type == PlayerType.Player && this.ActionStatus == ActionStatus.NonNeutral)
+			if (this.UnitData.Player.Type == PlayerType.Player && this.ActionStatus == ActionStatus.Normal)
 			{
 				// Non-neutral human units are slowed hard far from the map centre: to 16 past
 				// 80000, to 8 past 100000 and to 1 past 160000. The cheap range test screens
@@ -667,7 +667,7 @@ public partial class ForegroundObject
 				this.EffectiveMunitionsBoostedAmount = internalMunitionsBoostedAmount;
 				this.IsAIRefreshNeededNonSim = true;
 			}
-			if (this.UnitData.Player.Type != PlayerType.AI && this.UnitData.Player.HasHadResourceEvent && this.ActionStatus == ActionStatus.NonNeutral)
+			if (this.UnitData.Player.Type != PlayerType.AI && this.UnitData.Player.HasHadResourceEvent && this.ActionStatus == ActionStatus.Normal)
 			{
 				// Net energy below -30000, ignoring the buffer, flags negative energy. This flag
 				// disables force fields, cloaking and build queues elsewhere in this method.
@@ -688,7 +688,7 @@ public partial class ForegroundObject
 			}
 			if (this.CurrentRollup != null)
 			{
-				if (this.ActionStatus != ActionStatus.NonNeutral)
+				if (this.ActionStatus != ActionStatus.Normal)
 				{
 					this.HasSupply = true;
 				}
@@ -877,7 +877,7 @@ public partial class ForegroundObject
 				this.CurrentPlanet.DestroyPlanet(true, true, false, false, false);
 				this.SetHealth(0, false, false, false, null);
 			}
-			if (this.CurrentPlanet != null && this.UnitData.Player.Type != PlayerType.AI && this.ActionStatus == ActionStatus.NonNeutral && this.UnitData.Immutable.IsScout)
+			if (this.CurrentPlanet != null && this.UnitData.Player.Type != PlayerType.AI && this.ActionStatus == ActionStatus.Normal && this.UnitData.Immutable.IsScout)
 			{
 				// The intel sound plays only the first time a planet is scouted, which is when
 				// LastScoutedGameSecond is still negative.
@@ -1237,7 +1237,7 @@ public partial class ForegroundObject
 									bool hasActiveEnemy = false;
 									for (int enemyIndex = 0; enemyIndex < linkedEnemies.Count; enemyIndex++)
 									{
-										if (linkedEnemies[enemyIndex].ActionStatus == ActionStatus.NonNeutral)
+										if (linkedEnemies[enemyIndex].ActionStatus == ActionStatus.Normal)
 										{
 											hasActiveEnemy = true;
 											break;
@@ -1281,7 +1281,7 @@ public partial class ForegroundObject
 									{
 										playerCountMultiplier += Game.Instance.Options.TotalHumanPlayerPlusExtraHomeworldsCount - 1;
 									}
-									WaveLogic.CreateWaveToPlanet(this.UnitData.Player, linkedPlanet, this.CurrentPlanet, Game.Instance.GameSecond + 60, this.UnitData.Player.AIProgressionLevelEffective, techLevel, waveSizeFactor * this.UnitData.Player.GetBaseWaveStrength(null) * playerCountMultiplier, ForegroundObjectType.None, false, this.UnitData.Immutable.ShortName, WaveOverrideType.None, true, waveLog);
+									WaveLogic.CreateWaveToPlanet(this.UnitData.Player, linkedPlanet, this.CurrentPlanet, Game.Instance.GameSecond + 60, this.UnitData.Player.AIProgressionLevelEffective, techLevel, waveSizeFactor * this.UnitData.Player.GetBaseWaveStrength(null) * playerCountMultiplier, ForegroundObjectType.None, false, this.UnitData.Immutable.ShortName, WaveOverrideType.NoOverride, true, waveLog);
 								}
 								break;
 							}
@@ -1297,7 +1297,7 @@ public partial class ForegroundObject
 						{
 							for (int ownIndex = 0; ownIndex < ownEnemies.Count; ownIndex++)
 							{
-								if (ownEnemies[ownIndex].ActionStatus == ActionStatus.NonNeutral)
+								if (ownEnemies[ownIndex].ActionStatus == ActionStatus.Normal)
 								{
 									shouldAttackOwnPlanet = true;
 									break;
@@ -1336,7 +1336,7 @@ public partial class ForegroundObject
 								{
 									ownPlayerCountMultiplier += Game.Instance.Options.TotalHumanPlayerPlusExtraHomeworldsCount - 1;
 								}
-								WaveLogic.CreateWaveToPlanet(this.UnitData.Player, this.CurrentPlanet, this.CurrentPlanet, Game.Instance.GameSecond + 60, this.UnitData.Player.AIProgressionLevelEffective, techLevel, ownWaveSizeFactor * this.UnitData.Player.GetBaseWaveStrength(null) * ownPlayerCountMultiplier, ForegroundObjectType.None, false, this.UnitData.Immutable.ShortName, WaveOverrideType.None, true, ownWaveLog);
+								WaveLogic.CreateWaveToPlanet(this.UnitData.Player, this.CurrentPlanet, this.CurrentPlanet, Game.Instance.GameSecond + 60, this.UnitData.Player.AIProgressionLevelEffective, techLevel, ownWaveSizeFactor * this.UnitData.Player.GetBaseWaveStrength(null) * ownPlayerCountMultiplier, ForegroundObjectType.None, false, this.UnitData.Immutable.ShortName, WaveOverrideType.NoOverride, true, ownWaveLog);
 							}
 						}
 					}

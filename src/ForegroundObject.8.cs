@@ -16,7 +16,7 @@ public partial class ForegroundObject {
 				case MinorFactionStance.AIAlly:
 					return true;
 				default:
-				case MinorFactionStance.Unset:
+				case MinorFactionStance.None:
 					//continue on to other logic
 					break;
 			}

@@ -1260,15 +1260,6 @@ public enum ForegroundObjectType
     Zephyrolett_Central = 1250,
     ZinthStarship = 1251,
 
-    // Other spellings of the empty value, used for unset type fields and blank slots.
-    _None = None,
-    Null = None,
-    Invalid = None,
-    Nothing = None,
-    Blank = None,
-
     // Table size; also the "not set" marker for optional type fields in ForegroundUnitTypeImmutable.
     Length = 2291,
-    COUNT = Length,
-    MAX = Length,
 }

@@ -568,7 +568,7 @@ public partial class ForegroundUnitTypeImmutable
 
         // Hidden expansions load no localised names, descriptions or wave names. Those fields keep
         // their empty defaults, although BuyText is still filled in below.
-        if (status != ExpansionsStatus.Hidden)
+        if (status != ExpansionsStatus.Missing)
         {
             TypeName = Language.CurrentShips.GetValue(LoadedNameType + "_Full");
             ShortName = Language.CurrentShips.GetValue(LoadedNameType + "_Short");

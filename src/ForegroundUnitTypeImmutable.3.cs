@@ -323,7 +323,7 @@ public partial class ForegroundUnitTypeImmutable
             // on this step having run when buy images are included.
             if ( this.BuyText == string.Empty )
             {
-                if ( this.LoadedCloseZoomImageType != ForegroundObjectType._None )
+                if ( this.LoadedCloseZoomImageType != ForegroundObjectType.None )
                     this.BuyText = this.LoadedCloseZoomImageType.ToString();
                 else
                     this.BuyText = this.Type.ToString();

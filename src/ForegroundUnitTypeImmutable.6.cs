@@ -136,7 +136,7 @@ public partial class ForegroundUnitTypeImmutable
         // marker overrides the stance that faction just assigned.
         if (fileName.Contains("PlayerControlled"))
         {
-            MinorFactionStance = MinorFactionStance.NeverAMinorFaction;
+            MinorFactionStance = MinorFactionStance.None;
             // The marker is cut out of both fileName and fileNameModified, so the later
             // "NormalCombat" and "Starbase" size checks see the name without it. For example,
             // "HumanMinerStarbaseLargePlayerControlled" becomes "HumanMinerStarbaseLarge". Only
@@ -192,7 +192,7 @@ public partial class ForegroundUnitTypeImmutable
 
                 // Units marked PlayerControlled have stance NeverAMinorFaction. They keep normal
                 // targeting instead of forced focus fire.
-                if (MinorFactionStance != MinorFactionStance.NeverAMinorFaction)
+                if (MinorFactionStance != MinorFactionStance.None)
                 {
                     DoesNotPreferMobileTargetsInFRD = true;
                     AlwaysUsesFocusFire = true;
@@ -223,7 +223,7 @@ public partial class ForegroundUnitTypeImmutable
                 // Only minor-faction NormalCombat ships get this list, so they always go for
                 // faction starbases first. The list is rebuilt on every call, so calling again
                 // replaces it rather than adding to it.
-                if (MinorFactionStance != MinorFactionStance.NeverAMinorFaction && fileName.Contains("NormalCombat"))
+                if (MinorFactionStance != MinorFactionStance.None && fileName.Contains("NormalCombat"))
                 {
                     AbsolutelyPrefersTheseTargetShipTypesIfAvailable = new List<ShipType>();
                     AbsolutelyPrefersTheseTargetShipTypesIfAvailable.Add(ShipType.HumanMinerStarbase);
@@ -239,7 +239,7 @@ public partial class ForegroundUnitTypeImmutable
 
                 // This cap rule applies only to the player-controlled variants of the combat
                 // ships.
-                if (MinorFactionStance == MinorFactionStance.NeverAMinorFaction)
+                if (MinorFactionStance == MinorFactionStance.None)
                 {
                     ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds = true;
                 }
@@ -708,7 +708,7 @@ public partial class ForegroundUnitTypeImmutable
     {
         // This returns the first tech sharing the same prerequisite. Several such techs make the
         // choice depend on the order of the prototypes.
-        if ( Prerequisite != TechType.Invalid )
+        if ( Prerequisite != TechType.None )
         {
             foreach ( Tech proto in DatabaseContent.TechPrototypes )
             {
@@ -736,7 +736,7 @@ public partial class ForegroundUnitTypeImmutable
 
                     ForegroundUnitType unitType = DatabaseContent.UnitTypes[(int)parsedS];
                     TechType superseder = unitType.Immutable.Prerequisite;
-                    if (superseder != TechType.Invalid)
+                    if (superseder != TechType.None)
                     {
                         Tech proto = DatabaseContent.TechPrototypes[(int)superseder];
                         return proto;
@@ -819,7 +819,7 @@ public partial class ForegroundUnitTypeImmutable
 
     public bool GetDoesPlayerHavePrerequisite(Player Player)
     {
-        if ( Prerequisite == TechType.Invalid )
+        if ( Prerequisite == TechType.None )
             return true;
         // The unit's own player is checked first. The shared-prerequisite path only widens the
         // result and never narrows it.
@@ -843,7 +843,7 @@ public partial class ForegroundUnitTypeImmutable
     public bool ShipDesignOnly_GetDoesPlayerHaveUnlockedThatWhichObsoletesThis(Player Player)
     {
         // An Invalid obsoleting tech means the design is never obsoleted.
-        if ( ShipDesignOnly_ObsoletedBy == TechType.Invalid )
+        if ( ShipDesignOnly_ObsoletedBy == TechType.None )
             return false;
         if ( Player.UnlockedTechTypes.Contains( ShipDesignOnly_ObsoletedBy ) ) //play it straight first
             return true;

@@ -282,7 +282,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow
             // label.
             if ( Game.Instance.FindShipType != null && Game.Instance.FindShipType.Immutable.Type != ForegroundObjectType.Resource_OreField )
                 findLabel.SetText( Language.Current.GetValue("GalaxyMapHelperWindow_Finding") + " " + Game.Instance.FindShipType.Immutable.ShortName );
-            else if ( Game.Instance.FindShipShipType != ShipType.Invalid && ShipTypeData.Dictionary[ ( int ) Game.Instance.FindShipShipType ] != null )
+            else if ( Game.Instance.FindShipShipType != ShipType.None && ShipTypeData.Dictionary[ ( int ) Game.Instance.FindShipShipType ] != null )
                 findLabel.SetText( Language.Current.GetValue("GalaxyMapHelperWindow_Finding") + " " + ShipTypeData.Dictionary[ ( int ) Game.Instance.FindShipShipType ].Name );
             else
                 findLabel.SetText( string.Empty );

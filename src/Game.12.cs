@@ -72,7 +72,7 @@ public partial class Game
                 Expansion expRequired = DatabaseContent.UnitTypes[(int)Type].Immutable.AssociatedExpansion;
                 // Expansion.Length is treated as a disabled expansion, and Base is always allowed
                 // without looking at EnabledExpansions.
-                if (expRequired == Expansion.Length || (expRequired != Expansion.Base && !this.Options.EnabledExpansions[(int)expRequired]))
+                if (expRequired == Expansion.Length || (expRequired != Expansion.None && !this.Options.EnabledExpansions[(int)expRequired]))
                 {
                     //fail, because it's a disabled expansion
                     if (PlayerNumber == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
@@ -120,7 +120,7 @@ public partial class Game
                     for ( int j = 0; j < remains.Count; j++ )
                     {
                         ForegroundObject remain = remains[j];
-                        if ( remain.UnitData.Immutable.RebuildsInto == ForegroundObjectType.Null )
+                        if ( remain.UnitData.Immutable.RebuildsInto == ForegroundObjectType.None )
                             continue; //this one was a dud
 
                         ForegroundUnitType rebuildingInto = p.UnitTypes[(int)remain.UnitData.Immutable.RebuildsInto];
@@ -358,7 +358,7 @@ public partial class Game
                 }
             }
             // Units with an ActionStatus set are not charged against energy or ship cap here.
-            if ( AStatus == ActionStatus.Null )
+            if ( AStatus == ActionStatus.Normal )
             {
                 // && binds tighter than ||, so this reads: (energy use over net energy minus
                 // buffer and energy use positive) or (cap used up and caps enabled). Zero-energy
@@ -493,7 +493,7 @@ public partial class Game
                             }
                         }
                     }
-                    if ( UnitDataToCheckCapsOn.Immutable.MustBeBuiltOnAndConsumes != ForegroundObjectType.Null )
+                    if ( UnitDataToCheckCapsOn.Immutable.MustBeBuiltOnAndConsumes != ForegroundObjectType.None )
                     {
                         //make sure something eligible to be BuiltOn is present
                         ExoShieldTarget = Configuration.ObjectCollidesWithList( center, UnitDataToCheckCapsOn.Immutable.LoneUnitRadius, Planet.FgPlayerUnits, true, PlayerNumber, UnitDataToCheckCapsOn.Immutable.Type, UnitDataToCheckCapsOn.Immutable.CollisionPriority, false, null );
@@ -657,7 +657,7 @@ public partial class Game
         ForegroundObject newUnit = new ForegroundObject( FGObjectNumber, X, Y, PlayerNumber, Type, AStatus, true, null );
         // A non-neutral minor faction unit that may never be non-minor is forced to the
         // MinorFaction status when none was given.
-        if ( newUnit.UnitData.Immutable.MinorFactionStance != MinorFactionStance.Neutral && newUnit.ActionStatus == ActionStatus.Null && newUnit.UnitData.Immutable.CannotBeNonMinorFaction )
+        if ( newUnit.UnitData.Immutable.MinorFactionStance != MinorFactionStance.Neutral && newUnit.ActionStatus == ActionStatus.Normal && newUnit.UnitData.Immutable.CannotBeNonMinorFaction )
             newUnit.ActionStatus = ActionStatus.MinorFaction;
         if (ShipToTackModuleOnTo != null && ShipModuleAttachPointIndex != -1 )
         {
@@ -713,7 +713,7 @@ public partial class Game
             newUnit.SetGuardingObject( ExoShieldTarget, true );
             SkipCollisionDetection = false;
         }
-        if ( newUnit.UnitData.Immutable.MustBeBuiltOnAndConsumes != ForegroundObjectType.Null )
+        if ( newUnit.UnitData.Immutable.MustBeBuiltOnAndConsumes != ForegroundObjectType.None )
         {
             if ( ExoShieldTarget != null )
             {
@@ -742,7 +742,7 @@ public partial class Game
 
         // AI units and units with any ActionStatus get default modules; human buys with a Null
         // status do not.
-        if ( newUnit.CurrentPlanet != null && (newUnit.UnitData.Player.Type == PlayerType.AI || newUnit.ActionStatus != ActionStatus.Null)  )
+        if ( newUnit.CurrentPlanet != null && (newUnit.UnitData.Player.Type == PlayerType.AI || newUnit.ActionStatus != ActionStatus.Normal)  )
         {
             if ( newUnit.UnitData.Immutable.DifficultyLevelToDefaultConfigurationListMappings != null )
             {
@@ -837,7 +837,7 @@ public partial class Game
                     ForegroundObjectType type = moduleList.ModuleTypes[i];
                     // Only the host issues the module commands; others get the modules through the
                     // command stream. Null entries leave their slot empty.
-                    if ( type != ForegroundObjectType.Null && Instance.IsGameHostNonSim )
+                    if ( type != ForegroundObjectType.None && Instance.IsGameHostNonSim )
                     {
                         GameCommand cmd = GameCommand.Create( GameCommandType.AIReplaceModule, true );
                         // The index i is passed as the slot, so template order maps directly to

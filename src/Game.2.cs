@@ -273,7 +273,7 @@ private void DrawDebugText()
 				text = p;
 				// Hops are the path count minus one. A path of 3 planets shows "2 hops".
 				string textStr = p.Name
-					+ ((this.HoverPlanetPathNonSim.Count > 1 || p.StartingBonusShipType != ShipType.Invalid) ? " (" + (p.StartingBonusShipType != ShipType.Invalid ? ShipTypeData.Dictionary[(int)p.StartingBonusShipType].Name + (this.HoverPlanetPathNonSim.Count > 1 ? " " : string.Empty) : string.Empty) + (this.HoverPlanetPathNonSim.Count > 1 ? (this.HoverPlanetPathNonSim.Count - 1) + " " + Language.Hops : string.Empty) + ")" : string.Empty);
+					+ ((this.HoverPlanetPathNonSim.Count > 1 || p.StartingBonusShipType != ShipType.None) ? " (" + (p.StartingBonusShipType != ShipType.None ? ShipTypeData.Dictionary[(int)p.StartingBonusShipType].Name + (this.HoverPlanetPathNonSim.Count > 1 ? " " : string.Empty) : string.Empty) + (this.HoverPlanetPathNonSim.Count > 1 ? (this.HoverPlanetPathNonSim.Count - 1) + " " + Language.Hops : string.Empty) + ")" : string.Empty);
 				int x = this.renderer.MeasureGUIText( textStr, FontType.Normal ).Width;
 
 				int xc = p.DisplayOnly_EffectiveGalaxyLocationCenter.X;

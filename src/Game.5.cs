@@ -102,7 +102,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != ActionStatus.None )
+                 unit.ActionStatus != ActionStatus.Normal )
                 continue;
             
             // ControllingPlayer > 0 means the team check is applied only when some player controls
@@ -116,7 +116,7 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == ActionStatus.None &&
+                 unit.ActionStatus == ActionStatus.Normal &&
                  unit.UnitData.Immutable.ShouldCauseDoubleConfirmationOfScrapping )
                 return true;
         }
@@ -131,7 +131,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != ActionStatus.None )
+                 unit.ActionStatus != ActionStatus.Normal )
                 continue;
 
             if ( unit.UnitData.Immutable.CannotScrapOnEnemyPlanet &&
@@ -143,7 +143,7 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == ActionStatus.None &&
+                 unit.ActionStatus == ActionStatus.Normal &&
                  unit.UnitData.Immutable.ShipType == ShipType.Command_Station )
             {
                 // The decolonize option is offered only when either AI player has one of the
@@ -168,7 +168,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != ActionStatus.None )
+                 unit.ActionStatus != ActionStatus.Normal )
                 continue;
             
             if ( unit.UnitData.Immutable.CannotScrapOnEnemyPlanet &&
@@ -180,7 +180,7 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == ActionStatus.None )
+                 unit.ActionStatus == ActionStatus.Normal )
             {
                 if ( scrapList.Length > 0 )
                     scrapList.Append( "," );
@@ -206,7 +206,7 @@ public partial class Game
             if ( !unit.IsSelectedNonSim ||
                  !unit.UnitData.Immutable.CanScrap ||
                  !unit.CanBeSelectedNonSim ||
-                 unit.ActionStatus != ActionStatus.None )
+                 unit.ActionStatus != ActionStatus.Normal )
                 continue;
             
             if ( unit.UnitData.Immutable.CannotScrapOnEnemyPlanet &&
@@ -218,7 +218,7 @@ public partial class Game
             if ( unit.IsSelectedNonSim &&
                  unit.UnitData.Immutable.CanScrap &&
                  unit.CanBeSelectedNonSim &&
-                 unit.ActionStatus == ActionStatus.None &&
+                 unit.ActionStatus == ActionStatus.Normal &&
                  unit.UnitData.Immutable.ShipType == ShipType.Command_Station )
             {
                 // One qualifying command station is enough; the command names the current planet,

@@ -23,7 +23,7 @@ public partial class Game
             }
             if (toSet != null && toSet.IsValidStartingPosition)
             {
-                if (toSet.StartingBonusShipType != ShipType.Null)
+                if (toSet.StartingBonusShipType != ShipType.None)
                 {
                     BonusShipTypeDetailWindow.Instance.BonusShipPrototype = DatabaseContent.FgTriangleAndBonusPrototypes[(int)toSet.StartingBonusShipType];
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Threading;
 
 /// <summary>
 /// A lock-step order: a machine fills one and requests it, the host packs it into the next turn,
@@ -18,6 +19,10 @@ public class GameCommand
     public int AICommand;
 
     private const int MINOR_FACTION_PURCHASE_MARKER = -97;
+    /// <summary>
+    /// The room each unit gets in a formation or along an arc.
+    /// </summary>
+    private const int FORMATION_POINT_RADIUS = 40;
 
     private GameCommand() {}
 
@@ -34,11 +39,9 @@ public class GameCommand
     {
         GameCommand command = new GameCommand();
         command.Type = Type;
+        // Both the AI thread and the main thread number AI commands, so the counter moves atomically.
         if ( IsAICommand )
-        {
-            command.AICommand = AILoop.Instance.NextAICommand;
-            AILoop.Instance.NextAICommand++;
-        }
+            command.AICommand = Interlocked.Increment( ref AILoop.Instance.NextAICommand ) - 1;
         return command;
     }
 
@@ -134,7 +137,8 @@ public class GameCommand
     #region Message Text
     /// <summary>
     /// Format: type, AI command number, item count, then each item as a length-prefixed string, all
-    /// comma-separated: "12,0,2,2,15,3,abc,". ZenmevelDeserializationBuffer reads it back.
+    /// comma-separated: "12,0,2,2,15,3,abc,"; an empty item is just "0,".
+    /// ZenmevelDeserializationBuffer reads it back.
     /// </summary>
     public void WriteStateString( ZenmevelCharacterBuffer Buffer )
     {
@@ -149,7 +153,10 @@ public class GameCommand
         for ( int i = 0; i < this.Data.Length; i++ )
         {
             string item = this.Data[i] == null ? string.Empty : this.Data[i].ToString();
-            Buffer.Add( item.Length ).Add( ',' ).Add( item ).Add( ',' );
+            // An empty item is only its length, since the reader skips no text after a length of 0.
+            Buffer.Add( item.Length ).Add( ',' );
+            if ( item.Length > 0 )
+                Buffer.Add( item ).Add( ',' );
         }
     }
 
@@ -523,22 +530,39 @@ public class GameCommand
 
     /// <summary>
     /// Data: unit list, x, y, then the queue mode (0 replaces the orders, 1 queues behind them, 2
-    /// overrides) and the group speed fields. Each unit keeps its formation offset from the first.
+    /// overrides) and the group fields. A formation move spreads the units over a square around
+    /// the point; an arc move (radius, start angle, degrees of arc, filled at indexes 8 to 11) puts
+    /// them along the arc, or over the whole sector when filled.
     /// </summary>
     private void ExecuteMove()
     {
         List<ForegroundObject> units = GetObjectList( 0 );
-        int x = GetInt( 1 );
-        int y = GetInt( 2 );
+        ZenmevelPoint destination = ZenmevelPoint.Create( GetInt( 1 ), GetInt( 2 ) );
         int queueMode = GetIntOrDefault( 3, 0 );
-        int slowestSpeed = GetIntOrDefault( 6, 0 );
+        int slowestSpeed = this.Type == GameCommandType.SetMoveDestination ? GetIntOrDefault( 6, 0 ) : 0;
+
+        List<ZenmevelPoint> spots = new List<ZenmevelPoint>();
+        if ( this.Type == GameCommandType.ArcMove && this.Data.Length > 11 )
+        {
+            int radius = GetInt( 8 );
+            FInt startAngle = (FInt)GetInt( 9 );
+            FInt degreesOfArc = (FInt)GetInt( 10 );
+            if ( GetInt( 11 ) == 1 )
+                ShapeMoveFunctions.FillListWithPointsInCircleFromOuterEdge( spots, destination, radius, startAngle, degreesOfArc, (FInt)FORMATION_POINT_RADIUS, units.Count );
+            else
+                ShapeMoveFunctions.FillListWithPointsOnCircle( spots, destination, radius, startAngle, degreesOfArc, (FInt)FORMATION_POINT_RADIUS, units.Count, true );
+        }
+        else if ( this.Type == GameCommandType.SetFormation && units.Count > 1 )
+            ShapeMoveFunctions.FillListWithPointsInSquare( spots, destination, units.Count, FORMATION_POINT_RADIUS * 2 );
+
         for ( int i = 0; i < units.Count; i++ )
         {
             ForegroundObject unit = units[i];
+            ZenmevelPoint spot = spots.Count > 0 ? spots[i % spots.Count] : destination;
             if ( queueMode != 1 )
                 unit.ClearCommands( false, false, false, true );
             UnitCommand command = UnitCommand.Create();
-            command.Fill( UnitCommandType.Move, x, y, 0, slowestSpeed );
+            command.Fill( UnitCommandType.Move, spot.X, spot.Y, 0, slowestSpeed );
             unit.AddCommand( command, false, false );
         }
     }

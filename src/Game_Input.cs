@@ -41,7 +41,15 @@ public partial class Game
     private GameButton GiveButton = null;
     private GameButton UnloadButton = null;
     public GameListbox PopupListbox = null;
-    public int relatedPlayer = 0;                               //the player whose buy and tech menus the buttons show
+
+    /// <summary>
+    /// The player the buy and tech buttons act for: the one whose view this process shows.
+    /// </summary>
+    public int relatedPlayer
+    {
+        get { return this.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ); }
+    }
+
     public readonly Dictionary<string, BuyCategory> LastBuyGroupCategories = new Dictionary<string, BuyCategory>(); //by Buy.Group
     public readonly TechType[] LastTechGroupCategories = new TechType[3]; //by tech group 1 and 2
 
@@ -57,7 +65,8 @@ public partial class Game
     /// selectedObjs on their next read.
     /// </summary>
     public bool SelectedChangedNonSim = true;
-    private readonly bool[] selectedObjControlGroupsInternal = new bool[10];
+    //one more than the control groups: the summaries also ask about group 10, their catch-all group
+    private readonly bool[] selectedObjControlGroupsInternal = new bool[ControlGroupTracker.NUMBER_OF_CONTROL_GROUPS + 1];
     private readonly bool[] selectedObjIconsMyInternal = new bool[GroupIdentifier.MAXIMUM_POSSIBLE_DISTINCT_GROUP_IDENTIFIERS];
     private readonly bool[] selectedObjIconsAlliesInternal = new bool[GroupIdentifier.MAXIMUM_POSSIBLE_DISTINCT_GROUP_IDENTIFIERS];
 
@@ -112,7 +121,7 @@ public partial class Game
                     this.selectedObjIconsMyInternal[groupIdentifier] = true;
                 if ( obj.ControlGroup != null )
                 {
-                    for ( int group = 0; group < this.selectedObjControlGroupsInternal.Length; group++ )
+                    for ( int group = 0; group < ControlGroupTracker.NUMBER_OF_CONTROL_GROUPS; group++ )
                     {
                         if ( obj.ControlGroup[group] )
                             this.selectedObjControlGroupsInternal[group] = true;

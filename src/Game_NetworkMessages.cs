@@ -9,6 +9,8 @@ public partial class Game
     private readonly StringBuilder fullSyncReceived = new StringBuilder();
     //The foreground object format version of the sync or save being read (sent by C_StartSyncForegroundObjects).
     private int fullSyncForegroundObjectVersion = 0;
+    //The players are written in seat order, so the n-th player record after C_ClearEntireGame is seat n.
+    private int fullSyncNextPlayerNumber = 0;
 
     private static bool SplitEncodedData( string EncodedData, out NetworkMessageType Type, out string Content )
     {
@@ -232,15 +234,15 @@ public partial class Game
             case NetworkMessageType.C_ClearEntireGame:
                 this.ClearEntireGame( false, false );
                 this.Turn = Convert.ToInt32( content );
+                this.fullSyncNextPlayerNumber = 0;
                 break;
             case NetworkMessageType.C_SyncOptions:
                 this.Options.ReadStateString( content, false );
                 break;
             case NetworkMessageType.C_SyncPlayer:
-                {
-                    int playerNumber = Convert.ToInt32( content.Substring( 0, content.IndexOf( '|' ) ) );
-                    this.players[playerNumber].ReadStateString( content );
-                }
+                if ( this.fullSyncNextPlayerNumber < this.players.Length )
+                    this.players[this.fullSyncNextPlayerNumber].ReadStateString( content );
+                this.fullSyncNextPlayerNumber++;
                 break;
             case NetworkMessageType.C_SyncPlanet:
                 {
@@ -275,7 +277,7 @@ public partial class Game
                     if ( obj.ReadStateString( content, this.fullSyncForegroundObjectVersion ) )
                     {
                         if ( obj.OnlyForDuringLoadingData.LoadedPlanet != null )
-                            obj.SetCurrentPlanet( obj.OnlyForDuringLoadingData.LoadedPlanet, true, false );
+                            obj.SetCurrentPlanet( obj.OnlyForDuringLoadingData.LoadedPlanet, true, true );
                         this.AddFgObject( obj );
                     }
                 }

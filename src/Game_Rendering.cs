@@ -83,6 +83,19 @@ public partial class Game
         this.ApplyNoZoomTransform();
         Starfield.RenderStarfield( this.renderer, planet.StarfieldStyle, false, false, planet.IsDestroyed, planet.PlanetRotationDegreesNonSim, planet.IsOffroad );
 
+        this.ApplyZoomTransform();
+        // Junk and rocks lie under everything; wormholes and energy capsules are drawn with the
+        // ships, and the wormholes get their destination text on top.
+        if ( !this.GameSettings.DisableJunkRockDisplay )
+        {
+            foreach ( OtherObject other in planet.FgOther )
+                other.Render( this.renderer, DrawLayer.BottommostHiddenJunkUnsorted );
+        }
+        foreach ( OtherObject resource in planet.FgResources )
+            resource.Render( this.renderer, DrawLayer.ShipsUnsorted );
+        foreach ( OtherObject wormhole in planet.FgWormholes )
+            wormhole.RenderTextOverlay( this.renderer );
+
         this.RenderShipToShipLines( planet.AllUnitLists );
         this.RenderOtherMoving();
     }

@@ -631,7 +631,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow {
                 }
                 
                 //content
-                for (TechType t = TechType.None; t < TechType.COUNT; t++) {
+                for (TechType t = TechType.None; t < TechType.Length; t++) {
                     // A tech is listed only if it has a prototype and at least one of the first 8
                     // players has a time recorded for it. The inner break keeps it to one line per
                     // tech.
@@ -696,7 +696,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow {
                     ForegroundUnitType type;
                     StatsShipsByPlayerLineItem item;
 
-                    for (ForegroundObjectType t = ForegroundObjectType.None; t < ForegroundObjectType.COUNT; t++) {
+                    for (ForegroundObjectType t = ForegroundObjectType.None; t < ForegroundObjectType.Length; t++) {
                         // Unit types missing for this player are skipped. Types with all four
                         // counts at zero are left out to keep the grid short.
                         if (pl.UnitTypes[(int)t] == null) continue;
@@ -761,7 +761,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow {
                     StatsTypesByPlayerLineItem item;
                     bool found;
 
-                    for (ForegroundObjectType t = ForegroundObjectType.None; t < ForegroundObjectType.COUNT; t++) {
+                    for (ForegroundObjectType t = ForegroundObjectType.None; t < ForegroundObjectType.Length; t++) {
                         if (pl.UnitTypes[(int)t] == null) continue;
                         type = pl.UnitTypes[(int)t];
                         found = false;

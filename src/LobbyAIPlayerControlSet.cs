@@ -227,7 +227,7 @@ public class LobbyAIPlayerControlSet
             // Falls back to StandardMedium when nothing is selected or the old choice is not in
             // the new list.
             if (PlayerAITypeSelect.GetSelectedItem() == null)
-                PlayerAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)AIType.StandardMedium]); //Use this as a default
+                PlayerAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)AIType.Random_Moderate]); //Use this as a default
 
             if (PlayerAITypeSelect.ItemTextColors == null)
                 PlayerAITypeSelect.ItemTextColors = new Dictionary<int, Color>();
@@ -292,7 +292,7 @@ public class LobbyAIPlayerControlSet
             else
             {
                 //Should never be seen
-                Player.AITypeData = AITypeData.Dictionary[(int)AIType.Null];
+                Player.AITypeData = AITypeData.Dictionary[(int)AIType.None];
                 PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
             }
 

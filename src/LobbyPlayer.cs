@@ -122,7 +122,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         // The slot-state choices depend on Expansion4 and must match
         // DoEnabledExpansionsPossiblyChangedLogic.
         List<LobbyHumanPlayerControlSet.LobbyHumanPlayerSlotState> baseList = LobbyHumanPlayerControlSet.SlotStateListWithout4thExpansion; //we'll need this below
-        if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4] )
+        if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] )
             baseList = LobbyHumanPlayerControlSet.SlotStateListWith4thExpansion;
 
 
@@ -173,7 +173,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         this.AIPlayerControlSets[0].PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
         // The secondary AI type only applies with Expansion5. Without it the selection is cleared
         // and then falls back to the first item.
-        if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion5] && gameSettings.LastAI1Type.Count > 1 && AITypeData.Dictionary[(int)gameSettings.LastAI1Type[1]] != null )
+        if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] && gameSettings.LastAI1Type.Count > 1 && AITypeData.Dictionary[(int)gameSettings.LastAI1Type[1]] != null )
             this.AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.SetSelectedItem( AITypeData.Dictionary[(int)gameSettings.LastAI1Type[1]] );
         else
             this.AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.SetSelectedItem( null );
@@ -185,7 +185,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         this.AIPlayerControlSets[0].PlayerHandicapSelect.SetSelectionToFirstItemIfCurrentlyNull();
 
         this.AIPlayerControlSets[0].PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim; //normal first one
-        this.AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion5];
+        this.AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance];
         this.AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsEnabled = this.AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim;
         this.AIPlayerControlSets[0].PlayerAIDifficultySelect.IsEnabled = Game.Instance.IsGameHostNonSim;
         this.AIPlayerControlSets[0].PlayerColorSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
@@ -198,7 +198,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         if ( gameSettings.LastAI2Type.Count > 0 && AITypeData.Dictionary[(int)gameSettings.LastAI2Type[0]] != null )
             this.AIPlayerControlSets[1].PlayerAITypeSelect.SetSelectedItem( AITypeData.Dictionary[(int)gameSettings.LastAI2Type[0]] );
         this.AIPlayerControlSets[1].PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
-        if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion5] && gameSettings.LastAI2Type.Count > 1 && AITypeData.Dictionary[(int)gameSettings.LastAI2Type[1]] != null )
+        if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] && gameSettings.LastAI2Type.Count > 1 && AITypeData.Dictionary[(int)gameSettings.LastAI2Type[1]] != null )
             this.AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.SetSelectedItem( AITypeData.Dictionary[(int)gameSettings.LastAI2Type[1]] );
         else
             this.AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.SetSelectedItem( null );
@@ -210,7 +210,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         this.AIPlayerControlSets[1].PlayerHandicapSelect.SetSelectionToFirstItemIfCurrentlyNull();
 
         this.AIPlayerControlSets[1].PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim; //normal first one
-        this.AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion5];
+        this.AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance];
         this.AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsEnabled = this.AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim;
         this.AIPlayerControlSets[1].PlayerAIDifficultySelect.IsEnabled = Game.Instance.IsGameHostNonSim;
         this.AIPlayerControlSets[1].PlayerColorSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
@@ -374,7 +374,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         string missingExpansionMessage = string.Empty;
         // The loop covers every expansion from None through Expansion6 inclusive.
         // EnabledExpansions must be at least that long.
-        for ( Expansion i = Expansion.None; i <= Expansion.Expansion6; i++ )
+        for ( Expansion i = Expansion.None; i <= Expansion.DestroyerOfWorlds; i++ )
         {
             if ( !Game.Instance.Options.EnabledExpansions[(int)i] ) //must be enabled for this game to even worry about it
                 continue;
@@ -800,7 +800,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
             LobbyHumanPlayerControlSet.LobbyHumanPlayerSlotState previousSlotStateValue = playerControlSet.SlotStateSelect.GetSelectedItem();
             // The slot-state list depends on Expansion4. Reserved is only offered in the list used
             // when Expansion4 is enabled.
-            if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4] )
+            if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] )
                 playerControlSet.SlotStateSelect.SetItems( LobbyHumanPlayerControlSet.SlotStateListWithout4thExpansion );
             else
                 playerControlSet.SlotStateSelect.SetItems( LobbyHumanPlayerControlSet.SlotStateListWith4thExpansion );

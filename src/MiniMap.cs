@@ -206,7 +206,7 @@ public class MiniMap {
 		// has human-allied scouts there. With fog enabled at all, a human-allied non-blind unit
 		// must also be present.
 		bool HumanAlliedScouts = Game.Instance.Options.FowType != FogOfWarType.Extra || Player.AreSameTeam(localPlanet.ControllingPlayer, localPlayerNumber) || planetUnitRollup0.HumanAlliedScouts.Count > 0;
-		if (HumanAlliedScouts && Game.Instance.Options.FowType != FogOfWarType.Disabled) {
+		if (HumanAlliedScouts && Game.Instance.Options.FowType != FogOfWarType.None) {
 			HumanAlliedScouts = planetUnitRollup0.HumanAlliedNonBlind.Count > 0;
 		}
 

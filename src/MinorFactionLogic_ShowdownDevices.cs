@@ -179,7 +179,7 @@ public class MinorFactionLogic_ShowdownDevices
 
             // Regular wave is twice the base wave strength, scaled by the superweapon multiplier.
             if (shouldSpawnWave)
-                WaveLogic.TriggerNormalWave(player, ForegroundObjectType.None, -1, Game.Instance.GameSecond + 30, false, (2 * scaleByStrengthMultiplier) * player.GetBaseWaveStrength(null), false, minEETA, Language.Current.GetValue("ShowdownWave"), WaveOverrideType.None);
+                WaveLogic.TriggerNormalWave(player, ForegroundObjectType.None, -1, Game.Instance.GameSecond + 30, false, (2 * scaleByStrengthMultiplier) * player.GetBaseWaveStrength(null), false, minEETA, Language.Current.GetValue("ShowdownWave"), WaveOverrideType.NoOverride);
 
             if (shouldSpawnSmallExo)
                 EventAttackLogic.Instance.TriggerQuickExo((2500 * scaleByStrengthMultiplier).IntValue, false, null);
@@ -191,7 +191,7 @@ public class MinorFactionLogic_ShowdownDevices
                 if (target != null)
                 {
                     int targetPlanetIndex = target.PlanetNumber;
-                    WaveLogic.TriggerNormalWave(player, ForegroundObjectType.None, targetPlanetIndex, Game.Instance.GameSecond + 180, false, (1 * scaleByStrengthMultiplier) * player.GetBaseWaveStrength(null), true, minEETA, Language.Current.GetValue("ShowdownCounterWave"), WaveOverrideType.None);
+                    WaveLogic.TriggerNormalWave(player, ForegroundObjectType.None, targetPlanetIndex, Game.Instance.GameSecond + 180, false, (1 * scaleByStrengthMultiplier) * player.GetBaseWaveStrength(null), true, minEETA, Language.Current.GetValue("ShowdownCounterWave"), WaveOverrideType.NoOverride);
                 }
             }
 

@@ -10,9 +10,4 @@ public enum MinorFactionStance
     AllyToAll,
     EnemyToAll,
     Neutral,
-
-    // Other spellings of None.
-    Unset = None,
-    NotAMinorFaction = None,
-    NeverAMinorFaction = None,
 }

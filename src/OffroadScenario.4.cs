@@ -364,9 +364,9 @@ public partial class OffroadScenario {
 			case OffroadScenarioType.BrawlRoyale:
 				if ( AttackingShip.UnitData.Immutable.BaseMoveSpeed <= 0 )
 					return false; //starbases don't do this
-				if ( AttackingShip.UnitData.Immutable.SplinterFactionType == SplinterFactionType.Stock )
+				if ( AttackingShip.UnitData.Immutable.SplinterFactionType == SplinterFactionType.Default )
 					return false; //these are split-only AI things
-				if ( AttackingShip.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NotAMinorFaction )
+				if ( AttackingShip.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None )
 					return false; //otherwise they can attack player units entirely, we don't want this affecting them
 				return true;
 			default:

@@ -9,7 +9,7 @@ public class OffroadScenarioTypeData
     private static bool HasInitialized = false;
 
     public OffroadScenarioType Type = OffroadScenarioType.Length;
-    public Expansion AssociatedExpansion = Expansion.BaseGame;
+    public Expansion AssociatedExpansion = Expansion.None;
 
     private int DoesNotShowUpUntilXScenariosGenerated = 0;
 
@@ -61,7 +61,7 @@ public class OffroadScenarioTypeData
 
             // Base-game entries are always eligible. Other entries need their expansion turned on
             // in the game options.
-            if (D.AssociatedExpansion != Expansion.BaseGame && Game.Instance.Options.EnabledExpansions[(int) D.AssociatedExpansion] == false)
+            if (D.AssociatedExpansion != Expansion.None && Game.Instance.Options.EnabledExpansions[(int) D.AssociatedExpansion] == false)
             {
                 continue;
             }

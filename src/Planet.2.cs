@@ -56,7 +56,7 @@ public partial class Planet
 			{
 				return false;
 			}
-			if (Game.Instance.Options.FowType == FogOfWarType.Off)
+			if (Game.Instance.Options.FowType == FogOfWarType.None)
 			{
 				return true;
 			}
@@ -85,7 +85,7 @@ public partial class Planet
 			{
 				return false;
 			}
-			if (Game.Instance.Options.FowType == FogOfWarType.Off)
+			if (Game.Instance.Options.FowType == FogOfWarType.None)
 			{
 				return true;
 			}

@@ -290,15 +290,20 @@ public class PlanetUnitRollup
     }
 
     /// <summary>
-    /// Once a second: the allied speed boosts are summed again and the strike delays count down.
+    /// Once a second: the allied speed boosts are summed again, the list of allied units still
+    /// building is brought up to date (units finish building without leaving the planet), and the
+    /// strike delays count down.
     /// </summary>
     public void Recalculate()
     {
         int speedBoost = 0;
+        this.AlliedSelfBuildingUnits.Clear();
         for ( int i = 0; i < this.AlliedUnits.Count; i++ )
         {
             ForegroundObject unit = this.AlliedUnits[i];
-            if ( unit.UnitData.Immutable.SpeedBoostCount > 0 && !unit.IsSelfBuilding )
+            if ( unit.IsSelfBuilding )
+                this.AlliedSelfBuildingUnits.Add( unit );
+            else if ( unit.UnitData.Immutable.SpeedBoostCount > 0 )
                 speedBoost += unit.UnitData.Immutable.SpeedBoostCount;
         }
         this.AlliedSpeedBoostCount = speedBoost;

@@ -170,7 +170,7 @@ public class PlanetarySummary
                 // If the expansion is not enabled, skip this
                 if (O.UnitData.Immutable.AssociatedExpansion == Expansion.Length)
                     continue;
-				if (O.UnitData.Immutable.AssociatedExpansion != Expansion.BaseGame && !Game.Instance.Options.EnabledExpansions[(int)O.UnitData.Immutable.AssociatedExpansion])
+				if (O.UnitData.Immutable.AssociatedExpansion != Expansion.None && !Game.Instance.Options.EnabledExpansions[(int)O.UnitData.Immutable.AssociatedExpansion])
                     continue;
                 ShipTypeSummary TS;
                 // Guide entries always go into the Me row and are keyed by group identifier, so

@@ -826,7 +826,7 @@ public partial class Player {
         if (!flag && Game.Instance.Options.GetPlayerPlotIntensity(Number, AIPlot.EXP3_Beachheads) >= 1 && Game.Instance.GameRandomSim.Next(0, 100) <= 10) {
             isCrossPlanetWave = true;
         }
-        WaveLogic.TriggerNormalWave(this, fgObjectType, forcedPlanetNumber, gameSecondToEmerge, isCrossPlanetWave, keyedWaveStrength, false, -1, string.Empty, WaveOverrideType.None);
+        WaveLogic.TriggerNormalWave(this, fgObjectType, forcedPlanetNumber, gameSecondToEmerge, isCrossPlanetWave, keyedWaveStrength, false, -1, string.Empty, WaveOverrideType.NoOverride);
         if (Game.Instance.Options.Campaign.IsDefender && Game.Instance.Options.Campaign.AIPPerWave > 0) {
             IncrementAIProgression(Game.Instance.Options.Campaign.AIPPerWave, Language.Current.GetValue((Number != 8) ? "AIPChangeDescription_DefenderCampaignAI2" : "AIPChangeDescription_DefenderCampaignAI1"));
         }

@@ -370,7 +370,7 @@ public partial class Player
             // AI self-builders in the Ready state stop progressing while under recent fire; this
             // uses the same 6/30 second window as above.
             if (this.Type == PlayerType.AI
-                && builder.ActionStatus == ActionStatus.Ready
+                && builder.ActionStatus == ActionStatus.Normal
                 && builder.LastDamagedGameSecond + (builder.UnitData.Player.Type != PlayerType.AI ? 6 : 30) >=
                 Game.Instance.GameSecond)
                 continue;//no AI constructing at full power when you're getting shot up

@@ -14,11 +14,4 @@ public enum RunStatus
     Victory,
     Stopped,
     GameIsScrapped,
-
-    // Other spellings of "no game running".
-    NotRunning = NotStarted,
-    NotInGame = NotStarted,
-    OutOfGame = NotStarted,
-    InTitle = NotStarted,
-    Invalid = NotStarted,
 }

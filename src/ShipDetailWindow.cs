@@ -217,7 +217,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow
                     // Only the name line gets owner, build and boost suffixes; AddedText is
                     // reassigned first, then appended, so the suffixes never grow across frames.
                     case "Nm":
-                        if ( Game.Instance.objectWithCursorOver.ActionStatus == ActionStatus.Self )
+                        if ( Game.Instance.objectWithCursorOver.ActionStatus == ActionStatus.Normal )
                             line.AddedText = " - " + Game.Instance.objectWithCursorOver.UnitData.Player.Name;
                         else
                             line.AddedText = " - " + Language.CurrentActionStatus.GetValue( Game.Instance.objectWithCursorOver.ActionStatus.ToString() );

@@ -239,11 +239,6 @@ public enum ShipType
     ZenithStarship,
     ZenithViralShredder,
 
-    // Other spellings of the empty value.
-    Null = None,
-    NotSet = None,
-    Invalid = None,
-
     // Table size (ShipTypeData.Dictionary and the DatabaseContent tables); also the "not set"
     // marker of the ShipType fields of ForegroundUnitTypeImmutable.
     Length = 258,

@@ -146,7 +146,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 				break;
 			}
 
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				this.foregroundObjectTypes[index] = obj.UnitData.Immutable.Type;
 				this.objectTypes[index] = true;
@@ -180,7 +180,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 				return;
 			}
 
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				this.foregroundObjectTypes[index] = obj.UnitData.Immutable.Type;
 				this.objectTypeEnemyCounts[index] = 1;
@@ -214,7 +214,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 				return;
 			}
 
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				this.foregroundObjectTypes[index] = obj.UnitData.Immutable.Type;
 				this.objectTypeMyCounts[index] = 1;
@@ -248,7 +248,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 				return;
 			}
 
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				this.foregroundObjectTypes[index] = obj.UnitData.Immutable.Type;
 				this.objectTypeAlliesCounts[index] = 1;
@@ -285,7 +285,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 				return;
 			}
 
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				this.foregroundObjectTypes[index] = obj.UnitData.Immutable.Type;
 				this.objectTypeElsewhereCounts[index] = 1;
@@ -303,7 +303,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 	{
 		for (int index = 0; index < this.foregroundObjectTypes.Length; ++index)
 		{
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				break;
 			}
@@ -319,7 +319,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 	{
 		for (int index = 0; index < this.foregroundObjectTypes.Length; ++index)
 		{
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				break;
 			}
@@ -337,7 +337,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 	{
 		for (int index = 0; index < this.foregroundObjectTypes.Length; ++index)
 		{
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				break;
 			}
@@ -355,7 +355,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 	{
 		for (int index = 0; index < this.foregroundObjectTypes.Length; ++index)
 		{
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				break;
 			}
@@ -373,7 +373,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer
 	{
 		for (int index = 0; index < this.foregroundObjectTypes.Length; ++index)
 		{
-			if (this.foregroundObjectTypes[index] == ForegroundObjectType.Blank)
+			if (this.foregroundObjectTypes[index] == ForegroundObjectType.None)
 			{
 				break;
 			}

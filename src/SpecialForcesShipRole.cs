@@ -13,13 +13,4 @@ public enum SpecialForcesShipRole
     Gravity,
     Reclamator,
     AntiBomber,
-
-    // The names the strategic reserve weights use for the same roles.
-    DefenseArmada = CopperPlatedBastard,
-    AntiCapital = LongRange,
-    AntiStructure = DefenseCracker,
-    Transport = Tractor,
-    Jumpdrive = Gravity,
-    Dragoon = Reclamator,
-    Interceptor = AntiBomber,
 }

@@ -14,8 +14,4 @@ public enum SplinterFactionType
     NeinzulMourner = 7,
     DarkSpire = 8,
     GraySpire = 9,
-
-    // Other spellings of Default.
-    None = Default,
-    Stock = Default,
 }

@@ -596,24 +596,24 @@ public class StrategicReservesLogic
         // different sets of weights.
         if (FillThisTypeListForCPAInsteadOfActualDeployment != null)
         {
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.DefenseArmada] = FInt.FromParts(0, 800);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Interceptor] = FInt.FromParts(0, 30);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiCapital] = FInt.FromParts(0, 30);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Jumpdrive] = FInt.FromParts(0, 30);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiStructure] = FInt.FromParts(0, 30);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Dragoon] = FInt.FromParts(0, 30);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Transport] = FInt.FromParts(0, 30);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.CopperPlatedBastard] = FInt.FromParts(0, 800);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiBomber] = FInt.FromParts(0, 30);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.LongRange] = FInt.FromParts(0, 30);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Gravity] = FInt.FromParts(0, 30);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.DefenseCracker] = FInt.FromParts(0, 30);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Reclamator] = FInt.FromParts(0, 30);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Tractor] = FInt.FromParts(0, 30);
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.None] = FInt.FromParts(0, 20);
         }
         else
         {
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Interceptor] = FInt.FromParts(0, 333);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiCapital] = FInt.FromParts(0, 110);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Jumpdrive] = FInt.FromParts(0, 70);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiStructure] = FInt.FromParts(0, 90);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Dragoon] = FInt.FromParts(0, 70);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Transport] = FInt.FromParts(0, 110);
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.DefenseArmada] = FInt.FromParts(0, 70);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiBomber] = FInt.FromParts(0, 333);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.LongRange] = FInt.FromParts(0, 110);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Gravity] = FInt.FromParts(0, 70);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.DefenseCracker] = FInt.FromParts(0, 90);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Reclamator] = FInt.FromParts(0, 70);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Tractor] = FInt.FromParts(0, 110);
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.CopperPlatedBastard] = FInt.FromParts(0, 70);
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.None] = FInt.FromParts(0, 157);
         }
 

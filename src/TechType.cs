@@ -50,11 +50,6 @@ public enum TechType
     UnlockProjectedShadowDecoy,
     UnlockProjectedShadowTachyonPulseEmitter,
 
-    // Another spelling of the empty value.
-    Invalid = None,
-
     // Table size; also the "not set" marker of ForegroundUnitTypeImmutable.DropsOnDeath.
     Length,
-    COUNT = Length,
-    MAX = Length,
 }

@@ -539,7 +539,7 @@ public class UnitCommand
                 Object.SlowestNonBoostableGroupMoveSpeed = this.Int2;
                 // The shift halves the human strength: 1000 human strength means the AI waits when
                 // it has under 500 there.
-                if ( Object.UnitData.Player.Type == PlayerType.AI && Object.ActionStatus == ActionStatus.None && TargetPlanet.LastAIMilitaryStrengthSim < ( TargetPlanet.LastHumanMilitaryStrengthSim >> 1 ) &&
+                if ( Object.UnitData.Player.Type == PlayerType.AI && Object.ActionStatus == ActionStatus.Normal && TargetPlanet.LastAIMilitaryStrengthSim < ( TargetPlanet.LastHumanMilitaryStrengthSim >> 1 ) &&
                     Object.UnitData.Immutable.AIWaitsForOtherShips && Object.CoordinatingShip == null && Object.SubroutineType == AISubroutineType.None && Object.TargetOfGalaxyWideChase == null && Object.AIBehaviorType != AIBehaviorType.SpecialForces )
                 { //scaredycats have to sit on the other side of a wormhole and wait for all the rest of their friends before they'll move
                     if (logLine)

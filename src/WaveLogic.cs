@@ -41,7 +41,7 @@ public static class WaveLogic
         // The exo substitution only happens for unforced, non-override waves, and it runs before
         // the host check below.
         if ( player.AITypeData.UsesExoAttacksInsteadOfWavesWithThisMultiplier > Mat.Zero &&
-             ForceWaveType == ForegroundObjectType.Invalid &&
+             ForceWaveType == ForegroundObjectType.None &&
              forceWavePlanetNumber == -1 &&
              UseOverrideBehavior == WaveOverrideType.NoOverride )
         {
@@ -71,7 +71,7 @@ public static class WaveLogic
         // Forced types and override waves are always a single wave. Otherwise, with more than one
         // human or extra homeworld, half the time there are two waves, each at half strength, so
         // the total stays the same.
-        if (ForceWaveType != ForegroundObjectType.Invalid || UseOverrideBehavior != WaveOverrideType.NoOverride )
+        if (ForceWaveType != ForegroundObjectType.None || UseOverrideBehavior != WaveOverrideType.NoOverride )
             numWaves = 1; //don't want to double up on certain kinds of multiplayer waves
         else if ( Game.Instance.Options.TotalHumanPlayerPlusExtraHomeworldsCount > 1 && Configuration.NonSimRandom.NextBool() )
         {
@@ -185,7 +185,7 @@ public static class WaveLogic
         ZenmevelSparseLookup<ForegroundObjectType, int> objectsToBuild = ZenmevelSparseLookup<ForegroundObjectType, int>.Create();
         Buy[] buyCategories = player.AIBuyCategoriesWave;
 
-        if ( ForcedType != ForegroundObjectType.Invalid )
+        if ( ForcedType != ForegroundObjectType.None )
         {
             // One forced unit per whole point of strength, with a fractional remainder counted as
             // one more. Example: strength 3.5 loops for 0, 1, 2 and 3, so 4 units.
@@ -268,7 +268,7 @@ public static class WaveLogic
                         if (player.UnitTypes[(int)pair.Key] == null)
                             continue;
                         ForegroundObjectType typeToUseInstead = player.UnitTypes[(int)pair.Key].Immutable.MimeType; //INVALID if we shouldn't use any mimic version ever.  Otherwise, a type such as AgileSphereFighter1
-                        if (typeToUseInstead == ForegroundObjectType.Invalid)
+                        if (typeToUseInstead == ForegroundObjectType.None)
                             continue;
 
                         int countToUse = pair.Value;

@@ -5,7 +5,4 @@ public enum WaveOverrideType
 {
     NoOverride = 0,
     SalvageReprisal,
-
-    // Another spelling of NoOverride.
-    None = NoOverride,
 }

@@ -44,7 +44,7 @@ public class DomainTests
     public void GameCommandRoundTripsThroughItsMessageForm()
     {
         GameCommand command = GameCommand.Create( GameCommandType.SetPlanetPriority, false );
-        command.Fill( 3, -2, "12,40", "with, commas" );
+        command.Fill( 3, -2, "12,40", "with, commas", string.Empty );
         ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
         command.WriteStateString( buffer );
 
@@ -52,11 +52,12 @@ public class DomainTests
 
         Assert.Equal( GameCommandType.SetPlanetPriority, copy.Type );
         Assert.Equal( 0, copy.AICommand );
-        Assert.Equal( 4, copy.Data.Length );
+        Assert.Equal( 5, copy.Data.Length );
         Assert.Equal( 3, copy.GetInt( 0 ) );
         Assert.Equal( -2, copy.GetInt( 1 ) );
         Assert.Equal( "12,40", copy.GetString( 2 ) );
         Assert.Equal( "with, commas", copy.GetString( 3 ) );
+        Assert.Equal( string.Empty, copy.GetString( 4 ) );
     }
 
     [Fact]

@@ -1756,7 +1756,7 @@ using Steamworks;
 														fgObj.TryProtections( false );
 													}
 													else
-														PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.TryProtections,
+														PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.PER_FGOBJ_FALLBACK_COLLISION_CHECKS,
 																fgObj.TryProtections( false ) );
 												}
 											}
@@ -1966,9 +1966,9 @@ using Steamworks;
 													#region Try Tractor Beams
 													if ( fgObj.UnitData.Immutable.DoesTryTractorBeams
 													&& fgObj.CurrentRollup.EnemyMobile.Count > 0
-													&& PerformanceThrottling.GetThrottlePermits( playerNumber, ActionThrottlingCategory.TryFindTractorTargets ) )
+													&& PerformanceThrottling.GetThrottlePermits( playerNumber, ActionThrottlingCategory.FG_AttackTarget ) )
 													{
-														PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.TryFindTractorTargets, fgObj.TryTractorBeams() );
+														PerformanceThrottling.DeductFromThrottle( playerNumber, ActionThrottlingCategory.FG_AttackTarget, fgObj.TryTractorBeams() );
 													}
 													#endregion
 													#region Try Process Attack
@@ -2029,7 +2029,7 @@ using Steamworks;
 								{
 									if ( IsFindByShipShipType )
 									{
-										if ( FindShipShipType != ShipType.NotSet && 
+										if ( FindShipShipType != ShipType.None && 
 											 fgObj.UnitData.PlayerNumber == Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) && 
 											 fgObj.UnitData.Immutable.ShipType == FindShipShipType )
 											planet.FindCount++;
@@ -2048,7 +2048,7 @@ using Steamworks;
 										{
 											if ( IsFindByShipShipType )
 											{
-												if ( FindShipShipType != ShipType.NotSet && 
+												if ( FindShipShipType != ShipType.None && 
 													 fg.UnitData.PlayerNumber == Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) && 
 													 fg.UnitData.Immutable.ShipType == FindShipShipType )
 													planet.TransportFindCount++;

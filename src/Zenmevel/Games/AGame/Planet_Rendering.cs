@@ -437,7 +437,7 @@ using Zenmevel.Universal;
                         {
                             // Only the player's own units with no active action are counted.
                             // Allied units below are counted whatever their action.
-                            if (humanSquadron[i].ActionStatus == ActionStatus.None)
+                            if (humanSquadron[i].ActionStatus == ActionStatus.Normal)
                             {
                                 if (strengthMode)
                                     humanSquadronCount += humanSquadron[i].GetCurrentStrength(false);
