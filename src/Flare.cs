@@ -43,7 +43,7 @@ public class Flare
             {
                 images = new GameImage[FLARE_ANIMATION_FRAMES + 1];
                 for ( int i = 0; i < images.Length; i++ )
-                    images[i] = Game.Instance.GetGameImage( "Flare/" + ( i + 1 ), TextureWrapMode.Clamp );
+                    images[i] = Game.Instance.LoadImage( "Flare/" + ( i + 1 ), 0, TextureWrapMode.Clamp );
             }
             return images;
         }

@@ -195,9 +195,10 @@ public partial class ForegroundObject {
     }
 
     /// <summary>
-    /// Starts the ability cooldown. ShortRecharge uses the unit's short ability recharge.
+    /// Starts the ability cooldown at the unit type's recharge time; AfterUse is true when the
+    /// ability has just been used, false when it is reset without being used.
     /// </summary>
-    public void SetAbilityRecharge( bool ShortRecharge ) {
+    public void SetAbilityRecharge( bool AfterUse ) {
         this.AbilityRechargeSeconds = this.UnitData.Immutable.AbilityRechargeSeconds;
     }
 

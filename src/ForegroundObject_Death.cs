@@ -30,7 +30,9 @@ public partial class ForegroundObject {
                 // A carrier or barracks that dies with units still inside lets them out.
                 if ( this.BarracksContainedUnits != null && this.BarracksContainedUnits.Count > 0 )
                     this.CarrierOrBarracksDeploy( formerPlanet, this.CurrentRollup, this.UnitData.Player, 0, false );
-                if ( this.UnitData.Immutable.AutoCreatesInside.Count > 0 )
+                // A batch that was ready to come out comes out where the unit died.
+                if ( ( this.UnitData.Immutable.AutoCreatesInside.Count > 0 || this.UnitData.Immutable.AutoCreatesOneFromCategoryInside.Count > 0 ) &&
+                     this.UnitData.AutoCreateAtBuildPointCount > 0 && this.InternalBuildPoints >= this.UnitData.AutoCreateAtBuildPointCount )
                     this.DoOneExecutionOfAutoCreatesInsideLogic( true, formerPlanet );
             }
         }

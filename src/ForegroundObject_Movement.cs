@@ -53,6 +53,15 @@ public partial class ForegroundObject {
     public void MovePlayerUnit( bool IsFullRecalculationCycle, bool IsFirstCycle ) {
         if ( this.CurrentPlanet == null )
             return;
+        // Reload, ability and paralysis timers count down once a game second.
+        if ( Game.Instance.IsSimulatingFirstCycleOfThisGameSecond ) {
+            if ( this.AttackRechargeSeconds > 0 )
+                this.AttackRechargeSeconds--;
+            if ( this.AbilityRechargeSeconds > 0 )
+                this.AbilityRechargeSeconds--;
+            if ( this.ParalysisSeconds > 0 )
+                this.ParalysisSeconds--;
+        }
         this.ProcessCommands();
         if ( this.ToBeRemoved || this.CurrentPlanet == null )
             return;

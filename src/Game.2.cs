@@ -32,7 +32,7 @@ private void DrawDebugText()
 			this.NextDebugText = string.Empty;
 		}
 		string outputString = this.DebugText;
-		if ( Game.DebugOutputOn )
+		if ( Game.Instance.DebugOutputOn )
 		{
 			int imagesStillActiveCount, imagesInactiveCount, imagesInPermanentCount, customUnmanagedMemoryPtrCount;
 			GameImage.CountImagesInUnmanagedMemory( out imagesStillActiveCount, out imagesInactiveCount,
@@ -42,8 +42,8 @@ private void DrawDebugText()
 			temp.AppendLine();
 			temp.AppendLine( "------------- COMMANDS -----------------" );
 			temp.Append( "Commands Issued / Redundant / AI: " ).Append( Game.CommandSentCount.ToString( "#,##0" ) ).Append( " / " ).Append( Game.RedundantCommandCount.ToString( "#,##0" ) ).Append( " / " ).AppendLine( Game.AICommandSentCount.ToString( "#,##0" ) );
-			temp.Append( "Turn / Processing Turn (Cycle) / GameSecond: " ).Append( Game.Turn.ToString( "#,##0" ) ).Append( " / " ).Append( Game.ProcessingTurn.ToString( "#,##0" ) ).Append( " (" ).Append( Game.ProcessCycle ).Append( ") / " ).AppendLine( Game.Instance.GameSecond.ToString( "#,##0" ) );
-			temp.Append( "Cycles Per Turn / Second / Perf Profile: " ).Append( Game.CurrentCyclesPerTurn ).Append( " / " ).Append( Game.Instance.Options.Performance.CyclesPerSecond.ToString() ).Append( " / " ).AppendLine( Game.Instance.Options.Performance.Text );
+			temp.Append( "Turn / Processing Turn (Cycle) / GameSecond: " ).Append( Game.Instance.Turn.ToString( "#,##0" ) ).Append( " / " ).Append( Game.Instance.ProcessingTurn.ToString( "#,##0" ) ).Append( " (" ).Append( Game.Instance.ProcessCycle ).Append( ") / " ).AppendLine( Game.Instance.GameSecond.ToString( "#,##0" ) );
+			temp.Append( "Cycles Per Turn / Second / Perf Profile: " ).Append( Game.Instance.CurrentCyclesPerTurn ).Append( " / " ).Append( Game.Instance.Options.Performance.CyclesPerSecond.ToString() ).Append( " / " ).AppendLine( Game.Instance.Options.Performance.Text );
 			temp.AppendLine( "------------- GAME SPEED -----------------" );
 			temp.Append( "FPS: " ).Append( Game.AverageFramesPerSecond.ToString( "0.0" ) ).Append( "Game vs Realtime Speed: " ).Append( Game.Instance.Options.Performance.currentRunScale.ToString( "0" ) ).Append( "% Delta Time: " ).Append( Game.Instance.GameDeltaTime.ToString( "0.0000" ) ).Append( " Direct Draws: " ).Append( (DelayedRenderer.LastDirect_RendererCount + DelayedRenderer.LastDirect_TextCount ).ToString() ).Append( " Direct Texture Swaps: " ).AppendLine( DelayedRenderer.LastDirect_MaterialSetCount.ToString() );
 			temp.Append( "Managed Memory: " ).Append( System.GC.GetTotalMemory( false ).ToString( "#,##0" ) ).Append( " / Max Gen: " ).Append( System.GC.MaxGeneration.ToString() ).Append( " / Collect0: " ).Append( System.GC.CollectionCount( 0 ).ToString() ).Append( " / CollectMax: " ).AppendLine( System.GC.CollectionCount( System.GC.MaxGeneration ).ToString() );
@@ -56,16 +56,16 @@ private void DrawDebugText()
 			}
 			temp.Append( "Last Turn Part/Full MS (Max): " ).Append( this.LastTurnPartMS ).Append( "/" ).Append( this.LastTurnFullMS.ToString() ).Append( "(" ).Append( this.MaxTurnPartMS ).Append( "/" ).Append( this.MaxTurnFullMS.ToString() ).AppendLine( ")" );
 			temp.AppendLine( "------------- MISC STATS -----------------" );
-			temp.Append( "Total Ships In Game: " ).AppendLine( Game.GlobalShipCount.ToString( "#,##0" ) );
-			temp.Append( "AI Guard / Spec F. / Free / Train / Mov. Train / Cold Store: " ).Append( Game.NumberAIGuardingShips.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAISpecialForcesShips.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAIFreeShips.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAIAstroTrains.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAIAstroTrainsMoving.ToString( "#,##0" ) ).Append( " / " ).AppendLine( Game.NumberAIColdStorageShips.ToString( "#,##0" ) );
+			temp.Append( "Total Ships In Game: " ).AppendLine( Game.Instance.GlobalShipCount.ToString( "#,##0" ) );
+			temp.Append( "AI Guard / Spec F. / Free / Train / Mov. Train / Cold Store: " ).Append( Game.NumberAIGuardingShips.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAISpecialForcesShips.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAIFreeShips.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAIAstroTrains.ToString( "#,##0" ) ).Append( " / " ).Append( Game.NumberAIAstroTrainsMoving.ToString( "#,##0" ) ).Append( " / " ).AppendLine( Game.Instance.NumberAIColdStorageShips.ToString( "#,##0" ) );
 			temp.Append( "Total Other Moving Objects In Game: " ).AppendLine( Game.NumberOtherMovingObjects.ToString( "#,##0" ) );
-			temp.Append( "Total Collisions / Skipped Collisions: " ).Append( Game.CollisionsSoFar.ToString( "#,##0" ) ).Append( " / " ).AppendLine( Game.NumberOutstandingCollisions.ToString( "#,##0" ) );
-			temp.Append( "Host? / AI Running? / Full AI Sync (Game Secs Ago): " ).Append( Game.IsGameHostNonSim ).Append( " / " ).Append( AILoop.Instance.IsAIRunning ).Append( " / " ).AppendLine( (GameSecond - LastFullAISyncGameSecond ).ToString() );
+			temp.Append( "Total Collisions / Skipped Collisions: " ).Append( Game.CollisionsSoFar.ToString( "#,##0" ) ).Append( " / " ).AppendLine( Game.Instance.NumberOutstandingCollisions.ToString( "#,##0" ) );
+			temp.Append( "Host? / AI Running? / Full AI Sync (Game Secs Ago): " ).Append( Game.Instance.IsGameHostNonSim ).Append( " / " ).Append( AILoop.Instance.IsAIRunning ).Append( " / " ).AppendLine( (GameSecond - LastFullAISyncGameSecond ).ToString() );
 			temp.Append( "Messages (Unit Updates) Queued For AI ( Main / AI Thread ) : " ).Append( AILoop.Instance.QueuedCommands.Count.ToString("#,##0") ).Append( " (" ).Append( AILoop.Instance.QueuedUnitUpdates.Count.ToString( "#,##0" ) ).Append( ") / " ).Append( AILoop.Instance.AIThreadQueuedCommandCount.ToString( "#,##0" ) ).Append( " (" ).Append( AILoop.Instance.AIThreadQueuedUnitUpdateCount.ToString( "#,##0" ) ).AppendLine( ")" );
 			temp.Append( "Reusable New/Reused Objects : " ).Append( DatabaseContent.NewReusableObjects.ToString( "#,##0" ) ).Append( " / " ).AppendLine( DatabaseContent.ReusedObjects.ToString( "#,##0" ) );
 			temp.Append( "Starfield Seed / Cur Zoom: " ).Append( Starfield.LastStarfieldSeed ).Append( " / " ).AppendLine( this.Zoom.ToDoubleNonSim().ToString( "0.0##" ) );
 			temp.Append( "Current Music Track / Number Disk Threads : " ).Append( currentMusic == null ? "None" : currentMusic.PartialFilename ).Append( " / " ).AppendLine( Game.Instance.inProgressWWWCount.ToString() );
-			temp.Append( "Screen / Viewport : " ).Append( Game.ActualWidth ).Append( "x" ).Append( Game.ActualHeight ).Append( "x" ).Append( this.ViewportWidth ).Append( "x" ).Append( this.ViewportHeight ).AppendLine();
+			temp.Append( "Screen / Viewport : " ).Append( Game.Instance.ActualWidth ).Append( "x" ).Append( Game.Instance.ActualHeight ).Append( "x" ).Append( this.ViewportWidth ).Append( "x" ).Append( this.ViewportHeight ).AppendLine();
 			if ( Game.Instance.LocalCurrentPlanetNonSim != null)
 			{
 				Planet planet = Game.Instance.LocalCurrentPlanetNonSim;
@@ -111,7 +111,7 @@ private void DrawDebugText()
 
 		// The width is whatever screen space is left to the right of the anchor x.
 		this.renderer.DrawDelayedGUITextAutosized( this.lastDebugText,Mathf.RoundToInt(x),
-			Mathf.RoundToInt(y), Mathf.FloorToInt( Game.ActualWidth - x),
+			Mathf.RoundToInt(y), Mathf.FloorToInt( Game.Instance.ActualWidth - x),
 			AnchorLocation.DownLeft, ColorMath.LightGray, FontType.SmallInfo, DrawIn.ScreenUnits, SortLayer.ABOVE_NORMAL );
 	}
 }

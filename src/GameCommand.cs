@@ -530,7 +530,8 @@ public class GameCommand
 
     /// <summary>
     /// Data: unit list, x, y, then the queue mode (0 replaces the orders, 1 queues behind them, 2
-    /// overrides) and the group fields. A formation move spreads the units over a square around
+    /// overrides) and the group fields, which the callers order differently, so the move itself
+    /// sets no group speed. A formation move spreads the units over a square around
     /// the point; an arc move (radius, start angle, degrees of arc, filled at indexes 8 to 11) puts
     /// them along the arc, or over the whole sector when filled.
     /// </summary>
@@ -539,7 +540,6 @@ public class GameCommand
         List<ForegroundObject> units = GetObjectList( 0 );
         ZenmevelPoint destination = ZenmevelPoint.Create( GetInt( 1 ), GetInt( 2 ) );
         int queueMode = GetIntOrDefault( 3, 0 );
-        int slowestSpeed = this.Type == GameCommandType.SetMoveDestination ? GetIntOrDefault( 6, 0 ) : 0;
 
         List<ZenmevelPoint> spots = new List<ZenmevelPoint>();
         if ( this.Type == GameCommandType.ArcMove && this.Data.Length > 11 )
@@ -562,7 +562,7 @@ public class GameCommand
             if ( queueMode != 1 )
                 unit.ClearCommands( false, false, false, true );
             UnitCommand command = UnitCommand.Create();
-            command.Fill( UnitCommandType.Move, spot.X, spot.Y, 0, slowestSpeed );
+            command.Fill( UnitCommandType.Move, spot.X, spot.Y, 0, 0 );
             unit.AddCommand( command, false, false );
         }
     }

@@ -9,7 +9,14 @@ public partial class Game
     public bool[] ActiveKeyboardKeyCodes = new bool[Game.GetKeyCodeCount()]; //indexed by KeyCode value
     public readonly List<KeyBind> KeyBindsActivatedByGUIAliasLastFrame = new List<KeyBind>();
     public bool CanDoFullInputCheck = false;
-    public bool IsMenuShowing = false;
+
+    /// <summary>
+    /// The in-game menu is open; key presses other than the modifiers are then not taken.
+    /// </summary>
+    public bool IsMenuShowing
+    {
+        get { return InGameMenu.Instance != null && InGameMenu.Instance.ShouldBeDrawnNextGUIFrame; }
+    }
 
     private static int GetKeyCodeCount()
     {

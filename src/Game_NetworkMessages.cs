@@ -380,12 +380,16 @@ public partial class Game
                 {
                     NextTurnData turnData = new NextTurnData( content );
                     this.NextTurns.Add( turnData );
-                    // The host's run state travels with each turn: a turn that is not a full run
-                    // pauses this process at its end, and a full run resumes a paused one.
-                    if ( !turnData.DoFullRun && this.RunStatus == RunStatus.Running )
-                        this.IsPausing = true;
-                    else if ( turnData.DoFullRun && this.RunStatus == RunStatus.Paused )
-                        this.SetRunStatus( RunStatus.Running, false );
+                    // A client follows the host's run state, which travels with each turn: a turn
+                    // that is not a full run pauses it at the end of its turn, and a full run
+                    // resumes it. The host's own state is already what it sent.
+                    if ( !this.IsGameHostNonSim )
+                    {
+                        if ( !turnData.DoFullRun && this.RunStatus == RunStatus.Running )
+                            this.IsPausing = true;
+                        else if ( turnData.DoFullRun && this.RunStatus == RunStatus.Paused )
+                            this.SetRunStatus( RunStatus.Running, false );
+                    }
                 }
                 break;
             case NetworkMessageType.ServerHasHadDesync:
@@ -458,8 +462,9 @@ public partial class Game
     }
 
     /// <summary>
-    /// Units read from a sync or save name the units they guard, attack, assist or hold in tractor
-    /// beams by number, with their orders; once all units are read those are set.
+    /// Units read from a sync or save name the units they guard, attack, assist, head for to board,
+    /// chase or hold in tractor beams by number, with their orders; once all units are read those
+    /// are set.
     /// </summary>
     private void LinkLoadedForegroundObjects()
     {
@@ -474,6 +479,10 @@ public partial class Game
                 obj.SetObjectToKill( this.TryGetFgObject( loaded.LoadedObjectToKillNumber ), false, "load", false );
             if ( loaded.LoadedObjectToAssistNumber >= 0 )
                 obj.SetObjectToAssist( this.TryGetFgObject( loaded.LoadedObjectToAssistNumber ), "load", false );
+            if ( loaded.LoadedObjectToTransportNumber >= 0 )
+                obj.ObjectToTransport = this.TryGetFgObject( loaded.LoadedObjectToTransportNumber );
+            if ( loaded.LoadedTargetOfGalaxyWideChaseFGObjectNumber >= 0 )
+                obj.TargetOfGalaxyWideChase = this.TryGetFgObject( loaded.LoadedTargetOfGalaxyWideChaseFGObjectNumber );
             if ( loaded.LoadedTractorBeamObjects != null )
             {
                 foreach ( int number in loaded.LoadedTractorBeamObjects )
