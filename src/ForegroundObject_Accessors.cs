@@ -205,7 +205,7 @@ public partial class ForegroundObject {
     /// <summary>
     /// The hover test runs at most once per turn unless OverrideLastTurn is set or the game isn't
     /// running, as for other objects. Far zoom tests against the far zoom icon in screen space;
-    /// otherwise against the sprite in world space.
+    /// otherwise (or with no icon loaded) against the sprite in world space.
     /// </summary>
     public void SetCursorIsOver( bool IsFarZoom, bool OverrideLastTurn ) {
         if ( !Game.Instance.WaitingOnNextTurn ) {
@@ -216,9 +216,10 @@ public partial class ForegroundObject {
                 return;
             this.lastCursorIsOverTurn = Game.Instance.Turn;
         }
-        if ( IsFarZoom ) {
+        GameImage farZoomImage = this.UnitData.Immutable.Animator.FarZoomImageSmall;
+        if ( IsFarZoom && farZoomImage != null ) {
             ZenmevelPoint pointToCenter = Game.Instance.PointToCursor( this.LocationCenter );
-            int halfWidth = this.UnitData.Immutable.Animator.FarZoomImageSmall.SpriteHalfWidth;
+            int halfWidth = farZoomImage.SpriteHalfWidth;
             int distance = Mat.ApproxDistanceBetweenPointsFast( ZenmevelMouseInput.NonGUIInstance.ScreenPoint, pointToCenter, halfWidth );
             this.CursorIsOver = distance <= halfWidth;
         } else {

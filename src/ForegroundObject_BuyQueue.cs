@@ -120,7 +120,7 @@ public partial class ForegroundObject {
             return;
         for ( int i = 0; i < this.LastModuleTypeToAttachmentPointMappings.Length; i++ ) {
             ForegroundObjectType type = this.LastModuleTypeToAttachmentPointMappings[i];
-            if ( type == ForegroundObjectType.None || type == ForegroundObjectType.Null )
+            if ( type == ForegroundObjectType.None )
                 continue;
             ForegroundObject module = this.Modules != null && i < this.Modules.Length ? this.Modules[i] : null;
             if ( module != null && module.Health > 0 && !module.ToBeRemoved )

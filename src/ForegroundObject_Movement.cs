@@ -111,6 +111,9 @@ public partial class ForegroundObject {
                 this.IsDestinationAIBlocking = false;
                 this.IsDestinationLockedInForAttackRun = false;
                 this.IsSettledAtLocation = false;
+                // A move order finishes only on the exact point, so it is checked now, before a
+                // collision check can nudge the unit off it; the next order then starts.
+                this.ProcessCommands();
             }
         } else {
             this.IsMoving = false;

@@ -183,7 +183,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow
     {
         // Hidden outside a running game, while a HUD-suppressing window is open, or when the
         // galaxy view is off.
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.NotStarted ||
+        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || !Game.Instance.ShowGalaxyView )
             ShouldBeDrawnNextGUIFrame = false;
         else

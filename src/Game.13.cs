@@ -233,7 +233,7 @@ public partial class Game: object { //We don't inherit MonoBehavior
 	}
 
 	public static bool GetProcessHasFocus() {
-		if ( Game.Instance.RunStatus == RunStatus.NotStarted )
+		if ( Game.Instance.RunStatus == RunStatus.GameStart )
 			return true;
 
 		try {

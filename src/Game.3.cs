@@ -201,7 +201,7 @@ public partial class Game //non-monobehaviour!
          else
          {
             // Paused keeps in-game music; only NotRunning selects the title list.
-            MusicType typeToPlay = ( this.RunStatus == RunStatus.NotStarted ? MusicType.Title : MusicType.InGame );//if we're paused, that doesn't bump us to the title, we only use that for not running at all
+            MusicType typeToPlay = ( this.RunStatus == RunStatus.GameStart ? MusicType.Title : MusicType.InGame );//if we're paused, that doesn't bump us to the title, we only use that for not running at all
 
             //we may be switching music, so first let's see if our music needs to end
             if ( currentMusic != null )
@@ -370,14 +370,14 @@ public partial class Game //non-monobehaviour!
       this.RunStatus = Status;
       // Input mode and the selection rectangle reset only when entering or leaving NotRunning, not
       // between running and paused.
-      if ( oldRunStatus == RunStatus.NotStarted || Status == RunStatus.NotStarted )
+      if ( oldRunStatus == RunStatus.GameStart || Status == RunStatus.GameStart )
       {
          this.InputMode = InputMode.Normal;
          SelectionRectangle = ZenmevelRectangle.Create( -1, -1, -1, -1 );
       }
       switch ( this.RunStatus )
       {
-         case RunStatus.NotStarted:
+         case RunStatus.GameStart:
          {
             if ( ShowWindows )
             {

@@ -15,7 +15,7 @@ public partial class Game
     /// is refused, and otherwise the first Open slot becomes a Player.
     /// </summary>
     public void AssignNumberToPlayer(int ConnectionIndex, string PlayerName, bool IsTrialPlayer, string AvailableExpansions) {
-	        if (RunStatus != RunStatus.NotStarted) {
+	        if (RunStatus != RunStatus.GameStart) {
 		            //look for a disconnected player with this name
 		            foreach (Player loopPlayer in this.players) {
 			                if (loopPlayer.Name == PlayerName && loopPlayer.Type == PlayerType.Player && loopPlayer.Number != Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs)) {

@@ -87,7 +87,7 @@ public class GameButtonWindow : AbstractZenmevelWindow
         if (Game.Instance == null ||
             Game.Instance.InLobby ||
             Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.NotStarted ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() ||
             (Game.Instance.ShowGalaxyView && GameButtonCategory != GameButtonCategory.Global))
         {

@@ -40,7 +40,7 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
     public override void PerformPreGUILogic()
     {
         if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.NotStarted || Game.Instance.RunStatus == RunStatus.GameStart ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             Game.Instance.renderer == null || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
         {
             this.ShouldBeDrawnNextGUIFrame = false;

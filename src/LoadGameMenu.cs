@@ -53,7 +53,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
             tempFileDataList.Clear();
             tempFileDataList.AddRange( saveGameToggleSet.GetSelectedItems() );
             // Dumping needs exactly one selected save and no running game.
-            if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == RunStatus.NotStarted )
+            if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == RunStatus.GameStart )
             {
                 string path = ( Configuration.CurrentDirectory + "Save/" ) + tempFileDataList[0].Filename + ".sav";
                 string[] readLines = File.ReadAllLines( path );
@@ -180,7 +180,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
         tempFileDataList.Clear();
         tempFileDataList.AddRange( saveGameToggleSet.GetSelectedItems() );
         // Loading is ignored unless exactly one save is selected and no game has started.
-        if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == RunStatus.NotStarted )
+        if ( tempFileDataList.Count == 1 && Game.Instance.RunStatus == RunStatus.GameStart )
         {
             ShouldBeDrawnNextGUIFrame = false;
             Game.Instance.DoLoadGame( ( Configuration.CurrentDirectory + "Save/" ) + tempFileDataList[0].Filename + ".sav" );

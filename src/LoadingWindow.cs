@@ -42,7 +42,7 @@ public class LoadingWindow : AbstractZenmevelWindow
     {
         // Shown for large pending loads over 100 items, during any multi-stage process, or for any
         // pending items before the game has started.
-        if ( Game.Instance.RemainingItems > 100 || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None || ( Game.Instance.RemainingItems > 0 && Game.Instance.RunStatus == RunStatus.NotStarted ) )
+        if ( Game.Instance.RemainingItems > 100 || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None || ( Game.Instance.RemainingItems > 0 && Game.Instance.RunStatus == RunStatus.GameStart ) )
             WouldBeShownIfNotBlocked = true;
         else
             WouldBeShownIfNotBlocked = false;

@@ -88,7 +88,7 @@ public class MainMenu : AbstractZenmevelWindow
     public override void PerformPreGUILogic()
     {
         bool isAtTitleScreen = Game.Instance != null && !Game.Instance.InLobby &&
-            ( Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.RunStatus == RunStatus.NotStarted ) &&
+            Game.Instance.RunStatus == RunStatus.GameStart &&
             Game.Instance.CurrentMultiStageProcess == MultiStageProcessType.None &&
             !LoadingWindow.Instance.WouldBeShownIfNotBlocked;
         bool shouldShow = isAtTitleScreen && !ZenmevelGUIManager.Instance.GetHasOpenWindow( false, false, true );

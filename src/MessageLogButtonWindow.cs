@@ -44,7 +44,7 @@ public class MessageLogButtonWindow : AbstractZenmevelWindow
     public override void PerformPreGUILogic()
     {
         if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.NotStarted || Game.Instance.RunStatus == RunStatus.GameStart ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
         {
             this.ShouldBeDrawnNextGUIFrame = false;

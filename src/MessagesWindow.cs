@@ -48,7 +48,7 @@ public class MessagesWindow : AbstractZenmevelWindow
     public override void PerformPreGUILogic()
     {
         if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.NotStarted || Game.Instance.RunStatus == RunStatus.GameStart ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
         {
             this.ShouldBeDrawnNextGUIFrame = false;

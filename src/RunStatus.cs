@@ -1,13 +1,12 @@
 /// <summary>
-/// Where the program is. Outside a game (title and setup screens) it is NotStarted, the default;
-/// SetRunStatus moves it to GameStart, Running and Paused.
+/// Where the program is. Outside a game (title screen and lobby) it is GameStart, the default;
+/// SetRunStatus moves it on to Running and Paused.
 /// </summary>
 public enum RunStatus
 {
-    NotStarted = 0,
+    GameStart = 0,
     Startup,
     NewGameSetup,
-    GameStart,
     Running,
     Running_InMenu,
     Paused,

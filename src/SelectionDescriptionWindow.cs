@@ -109,7 +109,7 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
 		SetFromControls();
 	}
 	public override void PerformPreGUILogic() {
-		if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.NotStarted || Game.Instance.selectedObjs == null
+		if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.selectedObjs == null
 			|| Game.Instance.selectedObjs.Count == 0 || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ShowGalaxyView ) {
 			ShouldBeDrawnNextGUIFrame = false;
 		} else {

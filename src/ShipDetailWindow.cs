@@ -51,7 +51,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow
         // the window is hidden for the next GUI frame.
         if ( Game.Instance == null ||
              Game.Instance.InLobby ||
-             Game.Instance.RunStatus == RunStatus.NotStarted ||
+             Game.Instance.RunStatus == RunStatus.GameStart ||
              Game.Instance.IsExportingUnitRelativeChart ||
              ZenmevelMouseInput.NonGUIInstance.InsideGUIWindow ||
              ZenmevelMouseInput.NonGUIInstance.PreviousUpdateWasInsideGUIWindow ||

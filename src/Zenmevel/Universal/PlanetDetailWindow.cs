@@ -44,7 +44,7 @@ namespace Zenmevel.Universal
             // drew last frame, so the two never overlap.
             if ( Game.Instance == null 
                 || Game.Instance.InLobby
-                || Game.Instance.RunStatus == RunStatus.NotStarted
+                || Game.Instance.RunStatus == RunStatus.GameStart
                 || Game.Instance.IsExportingUnitRelativeChart
                 || !Game.Instance.ShowGalaxyView
                 || Game.Instance.HoverPlanet == null

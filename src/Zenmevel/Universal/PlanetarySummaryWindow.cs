@@ -189,7 +189,7 @@ namespace Zenmevel.Universal
             if ( Game.Instance == null 
                 || Game.Instance.InLobby
                 || Game.Instance.IsExportingUnitRelativeChart
-                || Game.Instance.RunStatus == RunStatus.NotStarted
+                || Game.Instance.RunStatus == RunStatus.GameStart
                 || Game.Instance.LocalCurrentPlanetNonSim == null
                 || Game.Instance.ShowGalaxyView 
                 || Game.planetarySummary == null 
