@@ -70,7 +70,7 @@ public class AlertsWindow : AbstractZenmevelWindow
                 Item.MouseoverDelegate();
 
             // Ship details are shown only for entries tied to a single-fleet ship type.
-            if ( Item.WaveSingleFleetShipType == FGTypeIndex.None)
+            if ( Item.WaveSingleFleetShipType == ForegroundObjectType.None)
                 return;
 
             BuyTypeDetailWindow.Instance.Show(DatabaseContent.FgPrototypes[(int)Item.WaveSingleFleetShipType].UnitData, true);

@@ -89,10 +89,10 @@ public partial class ForegroundObject {
     /// <summary>
     /// Works out one shot's damage against Target, or against ObstructorShield when one takes the
     /// hit (Target then becomes that shield). IsCounterShot and SkipInstaKillCheck rule out
-    /// insta-kills; SkipEngineDamage leaves the engines alone.
+    /// insta-kills.
     /// </summary>
     public void ComputeShotDamage( ref ForegroundObject Target, ForegroundObject ObstructorShield, ref int ShotDamage, ref int ShotEngineDamage,
-        ref bool IsInstaKilling, ref int FinalDamageDoneIfAnyEvenIfUnderFriendlyForcefield, bool IsCounterShot, bool SkipInstaKillCheck, bool SkipEngineDamage ) {
+        ref bool IsInstaKilling, ref int FinalDamageDoneIfAnyEvenIfUnderFriendlyForcefield, bool IsCounterShot, bool SkipInstaKillCheck ) {
         if ( ObstructorShield != null )
             Target = ObstructorShield;
         ShotDamage = Target.GetAttackPowerAgainstThis( this );
@@ -100,7 +100,7 @@ public partial class ForegroundObject {
             ShotDamage = 0;
         FinalDamageDoneIfAnyEvenIfUnderFriendlyForcefield = ShotDamage;
         ShotEngineDamage = 0;
-        if ( !SkipEngineDamage && this.UnitData.Immutable.EngineDamageStrength > 0 && Target.UnitData.EngineHealth < INFINITE_ENGINE_HEALTH )
+        if ( this.UnitData.Immutable.EngineDamageStrength > 0 && Target.UnitData.EngineHealth < INFINITE_ENGINE_HEALTH )
             ShotEngineDamage = this.UnitData.Immutable.EngineDamageStrength;
         IsInstaKilling = false;
         if ( !IsCounterShot && !SkipInstaKillCheck && ObstructorShield == null && !Target.UnitData.Immutable.IsInvincible ) {
@@ -304,7 +304,7 @@ public partial class ForegroundObject {
         int shotEngineDamage = 0;
         bool isInstaKilling = false;
         int finalDamage = 0;
-        this.ComputeShotDamage( ref hitTarget, obstructorShield, ref shotDamage, ref shotEngineDamage, ref isInstaKilling, ref finalDamage, false, false, false );
+        this.ComputeShotDamage( ref hitTarget, obstructorShield, ref shotDamage, ref shotEngineDamage, ref isInstaKilling, ref finalDamage, false, false );
 
         OtherObject shot = DatabaseContent.GetNewReusableObject( this.LocationCenter.X, this.LocationCenter.Y, this.CurrentPlanet, this.UnitData.Immutable.ShotType );
         shot.MobileData.ShotData.ShotBy = this;

@@ -111,8 +111,8 @@ public partial class ForegroundObject {
     #region Removal
     /// <summary>
     /// Takes the unit off its planet and out of every other unit's lists, and marks it removed.
-    /// Called by Game.RemoveFgObject; TriggerEvents is false when the whole game is being cleared
-    /// for an export run, where the links to other units need no undoing.
+    /// Called by Game.RemoveFgObject; TriggerEvents is true for a removal during play and false
+    /// when every unit is cleared for an export run. The cleanup is the same for both.
     /// </summary>
     public void RemovalEventCleanup( bool TriggerEvents ) {
         if ( this.HasBeenRemoved )

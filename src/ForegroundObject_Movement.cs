@@ -267,6 +267,13 @@ public partial class ForegroundObject {
         if ( IgnoreCollisionsWith != null )
             workingUnits.AddRange( IgnoreCollisionsWith );
         workingUnits.Add( this );
+        // A ship and the modules riding on it never push each other.
+        if ( this.Modules != null ) {
+            for ( int i = 0; i < this.Modules.Length; i++ ) {
+                if ( this.Modules[i] != null )
+                    workingUnits.Add( this.Modules[i] );
+            }
+        }
         ForegroundObject other = Configuration.ObjectCollidesWithList( this.LocationCenter, this.UnitData.Immutable.LoneUnitRadius, planet.FgPlayerUnits,
             OnlyPlayersUnits, this.UnitData.PlayerNumber, this.UnitData.Immutable.Type, this.UnitData.Immutable.CollisionPriority, UseCollisionPriority, workingUnits );
         workingUnits.Clear();

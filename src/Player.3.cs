@@ -818,19 +818,19 @@ public partial class Player
                                         case Hacking_WildRollResultType.TriggerWaveOnPlanet:
                                             WaveLogic.TriggerNormalWave(this, ForegroundObjectType.None, planet.PlanetNumber,
                                                 Game.Instance.GameSecond + 30, false, (Mat.One * GetBaseWaveStrength(null)), 
-                                                true, -1, Language.Current.GetValue("HackingWave"));
+                                                true, -1, Language.Current.GetValue("HackingWave"), WaveOverrideType.NoOverride);
                                             break;
                                         case Hacking_WildRollResultType.TriggerNormalWave:
                                             WaveLogic.TriggerNormalWave(this, ForegroundObjectType.None, -1,
                                                 Game.Instance.GameSecond + 120, false, (Mat.One * GetBaseWaveStrength(null)), 
-                                                false, -1, Language.Current.GetValue("HackingWave"));
+                                                false, -1, Language.Current.GetValue("HackingWave"), WaveOverrideType.NoOverride);
                                             break;
                                         case Hacking_WildRollResultType.TriggerCounterWave:
                                             Planet counterTarget = WaveLogic.GetTargetPlanetForCounterWave(this, 3);
                                             Int32 planetNumberFromCounterTarget = counterTarget == null ? -1 : counterTarget.PlanetNumber;
                                     
                                             WaveLogic.TriggerNormalWave(this, ForegroundObjectType.None, planetNumberFromCounterTarget,
-                                                Game.Instance.GameSecond + 240, false, (Mat.One * GetBaseWaveStrength(null)), true, -1, Language.Current.GetValue("HackingWave"));
+                                                Game.Instance.GameSecond + 240, false, (Mat.One * GetBaseWaveStrength(null)), true, -1, Language.Current.GetValue("HackingWave"), WaveOverrideType.NoOverride);
                                             break;
                                         case Hacking_WildRollResultType.TriggerMiniExo:
                                             EventAttackLogic.Instance.TriggerQuickExo(5000, false, null);
