@@ -157,7 +157,9 @@ public partial class Buy
                 this.AddSubType( ForegroundObjectType.AIGuardianWarpGate );
                 break;
             default:
-                this.AddSubTypesFromUnitData( mark );
+                // The AI's lists run past the named categories; those slots stay empty.
+                if ( Enum.IsDefined( typeof( BuyCategory ), Type ) )
+                    this.AddSubTypesFromUnitData( mark );
                 break;
         }
     }
@@ -216,7 +218,6 @@ public partial class Buy
     private bool GetIncludesUnit( ForegroundUnitTypeImmutable Unit, int Mark )
     {
         bool isFleetShipOfMark = Unit.IsTriangleOrBonusFleetShip && !Unit.IsStarship && Unit.ShipLevel == Mark;
-        string typeName = Unit.Type.ToString();
         switch ( this.Type )
         {
             case BuyCategory.I:
@@ -229,7 +230,7 @@ public partial class Buy
             case BuyCategory.BomberII:
             case BuyCategory.BomberIII:
             case BuyCategory.BomberIV:
-                return isFleetShipOfMark && typeName.Contains( "Bomb" );
+                return isFleetShipOfMark && Unit.Type.ToString().Contains( "Bomb" );
             case BuyCategory.StealthI:
             case BuyCategory.StealthII:
             case BuyCategory.StealthIII:
@@ -252,34 +253,40 @@ public partial class Buy
             case BuyCategory.MainCombatGuardiansV:
             case BuyCategory.AIGuardiansI:
                 return Unit.ShipType == ShipType.Guardian && Unit.ShipLevel == Mark;
-            // Guard posts: the AI's sentinels and garrisons by tech level, all of them for home
-            // planets.
+            // Guard posts: the AI's sentinels and garrisons take every post up to the tech level,
+            // home planets all of them.
             case BuyCategory.AIGuardPostsI:
             case BuyCategory.AIGuardPostsII:
             case BuyCategory.AIGuardPostsIII:
             case BuyCategory.AIGuardPostsIV:
             case BuyCategory.AIGuardPostsV:
-                return typeName.Contains( "GuardPost" ) && Unit.ShipLevel == Mark;
+                return Unit.ShipLevel <= Mark && Unit.Type.ToString().Contains( "GuardPost" );
             case BuyCategory.TL1Posts:
             case BuyCategory.TL2Posts:
             case BuyCategory.TL3Posts:
             case BuyCategory.TL4Posts:
             case BuyCategory.TL5Posts:
-                return typeName.Contains( "GuardPost" ) && Unit.ShipLevel <= this.Type - BuyCategory.TL1Posts + 1;
+                return Unit.ShipLevel <= this.Type - BuyCategory.TL1Posts + 1 && Unit.Type.ToString().Contains( "GuardPost" );
             case BuyCategory.HomePlanetPosts:
-                return typeName.Contains( "GuardPost" );
+                return Unit.Type.ToString().Contains( "GuardPost" );
+            // Mark V turrets are the core turrets, shown only while the team holds a core turret
+            // controller.
             case BuyCategory.Turret:
-                return Unit.IsTurret || Unit.ShipType == ShipType.Mine;
+                return ( Unit.IsTurret && Unit.ShipLevel < 5 ) || Unit.ShipType == ShipType.Mine;
             case BuyCategory.Defense:
                 return Unit.ShipType == ShipType.Force_Field || Unit.ShipType == ShipType.Heavy_Defense;
             case BuyCategory.Constructors:
                 return Unit.ShipType == ShipType.Constructor;
+            // Producers of metal, energy or knowledge, and engineers; command stations have
+            // their own category.
             case BuyCategory.Economy:
-                return Unit.ShipType == ShipType.Resource || Unit.ShipType == ShipType.Science || Unit.ShipType == ShipType.Engineer;
+                if ( Unit.ShipType == ShipType.Command_Station )
+                    return false;
+                return Unit.BaseMetalProduction > 0 || Unit.BaseEnergyProduction > 0 || Unit.BaseKnowledgeProduction > 0 || Unit.ShipType == ShipType.Engineer;
             case BuyCategory.CommandBuildingCommand:
                 return Unit.ShipType == ShipType.Command_Station;
             case BuyCategory.CoreTurret:
-                return Unit.ShipType == ShipType.CoreTurretController;
+                return Unit.IsTurret && Unit.ShipLevel >= 5;
             case BuyCategory.Experimental:
                 return Unit.ShipType == ShipType.Experimental || Unit.ShipType == ShipType.ExperimentalStarship;
             case BuyCategory.SupportCorps:

@@ -267,7 +267,7 @@ public class GameCommand
                 break;
             case GameCommandType.StopUnit:
                 foreach ( ForegroundObject obj in GetObjectList( 0 ) )
-                    obj.ClearCommands( false, false, false, true );
+                    obj.ClearCommands( true, false, false, true );
                 break;
             case GameCommandType.SetGatherPoint:
                 {
@@ -560,7 +560,7 @@ public class GameCommand
             ForegroundObject unit = units[i];
             ZenmevelPoint spot = spots.Count > 0 ? spots[i % spots.Count] : destination;
             if ( queueMode != 1 )
-                unit.ClearCommands( false, false, false, true );
+                unit.ClearCommands( true, false, false, true );
             UnitCommand command = UnitCommand.Create();
             command.Fill( UnitCommandType.Move, spot.X, spot.Y, 0, 0 );
             unit.AddCommand( command, false, false );
@@ -586,7 +586,7 @@ public class GameCommand
             if ( unit == target )
                 continue;
             if ( queueMode != 1 )
-                unit.ClearCommands( false, false, false, true );
+                unit.ClearCommands( true, false, false, true );
             UnitCommand command = UnitCommand.Create();
             command.Fill( OrderType, target.FGObjectNumber, mode, slowestSpeed );
             unit.AddCommand( command, false, false );
@@ -628,7 +628,7 @@ public class GameCommand
                 }
             }
             if ( queueMode != 1 )
-                unit.ClearCommands( false, false, false, true );
+                unit.ClearCommands( true, false, false, true );
             for ( int j = 0; j < planetNumbers.Count; j++ )
             {
                 UnitCommand command = UnitCommand.Create();

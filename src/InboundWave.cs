@@ -190,7 +190,7 @@ public class InboundWave
                     path = Game.Instance.FindShortestPathBetweenPlanetsSimOrNonSim( planet, target, this.PlayerNumber, true, false, true, false, false );
                 if ( path.Count == 0 )
                     break;
-                unit.ClearCommands( false, false, false, true );
+                unit.ClearCommands( true, false, false, true );
                 for ( int j = 0; j < path.Count; j++ )
                 {
                     if ( path[j] == planet )

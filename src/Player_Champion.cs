@@ -106,16 +106,32 @@ public partial class Player
     }
 
     /// <summary>
-    /// A player with a homeworld role who has lost every home command station gets one back on a
-    /// friendly planet while the game goes on.
+    /// A helper has no homeworld; it builds from a home core, which it gets once the game is under
+    /// way and gets back after losing it.
     /// </summary>
     public bool GetShouldRespawnHumanHomeCommandStation()
     {
-        return this.GetStartsWithHumanHomeCommandStation() && this.CommandStationsHome.Count == 0 && this.GetIsRespawnCooldownOver();
+        if ( !this.GetIsSeatedHumanPlayer() || this.HumanPlayerRole != HumanPlayerRole.HelperOnly )
+            return false;
+        return this.CommandStationsHome.Count == 0 && this.GetIsRespawnCooldownOver();
     }
 
+    /// <summary>
+    /// Each home core after the first is a mark stronger, up to the third.
+    /// </summary>
     private ForegroundObjectType GetRespawnHomeCommandStationType()
     {
-        return ForegroundObjectType.OrbitalCommandStationHome;
+        int level = this.LastHomeCoreLevel;
+        if ( this.LastHomeCoreLevel < 2 )
+            this.LastHomeCoreLevel++;
+        switch ( level )
+        {
+            case 0:
+                return ForegroundObjectType.OrbitalCommandStationHomeCore;
+            case 1:
+                return ForegroundObjectType.OrbitalCommandStationHomeCoreII;
+            default:
+                return ForegroundObjectType.OrbitalCommandStationHomeCoreIII;
+        }
     }
 }

@@ -28,6 +28,14 @@ public partial class Player
         }
     }
 
+    /// <summary>
+    /// A human seat someone plays from now, not one reserved for later.
+    /// </summary>
+    private bool GetIsSeatedHumanPlayer()
+    {
+        return this.Type == PlayerType.Player || this.Type == PlayerType.LocalPlayer || this.Type == PlayerType.PlayerCPUOnly;
+    }
+
     public bool GetIsHumanOrAIPlayerInTheGame()
     {
         return this.Type == PlayerType.AI || this.GetIsHumanPlayerInTheGame();
@@ -55,7 +63,7 @@ public partial class Player
 
     public bool GetStartsWithHumanHomeCommandStation()
     {
-        return this.GetIsHumanPlayerInTheGame() && this.GetMaySelectHomeworlds();
+        return this.GetIsSeatedHumanPlayer() && this.GetMaySelectHomeworlds();
     }
 
     /// <summary>
@@ -97,7 +105,7 @@ public partial class Player
     {
         if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] )
             return false;
-        return this.GetIsHumanPlayerInTheGame() && this.GetRoleHasChampion( this.HumanPlayerRole );
+        return this.GetIsSeatedHumanPlayer() && this.GetRoleHasChampion( this.HumanPlayerRole );
     }
 
     public bool GetShouldReceiveKnowledge()

@@ -14,11 +14,9 @@ public partial class Player
         this.Helper_ChangeCounts( Ship, 1 );
         this.workingListsForShip.Clear();
         this.FillListsForShip( Ship, this.workingListsForShip );
+        // Game.AddFgObject registers each unit once, so no list is searched first.
         for ( int i = 0; i < this.workingListsForShip.Count; i++ )
-        {
-            if ( !this.workingListsForShip[i].Contains( Ship ) )
-                this.workingListsForShip[i].Add( Ship );
-        }
+            this.workingListsForShip[i].Add( Ship );
         this.workingListsForShip.Clear();
     }
 
@@ -70,7 +68,9 @@ public partial class Player
 
         if ( shipType == ShipType.Command_Station )
             Lists.Add( this.CommandStations );
-        if ( type == ForegroundObjectType.OrbitalCommandStationHome || immutable.IsAIHomeCommandStation )
+        if ( type == ForegroundObjectType.OrbitalCommandStationHome || type == ForegroundObjectType.OrbitalCommandStationHomeCore
+          || type == ForegroundObjectType.OrbitalCommandStationHomeCoreII || type == ForegroundObjectType.OrbitalCommandStationHomeCoreIII
+          || immutable.IsAIHomeCommandStation )
             Lists.Add( this.CommandStationsHome );
         if ( shipType == ShipType.Command_Station_Core )
             Lists.Add( this.CommandStationCores );

@@ -5,6 +5,10 @@ public class DomainTests
 {
     private static void GenerateMap( int Seed, int PlanetCount, MapStyle Style )
     {
+        // Planet names are measured for the galaxy map, which needs the renderer and the camera's
+        // text styles to be there.
+        if ( MainCameraLogic.Instance == null )
+            MainCameraLogic.Instance = new MainCameraLogic();
         if ( Game.Instance.renderer == null )
             Game.Instance.renderer = new UnityRenderer();
         new MapGenerator( Seed, PlanetCount, Style, null, false );
