@@ -119,6 +119,6 @@ public enum BuyCategory
     MainCombatGuardiansIV = 171,
     MainCombatGuardiansV = 172,
 
-    // Table size.
-    Length = 173,
+    // Table size: Player.AIBuyCategoriesBase and AIBuyCategoriesWave hold 226.
+    Length = 226,
 }
