@@ -85,8 +85,14 @@ public static class Program {
     /// <summary>Unity calls the messages by name, whatever their access.</summary>
     private static void Call( MonoBehaviour target, string message ) {
         MethodInfo method = target.GetType().GetMethod( message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic );
-        if ( method != null )
+        if ( method == null )
+            return;
+        try {
             method.Invoke( target, null );
+        } catch ( TargetInvocationException e ) {
+            Console.Error.WriteLine( message + ": " + e.InnerException );
+            Application.LogException( e.InnerException );
+        }
     }
 
     /// <summary>One GUI frame: Layout, then each input event (each after its own Layout), then Repaint.</summary>

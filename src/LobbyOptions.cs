@@ -839,7 +839,7 @@ public partial class LobbyOptions : AbstractZenmevelWindow
         // The null entry stands for running no setup script.
         LobbySetupScripts.Add(null); // no script
 
-        string[] MapTemplateFiles = System.IO.Directory.GetFiles(Configuration.GetLocalApplicationDataFolder() + "Logic/LobbySetupScripts/", "*.xml", System.IO.SearchOption.TopDirectoryOnly);
+        string[] MapTemplateFiles = System.IO.Directory.GetFiles(Configuration.CurrentDirectory + "Logic/LobbySetupScripts/", "*.xml", System.IO.SearchOption.TopDirectoryOnly);
         for (int i = 0; i < MapTemplateFiles.Length; i++)
         {
             String TemplateName = System.IO.Path.GetFileNameWithoutExtension(MapTemplateFiles[i]);

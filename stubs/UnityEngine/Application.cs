@@ -36,6 +36,14 @@ namespace UnityEngine {
             logCallback = handler;
         }
 
+        /// <summary>For the host: an exception thrown out of a message (Update, OnGUI, ...) goes to the handler as an error, and the run goes on.</summary>
+        public static void LogException( Exception e ) {
+            LogCallback handler = logCallback;
+            if ( handler != null ) {
+                handler( e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Error );
+            }
+        }
+
         /// <summary>Hands the message to the registered handler, with the stack from the caller of Debug.Log (two frames up).</summary>
         internal static void Deliver( object message, LogType type ) {
             LogCallback handler = logCallback;
