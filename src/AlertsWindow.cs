@@ -94,7 +94,7 @@ public class AlertsWindow : AbstractZenmevelWindow
         if ( Game.Instance == null ||
             Game.Instance.InLobby ||
             Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.NewGameSetup ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
         {
             this.ShouldBeDrawnNextGUIFrame = false;

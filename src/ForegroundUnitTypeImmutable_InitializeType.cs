@@ -65,11 +65,13 @@ public partial class ForegroundUnitTypeImmutable
         if ( this.ShipLevel < 1 )
             this.ShipLevel = 1;
 
-        if ( this.AssociatedExpansion == Expansion.None && ShipTypeData.Dictionary[(int)this.ShipType] != null )
+        if ( this.AssociatedExpansion == Expansion.None && (int)this.ShipType < ShipTypeData.Dictionary.Length && ShipTypeData.Dictionary[(int)this.ShipType] != null )
             this.AssociatedExpansion = ShipTypeData.Dictionary[(int)this.ShipType].AssociatedExpansion;
         this.IsMercenaryShip = typeName.StartsWith( "Mercenary" );
         this.IsFoldout = typeName.EndsWith( "Foldout" );
-        this.DoNotSeedIntoNewGames = typeName.StartsWith( "Unused" ) || typeName.StartsWith( "Deprecated" ) || typeName.StartsWith( "DEBUG" );
+        // Values without a name, and the unused and deprecated ones, are never seeded.
+        this.DoNotSeedIntoNewGames = !Enum.IsDefined( typeof( ForegroundObjectType ), this.Type ) ||
+            typeName.StartsWith( "Unused" ) || typeName.StartsWith( "Deprecated" ) || typeName.StartsWith( "DEBUG" );
         if ( !isModuleDone )
         {
             this.Prerequisite = GetUnlockTechFromName( typeName );
@@ -469,23 +471,101 @@ public partial class ForegroundUnitTypeImmutable
                     this.BaseAttackPower = 0;
                 break;
         }
-        if ( this.BaseMoveSpeed <= 0 && this.HullType == HullType.Length && !this.IsTurret && this.ShipType != ShipType.ShipModule )
+        if ( this.HullType == HullType.Length )
+            this.HullType = this.GetHullTypeTheConstructorTableLacks();
+    }
+
+    /// <summary>
+    /// The hull of the ship types that the constructor's hull table does not name: fixed ones are
+    /// structural, the big mobile ones ultra heavy, starships heavy, every other mobile one medium.
+    /// Types the table names keep HullType.Length here, so the table decides.
+    /// </summary>
+    private HullType GetHullTypeTheConstructorTableLacks()
+    {
+        switch ( this.ShipType )
         {
-            // Structures the constructor's hull table has no entry for.
-            switch ( this.ShipType )
-            {
-                case ShipType.Command_Station:
-                case ShipType.Command_Station_Core:
-                case ShipType.Remains:
-                case ShipType.BrokenGolem:
-                case ShipType.Teleport_Station:
-                    break;
-                default:
-                    if ( !this.GetIsTurretShipType() )
-                        this.HullType = HullType.Structural;
-                    break;
-            }
+            case ShipType.Command_Station:
+            case ShipType.Command_Station_Core:
+            case ShipType.Remains:
+            case ShipType.ShipModule:
+            case ShipType.Golem:
+            case ShipType.BrokenGolem:
+            case ShipType.Teleport_Station:
+            case ShipType.Launched_Missile:
+                return HullType.Length;
         }
+        if ( this.GetIsTurretShipType() )
+            return HullType.Length;
+        if ( this.BaseMoveSpeed <= 0 )
+            return HullType.Structural;
+        switch ( this.ShipType )
+        {
+            case ShipType.Avenger:
+            case ShipType.Carrier:
+            case ShipType.Guardian:
+            case ShipType.AISentinel:
+            case ShipType.AIHunterKiller:
+            case ShipType.SuperFortress:
+            case ShipType.Heavy_Defense:
+            case ShipType.SpirecraftAttritioner:
+            case ShipType.SpirecraftImplosion:
+            case ShipType.SpirecraftIon:
+            case ShipType.SpirecraftJumpship:
+            case ShipType.SpirecraftMartyr:
+            case ShipType.SpirecraftPenetrator:
+            case ShipType.SpirecraftRam:
+            case ShipType.SpirecraftScout:
+            case ShipType.SpirecraftShieldBearer:
+            case ShipType.SpirecraftSiegeTower:
+                return HullType.UltraHeavy;
+            case ShipType.LightningStarship:
+            case ShipType.TranslocatorStarship:
+            case ShipType.SpireStarship:
+            case ShipType.ZenithStarship:
+                return HullType.Heavy;
+            case ShipType.Astro_Train:
+            case ShipType.Constructor:
+            case ShipType.Engineer:
+            case ShipType.Transport:
+            case ShipType.Colony_Ship:
+            case ShipType.MysteriousColonyShip:
+            case ShipType.SpireColonyShip:
+            case ShipType.SurveyShip:
+            case ShipType.MiningShip:
+            case ShipType.Hunter:
+            case ShipType.Marauder:
+            case ShipType.ResistanceFighter:
+            case ShipType.Experimental:
+            case ShipType.Eye_Bot:
+            case ShipType.LightningTorpedoFrigate:
+            case ShipType.NeinzulRailpod:
+            case ShipType.NeinzulScapegoat:
+            case ShipType.ZenithHydra:
+            case ShipType.ZenithHydraHead:
+            case ShipType.TackleDrone:
+            case ShipType.SpireBlade:
+            case ShipType.SpireArmorRotter:
+            case ShipType.SpireBladeSpawner:
+            case ShipType.SpireGravityDrain:
+            case ShipType.SpireGravityRipper:
+            case ShipType.SpireMaw:
+            case ShipType.SpireMiniRam:
+            case ShipType.SpireRailcluster:
+            case ShipType.SpireStealthBattleship:
+            case ShipType.SpireTeleportingLeech:
+            case ShipType.SpireTractorPlatform:
+            case ShipType.HumanMinerCombatShip:
+            case ShipType.HumanMarauderCombatShip:
+            case ShipType.HumanResistanceCombatShip:
+            case ShipType.ZenithRefugeeCombatShip:
+            case ShipType.ZenithArchitectCombatShip:
+            case ShipType.NeinzulAstridCombatShip:
+            case ShipType.NeinzulMournerCombatShip:
+            case ShipType.DarkSpireCombatShip:
+            case ShipType.GraySpireCombatShip:
+                return HullType.Medium;
+        }
+        return HullType.Length;
     }
 
     /// <summary>
@@ -808,6 +888,8 @@ public partial class ForegroundUnitTypeImmutable
             return ShipType.SpireFrigate;
         if ( name.Contains( "Enclave" ) )
             return ShipType.EnclaveStarship;
+        if ( name.Contains( "FreeAgent" ) )
+            return ShipType.FreeAgentMainShip;
         if ( name.Contains( "Hero" ) )
             return ShipType.Fleet_Starship;
         if ( name.Contains( "Starship" ) || name == "Flagship" )

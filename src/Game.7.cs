@@ -38,7 +38,7 @@ public partial class Game
             }
         }
 
-        if (this.RunStatus == RunStatus.NewGameSetup || IsUILess)
+        if (this.RunStatus == RunStatus.GameStart || IsUILess)
             return;
 
         if (ShowGalaxyView)

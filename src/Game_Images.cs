@@ -28,7 +28,7 @@ public partial class Game
 
     /// <summary>
     /// The image of this name and wrap mode: the one loaded before, or else the one of the file
-    /// Images/ImageName.png, loaded now at its own size; null when there is no such file.
+    /// Images/ImageName.png, loaded now at its own size (blank when there is no such file).
     /// </summary>
     public GameImage GetGameImage( string ImageName, TextureWrapMode WrapMode )
     {
@@ -43,8 +43,6 @@ public partial class Game
             if ( GameImage.GameImagesRepeat.TryGetValue( ImageName, out image ) )
                 return image;
         }
-        if ( !File.Exists( Configuration.CurrentDirectory + "Images/" + ImageName + ".png" ) )
-            return null;
         return this.LoadImage( ImageName, 0, 0, WrapMode );
     }
 

@@ -24,7 +24,7 @@ public partial class Game
     public static bool NetworkOutputOn = false;
 
     //Run state
-    public RunStatus RunStatus = RunStatus.Startup;
+    public RunStatus RunStatus = RunStatus.GameStart;
     public bool InLobby = false;
     public bool IsGameOver = false;
     public bool HasStartedInit = false;

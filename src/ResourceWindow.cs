@@ -321,7 +321,7 @@ public class ResourceWindow : AbstractZenmevelWindow
   /// </summary>
   public override void PerformPreGUILogic()
   {
-    if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.NewGameSetup ||
+    if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.RunStatus == RunStatus.GameStart ||
         Game.Instance.IsExportingUnitRelativeChart || !Game.Instance.IsHUDEnabled )
       this.ShouldBeDrawnNextGUIFrame = false;
     else
@@ -330,7 +330,7 @@ public class ResourceWindow : AbstractZenmevelWindow
 
   protected override bool SubclassPreRender()
   {
-    if ( Game.Instance.RunStatus != RunStatus.NewGameSetup )
+    if ( Game.Instance.RunStatus != RunStatus.GameStart )
     {
       bool showTime = false;
       if ( Game.Instance.ShowGalaxyView )

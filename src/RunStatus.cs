@@ -6,7 +6,6 @@ public enum RunStatus
 {
     GameStart = 0,
     Startup,
-    NewGameSetup,
     Running,
     Running_InMenu,
     Paused,
