@@ -165,7 +165,7 @@ public static class Program {
     private static void PrintScreen( string heading ) {
         Console.WriteLine( "--- screen, " + heading + " ---" );
         foreach ( GUI.DrawnItem item in GUI.DrawnThisFrame ) {
-            if ( !string.IsNullOrEmpty( item.Text ) )
+            if ( !string.IsNullOrEmpty( item.Text ) || item.Kind != "Label" && item.Kind != "Box" && item.Kind != "Texture" )
                 Console.WriteLine( "{0} [{1},{2} {3}x{4}] {5}", item.Kind, item.Rect.x, item.Rect.y, item.Rect.width, item.Rect.height, item.Text.Replace( "\n", " / " ) );
         }
     }

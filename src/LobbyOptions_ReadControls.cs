@@ -76,10 +76,11 @@ public partial class LobbyOptions
 
         if ( all || Type == LobbyReadControlsIntoOptionsType.AIMods )
         {
-            // Modifiers the list does not show (their expansion is off) keep their value.
+            // Modifiers the list does not show (their expansion is off, or the retired slots below
+            // Schizophrenic, which have no data) keep their value.
             for ( int i = 0; i < options.AIMods.Length; i++ )
             {
-                if ( AIModifierData.Dictionary[i].GetShouldBeShown() )
+                if ( AIModifierData.Dictionary[i] != null && AIModifierData.Dictionary[i].GetShouldBeShown() )
                     options.AIMods[i] = this.AIModifierToggleSet.GetHasSelectedItem( AIModifierData.Dictionary[i] );
             }
         }
