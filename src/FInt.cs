@@ -113,8 +113,9 @@ public struct FInt : IComparable<FInt>, IEquatable<FInt> {
         }
     }
 
+    /// <summary>The raw value: state strings write it this way and read it back with Create( raw, false ).</summary>
     public override string ToString() {
-        return this.ReadableString;
+        return this.RawValue.ToString();
     }
     #endregion
 

@@ -12,6 +12,8 @@ public partial class Game
         // IsRendering keeps the draw from running again while it is already in progress.
         if ( this.IsRendering ) return;
         this.IsRendering = true;
+        // UpdateDisplay resets the minimap's flag right after this, so it exists from here on.
+        if ( miniMap == null ) miniMap = new MiniMap();
         try
         {
             if ( this.ShowGalaxyView )
