@@ -40,11 +40,14 @@ public static class Program {
         Call( logic, "Start" );
         Call( logic, "OnApplicationFocus" );
 
-        for ( int frame = 1; frame <= frames && !Application.QuitRequested; frame++ ) {
+        int frame = 1;
+        for ( ; frame <= frames && !Application.QuitRequested; frame++ ) {
             GUI.ClearFrame();
             Time.deltaTime = 1f / 60f;
             Call( logic, "Update" );
             MonoBehaviour.StepCoroutines();
+            // A key pressed by the script stays held through one Update, then is released.
+            Input.ResetInputAxes();
             List<Event> events = new List<Event>();
             bool printScreen = false;
             List<string[]> lines;
@@ -54,12 +57,13 @@ public static class Program {
             }
             RunGUI( logic, events );
             Call( logic, "OnPostRender" );
-            ReleaseInput();
             if ( printScreen )
                 PrintScreen( "frame " + frame );
         }
         Call( logic, "OnApplicationQuit" );
         PrintScreen( "last frame" );
+        if ( Application.QuitRequested )
+            Console.WriteLine( "the game quit at frame " + ( frame - 1 ) );
         return 0;
     }
 
@@ -114,10 +118,6 @@ public static class Program {
     private static void RunGUIEvent( MainCameraLogic logic, Event e ) {
         Event.current = e;
         Call( logic, "OnGUI" );
-    }
-
-    private static void ReleaseInput() {
-        Input.ResetInputAxes();
     }
 
     private static bool AddEvents( string[] line, List<Event> events ) {

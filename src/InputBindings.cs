@@ -147,6 +147,8 @@ public class InputBindings
                 return KeyCode.LeftArrow;
             case KeyBind.ScrollRight:
                 return KeyCode.RightArrow;
+            case KeyBind.ShowGameMenu:
+                return KeyCode.Escape;
             default:
                 return KeyCode.None;
         }
@@ -295,7 +297,7 @@ public class InputBindings
     }
 
     /// <summary>
-    /// Runs the action of a bind that has just been pressed: the selection orders, and the key
+    /// Runs the action of a bind that has just been pressed: the selection orders, the game menu, and the key
     /// handling of the move and arc placement menus.
     /// </summary>
     private void HandleBindPressed( KeyBind Bind, InputKeyBinding Binding )
@@ -316,6 +318,11 @@ public class InputBindings
                 break;
             case KeyBind.SelectionContextMenuTop_SetAutoGatherKnowledge:
                 Game.Instance.IssueOrderToSelection_SetAutoGatherKnowledge();
+                break;
+            case KeyBind.ShowGameMenu:
+                // The in-game menu (save, settings, quit) opens only while a game is running.
+                if ( Game.Instance.RunStatus != RunStatus.GameStart && !Game.Instance.InLobby )
+                    InGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
                 break;
         }
 

@@ -256,6 +256,6 @@ public enum KeyBind
     Bind245 = 245,
     Bind246 = 246,
     Bind247 = 247,
-    Bind248 = 248,
+    ShowGameMenu = 248,
     MAX_KEYBIND = 249
 }
