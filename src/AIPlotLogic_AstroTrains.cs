@@ -5,38 +5,11 @@ using System.Text;
 /// <summary>
 /// Holds the state of the astro trains plot as a single shared instance. The trains themselves are run by the AI type's train master logic; this plot keeps no state of its own yet, so it writes only its version.
 /// </summary>
-public class AIPlotLogic_AstroTrains
+public class AIPlotLogic_AstroTrains : StatelessAIPlotLogic
 {
-    private const int CurrentSerializationVersion = 1;
-
     private AIPlotLogic_AstroTrains()
     {
     }
 
     public static AIPlotLogic_AstroTrains Instance = new AIPlotLogic_AstroTrains();
-
-    public void PerformClearEntireGameLogic()
-    {
-    }
-
-    public void SerializeStateToStringBuilder(StringBuilder Builder)
-    {
-        Builder.Append(CurrentSerializationVersion);
-    }
-
-    public void ReadStateFromString(string SerializedString)
-    {
-    }
-
-    public void PerformPerGameSecondMainThreadLogic()
-    {
-    }
-
-    public void CheckForAlertsToAdd(List<IncomingWaveInfo> AlertList)
-    {
-    }
-
-    public void DoPostLoadExistingGameDataPatchup()
-    {
-    }
 }

@@ -5,38 +5,11 @@ using System.Text;
 /// <summary>
 /// Holds the state of the shark plot as a single shared instance. The shark's deployments go through the strategic reserve at cross-planet attacks; this plot keeps no state of its own, so it writes only its version.
 /// </summary>
-public class AIPlotLogic_Shark
+public class AIPlotLogic_Shark : StatelessAIPlotLogic
 {
-    private const int CurrentSerializationVersion = 1;
-
     private AIPlotLogic_Shark()
     {
     }
 
     public static AIPlotLogic_Shark Instance = new AIPlotLogic_Shark();
-
-    public void PerformClearEntireGameLogic()
-    {
-    }
-
-    public void SerializeStateToStringBuilder(StringBuilder Builder)
-    {
-        Builder.Append(CurrentSerializationVersion);
-    }
-
-    public void ReadStateFromString(string SerializedString)
-    {
-    }
-
-    public void PerformPerGameSecondMainThreadLogic()
-    {
-    }
-
-    public void CheckForAlertsToAdd(List<IncomingWaveInfo> AlertList)
-    {
-    }
-
-    public void DoPostLoadExistingGameDataPatchup()
-    {
-    }
 }

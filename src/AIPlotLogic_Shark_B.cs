@@ -7,10 +7,8 @@ using System.Text;
 /// the plot, cross-planet attacks come with half the warning time and are announced twice as
 /// often.
 /// </summary>
-public class AIPlotLogic_Shark_B
+public class AIPlotLogic_Shark_B : StatelessAIPlotLogic
 {
-    private const int CurrentSerializationVersion = 1;
-
     private AIPlotLogic_Shark_B()
     {
     }
@@ -29,30 +27,5 @@ public class AIPlotLogic_Shark_B
     public FInt GetCPAWarningTimeAndAnnounceIntervalMultiplier()
     {
         return GetIsPlotActive() ? FInt.FromParts( 0, 500 ) : FInt.One;
-    }
-
-    public void PerformClearEntireGameLogic()
-    {
-    }
-
-    public void SerializeStateToStringBuilder(StringBuilder Builder)
-    {
-        Builder.Append(CurrentSerializationVersion);
-    }
-
-    public void ReadStateFromString(string SerializedString)
-    {
-    }
-
-    public void PerformPerGameSecondMainThreadLogic()
-    {
-    }
-
-    public void CheckForAlertsToAdd(List<IncomingWaveInfo> AlertList)
-    {
-    }
-
-    public void DoPostLoadExistingGameDataPatchup()
-    {
     }
 }

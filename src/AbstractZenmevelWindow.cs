@@ -160,6 +160,17 @@ public abstract class AbstractZenmevelWindow
     }
 
     /// <summary>
+    /// For the PerformPreGUILogic of windows over a running game: true outside a game, in the
+    /// lobby, during chart export, on the setup screen and under a HUD-suppressing window.
+    /// </summary>
+    protected static bool GetIsGameHUDHidden()
+    {
+        return Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
+            ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow();
+    }
+
+    /// <summary>
     /// Receives the key of the current GUI event while the window is shown.
     /// </summary>
     public virtual void HandleKeyDown( KeyCode KeyCode, EventModifiers EventModifiers )

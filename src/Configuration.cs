@@ -272,26 +272,15 @@ public static class Configuration {
     /// </summary>
     public static ForegroundObject ObjectCollidesWithList( ZenmevelPoint Center, int Radius, List<ForegroundObject> List, bool OnlyPlayersUnits, int PlayerNumber,
         ForegroundObjectType PlacedType, int PlacedCollisionPriority, bool UseCollisionPriority, List<ForegroundObject> IgnoreCollisionsWith ) {
-        ForegroundObject nearest = null;
-        long nearestDistance = long.MaxValue;
-        foreach ( ForegroundObject fg in List ) {
-            if ( fg == null )
-                continue;
+        return GetNearestCollidingUnit( Center, Radius, List, 0, false, delegate( ForegroundObject fg ) {
             if ( OnlyPlayersUnits && fg.UnitData.PlayerNumber != PlayerNumber )
-                continue;
+                return false;
             if ( IgnoreCollisionsWith != null && IgnoreCollisionsWith.Contains( fg ) )
-                continue;
+                return false;
             if ( UseCollisionPriority && fg.UnitData.Immutable.Type != PlacedType && fg.UnitData.Immutable.CollisionPriority < PlacedCollisionPriority )
-                continue;
-            if ( !CirclesCollide( Center, Radius, fg.LocationCenter, fg.UnitData.Immutable.LoneUnitRadius, 0 ) )
-                continue;
-            long distance = DistanceSquared( Center, fg.LocationCenter );
-            if ( distance < nearestDistance ) {
-                nearest = fg;
-                nearestDistance = distance;
-            }
-        }
-        return nearest;
+                return false;
+            return true;
+        } );
     }
 
     /// <summary>
@@ -299,10 +288,22 @@ public static class Configuration {
     /// IgnoreListObjectRadius, the listed units count as points.
     /// </summary>
     public static ForegroundObject ObjectCollidesWithList( ZenmevelPoint Center, int Radius, List<ForegroundObject> List, int ExtraDistance, bool IgnoreListObjectRadius ) {
+        return GetNearestCollidingUnit( Center, Radius, List, ExtraDistance, IgnoreListObjectRadius, null );
+    }
+
+    /// <summary>
+    /// The nearest unit of the list within the placed circle plus ExtraDistance, among those
+    /// Counts lets through (all when null), or null. With IgnoreListObjectRadius, the listed units
+    /// count as points.
+    /// </summary>
+    private static ForegroundObject GetNearestCollidingUnit( ZenmevelPoint Center, int Radius, List<ForegroundObject> List, int ExtraDistance, bool IgnoreListObjectRadius,
+        Predicate<ForegroundObject> Counts ) {
         ForegroundObject nearest = null;
         long nearestDistance = long.MaxValue;
         foreach ( ForegroundObject fg in List ) {
             if ( fg == null )
+                continue;
+            if ( Counts != null && !Counts( fg ) )
                 continue;
             if ( !CirclesCollide( Center, Radius, fg.LocationCenter, IgnoreListObjectRadius ? 0 : fg.UnitData.Immutable.LoneUnitRadius, ExtraDistance ) )
                 continue;
@@ -354,22 +355,13 @@ public static class Configuration {
     /// null. With SkipSelfBuilding, units still building themselves do not count.
     /// </summary>
     public static ForegroundObject ObjectCollidesWithSpecificShipTypeOfMineFromList( ZenmevelPoint Center, int Radius, List<ForegroundObject> List, ShipType ShipType, int PlayerNumber, bool SkipSelfBuilding ) {
-        ForegroundObject nearest = null;
-        long nearestDistance = long.MaxValue;
-        foreach ( ForegroundObject fg in List ) {
-            if ( fg == null || fg.UnitData.PlayerNumber != PlayerNumber || fg.UnitData.Immutable.ShipType != ShipType )
-                continue;
+        return GetNearestCollidingUnit( Center, Radius, List, 0, false, delegate( ForegroundObject fg ) {
+            if ( fg.UnitData.PlayerNumber != PlayerNumber || fg.UnitData.Immutable.ShipType != ShipType )
+                return false;
             if ( SkipSelfBuilding && fg.IsSelfBuilding )
-                continue;
-            if ( !CirclesCollide( Center, Radius, fg.LocationCenter, fg.UnitData.Immutable.LoneUnitRadius, 0 ) )
-                continue;
-            long distance = DistanceSquared( Center, fg.LocationCenter );
-            if ( distance < nearestDistance ) {
-                nearest = fg;
-                nearestDistance = distance;
-            }
-        }
-        return nearest;
+                return false;
+            return true;
+        } );
     }
 
     /// <summary>

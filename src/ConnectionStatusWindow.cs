@@ -35,6 +35,8 @@ public class ConnectionStatusWindow : AbstractZenmevelWindow
     protected override void SubclassInit()
     {
         this.label = this.AddLabel( 20, 20, this.Content );
+        // The text wraps at 450 pixels.
+        this.label.MaximumWidthForAutosizeToText = 450;
         this.btnCancel = this.AddButton( 200, 26, Language.Current.GetValue( "Cancel" ), delegate
         {
             NetworkClientWrapper.Instance.ShutDown( false );
@@ -47,11 +49,9 @@ public class ConnectionStatusWindow : AbstractZenmevelWindow
 
     protected override void SubclassPreShow()
     {
-        // The text wraps at 450 pixels; Cancel sits 10 pixels below it, centred.
-        ZenmevelSize measure = Game.Instance.renderer.MeasureGUIText( this.Content, 450, FontType.LightNormal );
-        this.label.childBounds.width = (float)measure.Width;
-        this.label.childBounds.height = (float)measure.Height;
+        // Cancel sits 10 pixels below the text, centred.
         this.label.SetText( this.Content, FontType.LightNormal );
+        this.label.AutosizeToText();
 
         this.btnCancel.childBounds.y = this.label.childBounds.yMax + 10f;
         this.SetFromControls();

@@ -53,41 +53,33 @@ public partial class ForegroundObject {
     /// Removes every queued order except the one given.
     /// </summary>
     public void ClearCommandsExcept( UnitCommand CommandToKeep ) {
-        if ( this.CurrentCommands == null )
-            return;
-        for ( int i = this.CurrentCommands.Count - 1; i >= 0; i-- ) {
-            UnitCommand command = this.CurrentCommands[i];
-            if ( command == CommandToKeep )
-                continue;
-            this.CurrentCommands.RemoveAt( i );
-            UnitCommand.DiscardAndReuse( command );
-        }
+        this.ClearCommandsExceptWhere( delegate( UnitCommand command ) { return command == CommandToKeep; } );
     }
 
     /// <summary>
     /// Removes every queued order not of the given type.
     /// </summary>
     public void ClearCommandsExceptType( UnitCommandType TypeToKeep ) {
-        if ( this.CurrentCommands == null )
-            return;
-        for ( int i = this.CurrentCommands.Count - 1; i >= 0; i-- ) {
-            UnitCommand command = this.CurrentCommands[i];
-            if ( command.Type == TypeToKeep )
-                continue;
-            this.CurrentCommands.RemoveAt( i );
-            UnitCommand.DiscardAndReuse( command );
-        }
+        this.ClearCommandsExceptWhere( delegate( UnitCommand command ) { return command.Type == TypeToKeep; } );
     }
 
     /// <summary>
     /// Removes every queued order of the given type.
     /// </summary>
     public void ClearCommandsOfType( UnitCommandType TypeToRemove ) {
+        this.ClearCommandsExceptWhere( delegate( UnitCommand command ) { return command.Type != TypeToRemove; } );
+    }
+
+    /// <summary>
+    /// Removes every queued order that Keep does not keep, from the back, and hands it back for
+    /// reuse.
+    /// </summary>
+    private void ClearCommandsExceptWhere( Predicate<UnitCommand> Keep ) {
         if ( this.CurrentCommands == null )
             return;
         for ( int i = this.CurrentCommands.Count - 1; i >= 0; i-- ) {
             UnitCommand command = this.CurrentCommands[i];
-            if ( command.Type != TypeToRemove )
+            if ( Keep( command ) )
                 continue;
             this.CurrentCommands.RemoveAt( i );
             UnitCommand.DiscardAndReuse( command );

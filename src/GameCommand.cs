@@ -347,6 +347,7 @@ public class GameCommand
                 ExecuteSpawnEventAttack();
                 break;
             case GameCommandType.AutoCreateUnitInside:
+            case GameCommandType.AutoCreateDroneForHybridHive:
                 {
                     ForegroundObject parent = GetObject( 1 );
                     if ( parent != null && parent.CurrentPlanet != null )
@@ -359,14 +360,6 @@ public class GameCommand
                     Planet planet = GetPlanet( 1 );
                     if ( planet != null )
                         AddShip( GetNewObjectNumber(), GetInt( 5 ), GetInt( 6 ), planet, (ForegroundObjectType)GetInt( 3 ), GetInt( 2 ), null, -1 );
-                }
-                break;
-            case GameCommandType.AutoCreateDroneForHybridHive:
-                {
-                    ForegroundObject spawner = GetObject( 1 );
-                    if ( spawner != null && spawner.CurrentPlanet != null )
-                        AddShip( GetNewObjectNumber(), spawner.LocationCenter.X, spawner.LocationCenter.Y, spawner.CurrentPlanet,
-                            (ForegroundObjectType)GetInt( 2 ), spawner.UnitData.PlayerNumber, null, -1 );
                 }
                 break;
             case GameCommandType.ReplicateUnit:

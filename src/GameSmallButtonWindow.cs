@@ -39,9 +39,7 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
     /// </summary>
     public override void PerformPreGUILogic()
     {
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.GameStart ||
-            Game.Instance.renderer == null || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
+        if ( GetIsGameHUDHidden() || Game.Instance.renderer == null )
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;

@@ -43,9 +43,7 @@ public class MessageLogButtonWindow : AbstractZenmevelWindow
     /// </summary>
     public override void PerformPreGUILogic()
     {
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.GameStart ||
-            ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
+        if ( GetIsGameHUDHidden() )
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;

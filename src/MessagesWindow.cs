@@ -37,6 +37,7 @@ public class MessagesWindow : AbstractZenmevelWindow
     protected override void SubclassInit()
     {
         this.messagesLabel = this.AddLabel( 500, 20, string.Empty );
+        this.messagesLabel.MaximumWidthForAutosizeToText = 500;
         this.SetFromControls();
     }
 
@@ -47,9 +48,7 @@ public class MessagesWindow : AbstractZenmevelWindow
     /// </summary>
     public override void PerformPreGUILogic()
     {
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatus.GameStart ||
-            ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
+        if ( GetIsGameHUDHidden() )
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;
@@ -86,11 +85,8 @@ public class MessagesWindow : AbstractZenmevelWindow
                 builder.Append( "\n" );
             builder.Append( this.messagesToShow[i].DrawnText );
         }
-        string text = builder.ToString();
-        ZenmevelSize measure = Game.Instance.renderer.MeasureGUIText( text, 500, FontType.LightNormal );
-        this.messagesLabel.childBounds.width = measure.Width;
-        this.messagesLabel.childBounds.height = measure.Height;
-        this.messagesLabel.SetText( text, FontType.LightNormal );
+        this.messagesLabel.SetText( builder.ToString(), FontType.LightNormal );
+        this.messagesLabel.AutosizeToText();
         this.SetFromControls();
 
         // Above the topmost button window that is shown, or near the screen bottom.

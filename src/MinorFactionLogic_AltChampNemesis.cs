@@ -8,20 +8,16 @@ using System.Text;
 /// wave size grows by 25%. The counter-champion dirty tricks run the same exo on their own counter
 /// through the static methods.
 /// </summary>
-public class MinorFactionLogic_AltChampNemesis
+public class MinorFactionLogic_AltChampNemesis : MinorFactionExoLogic
 {
     public static MinorFactionLogic_AltChampNemesis Instance = new MinorFactionLogic_AltChampNemesis();
-    private MinorFactionLogic_AltChampNemesis()
+    private MinorFactionLogic_AltChampNemesis() : base( StartingRawEventWaveSize, MaximumAllowableRawEventWaveSize )
     {
         //do nothing
     }
 
     public const int StartingRawEventWaveSize = 20000;
     private const int MaximumAllowableRawEventWaveSize = 100000;
-    private const int CurrentSerializationVersion = 1;
-
-    private int AccumulatedEventWaveCounter;
-    private int NextRawEventWaveSize = StartingRawEventWaveSize;
 
     #region Shared exo against champions
     /// <summary>
@@ -33,11 +29,7 @@ public class MinorFactionLogic_AltChampNemesis
     {
         if ( Intensity <= 0 || MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown() )
             return;
-        if ( Game.Instance.GameSecond % 60 == 53 )
-        {
-            Player player = Game.Instance.players[8];
-            AccumulatedCounter += Math.Max( player.AIProgressionLevelEffective, MinorFactionLogic_BrokenGolems.GetMinimumEffectiveAIPForGolemOrSpirecraftExo( player.AIDifficulty ) );
-        }
+        AddAIProgressOncePerMinute( 53, ref AccumulatedCounter );
         if ( AccumulatedCounter <= NextWaveSize )
             return;
 
@@ -55,12 +47,10 @@ public class MinorFactionLogic_AltChampNemesis
         }
         if ( targets.Count > 0 )
         {
-            int actual = Math.Max( NextWaveSize, AccumulatedCounter );
-            AccumulatedCounter -= actual;
-            actual = actual * Intensity / 4;
+            int actual = SpendCounterOnAttack( Intensity, ref AccumulatedCounter, NextWaveSize );
             EventAttackLogic.Instance.SendEventAttack( targets, actual, false, null, ArmadaCoordinationType.CoordinateAgainstAllTargets, EventAttackCompositionType.LeadShipHeavy, Game.Instance.GameRandomSim, null );
         }
-        NextWaveSize = Math.Min( MaximumAllowableRawEventWaveSize, ( (FInt)NextWaveSize * FInt.FromParts( 1, 250 ) ).IntValue );
+        NextWaveSize = GetGrownWaveSize( NextWaveSize, MaximumAllowableRawEventWaveSize );
     }
 
     /// <summary>
@@ -68,32 +58,11 @@ public class MinorFactionLogic_AltChampNemesis
     /// </summary>
     public static void CheckForExoAlert( List<IncomingWaveInfo> AlertList, ref int AccumulatedCounter, ref int NextWaveSize )
     {
-        if ( NextWaveSize <= 0 || AccumulatedCounter < NextWaveSize >> 1 )
+        if ( NextWaveSize <= 0 )
             return;
-        int Percentage = AccumulatedCounter * 100 / NextWaveSize;
-        AlertList.Add( new IncomingWaveInfo( Language.Current.GetValue( "IncomingEventAttack" ) + " (" + Percentage + "%)" + Language.Current.GetValue( "IncomingEventAttack_NemesisRelated" ), AlertsWindow.WARP_ME, Game.Instance.LocalCurrentPlanetNonSim ) );
+        AddPercentAlertFromHalfway( AlertList, AccumulatedCounter, NextWaveSize, "IncomingEventAttack_NemesisRelated" );
     }
     #endregion
-
-    public void PerformClearEntireGameLogic()
-    {
-        AccumulatedEventWaveCounter = 0;
-        NextRawEventWaveSize = StartingRawEventWaveSize;
-    }
-
-    public void SerializeStateToStringBuilder(StringBuilder Builder)
-    {
-        Builder.Append(CurrentSerializationVersion);
-        Builder.Append(',').Append(AccumulatedEventWaveCounter);
-        Builder.Append(',').Append(NextRawEventWaveSize);
-    }
-
-    public void ReadStateFromString(string SerializedString)
-    {
-        string[] Pieces = SerializedString.Split(',');
-        AccumulatedEventWaveCounter = System.Convert.ToInt32(Pieces[1]);
-        NextRawEventWaveSize = Math.Min(MaximumAllowableRawEventWaveSize, System.Convert.ToInt32(Pieces[2]));
-    }
 
     public void PerformPerGameSecondMainThreadLogic()
     {

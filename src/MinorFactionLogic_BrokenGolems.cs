@@ -7,34 +7,22 @@ using System.Text;
 /// passes the next wave size a golem exo attack goes after human assets and the wave size grows by
 /// 25%. A filled-up counter also fires together with an announced cross-planet attack.
 /// </summary>
-public class MinorFactionLogic_BrokenGolems
+public class MinorFactionLogic_BrokenGolems : MinorFactionExoLogic
 {
     public static MinorFactionLogic_BrokenGolems Instance = new MinorFactionLogic_BrokenGolems();
-    private MinorFactionLogic_BrokenGolems()
+    private MinorFactionLogic_BrokenGolems() : base( StartingRawEventWaveSize, MaximumAllowableRawEventWaveSize )
     {
         //do nothing
     }
 
     private const int StartingRawEventWaveSize = 30000;
     private const int MaximumAllowableRawEventWaveSize = 120000;
-    private const int CurrentSerializationVersion = 1;
-
-    private int AccumulatedEventWaveCounter;
-    private int NextRawEventWaveSize = StartingRawEventWaveSize;
     /// <summary>
     /// When the cross-planet attack the exo waits for comes out; -1 while none is awaited.
     /// </summary>
     public int SynchronizingWithCPATargetGameSecond = -1;
 
     #region Shared with the spirecraft
-    /// <summary>
-    /// The AI progress an exo counts with at least: 10 per difficulty level, so 70 at difficulty 7.
-    /// </summary>
-    public static int GetMinimumEffectiveAIPForGolemOrSpirecraftExo( FInt AIDifficulty )
-    {
-        return ( AIDifficulty * 10 ).IntValue;
-    }
-
     /// <summary>
     /// Whether an exo at least half way to its wave size should go with the next announced
     /// cross-planet attack. The target second is noted for the alerts. For the trigger check
@@ -64,32 +52,15 @@ public class MinorFactionLogic_BrokenGolems
     }
     #endregion
 
-    public void PerformClearEntireGameLogic()
+    public override void PerformClearEntireGameLogic()
     {
-        AccumulatedEventWaveCounter = 0;
-        NextRawEventWaveSize = StartingRawEventWaveSize;
+        base.PerformClearEntireGameLogic();
         SynchronizingWithCPATargetGameSecond = -1;
-    }
-
-    public void SerializeStateToStringBuilder(StringBuilder Builder)
-    {
-        Builder.Append(CurrentSerializationVersion);
-        Builder.Append(',').Append(AccumulatedEventWaveCounter);
-        Builder.Append(',').Append(NextRawEventWaveSize);
-    }
-
-    public void ReadStateFromString(string SerializedString)
-    {
-        string[] Pieces = SerializedString.Split(',');
-        AccumulatedEventWaveCounter = System.Convert.ToInt32(Pieces[1]);
-        NextRawEventWaveSize = Math.Min(MaximumAllowableRawEventWaveSize, System.Convert.ToInt32(Pieces[2]));
     }
 
     private static int GetIntensity()
     {
-        int intensity = Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsHard];
-        intensity = Math.Max(intensity, Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsModerate]);
-        return Math.Max(intensity, Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsEasy]);
+        return GetHighestIntensity(AIMinorFaction.BrokenGolemsHard, AIMinorFaction.BrokenGolemsModerate, AIMinorFaction.BrokenGolemsEasy);
     }
 
     public void PerformPerGameSecondMainThreadLogic()
@@ -99,11 +70,7 @@ public class MinorFactionLogic_BrokenGolems
         if (MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown())
             return;
 
-        if (Game.Instance.GameSecond % 60 == 37)
-        {
-            Player player = Game.Instance.players[8];
-            AccumulatedEventWaveCounter += Math.Max(player.AIProgressionLevelEffective, GetMinimumEffectiveAIPForGolemOrSpirecraftExo(player.AIDifficulty));
-        }
+        AddAIProgressOncePerMinute(37, ref AccumulatedEventWaveCounter);
 
         bool isSynchronizingCPA = CalculateIsSynchronizingWithCPA(true, AccumulatedEventWaveCounter, NextRawEventWaveSize);
         if (AccumulatedEventWaveCounter <= NextRawEventWaveSize && !isSynchronizingCPA)
@@ -116,13 +83,10 @@ public class MinorFactionLogic_BrokenGolems
             targets.Add(cs);
         if (targets.Count > 0)
         {
-            int actual = Math.Max(NextRawEventWaveSize, AccumulatedEventWaveCounter);
-            AccumulatedEventWaveCounter -= actual;
-            // Intensity 4 is full size; each step above or below changes it by a quarter.
-            actual = actual * GetIntensity() / 4;
+            int actual = SpendCounterOnAttack(GetIntensity(), ref AccumulatedEventWaveCounter, NextRawEventWaveSize);
             EventAttackLogic.Instance.SendEventAttack(targets, actual, false, null, ArmadaCoordinationType.CoordinateAgainstAllTargets, EventAttackCompositionType.Normal, Game.Instance.GameRandomSim, null);
         }
-        NextRawEventWaveSize = Math.Min(MaximumAllowableRawEventWaveSize, ((FInt)NextRawEventWaveSize * FInt.FromParts(1, 250)).IntValue);
+        NextRawEventWaveSize = GetGrownWaveSize(NextRawEventWaveSize, MaximumAllowableRawEventWaveSize);
         SynchronizingWithCPATargetGameSecond = -1;
     }
 
@@ -133,10 +97,7 @@ public class MinorFactionLogic_BrokenGolems
             int secondsLeft = SynchronizingWithCPATargetGameSecond - Game.Instance.GameSecond;
             AlertList.Add(new IncomingWaveInfo(Language.Current.GetValue("IncomingEventAttackSyncCPA") + " " + Configuration.ToMinutesString(secondsLeft > 0 ? secondsLeft : 0) + Language.Current.GetValue("IncomingEventAttack_GolemRelated"), AlertsWindow.WARP_ME, Game.Instance.LocalCurrentPlanetNonSim));
         }
-        else if (AccumulatedEventWaveCounter >= NextRawEventWaveSize >> 1)
-        {
-            int Percentage = AccumulatedEventWaveCounter * 100 / NextRawEventWaveSize;
-            AlertList.Add(new IncomingWaveInfo(Language.Current.GetValue("IncomingEventAttack") + " (" + Percentage + "%)" + Language.Current.GetValue("IncomingEventAttack_GolemRelated"), AlertsWindow.WARP_ME, Game.Instance.LocalCurrentPlanetNonSim));
-        }
+        else
+            AddPercentAlertFromHalfway(AlertList, AccumulatedEventWaveCounter, NextRawEventWaveSize, "IncomingEventAttack_GolemRelated");
     }
 }

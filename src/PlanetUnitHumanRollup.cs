@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// One player's own units on one planet, with the lists the planet display reads. Only units of
 /// this player are taken; slots with no player in them get no units at all.
 /// </summary>
-public class PlanetUnitHumanRollup
+public class PlanetUnitHumanRollup : PlanetUnitLists
 {
     public readonly int PlayerNumber;
     public readonly Planet Planet;
@@ -18,14 +18,12 @@ public class PlanetUnitHumanRollup
     public List<ForegroundObject> HumanMyConstructors = new List<ForegroundObject>();
     public List<ForegroundObject> HumanMyStarships = new List<ForegroundObject>();
 
-    private List<ForegroundObject>[] allLists;
-
     public PlanetUnitHumanRollup( int PlayerNumber, Planet Planet )
     {
         this.PlayerNumber = PlayerNumber;
         this.Planet = Planet;
-        this.allLists = new List<ForegroundObject>[] { Units, MyRemains, HumanMyMobileScouts, HumanMyUnofficialMobileMilitary,
-            HumanMyScienceLabs, HumanMyConstructors, HumanMyStarships };
+        this.SetLists( this.Units, new List<ForegroundObject>[] { Units, MyRemains, HumanMyMobileScouts, HumanMyUnofficialMobileMilitary,
+            HumanMyScienceLabs, HumanMyConstructors, HumanMyStarships } );
     }
 
     /// <summary>
@@ -60,25 +58,5 @@ public class PlanetUnitHumanRollup
             this.HumanMyConstructors.Add( unit );
         if ( data.IsStarship )
             this.HumanMyStarships.Add( unit );
-    }
-
-    public void RemoveShip( ForegroundObject unit )
-    {
-        if ( unit == null || !this.Units.Contains( unit ) )
-            return;
-        for ( int i = 0; i < this.allLists.Length; i++ )
-            this.allLists[i].Remove( unit );
-    }
-
-    public void TrimHeapUsageDuringPlay( bool TrimAggressively )
-    {
-        for ( int i = 0; i < this.allLists.Length; i++ )
-            Configuration.SafelyTrim( this.allLists[i], TrimAggressively );
-    }
-
-    public void ClearAllReferencesToTheHeap()
-    {
-        for ( int i = 0; i < this.allLists.Length; i++ )
-            this.allLists[i].Clear();
     }
 }

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// both teams' rollups, and removed from both when it leaves; a unit counts as "Human" when its
 /// player is a human player.
 /// </summary>
-public class PlanetUnitRollup
+public class PlanetUnitRollup : PlanetUnitLists
 {
     public readonly int BasicTeamNumber;
     public readonly Planet Planet;
@@ -99,8 +99,6 @@ public class PlanetUnitRollup
     public List<ForegroundObject> EnemyHumanUnits = new List<ForegroundObject>();
     public List<ForegroundObject> EnemyHumanMilitaryUnits = new List<ForegroundObject>();
     public List<ForegroundObject> EnemyHumanSaboteurs = new List<ForegroundObject>();
-
-    private List<ForegroundObject>[] allLists;
     #endregion
 
     public PlanetUnitRollup( int BasicTeamNumber, Planet Planet )
@@ -112,7 +110,7 @@ public class PlanetUnitRollup
         this.AIAlliedStrength = FInt.Zero;
         this.AIAlliedStrength2X = FInt.Zero;
         this.AIEnemyHumanStrength = FInt.Zero;
-        this.allLists = new List<ForegroundObject>[] {
+        this.SetLists( this.AllAutoUnits, new List<ForegroundObject>[] {
             AllAutoUnits, AlliedUnits, AlliedNonMinorFaction, AlliedMilitary, AlliedMobileMilitary, MobileNonTeleportingUnits,
             AlliedSelfBuildingUnits, AlliedForceFields, AlliedArmored, AlliedCloaking, AlliedPlanetArmorBoosters, AlliedPlanetaryCloakers,
             AlliedInterPlanetMunitions, AlliedHybridHives, AlliedWarpDetectors, AlliedAdvancedWarpDetectors, AlliedCounterMissiles,
@@ -125,7 +123,7 @@ public class PlanetUnitRollup
             EnemyNewStylePlanetArmorInhibitors, EnemyReinforcementMultipliers, EnemyBlackHoleMachines, EnemyRemainsAndMines,
             EnemyRadarJammers, EnemySupplyInterferers, EnemyPlanetaryCloakers, EnemyStrongForceFields, ReducesEnemySpeedByFiftyPercent,
             ReducesEnemySpeedByThirtySevenPointFivePercent, ReducesEnemySpeedByEighteenPointSevenFivePercent, EnemyHumanUnits,
-            EnemyHumanMilitaryUnits, EnemyHumanSaboteurs };
+            EnemyHumanMilitaryUnits, EnemyHumanSaboteurs } );
     }
 
     /// <summary>
@@ -279,17 +277,6 @@ public class PlanetUnitRollup
     }
 
     /// <summary>
-    /// Takes the unit out of every list; a unit not in the rollup is ignored.
-    /// </summary>
-    public void RemoveShip( ForegroundObject unit )
-    {
-        if ( unit == null || !this.AllAutoUnits.Contains( unit ) )
-            return;
-        for ( int i = 0; i < this.allLists.Length; i++ )
-            this.allLists[i].Remove( unit );
-    }
-
-    /// <summary>
     /// Once a second: the allied speed boosts are summed again, the list of allied units still
     /// building is brought up to date (units finish building without leaving the planet), and the
     /// strike delays count down.
@@ -344,17 +331,5 @@ public class PlanetUnitRollup
                 count++;
         }
         return count;
-    }
-
-    public void TrimHeapUsageDuringPlay( bool TrimAggressively )
-    {
-        for ( int i = 0; i < this.allLists.Length; i++ )
-            Configuration.SafelyTrim( this.allLists[i], TrimAggressively );
-    }
-
-    public void ClearAllReferencesToTheHeap()
-    {
-        for ( int i = 0; i < this.allLists.Length; i++ )
-            this.allLists[i].Clear();
     }
 }

@@ -27,25 +27,28 @@ public class QueueToMainThread
     /// </summary>
     public void DoCommandTasks()
     {
-        RequestAICommandsQueueItem[] items;
-        lock ( this.commandTasks )
-        {
-            items = this.commandTasks.ToArray();
-            this.commandTasks.Clear();
-        }
+        RequestAICommandsQueueItem[] items = TakeAllQueued( this.commandTasks );
         for ( int i = 0; i < items.Length; i++ )
             items[i].Execute();
     }
 
     public void DoGeneralTasks()
     {
-        GeneralParameterlessQueueItem[] items;
-        lock ( this.generalTasks )
-        {
-            items = this.generalTasks.ToArray();
-            this.generalTasks.Clear();
-        }
+        GeneralParameterlessQueueItem[] items = TakeAllQueued( this.generalTasks );
         for ( int i = 0; i < items.Length; i++ )
             items[i].Execute();
+    }
+
+    /// <summary>
+    /// Empties the queue under its lock and gives what it held, oldest first.
+    /// </summary>
+    private static T[] TakeAllQueued<T>( Queue<T> Tasks )
+    {
+        lock ( Tasks )
+        {
+            T[] items = Tasks.ToArray();
+            Tasks.Clear();
+            return items;
+        }
     }
 }

@@ -55,20 +55,10 @@ public class Sprite9PartMesh
 
         float left = Def.Left;
         float right = Def.Right;
-        if ( left + right > Width && left + right > 0 )
-        {
-            float shrink = Width / ( left + right );
-            left *= shrink;
-            right *= shrink;
-        }
+        ShrinkBordersToFit( ref left, ref right, Width );
         float top = Def.Top;
         float bottom = Def.Bottom;
-        if ( top + bottom > Height && top + bottom > 0 )
-        {
-            float shrink = Height / ( top + bottom );
-            top *= shrink;
-            bottom *= shrink;
-        }
+        ShrinkBordersToFit( ref top, ref bottom, Height );
 
         float[] xs = new float[] { X, X + left, X + Width - right, X + Width };
         float[] ys = new float[] { Y, Y + top, Y + Height - bottom, Y + Height };
@@ -90,5 +80,18 @@ public class Sprite9PartMesh
         this.mesh.uv = this.uvs;
         this.mesh.colors = this.colors;
         this.mesh.triangles = triangles;
+    }
+
+    /// <summary>
+    /// Two opposite borders wider together than Size are shrunk in proportion to fill it.
+    /// </summary>
+    private static void ShrinkBordersToFit( ref float First, ref float Second, int Size )
+    {
+        if ( First + Second > Size && First + Second > 0 )
+        {
+            float shrink = Size / ( First + Second );
+            First *= shrink;
+            Second *= shrink;
+        }
     }
 }

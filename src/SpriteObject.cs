@@ -56,12 +56,8 @@ public class SpriteObject
     {
         if ( this.MeshNone != null )
             return;
-        this.MeshNone = new Mesh();
-        this.SetQuad( this.MeshNone, this.fixedWidth, this.fixedHeight, null );
-        this.SetUVs( this.MeshNone, 0f, 0f, 1f, 1f, false, false );
+        this.MeshNone = this.NewWholeTextureQuad();
         this.meshNoneColor = Color.white;
-        this.SetColor( this.MeshNone, this.meshNoneColor );
-        this.MeshNone.triangles = quadTriangles;
     }
 
     public void SetColorMeshNone( Color C )
@@ -78,16 +74,12 @@ public class SpriteObject
     {
         if ( this.MeshBasic != null )
             return;
-        this.MeshBasic = new Mesh();
+        this.MeshBasic = this.NewWholeTextureQuad();
         this.BasicFlipX = false;
         this.BasicFlipY = false;
         this.BasicIndexer = null;
         this.BasicSkews = null;
-        this.SetQuad( this.MeshBasic, this.fixedWidth, this.fixedHeight, null );
-        this.SetUVs( this.MeshBasic, 0f, 0f, 1f, 1f, false, false );
         this.meshBasicColor = Color.white;
-        this.SetColor( this.MeshBasic, this.meshBasicColor );
-        this.MeshBasic.triangles = quadTriangles;
     }
 
     /// <summary>
@@ -123,11 +115,7 @@ public class SpriteObject
     {
         if ( this.MeshExtended != null )
             return;
-        this.MeshExtended = new Mesh();
-        this.SetQuad( this.MeshExtended, this.fixedWidth, this.fixedHeight, null );
-        this.SetUVs( this.MeshExtended, 0f, 0f, 1f, 1f, false, false );
-        this.SetColor( this.MeshExtended, Color.white );
-        this.MeshExtended.triangles = quadTriangles;
+        this.MeshExtended = this.NewWholeTextureQuad();
     }
 
     /// <summary>
@@ -166,6 +154,19 @@ public class SpriteObject
     #endregion
 
     #region Mesh filling
+    /// <summary>
+    /// A new quad of the sprite's size with the whole texture on it, in white.
+    /// </summary>
+    private Mesh NewWholeTextureQuad()
+    {
+        Mesh mesh = new Mesh();
+        this.SetQuad( mesh, this.fixedWidth, this.fixedHeight, null );
+        this.SetUVs( mesh, 0f, 0f, 1f, 1f, false, false );
+        this.SetColor( mesh, Color.white );
+        mesh.triangles = quadTriangles;
+        return mesh;
+    }
+
     private void SetQuad( Mesh Mesh, float Width, float Height, IZenmevelSkews Skews )
     {
         float skewX = Skews == null ? 0f : Skews.SkewX;

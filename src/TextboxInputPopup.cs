@@ -34,6 +34,8 @@ public class TextboxInputPopup : AbstractZenmevelWindow
     protected override void SubclassInit()
     {
         this.label = this.AddLabel( 20, 20, this.Content );
+        // The prompt wraps at 450 pixels.
+        this.label.MaximumWidthForAutosizeToText = 450;
 
         this.txtInput = this.AddTextbox( 300, 26, string.Empty );
         this.txtInput.ShouldCaptureAllInputWhileDisplayed = true;
@@ -53,12 +55,9 @@ public class TextboxInputPopup : AbstractZenmevelWindow
 
     protected override void SubclassPreShow()
     {
-        // The prompt wraps at 450 pixels; the textbox goes 10 pixels below it and the buttons 10
-        // pixels below that.
-        ZenmevelSize measure = Game.Instance.renderer.MeasureGUIText( this.Content, 450, FontType.LightNormal );
-        this.label.childBounds.width = (float)measure.Width;
-        this.label.childBounds.height = (float)measure.Height;
+        // The textbox goes 10 pixels below the prompt and the buttons 10 pixels below that.
         this.label.SetText( this.Content, FontType.LightNormal );
+        this.label.AutosizeToText();
 
         this.txtInput.childBounds.y = this.label.childBounds.yMax + 10f;
         this.btnCancel.childBounds.y = this.txtInput.childBounds.yMax + 10f;
