@@ -305,6 +305,8 @@ public partial class Game
                     if ( parts.Length > 2 )
                         this.Options.ReadStateString( parts[2], true );
                     this.InLobby = true;
+                    // The host seats the joiner without a name; the seat's update carries it.
+                    this.SendPlayerUpdate( playerNumber, -1, true );
                     this.QueryAllLobbyData();
                 }
                 break;
