@@ -128,7 +128,8 @@ public class NetworkClientWrapper {
         if ( this.connection != null ) {
             foreach ( string text in this.connection.ReadMessages() )
                 this.HandleServerMessage( text );
-            if ( !this.connection.IsOpen ) {
+            // A message may have shut the link down already (a full game, a kick).
+            if ( this.connection != null && !this.connection.IsOpen ) {
                 this.connection = null;
                 this.OnConnectionLost();
             }
