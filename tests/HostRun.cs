@@ -1,0 +1,81 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Runs the host (host/, Unity's part) as its own process, as a player starts the game: a fresh
+/// local folder, an input script, and a network port of its own so runs never share one.
+/// </summary>
+public class HostRun {
+    public static readonly string[] FirstProfileAndNewGame = {
+        "40 click 600 360", "41 type Tester", "43 click 700 460", // the first profile
+        "60 click 640 200", "80 click 640 430", "100 click 860 880", // new game, close the lobby note, start
+    };
+
+    public readonly string Local;
+    public string Output;
+
+    public HostRun() {
+        this.Local = Path.Combine( Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString( "N" ) );
+        Directory.CreateDirectory( this.Local );
+        File.WriteAllText( this.LocalFile( "settings.dat" ), "NetworkPort:" + FreePort() + "\n" );
+    }
+
+    public static int FreePort() {
+        TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
+        probe.Start();
+        int port = ( (IPEndPoint)probe.LocalEndpoint ).Port;
+        probe.Stop();
+        return port;
+    }
+
+    public static string Root {
+        get {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while ( !Directory.Exists( Path.Combine( root, "data", "RuntimeData" ) ) )
+                root = Path.GetDirectoryName( root.TrimEnd( '/' ) );
+            return root;
+        }
+    }
+
+    public string LocalFile( string Name ) {
+        return Path.Combine( this.Local, Name );
+    }
+
+    /// <summary>Runs the host for the given frames with the script, keeping this run's local folder.</summary>
+    public string Run( int Frames, params string[] Script ) {
+        string script = this.Local + "-" + Guid.NewGuid().ToString( "N" ) + ".txt";
+        File.WriteAllLines( script, Script );
+        string exe = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "Host.exe" );
+        ProcessStartInfo info = new ProcessStartInfo( "mono", "\"" + exe + "\" --data \"" + Path.Combine( Root, "data" ) + "\" --local \"" + this.Local
+            + "\" --frames " + Frames + " --input \"" + script + "\"" ) {
+            UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
+        };
+        using ( Process process = Process.Start( info ) ) {
+            System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
+            this.Output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            this.Output += errors.Result;
+        }
+        return this.Output;
+    }
+
+    /// <summary>What the screen line of the given frame printed ("frame 400" or "last frame").</summary>
+    public string Screen( string Heading ) {
+        int start = this.Output.IndexOf( "--- screen, " + Heading + " ---", StringComparison.Ordinal );
+        Assert.True( start >= 0, Heading + " was not printed:\n" + this.Output );
+        int end = this.Output.IndexOf( "--- screen,", start + 10, StringComparison.Ordinal );
+        return end < 0 ? this.Output.Substring( start ) : this.Output.Substring( start, end - start );
+    }
+
+    /// <summary>The game clock of the resource bar on that frame's screen.</summary>
+    public string Clock( string Heading ) {
+        Match m = Regex.Match( this.Screen( Heading ), @"Label \[12,39 [0-9x]+\] (\d\d:\d\d)" );
+        Assert.True( m.Success, "no game clock in " + Heading );
+        return m.Groups[1].Value;
+    }
+}
