@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 
 /// <summary>
-/// The player's game state for a full sync: '|' between fields, ':' between list items. The
-/// lobby settings (name, type, colour, handicap, role) travel in the player update message.
+/// The player's game state for a full sync and a save: '|' between fields, ':' between list
+/// items. The seat (type, name, colour, handicap, role) travels here as well as in the lobby's
+/// player update message, so a loaded or joined game has the seats it was played with.
 /// </summary>
 public partial class Player
 {
@@ -13,6 +14,17 @@ public partial class Player
         Builder.Append( PlayerVersionToWrite );
         Builder.Append( '|' ).Append( this.Number );
         Builder.Append( '|' ).Append( this.Team );
+        Builder.Append( '|' ).Append( (int)this.Type );
+        Builder.Append( '|' ).Append( this.Name );
+        Builder.Append( '|' ).Append( ColorMath.SerializeToInt( this.Color ) );
+        Builder.Append( '|' ).Append( this.HandicapInteger );
+        Builder.Append( '|' ).Append( Configuration.WriteBool( this.IsTrialPlayer ) );
+        Builder.Append( '|' ).Append( Configuration.WriteBool( this.HideAITypeOnGalaxyStats ) );
+        Builder.Append( '|' ).Append( Configuration.WriteBool( this.HideAIDifficultyOnGalaxyStats ) );
+        Builder.Append( '|' ).Append( Configuration.WriteBool( this.HideHandicapOnGalaxyStats ) );
+        Builder.Append( '|' ).Append( (int)this.HumanPlayerRole );
+        Builder.Append( '|' ).Append( Configuration.WriteBool( this.SlotIsReservedInLobby ) );
+        Builder.Append( '|' ).Append( this.score );
         Builder.Append( '|' ).Append( this.AITypeData.AITypes.Count );
         for ( int i = 0; i < this.AITypeData.AITypes.Count; i++ )
             Builder.Append( '|' ).Append( (int)this.AITypeData.AITypes[i] );
@@ -70,6 +82,17 @@ public partial class Player
         int index = 1; // parts[0] is the version
         this.Number = Convert.ToInt32( parts[index++] );
         this.Team = Convert.ToInt32( parts[index++] );
+        this.Type = (PlayerType)Convert.ToInt32( parts[index++] );
+        this.Name = parts[index++];
+        this.Color = ColorMath.DeserializeFromInt( Convert.ToInt32( parts[index++] ) );
+        this.HandicapInteger = Convert.ToInt32( parts[index++] );
+        this.IsTrialPlayer = Configuration.ReadBool( parts[index++] );
+        this.HideAITypeOnGalaxyStats = Configuration.ReadBool( parts[index++] );
+        this.HideAIDifficultyOnGalaxyStats = Configuration.ReadBool( parts[index++] );
+        this.HideHandicapOnGalaxyStats = Configuration.ReadBool( parts[index++] );
+        this.HumanPlayerRole = (HumanPlayerRole)Convert.ToInt32( parts[index++] );
+        this.SlotIsReservedInLobby = Configuration.ReadBool( parts[index++] );
+        this.score = Convert.ToInt32( parts[index++] );
         int aiTypeCount = Convert.ToInt32( parts[index++] );
         List<AIType> aiTypes = new List<AIType>();
         for ( int i = 0; i < aiTypeCount; i++ )
