@@ -327,6 +327,10 @@ public partial class Game
             case NetworkMessageType.C_LobbyPlayerKicked:
                 NetworkClientWrapper.Instance.ShutDown( true );
                 this.ShutdownGame( false, true );
+                // Out of the lobby as its Exit button leaves it, with word of why.
+                this.InLobby = false;
+                LobbyOptions.Instance.SetAllAccessibilityToNormal();
+                this.ShowInternalPopup( Language.Current.GetValue( "Err_GeneralH" ), Language.Current.GetValue( "LobbyPlayerKicked" ) );
                 break;
             case NetworkMessageType.C_LobbyPlayerUpdate:
                 this.ApplyPlayerUpdate( content );
@@ -349,6 +353,11 @@ public partial class Game
             case NetworkMessageType.HideLobby:
                 LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame = false;
                 LobbyPlayer.Instance.ShouldBeDrawnNextGUIFrame = false;
+                // A client leaves the lobby here, so the lobby does not show again (and ask the
+                // host for its data once more) while the host makes the game; the host leaves it
+                // when the game is made, just before its full sync.
+                if ( !this.IsGameHostNonSim )
+                    this.InLobby = false;
                 break;
             #endregion
 
@@ -402,8 +411,9 @@ public partial class Game
     }
 
     /// <summary>
-    /// A whole full sync has arrived. The host made it from its own game, so only the start signal
-    /// concerns it; a client reads every record and then starts playing.
+    /// A whole full sync has arrived. Every client reads every record and then starts playing; so
+    /// does the host, its own client, so that it plays the very game the others read (the load
+    /// checks drop the same units everywhere).
     /// </summary>
     private void ApplyReceivedFullSync( string SyncText )
     {
@@ -418,16 +428,6 @@ public partial class Game
         }
         string[] lines = text.Split( '\n' );
         string beginFromLobbyHeader = ( (int)NetworkMessageType.C_BeginGameFromLobby ).ToString() + "|";
-
-        if ( this.IsGameHostNonSim )
-        {
-            foreach ( string line in lines )
-            {
-                if ( line.StartsWith( beginFromLobbyHeader ) )
-                    LobbyPlayer.Instance.BeginGameFromLobby();
-            }
-            return;
-        }
 
         this.FreezeGameLoop = true;
         bool beginsFromLobby = false;
