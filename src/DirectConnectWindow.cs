@@ -72,17 +72,31 @@ public class DirectConnectWindow : AbstractZenmevelWindow
         Game.Instance.GameSettings.LastManualServerIP = address;
         Game.Instance.GameSettings.SaveToDisk();
 
-        Game.Instance.IsGameHostNonSim = false;
-        try
+        string error = Join( address );
+        if ( error != null )
         {
-            NetworkClientWrapper.Instance.ConnectToServer( address );
-        }
-        catch ( SocketException e )
-        {
-            this.errorLabel.SetText( Language.Current.GetValue( "DirectConnect_Failed" ) + " " + e.Message );
+            this.errorLabel.SetText( error );
             return;
         }
         this.ShouldBeDrawnNextGUIFrame = false;
-        ConnectionStatusWindow.Instance.Show( Language.Current.GetValue( "DirectConnect_Connecting" ) + " " + address );
+    }
+
+    /// <summary>
+    /// Joins the host at the address (also for a game that Find LAN Game found). Returns why it
+    /// could not be reached, or null once the link is open.
+    /// </summary>
+    public static string Join( string Address )
+    {
+        Game.Instance.IsGameHostNonSim = false;
+        try
+        {
+            NetworkClientWrapper.Instance.ConnectToServer( Address );
+        }
+        catch ( SocketException e )
+        {
+            return Language.Current.GetValue( "DirectConnect_Failed" ) + " " + e.Message;
+        }
+        ConnectionStatusWindow.Instance.Show( Language.Current.GetValue( "DirectConnect_Connecting" ) + " " + Address );
+        return null;
     }
 }

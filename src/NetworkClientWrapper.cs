@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 
@@ -23,11 +24,17 @@ public class NetworkClientWrapper {
     private string lastAvailableExpansions = string.Empty;
 
     /// <summary>
-    /// Set while looking for games on the local network. Discovery needs a broadcast that this
-    /// TCP transport does not have, so a search ends at the next DiscoveryStatusCheck and games
-    /// are joined by address.
+    /// Set while looking for games on the local network: DiscoveryStatusCheck sends the search,
+    /// gathers the hosts' answers for SearchSeconds, then clears it.
     /// </summary>
     public bool IsDiscovering = false;
+    /// <summary>
+    /// The hosts that answered the last search: address to the host's name.
+    /// </summary>
+    public readonly Dictionary<string, string> DiscoveredGames = new Dictionary<string, string>();
+    private const double SearchSeconds = 2;
+    private UdpClient discoveryClient;
+    private DateTime discoveryEnds;
 
     /// <summary>
     /// True while linked to a host in another process.
@@ -147,9 +154,37 @@ public class NetworkClientWrapper {
         }
     }
 
+    /// <summary>
+    /// Once a frame. A search is one datagram to the broadcast address of this machine's loopback
+    /// network on the port of the game settings, where a host in its lobby answers with its name
+    /// (NetworkServerWrapper.AnswerSearches).
+    /// </summary>
     public void DiscoveryStatusCheck() {
-        if ( this.IsDiscovering )
+        if ( !this.IsDiscovering ) {
+            if ( this.discoveryClient != null ) {
+                this.discoveryClient.Close();
+                this.discoveryClient = null;
+            }
+            return;
+        }
+        if ( this.discoveryClient == null ) {
+            this.DiscoveredGames.Clear();
+            this.discoveryClient = new UdpClient( new IPEndPoint( IPAddress.Any, 0 ) );
+            this.discoveryClient.EnableBroadcast = true;
+            byte[] search = Encoding.UTF8.GetBytes( NetworkServerWrapper.SearchText );
+            this.discoveryClient.Send( search, search.Length, new IPEndPoint( IPAddress.Parse( "127.255.255.255" ), Game.Instance.GameSettings.NetworkPort ) );
+            this.discoveryEnds = DateTime.UtcNow.AddSeconds( SearchSeconds );
+        }
+        while ( this.discoveryClient.Available > 0 ) {
+            IPEndPoint from = new IPEndPoint( IPAddress.Any, 0 );
+            string answer = Encoding.UTF8.GetString( this.discoveryClient.Receive( ref from ) );
+            this.DiscoveredGames[from.Address.ToString()] = answer;
+        }
+        if ( DateTime.UtcNow >= this.discoveryEnds ) {
             this.IsDiscovering = false;
+            this.discoveryClient.Close();
+            this.discoveryClient = null;
+        }
     }
 
     /// <summary>

@@ -15,6 +15,9 @@ public class NetworkServerWrapper {
     public static readonly NetworkServerWrapper Instance = new NetworkServerWrapper();
 
     private TcpListener listener;
+    //answers the searches of Find LAN Game, on the same port number
+    private UdpClient searchListener;
+    public const string SearchText = "FindLANGame";
     //the index in this list is the connection index the game uses
     private readonly List<NetworkConnection> connections = new List<NetworkConnection>();
     //messages from this process's own client, handled at the next CheckServer
@@ -40,6 +43,7 @@ public class NetworkServerWrapper {
         TcpListener newListener = new TcpListener( IPAddress.Any, Port );
         newListener.Start();
         this.listener = newListener;
+        this.searchListener = new UdpClient( new IPEndPoint( IPAddress.Any, Port ) );
     }
 
     /// <summary>
@@ -50,6 +54,8 @@ public class NetworkServerWrapper {
         if ( this.listener != null ) {
             this.listener.Stop();
             this.listener = null;
+            this.searchListener.Close();
+            this.searchListener = null;
         }
         foreach ( NetworkConnection connection in this.connections )
             connection.Close();
@@ -181,6 +187,23 @@ public class NetworkServerWrapper {
             }
             this.localMessagesHandled++;
             this.HandleClientMessage( Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ), -1, text );
+        }
+        if ( this.searchListener != null )
+            this.AnswerSearches();
+    }
+
+    /// <summary>
+    /// A host in its lobby answers each Find LAN Game search with its player's name; the searcher
+    /// joins it at the address the answer came from.
+    /// </summary>
+    private void AnswerSearches() {
+        while ( this.searchListener.Available > 0 ) {
+            IPEndPoint from = new IPEndPoint( IPAddress.Any, 0 );
+            string search = Encoding.UTF8.GetString( this.searchListener.Receive( ref from ) );
+            if ( search != SearchText || !Game.Instance.InLobby )
+                continue;
+            byte[] answer = Encoding.UTF8.GetBytes( Game.Instance.players[0].Name );
+            this.searchListener.Send( answer, answer.Length, from );
         }
     }
 
