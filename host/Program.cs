@@ -8,7 +8,15 @@ using System.Reflection;
 using UnityEngine;
 
 public static class Program {
-    private const string ScriptHelp = "script lines: <frame> click <x> <y> | <frame> key <KeyCode> | <frame> type <text> | <frame> screen";
+    private const string ScriptHelp = "script lines: <frame> click|rclick|dclick|move <x> <y> | <frame> drag <x1> <y1> <x2> <y2> | <frame> wheel <d>"
+        + " | <frame> key <KeyCode> | <frame> type <text> | <frame> blur | <frame> screen";
+    /// <summary>A drag moves the cursor from its first point to its second over this many frames.</summary>
+    private const int DragFrames = 4;
+
+    /// <summary>The GUI events of each frame, in order; a drag puts its later events in later frames.</summary>
+    private static readonly Dictionary<int, List<Event>> eventsByFrame = new Dictionary<int, List<Event>>();
+    /// <summary>Where the cursor is, in GUI coordinates (from the top-left corner).</summary>
+    private static Vector2 cursor;
 
     public static int Main( string[] args ) {
         string dataFolder = "data";
@@ -31,11 +39,12 @@ public static class Program {
         // The game looks for RuntimeData/ in the working folder, as in an install folder, and
         // keeps settings and logs in the local application data folder.
         dataFolder = Path.GetFullPath( dataFolder );
+        Configuration.LocalApplicationDataFolder = Path.GetFullPath( localFolder ?? Path.Combine( Path.GetTempPath(), "game-local" ) );
         Directory.SetCurrentDirectory( dataFolder );
         Application.dataPath = Path.Combine( dataFolder, "Game_Data" );
-        Configuration.LocalApplicationDataFolder = Path.GetFullPath( localFolder ?? Path.Combine( Path.GetTempPath(), "game-local" ) );
 
         MainCameraLogic logic = CreateScene();
+        cursor = new Vector2( Screen.width / 2, Screen.height / 2 );
         Call( logic, "OnEnable" );
         Call( logic, "Start" );
         Call( logic, "OnApplicationFocus" );
@@ -44,19 +53,30 @@ public static class Program {
         for ( ; frame <= frames && !Application.QuitRequested; frame++ ) {
             GUI.ClearFrame();
             Time.deltaTime = 1f / 60f;
+            Input.mousePosition = new Vector3( cursor.x, Screen.height - cursor.y, 0 );
             Call( logic, "Update" );
             MonoBehaviour.StepCoroutines();
             // A key pressed by the script stays held through one Update, then is released.
             Input.ResetInputAxes();
-            List<Event> events = new List<Event>();
             bool printScreen = false;
+            bool blur = false;
             List<string[]> lines;
             if ( script.TryGetValue( frame, out lines ) ) {
-                foreach ( string[] line in lines )
-                    printScreen |= AddEvents( line, events );
+                foreach ( string[] line in lines ) {
+                    printScreen |= line[1] == "screen";
+                    blur |= line[1] == "blur";
+                    if ( line[1] != "screen" && line[1] != "blur" )
+                        AddEvents( frame, line );
+                }
             }
+            List<Event> events;
+            if ( !eventsByFrame.TryGetValue( frame, out events ) )
+                events = new List<Event>();
+            eventsByFrame.Remove( frame );
             RunGUI( logic, events );
-            Call( logic, "OnPostRender" );
+            // A frame that loses the focus is not rendered: the game notices Updates without OnPostRender.
+            if ( !blur )
+                Call( logic, "OnPostRender" );
             if ( printScreen )
                 PrintScreen( "frame " + frame );
         }
@@ -99,20 +119,31 @@ public static class Program {
         }
     }
 
-    /// <summary>One GUI frame: Layout, then each input event (each after its own Layout), then Repaint.</summary>
+    /// <summary>
+    /// One GUI frame: Layout, then each input event (each after its own Layout), then Repaint, all
+    /// at the cursor. A mouse event moves the cursor to its point first. A player sends no MouseMove
+    /// event: a move only moves the cursor.
+    /// </summary>
     private static void RunGUI( MainCameraLogic logic, List<Event> events ) {
-        RunGUIEvent( logic, new Event { type = EventType.Layout } );
+        RunGUIEvent( logic, new Event { type = EventType.Layout, mousePosition = cursor } );
         foreach ( Event e in events ) {
-            if ( e.type == EventType.MouseDown || e.type == EventType.MouseUp ) {
-                Input.mousePosition = new Vector3( e.mousePosition.x, Screen.height - e.mousePosition.y, 0 );
-                Input.SetMouseButton( 0, e.type == EventType.MouseDown );
+            if ( e.isMouse ) {
+                cursor = e.mousePosition;
+                Input.mousePosition = new Vector3( cursor.x, Screen.height - cursor.y, 0 );
+            } else {
+                e.mousePosition = cursor;
+            }
+            if ( e.type == EventType.MouseDown || e.type == EventType.MouseUp || e.type == EventType.MouseDrag ) {
+                Input.SetMouseButton( e.button, e.type != EventType.MouseUp );
             } else if ( e.type == EventType.KeyDown ) {
                 Input.SetKey( e.keyCode, true );
+            } else if ( e.type == EventType.MouseMove ) {
+                continue;
             }
-            RunGUIEvent( logic, new Event { type = EventType.Layout } );
+            RunGUIEvent( logic, new Event { type = EventType.Layout, mousePosition = cursor } );
             RunGUIEvent( logic, e );
         }
-        RunGUIEvent( logic, new Event { type = EventType.Repaint } );
+        RunGUIEvent( logic, new Event { type = EventType.Repaint, mousePosition = cursor } );
     }
 
     private static void RunGUIEvent( MainCameraLogic logic, Event e ) {
@@ -120,28 +151,71 @@ public static class Program {
         Call( logic, "OnGUI" );
     }
 
-    private static bool AddEvents( string[] line, List<Event> events ) {
+    private static void AddEvents( int frame, string[] line ) {
+        string[] args = line.Length > 2 ? line[2].Split( ' ' ) : new string[0];
         switch ( line[1] ) {
             case "click":
-                string[] xy = line[2].Split( ' ' );
-                Vector2 at = new Vector2( float.Parse( xy[0] ), float.Parse( xy[1] ) );
-                events.Add( new Event { type = EventType.MouseDown, mousePosition = at, button = 0, clickCount = 1 } );
-                events.Add( new Event { type = EventType.MouseUp, mousePosition = at, button = 0, clickCount = 1 } );
-                return false;
+            case "rclick":
+            case "dclick":
+            case "move":
+            case "drag":
+                Vector2 at = Point( args, 0 );
+                Vector2 to = line[1] == "drag" ? Point( args, 2 ) : at;
+                AddMouseEvents( frame, line[1], at, to );
+                return;
+            case "wheel":
+                Queue( frame, new Event { type = EventType.ScrollWheel, delta = new Vector2( 0, float.Parse( args[0] ) ) } );
+                return;
             case "key":
                 KeyCode key = (KeyCode)Enum.Parse( typeof( KeyCode ), line[2] );
-                events.Add( new Event { type = EventType.KeyDown, keyCode = key } );
-                events.Add( new Event { type = EventType.KeyUp, keyCode = key } );
-                return false;
+                Queue( frame, new Event { type = EventType.KeyDown, keyCode = key } );
+                Queue( frame, new Event { type = EventType.KeyUp, keyCode = key } );
+                return;
             case "type":
                 foreach ( char c in line[2] )
-                    events.Add( new Event { type = EventType.KeyDown, character = c } );
-                return false;
-            case "screen":
-                return true;
+                    Queue( frame, new Event { type = EventType.KeyDown, character = c } );
+                return;
             default:
                 throw new FormatException( "unknown script command '" + line[1] + "'; " + ScriptHelp );
         }
+    }
+
+    /// <summary>
+    /// A click is a press and a release; a double click two of them, the second with clickCount 2.
+    /// A drag presses at its first point, moves with the button held over the next frames and
+    /// releases at its second point.
+    /// </summary>
+    private static void AddMouseEvents( int frame, string command, Vector2 at, Vector2 to ) {
+        if ( command == "move" ) {
+            Queue( frame, new Event { type = EventType.MouseMove, mousePosition = at } );
+            return;
+        }
+        int button = command == "rclick" ? 1 : 0;
+        for ( int count = 1; count <= ( command == "dclick" ? 2 : 1 ); count++ ) {
+            Queue( frame, new Event { type = EventType.MouseDown, mousePosition = at, button = button, clickCount = count } );
+            if ( command != "drag" )
+                Queue( frame, new Event { type = EventType.MouseUp, mousePosition = at, button = button, clickCount = count } );
+        }
+        if ( command != "drag" )
+            return;
+        Vector2 last = at;
+        for ( int step = 1; step <= DragFrames; step++ ) {
+            float part = (float)step / DragFrames;
+            Vector2 point = new Vector2( at.x + ( to.x - at.x ) * part, at.y + ( to.y - at.y ) * part );
+            Queue( frame + step, new Event { type = EventType.MouseDrag, mousePosition = point, delta = new Vector2( point.x - last.x, point.y - last.y ), button = 0, clickCount = 1 } );
+            last = point;
+        }
+        Queue( frame + DragFrames + 1, new Event { type = EventType.MouseUp, mousePosition = to, button = 0, clickCount = 1 } );
+    }
+
+    private static void Queue( int frame, Event e ) {
+        if ( !eventsByFrame.ContainsKey( frame ) )
+            eventsByFrame[frame] = new List<Event>();
+        eventsByFrame[frame].Add( e );
+    }
+
+    private static Vector2 Point( string[] args, int first ) {
+        return new Vector2( float.Parse( args[first] ), float.Parse( args[first + 1] ) );
     }
 
     private static Dictionary<int, List<string[]>> ReadScript( string file ) {
