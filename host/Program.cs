@@ -161,6 +161,11 @@ public static class Program {
             case "drag":
                 Vector2 at = Point( args, 0 );
                 Vector2 to = line[1] == "drag" ? Point( args, 2 ) : at;
+                // As on a real screen, the mouse never leaves it.
+                if ( !OnScreen( at ) || !OnScreen( to ) ) {
+                    Console.Error.WriteLine( "frame " + frame + ": " + line[1] + " " + line[2] + " is outside the " + Screen.width + "x" + Screen.height + " screen; not delivered" );
+                    return;
+                }
                 AddMouseEvents( frame, line[1], at, to );
                 return;
             case "wheel":
@@ -212,6 +217,10 @@ public static class Program {
         if ( !eventsByFrame.ContainsKey( frame ) )
             eventsByFrame[frame] = new List<Event>();
         eventsByFrame[frame].Add( e );
+    }
+
+    private static bool OnScreen( Vector2 point ) {
+        return point.x >= 0 && point.y >= 0 && point.x < Screen.width && point.y < Screen.height;
     }
 
     private static Vector2 Point( string[] args, int first ) {

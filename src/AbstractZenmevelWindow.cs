@@ -20,13 +20,18 @@ public abstract class AbstractZenmevelWindow
     /// </summary>
     private const int TOOLBAR_HEIGHT = 30;
     /// <summary>
-    /// Gap between controls side by side in a row, and between layout columns.
+    /// Gap between controls side by side in a row, and between layout columns: the lobby's chat
+    /// box (300) and Send button (78) fill its 380-wide chat log, and its Generate Map button
+    /// (272) spans a 120 label and a 150 dropdown.
     /// </summary>
-    private const int HORIZONTAL_SPACING = 20;
+    private const int HORIZONTAL_SPACING = 2;
     /// <summary>
-    /// Gap between controls stacked in a column.
+    /// Gap below a row, a horizontal section and a unioned area. Controls stacked in a column or
+    /// a vertical group touch, as the windows' blank labels that line columns up assume (a 20
+    /// toggle and a 6 label beside a 26 dropdown); so the lobby with its logo fits from y 10 to
+    /// 768, and its New Seed button (112) spans four rows of 26.
     /// </summary>
-    private const int VERTICAL_SPACING = 10;
+    private const int VERTICAL_SPACING = 2;
 
     /// <summary>
     /// The window's screen area. Controls are placed relative to its top-left corner.
@@ -418,7 +423,7 @@ public abstract class AbstractZenmevelWindow
         {
             x = this.groupLeft;
             y = this.groupNextY;
-            this.groupNextY = y + Height + VERTICAL_SPACING;
+            this.groupNextY = y + Height;
             if ( x + Width > this.groupMaxRight )
                 this.groupMaxRight = x + Width;
         }
@@ -432,7 +437,7 @@ public abstract class AbstractZenmevelWindow
         {
             x = this.columnLeft;
             y = this.columnNextY;
-            this.columnNextY = y + Height + VERTICAL_SPACING;
+            this.columnNextY = y + Height;
         }
 
         if ( this.isInRow && y + Height > this.rowMaxBottom )

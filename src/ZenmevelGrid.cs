@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// A table of text and image cells in a scroll view. Columns and rows size themselves to their
-/// content within their limits. With FreezeFirstRow the first row (the header) stays at the top
+/// content within their limits, the columns within the grid's width. With FreezeFirstRow the first row (the header) stays at the top
 /// while the other rows scroll under it.
 /// </summary>
 public class ZenmevelGrid : AbstractZenmevelControl
@@ -117,6 +117,7 @@ public class ZenmevelGrid : AbstractZenmevelControl
             }
             this.columnWidths.Add( Clamp( widest, this.columns[c].MinimumWidth, this.columns[c].MaximumWidth ) );
         }
+        this.FitColumnsToWidth( this.childBounds.width - SCROLLBAR_ALLOWANCE );
 
         this.rowHeights.Clear();
         for ( int r = 0; r < this.Rows.Count; r++ )
@@ -130,6 +131,29 @@ public class ZenmevelGrid : AbstractZenmevelControl
                     tallest = height;
             }
             this.rowHeights.Add( Clamp( tallest, row.MinimumHeight, row.MaximumHeight ) );
+        }
+    }
+
+    /// <summary>
+    /// Columns wider together than Width give up the part above their minimum, each in proportion
+    /// to it, so that they stay within the grid; text then wraps in the narrower columns.
+    /// </summary>
+    private void FitColumnsToWidth( float Width )
+    {
+        float total = 0;
+        float shrinkable = 0;
+        for ( int c = 0; c < this.columnWidths.Count; c++ )
+        {
+            total += this.columnWidths[c];
+            shrinkable += this.columnWidths[c] - this.columns[c].MinimumWidth;
+        }
+        if ( total <= Width || shrinkable <= 0 )
+            return;
+        float keptPart = Mathf.Max( 0, 1 - ( total - Width ) / shrinkable );
+        for ( int c = 0; c < this.columnWidths.Count; c++ )
+        {
+            float minimum = this.columns[c].MinimumWidth;
+            this.columnWidths[c] = Mathf.Floor( minimum + ( this.columnWidths[c] - minimum ) * keptPart );
         }
     }
 

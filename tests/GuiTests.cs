@@ -42,27 +42,27 @@ public class GuiTests {
         LayoutWindow window = new LayoutWindow( false );
         window.PreShow();
         Assert.True( window.HasInitialized );
-        // The row runs left to right, 20 apart; the next control goes 10 below the row's tallest
-        // control; a new column starts right of the widest one, back at the top.
+        // The row runs left to right, 2 apart; the next control goes 2 below the row's tallest
+        // control; a new column starts 2 right of the widest one, back at the top.
         Assert.Equal( new Rect( 2, 2, 100, 20 ), window.Placed[0].childBounds );
-        Assert.Equal( new Rect( 122, 2, 50, 26 ), window.Placed[1].childBounds );
-        Assert.Equal( new Rect( 2, 38, 30, 20 ), window.Placed[2].childBounds );
-        Assert.Equal( new Rect( 192, 2, 40, 20 ), window.Placed[3].childBounds );
+        Assert.Equal( new Rect( 104, 2, 50, 26 ), window.Placed[1].childBounds );
+        Assert.Equal( new Rect( 2, 30, 30, 20 ), window.Placed[2].childBounds );
+        Assert.Equal( new Rect( 156, 2, 40, 20 ), window.Placed[3].childBounds );
         // The window ends 2 pixels past the rightmost and lowest controls.
-        Assert.Equal( 234f, window.Bounds.width );
-        Assert.Equal( 60f, window.Bounds.height );
+        Assert.Equal( 198f, window.Bounds.width );
+        Assert.Equal( 52f, window.Bounds.height );
     }
 
     [Fact]
     public void UnionedTabsShareTheirCornerAndLayoutContinuesBelowTheTallest() {
         LayoutWindow window = new LayoutWindow( true );
         window.PreShow();
-        // The toolbar header takes the top 30 pixels.
+        // The toolbar header takes the top 30 pixels; stacked controls touch.
         Assert.Equal( 32f, window.Placed[0].childBounds.y );
         Assert.Equal( 32f, window.Placed[1].childBounds.y );
-        Assert.Equal( 62f, window.Placed[2].childBounds.y );
+        Assert.Equal( 52f, window.Placed[2].childBounds.y );
         Assert.Equal( 2f, window.Placed[3].childBounds.x );
-        Assert.Equal( 112f, window.Placed[3].childBounds.y );
+        Assert.Equal( 94f, window.Placed[3].childBounds.y );
     }
 
     [Fact]

@@ -12,8 +12,8 @@ using Xunit;
 /// </summary>
 public class HostRun {
     public static readonly string[] FirstProfileAndNewGame = {
-        "40 click 600 360", "41 type Tester", "43 click 700 460", // the first profile
-        "60 click 640 200", "80 click 640 430", "100 click 860 880", // new game, close the lobby note, start
+        "40 click 640 375", "41 type Tester", "43 click 700 452", // the first profile
+        "60 click 640 239", "80 click 640 430", "100 click 930 746", // new game, close the lobby note, start
     };
 
     public readonly string Local;
@@ -74,7 +74,7 @@ public class HostRun {
 
     /// <summary>The game clock of the resource bar on that frame's screen.</summary>
     public string Clock( string Heading ) {
-        Match m = Regex.Match( this.Screen( Heading ), @"Label \[12,39 [0-9x]+\] (\d\d:\d\d)" );
+        Match m = Regex.Match( this.Screen( Heading ), @"Label \[12,29 [0-9x]+\] (\d\d:\d\d)" );
         Assert.True( m.Success, "no game clock in " + Heading );
         return m.Groups[1].Value;
     }

@@ -16,11 +16,11 @@ public class StartTests {
         string local = Path.Combine( Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString( "N" ) );
         string script = local + ".txt";
         File.WriteAllLines( script, new string[] {
-            "40 click 600 360", "41 type Tester", "43 click 700 460", // the first profile
+            "40 click 640 375", "41 type Tester", "43 click 700 452", // the first profile
             "59 screen",
-            "60 click 640 200", "80 click 640 430", "100 click 860 880", // new game, close the lobby note, start
+            "60 click 640 239", "80 click 640 430", "100 click 930 746", // new game, close the lobby note, start
             "200 screen", "400 screen",
-            "420 key Escape", "440 click 764 550", "460 click 640 390", // Esc menu, exit, confirm
+            "420 key Escape", "440 click 746 521", "460 click 640 400", // Esc menu, exit, confirm
         } );
         StringWriter output = new StringWriter();
         TextWriter oldOut = Console.Out;
@@ -48,7 +48,7 @@ public class StartTests {
     }
 
     private static string Clock( string Text, string Heading ) {
-        Match m = Regex.Match( Section( Text, Heading ), @"Label \[12,39 [0-9x]+\] (\d\d:\d\d)" );
+        Match m = Regex.Match( Section( Text, Heading ), @"Label \[12,29 [0-9x]+\] (\d\d:\d\d)" );
         Assert.True( m.Success, "no game clock in " + Heading );
         return m.Groups[1].Value;
     }

@@ -234,13 +234,21 @@ namespace UnityEngine {
             return new Rect( left, top, Math.Max( 0f, right - left ), Math.Max( 0f, bottom - top ) );
         }
 
+        /// <summary>What a scroll view clips away wholly is not drawn.</summary>
         private static void Record( string kind, Rect position, string text, Texture texture ) {
             if ( Event.current.type != EventType.Repaint ) {
                 return;
             }
+            Rect screenRect = ToScreen( position );
+            if ( clips.Count > 0 ) {
+                Rect visible = Intersect( screenRect, clips[clips.Count - 1].Area );
+                if ( visible.width <= 0 || visible.height <= 0 ) {
+                    return;
+                }
+            }
             DrawnItem item = new DrawnItem();
             item.Kind = kind;
-            item.Rect = ToScreen( position );
+            item.Rect = screenRect;
             item.Text = text;
             item.Texture = texture;
             DrawnThisFrame.Add( item );
