@@ -354,10 +354,13 @@ public partial class Game
                 LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame = false;
                 LobbyPlayer.Instance.ShouldBeDrawnNextGUIFrame = false;
                 // A client leaves the lobby here, so the lobby does not show again (and ask the
-                // host for its data once more) while the host makes the game; the host leaves it
-                // when the game is made, just before its full sync.
+                // host for its data once more) while the host makes the game, and waits for the
+                // sync; the host leaves it when the game is made, just before its full sync.
                 if ( !this.IsGameHostNonSim )
+                {
                     this.InLobby = false;
+                    ConnectionStatusWindow.Instance.Show( Language.Current.GetValue( "MultiStage_StartGameFromLobby_2" ) );
+                }
                 break;
             #endregion
 
