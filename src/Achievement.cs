@@ -61,7 +61,7 @@ public class Achievement
         for ( AchievementType type = AchievementType.Detrencher_Bronze; type < AchievementType.Length; type++ )
         {
             string name = type.ToString();
-            AchievementLevel level = name.EndsWith( "_Gold" ) ? AchievementLevel.Gold : AchievementLevel.Silver;
+            AchievementLevel level = name.EndsWith( "_Gold" ) ? AchievementLevel.Gold : name.EndsWith( "_Silver" ) ? AchievementLevel.Silver : AchievementLevel.Bronze;
             Achievements[type] = new Achievement( type, level, name.Contains( "_Ingame_" ) );
         }
     }

@@ -3,6 +3,7 @@
 /// </summary>
 public enum AchievementLevel
 {
+    Bronze,
     Silver,
     Gold,
 }
