@@ -86,19 +86,20 @@ public partial class Game
         this.LoadImage( "Starfield/Planets/Exploded", 0, TextureWrapMode.Clamp );
         this.LoadImage( "Line", 0, TextureWrapMode.Repeat );
 
-        //planetary summary
-        this.LoadImage( "PlanetarySummary/Inner", 0, TextureWrapMode.Clamp );
-        string[] mobility = new string[] { "Fixed", "Mobile" };
-        string[] kind = new string[] { "Military", "NonMilitary" };
-        string[] owner = new string[] { string.Empty, "My", "Allied", "Enemy" };
-        for ( int m = 0; m < mobility.Length; m++ )
+        //logos of the title screen and the lobby header: the vendor's only with a vendor code, an
+        //expansion's from its own folder, only when it is installed
+        Game.gameLogo = this.LoadImage( "Logos/Game", 0, TextureWrapMode.Clamp );
+        Game.zenmevelLogo = this.LoadImage( "Logos/Zenmevel", 0, TextureWrapMode.Clamp );
+        if ( Game.VendorCode != string.Empty )
+            Game.vendorLogo = this.LoadImage( "Logos/Vendor" + Game.VendorCode, 0, TextureWrapMode.Clamp );
+        for ( int i = 1; i < Game.ExpansionLogos.Length; i++ )
         {
-            for ( int k = 0; k < kind.Length; k++ )
-            {
-                for ( int o = 0; o < owner.Length; o++ )
-                    this.LoadImage( "PlanetarySummary/Inner" + mobility[m] + kind[k] + owner[o], 0, TextureWrapMode.Clamp );
-            }
+            if ( Game.GetExpansionStatus( (Expansion)i ) != ExpansionsStatus.Missing )
+                Game.ExpansionLogos[i] = this.LoadImage( "Logos/Expansion" + i, 0, i, TextureWrapMode.Clamp );
         }
+
+        //the summary of the planet in view takes its images as it is made
+        Game.planetarySummary = new PlanetarySummary();
 
         if ( this.imagesNotFoundList.Length > 0 )
             Configuration.WriteToErrorFile( "MissingImages.txt", "Missing Images", this.imagesNotFoundList.ToString() );

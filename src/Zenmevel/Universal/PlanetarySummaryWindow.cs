@@ -186,6 +186,13 @@ namespace Zenmevel.Universal
 
         public override void PerformPreGUILogic()
         {
+            // The summary of the planet in view is rebuilt once a game second, and at once after a
+            // planet switch, which sets the last second to -1.
+            if ( Game.planetarySummary != null && Game.Instance != null && Game.Instance.RunStatus != RunStatus.GameStart
+                && Game.Instance.LastCurrentPlanetShipTypesGameSecond != Game.Instance.GameSecond ) {
+                Game.Instance.LastCurrentPlanetShipTypesGameSecond = Game.Instance.GameSecond;
+                Game.planetarySummary.Recalculate();
+            }
             if ( Game.Instance == null 
                 || Game.Instance.InLobby
                 || Game.Instance.IsExportingUnitRelativeChart
