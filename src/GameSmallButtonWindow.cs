@@ -5,8 +5,8 @@ using UnityEngine;
 /// Holds the small HUD buttons. In the galaxy view it is the column at the top left, inside the
 /// galaxy border: the planet priority levels, the galaxy flare, find and notes
 /// (Game.GalaxySmallButtons). In the planet view it sits at the right edge with the galaxy map,
-/// flare and minimap buttons. Each button draws on its panel, shows its tooltip on mouseover and
-/// acts through GameSmallButton.DoTypeClicked.
+/// flare, minimap and zoom buttons. Each button draws on its panel, shows its tooltip on mouseover
+/// and acts through GameSmallButton.DoTypeClicked.
 /// </summary>
 public class GameSmallButtonWindow : AbstractZenmevelWindow
 {
@@ -55,11 +55,12 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
 
         this.SetSize( PADDING + CELL_SIDE_LENGTH + PADDING, PADDING + ( this.shownButtons.Count * CELL_SIDE_LENGTH ) + PADDING );
         // The galaxy column starts below the 64 pixel galaxy border; the planet view column is
-        // centred on the right edge.
+        // centred on the right edge, left of the planetary summary while that shows there.
+        float right = Zenmevel.Universal.PlanetarySummaryWindow.Instance.ShouldBeDrawnNextGUIFrame ? Zenmevel.Universal.PlanetarySummaryWindow.Instance.Bounds.x : Game.Instance.ActualWidth;
         if ( Game.Instance.ShowGalaxyView )
             this.SetPosition( 16, 64 + 10 );
         else
-            this.SetPosition( Game.Instance.ActualWidth - this.Bounds.width - 10, ( Game.Instance.ActualHeight - this.Bounds.height ) / 2 );
+            this.SetPosition( right - this.Bounds.width - 10, ( Game.Instance.ActualHeight - this.Bounds.height ) / 2 );
         this.ShouldBeDrawnNextGUIFrame = true;
     }
 
@@ -83,6 +84,8 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
             this.planetSmallButtons.Add( new GameSmallButton( 0, 0, GameSmallButtonType.DisplayMinimap, R, GameSmallButtonSize.Normal ) );
             this.planetSmallButtons.Add( new GameSmallButton( 0, 0, GameSmallButtonType.MinimapPlus, R, GameSmallButtonSize.Half ) );
             this.planetSmallButtons.Add( new GameSmallButton( 0, 0, GameSmallButtonType.MinimapMinus, R, GameSmallButtonSize.Half ) );
+            for ( GameSmallButtonType type = GameSmallButtonType.Zoom0; type <= GameSmallButtonType.Zoom3; type++ )
+                this.planetSmallButtons.Add( new GameSmallButton( 0, 0, type, R, GameSmallButtonSize.Normal ) );
         }
     }
 
