@@ -59,6 +59,9 @@ public class GameListboxItem
                     Game.Instance.GalaxyDisplay = mode;
                     Game.Instance.GameSettings.LastGalaxyDisplay = mode;
                     Game.Instance.GameSettings.SaveToDisk();
+                    // The custom display shows one unit type: the picker window opens to choose it.
+                    if ( mode == GalaxyDisplayMode.Custom )
+                        UnitTypeSelectionWindow.Instance.Show();
                     return true;
                 }
             case ListboxItemType.ChangeGalaxyFilter:
