@@ -69,11 +69,17 @@ public partial class Game
             }
         }
 
+        // As in the lobby, the hover planet is the last planet whose text shows: the one under the
+        // cursor, which RenderGalaxyView has just tested.
+        Planet hover = null;
         foreach ( Planet p in this.planets )
         {
             if ( !p.IsObstacle )
                 p.RenderGalaxyView( this.renderer, false );
+            if ( p.ShowGalaxyTextAbove && !p.IsObstacle )
+                hover = p;
         }
+        this.HoverPlanet = hover;
     }
 
     private void DrawPlanetView()
