@@ -3,10 +3,10 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// One music track on the "audio" object. The file is read through a WWW when the track is
-/// created; a file that cannot be read counts as an error and the track counts as finished, so the
-/// next one is chosen. A track starts almost silent and fades to the music volume; pausing fades it
-/// out first.
+/// One music track on the "audio" object. The file is read through a WWW into a clip when the
+/// track is created; a file that cannot be read counts as an error and the track counts as
+/// finished, so the next one is chosen. The clip goes to the audio source when it starts. A track
+/// starts almost silent and fades to the music volume; pausing fades it out first.
 /// </summary>
 public class GameMusic {
     //counts for the error log: tracks read, and tracks that could not be read
@@ -18,6 +18,7 @@ public class GameMusic {
     public readonly MusicType MusicType;
     private readonly float fadeSpeed;
     private float volume;
+    private AudioClip clip;
     private bool isLoaded = false;
     private bool hasFailedToLoad = false;
     private bool isStarted = false;
@@ -44,6 +45,7 @@ public class GameMusic {
                 this.hasFailedToLoad = true;
             } else {
                 LoadedMusicWWWs++;
+                this.clip = www.GetAudioClip( false, true );
                 this.isLoaded = true;
             }
         }
@@ -85,6 +87,7 @@ public class GameMusic {
             return;
         source.volume = this.volume;
         if ( !this.isStarted || this.isPaused ) {
+            source.clip = this.clip;
             source.Play();
             this.isStarted = true;
             this.isPaused = false;

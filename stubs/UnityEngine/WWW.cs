@@ -34,6 +34,11 @@ namespace UnityEngine {
         /// <summary>Null when the download succeeded.</summary>
         public string error { get; private set; }
 
+        /// <summary>The clip of the sound read; it plays nothing, so it keeps no samples.</summary>
+        public AudioClip GetAudioClip( bool threeD, bool stream ) {
+            return new AudioClip();
+        }
+
         public void Dispose() {
         }
     }
