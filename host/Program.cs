@@ -15,14 +15,15 @@ public static class Program {
         string localFolder = null;
         string inputFile = null;
         int frames = 300;
-        for ( int i = 0; i + 1 < args.Length; i += 2 ) {
+        // The game's own arguments follow the host's options; Unity hands them on as they are.
+        for ( int i = 0; i + 1 < args.Length && args[i].StartsWith( "--" ); i += 2 ) {
             switch ( args[i] ) {
                 case "--data": dataFolder = args[i + 1]; break;
                 case "--local": localFolder = args[i + 1]; break;
                 case "--frames": frames = int.Parse( args[i + 1] ); break;
                 case "--input": inputFile = args[i + 1]; break;
                 default:
-                    Console.Error.WriteLine( "usage: Host [--data DIR] [--local DIR] [--frames N] [--input FILE]; " + ScriptHelp );
+                    Console.Error.WriteLine( "usage: Host [--data DIR] [--local DIR] [--frames N] [--input FILE] [game arguments...]; " + ScriptHelp );
                     return 2;
             }
         }

@@ -4,7 +4,7 @@ using System.Text;
 using System.IO;
 
 
-public class DatabaseContent {
+public partial class DatabaseContent {
     const int MAXIMUM_REUSABLES_PER_POOL = 2000;
 
     public static string[] UnitRelativeLines;

@@ -682,6 +682,11 @@ public partial class Game
             case 6:
                 if (IsExportingUnitRelativeChart)
                     StartExportUnitRelativeChart(false);
+                if (IsExportingExcelSecondaries)
+                {
+                    DatabaseContent.LoadUnitRelativeStrengths();
+                    DatabaseContent.ExportExcelSecondaries(true);
+                }
                 break;
             case 7:
                 try
@@ -745,6 +750,10 @@ public partial class Game
                 }
                 break;
             case 8:
+                // The lobby's first pre-show clears the game, which would end a chart export begun
+                // in step 6.
+                if (IsExportingUnitRelativeChart)
+                    break;
                 LobbyOptions.Instance.PreShow();
                 LobbyPlayer.Instance.PreShow();
                 break;

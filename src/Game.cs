@@ -339,11 +339,24 @@ public partial class Game
         {
             foreach ( string s in commandLine )
             {
-                // Only an exact "steam" argument is recognised. Any other argument is ignored.
+                // "steam" marks the Steam build; "runsim" runs the unit relative chart export, and
+                // "core<N>" makes this process take part N of it; "exportexcel" writes the database
+                // spreadsheets and closes. Any other argument is ignored.
                 switch ( s )
                 {
                     case "steam":
                         IS_STEAM_VERSION = true;
+                        break;
+                    case "runsim":
+                        this.IsExportingUnitRelativeChart = true;
+                        break;
+                    case "exportexcel":
+                        this.IsExportingExcelSecondaries = true;
+                        break;
+                    default:
+                        int core;
+                        if ( s.StartsWith( "core" ) && int.TryParse( s.Substring( 4 ), out core ) )
+                            this.UnitTypesCoreIndex = core;
                         break;
                 }
             }

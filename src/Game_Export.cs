@@ -14,11 +14,14 @@ public partial class Game
     public bool UnitRelativeHasFinished = false;
     private bool isUnitRelativeExportActive = false;
     private bool isCheckingUnitRelativeExport = false;
-    private int unitTypesForExportIndex = 0;
+    private int unitTypesForExportIndex = -1;                   //-1 until the first fight is spawned
     private int unitTypesForExportTimer = 0;
 
     //The export can be split over several processes ("runsim core<N>"); core 1 merges the parts.
     public int UnitTypesCoreIndex = 0;
     public int UnitTypesNumberOfCores = 0;
     public string UnitTypesCoreFilename = string.Empty;
+
+    //Database spreadsheets export ("exportexcel"): written at start-up, then the game closes.
+    public bool IsExportingExcelSecondaries = false;
 }
