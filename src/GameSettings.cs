@@ -8,7 +8,7 @@ using UnityEngine;
 /// A storage place for settings the user has
 /// access to. Saves to disk.
 /// </summary>
-public class GameSettings
+public partial class GameSettings
 {
     #region Zoom constants (must be below 100)
     public const int DEFAULT_ZOOM_INCREMENTS = 20;
@@ -829,6 +829,8 @@ public class GameSettings
 
         Builder.AppendLine("NetworkPort:" + this.NetworkPort);
         Builder.AppendLine("MaximumTransmissionUnit:" + this.MaximumTransmissionUnit);
+        Builder.AppendLine("UpdateServerIP:" + this.UpdateServerIP);
+        Builder.AppendLine("UpdateServerPort:" + this.UpdateServerPort);
         
 	    Builder.AppendLine("masterSoundVolume2:"+masterSoundVolume);
         Builder.AppendLine("weaponVolume:"+weaponVolume);
@@ -1540,6 +1542,16 @@ public class GameSettings
                     case "NetworkPort":
 					    {
 						    toReturn.NetworkPort = Convert.ToInt32( strValue );
+						    break;
+					    }
+                    case "UpdateServerIP":
+					    {
+						    toReturn.UpdateServerIP = strValue;
+						    break;
+					    }
+                    case "UpdateServerPort":
+					    {
+						    toReturn.UpdateServerPort = Convert.ToInt32( strValue );
 						    break;
 					    }
                     case "MaximumTransmissionUnit":

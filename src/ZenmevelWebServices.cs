@@ -1,7 +1,7 @@
 /// <summary>
-/// The web services of the game's maker (the update check among them). This build makes no call
-/// that leaves the machine, so no service reply is ever read; the counters, shown in the error log
-/// next to the other downloads, stay at zero.
+/// The web services of the game's maker. Only the update check asks one, the update service at the
+/// address in the settings; the counters of its replies and failed replies are shown in the error
+/// log next to the other downloads.
 /// </summary>
 public static class ZenmevelWebServices {
     public static int LoadedWebServiceWWWs = 0;
