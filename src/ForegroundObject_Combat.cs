@@ -267,6 +267,10 @@ public partial class ForegroundObject {
         }
         if ( target == null ) {
             this.FailedToFindAttackTarget = true;
+            // The chart export's two sides start out of each other's range: each heads for the
+            // nearest target it has, which the simulation then chases.
+            if ( Game.Instance.IsExportingUnitRelativeChart && this.ObjectToKill == null && this.BestObjectsToKillWorking != null && this.BestObjectsToKillWorking.Count > 0 )
+                this.SetObjectToKill( this.BestObjectsToKillWorking[0], false, "ta", true );
             return;
         }
         this.FailedToFindAttackTarget = false;
