@@ -18,6 +18,8 @@ public class HostRun {
 
     public readonly string Local;
     public string Output;
+    /// <summary>The game's own arguments, given after the host's options.</summary>
+    public string GameArguments = string.Empty;
 
     public HostRun() {
         this.Local = Path.Combine( Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString( "N" ) );
@@ -52,7 +54,7 @@ public class HostRun {
         File.WriteAllLines( script, Script );
         string exe = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "Host.exe" );
         ProcessStartInfo info = new ProcessStartInfo( "mono", "\"" + exe + "\" --data \"" + Path.Combine( Root, "data" ) + "\" --local \"" + this.Local
-            + "\" --frames " + Frames + " --input \"" + script + "\"" ) {
+            + "\" --frames " + Frames + " --input \"" + script + "\" " + this.GameArguments ) {
             UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
         };
         using ( Process process = Process.Start( info ) ) {
