@@ -44,7 +44,7 @@ public class ExportTests {
 
     [Fact]
     public void AnOfferedUpdateIsDownloadedAndTheUpdaterLaunched() {
-        HostRun run = RunWithUpdateService( "8002.zip", "60 screen", "61 click 640 375" );
+        HostRun run = RunWithUpdateService( "8002.zip", "60 screen", "61 click 640 390" );
 
         Assert.Contains( "UpdateAvailable 8002", run.Screen( "frame 60" ) );
         Assert.Equal( "8002", File.ReadAllText( run.LocalFile( "updates/updatelist.txt" ) ) );
