@@ -42,8 +42,13 @@ public class NetworkServerWrapper {
             return;
         TcpListener newListener = new TcpListener( IPAddress.Any, Port );
         newListener.Start();
+        try {
+            this.searchListener = new UdpClient( new IPEndPoint( IPAddress.Any, Port ) );
+        } catch ( SocketException ) {
+            newListener.Stop(); // the port stays free for the next try
+            throw;
+        }
         this.listener = newListener;
-        this.searchListener = new UdpClient( new IPEndPoint( IPAddress.Any, Port ) );
     }
 
     /// <summary>
