@@ -15,6 +15,8 @@ public class StartTests {
             root = Path.GetDirectoryName( root.TrimEnd( '/' ) );
         string local = Path.Combine( Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString( "N" ) );
         string script = local + ".txt";
+        Directory.CreateDirectory( local );
+        File.WriteAllText( Path.Combine( local, "settings.dat" ), "NetworkPort:" + HostRun.FreePort() + "\n" );
         File.WriteAllLines( script, new string[] {
             "40 click 640 375", "41 type Tester", "43 click 700 452", // the first profile
             "59 screen",
