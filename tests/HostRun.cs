@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -16,8 +18,15 @@ public class HostRun {
         "60 click 640 200", "80 click 640 430", "100 click 860 880", // new game, close the lobby note, start
     };
 
+    /// <summary>A script: the lines of Start (say FirstProfileAndNewGame), then the rest.</summary>
+    public static string[] Script( IEnumerable<string> Start, params string[] Rest ) {
+        return Start.Concat( Rest ).ToArray();
+    }
+
     public readonly string Local;
     public string Output;
+    /// <summary>The install folder that holds RuntimeData/; OwnData gives a run its own copy.</summary>
+    public string Data = Path.Combine( Root, "data" );
 
     public HostRun() {
         this.Local = Path.Combine( Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString( "N" ) );
@@ -42,6 +51,18 @@ public class HostRun {
         }
     }
 
+    /// <summary>Copies the data folder for this run, for jobs that read or write files in RuntimeData/.</summary>
+    public string OwnData() {
+        this.Data = this.Local + "-data";
+        string from = Path.Combine( Root, "data" );
+        foreach ( string file in Directory.GetFiles( from, "*", SearchOption.AllDirectories ) ) {
+            string to = this.Data + file.Substring( from.Length );
+            Directory.CreateDirectory( Path.GetDirectoryName( to ) );
+            File.Copy( file, to );
+        }
+        return Path.Combine( this.Data, "RuntimeData" );
+    }
+
     public string LocalFile( string Name ) {
         return Path.Combine( this.Local, Name );
     }
@@ -51,7 +72,7 @@ public class HostRun {
         string script = this.Local + "-" + Guid.NewGuid().ToString( "N" ) + ".txt";
         File.WriteAllLines( script, Script );
         string exe = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "Host.exe" );
-        ProcessStartInfo info = new ProcessStartInfo( "mono", "\"" + exe + "\" --data \"" + Path.Combine( Root, "data" ) + "\" --local \"" + this.Local
+        ProcessStartInfo info = new ProcessStartInfo( "mono", "\"" + exe + "\" --data \"" + this.Data + "\" --local \"" + this.Local
             + "\" --frames " + Frames + " --input \"" + script + "\"" ) {
             UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
         };

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -9,12 +8,8 @@ using Xunit;
 /// </summary>
 public class ProfileSettingsTests {
     private const string CloseLicencePrompt = "30 click 480 573"; // trial with a profile: the prompt opens at the start
-    private static readonly string[] SettingsAutosaveSeven = Script( HostRun.FirstProfileAndNewGame.Take( 3 ), // Settings, autosave interval 7
+    private static readonly string[] SettingsAutosaveSeven = HostRun.Script( HostRun.FirstProfileAndNewGame.Take( 3 ), // Settings, autosave interval 7
         "50 click 640 400", "52 click 440 145", "53 key Backspace", "54 key Backspace", "55 type 7" );
-
-    public static string[] Script( IEnumerable<string> Start, params string[] Rest ) {
-        return Start.Concat( Rest ).ToArray();
-    }
 
     [Fact]
     public void ProfilesRefuseAnEmptyNameAreAddedPickedRenamedDeletedAndKeptOverARestart() {
@@ -37,7 +32,7 @@ public class ProfileSettingsTests {
     [Fact]
     public void ANumberAndAToggleAreSavedAndReadBackOnTheNextStart() {
         HostRun run = new HostRun();
-        run.Run( 60, Script( SettingsAutosaveSeven, "56 click 150 190", "58 click 1060 792" ) ); // keep autosaves, Save
+        run.Run( 60, HostRun.Script( SettingsAutosaveSeven, "56 click 150 190", "58 click 1060 792" ) ); // keep autosaves, Save
         string settings = File.ReadAllText( run.LocalFile( "settings.dat" ) );
         Assert.Contains( "AutosaveInterval:7\n", settings );
         Assert.Contains( "KeepAutosaves:1\n", settings );
@@ -50,7 +45,7 @@ public class ProfileSettingsTests {
     [Fact]
     public void AnInvalidWindowWidthIsRefusedAndNothingIsWritten() {
         HostRun run = new HostRun();
-        run.Run( 70, Script( SettingsAutosaveSeven, "56 click 345 37", "57 click 370 529", "58 key Backspace", "59 key Backspace", "60 key Backspace", "61 key Backspace",
+        run.Run( 70, HostRun.Script( SettingsAutosaveSeven, "56 click 345 37", "57 click 370 529", "58 key Backspace", "59 key Backspace", "60 key Backspace", "61 key Backspace",
             "62 type 500", "64 click 1060 792", "66 screen" ) ); // window width 500, Save
         Assert.Contains( "InvalidWindowWidth", run.Screen( "frame 66" ) );
         Assert.DoesNotContain( "AutosaveInterval:7\n", File.ReadAllText( run.LocalFile( "settings.dat" ) ) );
@@ -59,7 +54,7 @@ public class ProfileSettingsTests {
     [Fact]
     public void ABrokenSettingsFileFallsBackToTheBackup() {
         HostRun run = new HostRun();
-        run.Run( 50, Script( HostRun.FirstProfileAndNewGame.Take( 3 ) ) );
+        run.Run( 50, HostRun.Script( HostRun.FirstProfileAndNewGame.Take( 3 ) ) );
         File.WriteAllText( run.LocalFile( "settings.dat" ), "FromVersion:broken\n" );
         run.Run( 40, CloseLicencePrompt, "32 click 640 450", "34 screen" );
         Assert.Contains( "] Tester Current", run.Screen( "frame 34" ) );
@@ -69,7 +64,7 @@ public class ProfileSettingsTests {
     public void ABindMovedInTheBindingsFileActsOnTheNewKey() {
         HostRun run = new HostRun();
         File.WriteAllText( run.LocalFile( "inputbindings.dat" ), "KeyBinding:ShowGameMenu|F10|None|None|None|None\n" );
-        run.Run( 240, Script( HostRun.FirstProfileAndNewGame, "200 key Escape", "202 screen", "210 key F10", "212 screen" ) );
+        run.Run( 240, HostRun.Script( HostRun.FirstProfileAndNewGame, "200 key Escape", "202 screen", "210 key F10", "212 screen" ) );
         Assert.DoesNotContain( "ReturnToGame", run.Screen( "frame 202" ) );
         Assert.Contains( "ReturnToGame", run.Screen( "frame 212" ) );
     }
@@ -77,11 +72,11 @@ public class ProfileSettingsTests {
     [Fact]
     public void AWrongLicenceKeyIsRefusedAndTheGameStaysInTrial() {
         HostRun run = new HostRun();
-        run.Run( 60, Script( HostRun.FirstProfileAndNewGame.Take( 3 ),
+        run.Run( 60, HostRun.Script( HostRun.FirstProfileAndNewGame.Take( 3 ),
             "50 click 640 550", "52 click 700 283", "53 type ABCDE-12345-FGHIJ", "54 click 680 573", "55 screen" ) );
         Assert.Contains( "LicenseKeysWindow_KeyInvalid", run.Screen( "frame 55" ) );
 
-        run.Run( 240, Script( HostRun.FirstProfileAndNewGame.Skip( 3 ), CloseLicencePrompt, "220 screen" ) );
+        run.Run( 240, HostRun.Script( HostRun.FirstProfileAndNewGame.Skip( 3 ), CloseLicencePrompt, "220 screen" ) );
         Assert.Contains( "TrialRemaining 179:", run.Screen( "frame 220" ) );
     }
 }

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The lobby of a new game: the map options, the AI players, the chat and a setup script. A
+/// dropdown opens only a fifth of a second (on the clock) after the last one closed, and the host
+/// runs lobby frames far faster than 60 a second, so a second dropdown waits some 900 frames.
+/// </summary>
+public class LobbyTests {
+    private static readonly IEnumerable<string> InLobby = HostRun.FirstProfileAndNewGame.Take( 5 );
+    private static readonly string StartGame = HostRun.FirstProfileAndNewGame.Last().Split( new char[] { ' ' }, 2 )[1];
+
+    /// <summary>The planets the lobby map drew, with their places.</summary>
+    private static string Planets( string Screen ) {
+        return string.Join( "\n", Regex.Matches( Screen, @".*13x14\].*" ).Cast<Match>().Select( m => m.Value ) );
+    }
+
+    private static string[] TypeSeed( int Frame, string Seed ) {
+        return new string[] { Frame + " click 220 739" }.Concat( Enumerable.Range( Frame + 1, 10 ).Select( f => f + " key Backspace" ) )
+            .Concat( new string[] { ( Frame + 12 ) + " type " + Seed, ( Frame + 14 ) + " click 148 775" } ).ToArray(); // then Generate Map
+    }
+
+    [Fact]
+    public void ThePlanetCountStyleAndSeedMakeThatMap() {
+        HostRun run = new HostRun();
+        run.Run( 1070, HostRun.Script( InLobby, "84 click 220 631", "86 click 220 385", "1000 click 220 667", "1002 click 220 757" ) // 40, Realistic
+            .Concat( TypeSeed( 1010, "12345" ) ).Concat( new string[] { "1030 screen", "1032 click 372 638", "1036 screen" } ) // New Seed
+            .Concat( TypeSeed( 1040, "12345" ) ).Concat( new string[] { "1060 screen" } ).ToArray() );
+        string map = Planets( run.Screen( "frame 1030" ) );
+        Assert.Equal( 40, map.Split( '\n' ).Length );
+        Assert.Contains( "] Realistic\n", run.Screen( "frame 1030" ) );
+        Assert.NotEqual( map, Planets( run.Screen( "frame 1036" ) ) );
+        Assert.Equal( map, Planets( run.Screen( "frame 1060" ) ) );
+    }
+
+    [Fact]
+    public void TheChosenAITypesAndDifficultiesShowInTheStartedGame() {
+        HostRun run = new HostRun();
+        run.Run( 1130, HostRun.Script( InLobby, "84 click 900 473", "86 click 900 667", "1000 click 1070 501", "1002 click 1100 73", // Turtle; difficulty 2
+            "1010 " + StartGame, "1120 click 72 757", "1122 screen" ) ); // start, the stats window
+        Assert.Contains( "AI1 - Turtle (7 DifficultyAbbr)", run.Screen( "frame 1122" ) );
+        Assert.Contains( "AI2 - Random_Easier (2 DifficultyAbbr)", run.Screen( "frame 1122" ) );
+    }
+
+    [Fact]
+    public void ALobbyChatLineShows() {
+        HostRun run = new HostRun();
+        run.Run( 90, HostRun.Script( InLobby, "84 click 900 841", "85 type hello lobby", "86 click 1172 841", "88 screen" ) );
+        Assert.Contains( "Tester: hello lobby", run.Screen( "frame 88" ) );
+    }
+
+    [Fact]
+    public void ASetupScriptSetsWhatItNames() {
+        HostRun run = new HostRun();
+        File.WriteAllText( Path.Combine( run.OwnData(), "Logic", "LobbySetupScripts", "FortyPlanets.xml" ),
+            "<Script Name=\"FortyPlanets\" GrammarVersion=\"2\"><LobbySetupScriptOperations>\n"
+            + "SetMapSeed(12345);\nSetNumberOfPlanets(40);\n</LobbySetupScriptOperations></Script>\n" );
+        run.Run( 100, HostRun.Script( InLobby, "90 click 220 595", "92 click 220 659", "98 screen" ) );
+        Assert.Contains( "Label [220,623 151x27] 40\n", run.Screen( "frame 98" ) );
+        Assert.Contains( "Label [152,726 150x26] 12345\n", run.Screen( "frame 98" ) );
+        Assert.Equal( 40, Planets( run.Screen( "frame 98" ) ).Split( '\n' ).Length );
+    }
+}
