@@ -283,7 +283,7 @@ public partial class Game
     //Galaxy map display
     public GalaxyDisplayMode GalaxyDisplay = GalaxyDisplayMode.Normal;
     public GalaxyDisplayFilter GalaxyFilter;
-    public ForegroundObjectType GalaxyDisplay_CustomObjectType = ForegroundObjectType.None;
+    public ForegroundObjectType GalaxyDisplay_CustomObjectType = ForegroundObjectType.Fighter;
     public ShipType GalaxyDisplay_CustomShipType = ShipType.None;
     public MiniMapDisplayMode MiniMapDisplay = MiniMapDisplayMode.Normal;
     public int IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer = -1; //-1 is the normal layout
