@@ -139,7 +139,7 @@ public class ManagePlayersMenu : AbstractZenmevelWindow
                 // The autosave is written before any field changes, so the previous setup can be
                 // reloaded. Its file name is built from localized strings, so it differs per
                 // language.
-                string DirectoryPath = Configuration.GetLocalApplicationDataFolder() + "\\" + "Save\\";
+                string DirectoryPath = Configuration.GetLocalApplicationDataFolder() + "/" + "Save/";
 
                 Game.Instance.DoSaveGame(DirectoryPath + Language.Current.GetValue("Autosave") + "_" + Language.Current.GetValue("Autosave_PrePlayerEdit") + ".sav", true);
 
