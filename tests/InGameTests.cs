@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Jobs of a running game (HostRun.FirstProfileAndNewGame has it running by frame 200): autosave,
+/// chat and cheats, saving, managing players, planet marks, the galaxy map, per-player controls,
+/// the stats window and the alerts.
+/// </summary>
+public class InGameTests {
+    private static readonly string[] Backspaces = Enumerable.Repeat( "key Backspace", 10 ).ToArray();
+
+    /// <summary>The lines, one a frame from Frame on.</summary>
+    private static IEnumerable<string> From( int Frame, params string[] Lines ) {
+        return Lines.Select( ( line, i ) => ( Frame + i ) + " " + line );
+    }
+
+    private static string[] Script( params IEnumerable<string>[] Parts ) {
+        return Parts.SelectMany( part => part ).ToArray();
+    }
+
+    private static void Autosaves( string Interval, bool Written ) {
+        HostRun run = new HostRun();
+        File.AppendAllText( run.LocalFile( "settings.dat" ), "AutosaveInterval:" + Interval + "\n" ); // in minutes
+        run.Run( 3900, HostRun.FirstProfileAndNewGame ); // a minute of game time
+        Assert.Equal( "01:0", run.Clock( "last frame" ).Substring( 0, 4 ) );
+        Assert.Equal( Written, File.Exists( run.LocalFile( Path.Combine( "Save", "Autosave.sav" ) ) ) );
+    }
+
+    [Fact]
+    public void AutosaveWritesAtTheSetIntervalAndNotWithZero() {
+        Autosaves( "1", true );
+        Autosaves( "0", false );
+    }
+
+    [Fact]
+    public void ACheatIsPlainChatUntilCheatsAreEnabledThenTheMetalCheatRaisesMetal() {
+        HostRun run = new HostRun();
+        // The stats window's Chat tab: its box and Send.
+        run.Run( 400, Script( HostRun.FirstProfileAndNewGame, From( 200, "click 72 757", "click 647 88" ),
+            From( 204, "click 400 656", "type p 100000 metal", "click 737 656" ), new string[] { "230 screen" },
+            From( 232, "click 400 656", "type cmd:enable cheats", "click 737 656" ),
+            From( 260, "click 400 656", "type p 100000 metal", "click 737 656" ) ) );
+        Assert.Contains( "Tester:    p 100000 metal\n", run.Screen( "frame 230" ) );
+        Assert.DoesNotMatch( @"Label \[162,12 121x18\] 100,", run.Screen( "frame 230" ) );
+        Assert.Matches( @"Label \[162,12 121x18\] 100,0", run.Screen( "last frame" ) );
+    }
+
+    [Fact]
+    public void ANamedSaveIsWrittenAndAnEmptyNameIsRefused() {
+        HostRun run = new HostRun();
+        string saves = Path.Combine( run.OwnData(), "Save" );
+        run.Run( 240, Script( HostRun.FirstProfileAndNewGame, From( 200, "key Escape", "click 621 300" ), // Esc menu, Save Game
+            new string[] { "204 click 870 638", "206 screen", "208 click 630 602", "209 type first save", "212 click 870 638", "230 screen" } ) );
+        Assert.Contains( "WindowHeader_SaveGame", run.Screen( "frame 206" ) );
+        Assert.DoesNotContain( "WindowHeader_SaveGame", run.Screen( "frame 230" ) );
+        Assert.Equal( new string[] { "first save.sav" }, Directory.GetFiles( saves ).Select( Path.GetFileName ).ToArray() );
+    }
+
+    [Fact]
+    public void ARenameShowsInTheStatsWindowAndDisablingTheOnlyPlayerIsRefused() {
+        HostRun run = new HostRun();
+        run.Run( 260, Script( HostRun.FirstProfileAndNewGame, From( 200, "key Escape", "click 621 350", "click 480 264" ), From( 203, Backspaces ),
+            new string[] { "213 type Renamed", "214 click 674 559", "230 click 72 757", "232 screen", "234 click 1038 656" }, // Save; stats
+            From( 240, "key Escape", "click 621 350" ), new string[] { "244 click 628 264", "246 click 628 328", "248 click 674 559", "250 screen" } ) );
+        Assert.Contains( "Label [167,177 251x21] Renamed\n", run.Screen( "frame 232" ) );
+        Assert.Contains( "ManagePlayers_OnePlayerHeader", run.Screen( "frame 250" ) );
+        Assert.True( File.Exists( run.LocalFile( Path.Combine( "Save", "Autosave_Autosave_PrePlayerEdit.sav" ) ) ) );
+    }
+
+    [Fact]
+    public void PlanetNotesNameAndPriorityAreKeptAnEmptyNameIsRefusedAndFindCountsShips() {
+        HostRun run = new HostRun();
+        // With this seed the lobby map puts a start planet at 686,427; claimed, it shows in the
+        // galaxy view at 1118,597.
+        File.AppendAllText( run.LocalFile( "settings.dat" ), "LastMapSeed:12345\n" );
+        const string Notes = "click 36 478", Planet = "click 1118 597";
+        // Names and notes are commands, in force some turns later.
+        run.Run( 360, Script( HostRun.FirstProfileAndNewGame.Take( 5 ), new string[] { "90 click 686 427", HostRun.FirstProfileAndNewGame.Last() },
+            From( 200, "click 32 757", "click 200 727", Notes, Planet, "type metal here", "click 600 242" ), From( 206, Backspaces ),
+            From( 216, "type Newhome", "click 808 588" ),
+            From( 250, Notes, Planet, "screen", "click 600 242" ), From( 254, Backspaces ), From( 264, "click 808 588" ), // an empty name
+            From( 300, Notes, Planet, "screen", "click 708 588" ), // reopen, Cancel
+            From( 310, "click 36 190", Planet ), From( 320, "click 36 446", "click 250 723" ), new string[] { "350 screen" } ) ); // priority 3; find scouts
+        Assert.Contains( "] Newhome\n", run.Screen( "frame 252" ) );
+        Assert.Contains( "] metal here\n", run.Screen( "frame 252" ) );
+        Assert.Contains( "] Newhome\n", run.Screen( "frame 302" ) );
+        Assert.Contains( "CursorPriority3", run.Screen( "frame 350" ) );
+        Assert.Contains( "GalaxyMapHelperWindow_Finding Scout", run.Screen( "frame 350" ) );
+        Assert.Contains( "] 2\n", run.Screen( "frame 350" ) ); // the home planet's two scouts
+    }
+
+    [Fact]
+    public void GalaxyDisplayAndFilterAreSavedAndTheMinimapSizeIsCapped() {
+        HostRun run = new HostRun();
+        run.Run( 230, Script( HostRun.FirstProfileAndNewGame, From( 200, "click 1248 431", "click 1248 431", "click 1248 431", "click 1248 431" ), // minimap +
+            From( 210, "click 32 757", "click 200 727", "click 607 739", "click 700 359" ), From( 218, "click 877 739", "click 900 541" ) ) ); // Starships; My Units
+        string settings = File.ReadAllText( run.LocalFile( "settings.dat" ) );
+        Assert.Contains( "LastGalaxyDisplay:" + (int)GalaxyDisplayMode.Starships + "\n", settings );
+        Assert.Contains( "LastGalaxyFilter3:" + (int)GalaxyDisplayFilter.MyUnits + "\n", settings );
+        Assert.Contains( "MinimapSize:3\n", settings );
+        Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ) );
+    }
+
+    [Fact]
+    public void APerPlayerToggleIsSavedAndKeptAndCancelAfterAChangeAsksFirst() {
+        HostRun run = new HostRun();
+        // Brave scouts, Save; the change is a command, in force on a later turn.
+        run.Run( 310, Script( HostRun.FirstProfileAndNewGame, new string[] { "200 click 92 757", "202 click 115 391", "204 click 925 814" },
+            new string[] { "300 click 92 757", "302 screen", "303 click 115 391", "304 click 755 814", "306 screen" } ) ); // reopen, change, Cancel
+        Assert.Contains( "Toggle [110,381 240x20] [x]", run.Screen( "frame 302" ) );
+        Assert.Contains( "Global_ConfirmAbandonUnsavedChanges", run.Screen( "frame 306" ) );
+    }
+
+    [Fact]
+    public void EachStatsTabShowsItsTableWithNumbers() {
+        HostRun run = new HostRun();
+        // Tab buttons: Scores, Galaxy Stats, Objectives, Reference; Military, Economy, Technology,
+        // Resource Flow, Ships and Types by Player. Chat is the cheat test's; the journal is empty
+        // at the start, as are the technology (no tech researched) and the two by-player tables
+        // (nothing built or lost), which show their headers.
+        string[] tabs = { "227 88", "367 88", "507 88", "787 88", "227 124", "367 124", "507 124", "647 124", "787 124", "927 124" };
+        string[] headers = { null, null, null, null, null, null, "StatTech", null, "StatShip", "StatType" };
+        run.Run( 230, Script( HostRun.FirstProfileAndNewGame, new string[] { "200 click 72 757" },
+            tabs.SelectMany( ( tab, i ) => From( 202 + 2 * i, "click " + tab, "screen" ) ) ) );
+        for ( int i = 0; i < tabs.Length; i++ ) {
+            string screen = run.Screen( "frame " + ( 203 + 2 * i ) );
+            if ( headers[i] != null )
+                Assert.Contains( "] " + headers[i] + "\n", screen );
+            else // below the tab buttons, a cell with a number
+                Assert.Matches( new Regex( @"^\w+ \[[0-9.]+,(14[5-9]|1[5-9][0-9]|[2-7][0-9][0-9])[^\]]*\] [^\n]*[0-9]", RegexOptions.Multiline ), screen );
+        }
+    }
+
+    [Fact]
+    public void APlanetWarningsClickShowsItsPlanet() {
+        // A mining golem near the player raises a planet warning in most games, not all (where it
+        // lands is random): a game without one is started again, a few times at most.
+        for ( int attempt = 0; attempt < 4; attempt++ ) {
+            HostRun run = new HostRun();
+            run.Run( 204, Script( HostRun.FirstProfileAndNewGame, new string[] { "199 screen", "200 click 100 99", "202 screen" } ) );
+            string warning = Regex.Match( run.Screen( "frame 199" ), @"Label \[12,91 [0-9x]+\] Warn_MiningGolem1(\w+)Warn_MiningGolem2" ).Groups[1].Value;
+            if ( warning == "" )
+                continue;
+            Assert.DoesNotContain( "Label [12,12 91x18] " + warning + "\n", run.Screen( "frame 199" ) );
+            Assert.Contains( "Label [12,12 91x18] " + warning + "\n", run.Screen( "frame 202" ) );
+            return;
+        }
+        Assert.True( false, "no planet warning in four games" );
+    }
+}
