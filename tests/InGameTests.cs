@@ -39,21 +39,21 @@ public class InGameTests {
     public void ACheatIsPlainChatUntilCheatsAreEnabledThenTheMetalCheatRaisesMetal() {
         HostRun run = new HostRun();
         // The stats window's Chat tab: its box and Send.
-        run.Run( 400, Script( HostRun.FirstProfileAndNewGame, From( 200, "click 72 757", "click 647 88" ),
-            From( 204, "click 400 656", "type p 100000 metal", "click 737 656" ), new string[] { "230 screen" },
-            From( 232, "click 400 656", "type cmd:enable cheats", "click 737 656" ),
-            From( 260, "click 400 656", "type p 100000 metal", "click 737 656" ) ) );
+        run.Run( 400, Script( HostRun.FirstProfileAndNewGame, From( 200, "click 72 757", "click 593 78" ),
+            From( 204, "click 400 586", "type p 100000 metal", "click 719 586" ), new string[] { "230 screen" },
+            From( 232, "click 400 586", "type cmd:enable cheats", "click 719 586" ),
+            From( 260, "click 400 586", "type p 100000 metal", "click 719 586" ) ) );
         Assert.Contains( "Tester:    p 100000 metal\n", run.Screen( "frame 230" ) );
-        Assert.DoesNotMatch( @"Label \[162,12 121x18\] 100,", run.Screen( "frame 230" ) );
-        Assert.Matches( @"Label \[162,12 121x18\] 100,0", run.Screen( "last frame" ) );
+        Assert.DoesNotMatch( @"Label \[126,12 121x18\] 100,", run.Screen( "frame 230" ) );
+        Assert.Matches( @"Label \[126,12 121x18\] 100,0", run.Screen( "last frame" ) );
     }
 
     [Fact]
     public void ANamedSaveIsWrittenAndAnEmptyNameIsRefused() {
         HostRun run = new HostRun();
         string saves = Path.Combine( run.OwnData(), "Save" );
-        run.Run( 240, Script( HostRun.FirstProfileAndNewGame, From( 200, "key Escape", "click 621 300" ), // Esc menu, Save Game
-            new string[] { "204 click 870 638", "206 screen", "208 click 630 602", "209 type first save", "212 click 870 638", "230 screen" } ) );
+        run.Run( 240, Script( HostRun.FirstProfileAndNewGame, From( 200, "key Escape", "click 639 319" ), // Esc menu, Save Game
+            new string[] { "204 click 744 628", "206 screen", "208 click 590 602", "209 type first save", "212 click 744 628", "230 screen" } ) );
         Assert.Contains( "WindowHeader_SaveGame", run.Screen( "frame 206" ) );
         Assert.DoesNotContain( "WindowHeader_SaveGame", run.Screen( "frame 230" ) );
         Assert.Equal( new string[] { "first save.sav" }, Directory.GetFiles( saves ).Select( Path.GetFileName ).ToArray() );
@@ -62,10 +62,10 @@ public class InGameTests {
     [Fact]
     public void ARenameShowsInTheStatsWindowAndDisablingTheOnlyPlayerIsRefused() {
         HostRun run = new HostRun();
-        run.Run( 260, Script( HostRun.FirstProfileAndNewGame, From( 200, "key Escape", "click 621 350", "click 480 264" ), From( 203, Backspaces ),
-            new string[] { "213 type Renamed", "214 click 674 559", "230 click 72 757", "232 screen", "234 click 1038 656" }, // Save; stats
-            From( 240, "key Escape", "click 621 350" ), new string[] { "244 click 628 264", "246 click 628 328", "248 click 674 559", "250 screen" } ) );
-        Assert.Contains( "Label [167,177 251x21] Renamed\n", run.Screen( "frame 232" ) );
+        run.Run( 260, Script( HostRun.FirstProfileAndNewGame, From( 200, "key Escape", "click 639 359", "click 509 291" ), From( 203, Backspaces ),
+            new string[] { "213 type Renamed", "214 click 664 522", "230 click 72 757", "232 screen", "234 click 1038 586" }, // Save; stats
+            From( 240, "key Escape", "click 639 359" ), new string[] { "244 click 636 291", "246 click 636 355", "248 click 664 522", "250 screen" } ) );
+        Assert.Contains( "Label [167,143 251x21] Renamed\n", run.Screen( "frame 232" ) );
         Assert.Contains( "ManagePlayers_OnePlayerHeader", run.Screen( "frame 250" ) );
         Assert.True( File.Exists( run.LocalFile( Path.Combine( "Save", "Autosave_Autosave_PrePlayerEdit.sav" ) ) ) );
     }
@@ -73,16 +73,16 @@ public class InGameTests {
     [Fact]
     public void PlanetNotesNameAndPriorityAreKeptAnEmptyNameIsRefusedAndFindCountsShips() {
         HostRun run = new HostRun();
-        // With this seed the lobby map puts a start planet at 686,427; claimed, it shows in the
+        // With this seed the lobby map puts a start planet at 747,456; claimed, it shows in the
         // galaxy view at 1118,597.
         File.AppendAllText( run.LocalFile( "settings.dat" ), "LastMapSeed:12345\n" );
         const string Notes = "click 36 478", Planet = "click 1118 597";
         // Names and notes are commands, in force some turns later.
-        run.Run( 360, Script( HostRun.FirstProfileAndNewGame.Take( 5 ), new string[] { "90 click 686 427", HostRun.FirstProfileAndNewGame.Last() },
-            From( 200, "click 32 757", "click 200 727", Notes, Planet, "type metal here", "click 600 242" ), From( 206, Backspaces ),
-            From( 216, "type Newhome", "click 808 588" ),
-            From( 250, Notes, Planet, "screen", "click 600 242" ), From( 254, Backspaces ), From( 264, "click 808 588" ), // an empty name
-            From( 300, Notes, Planet, "screen", "click 708 588" ), // reopen, Cancel
+        run.Run( 360, Script( HostRun.FirstProfileAndNewGame.Take( 5 ), new string[] { "90 click 747 456", HostRun.FirstProfileAndNewGame.Last() },
+            From( 200, "click 32 757", "click 200 727", Notes, Planet, "type metal here", "click 600 252" ), From( 206, Backspaces ),
+            From( 216, "type Newhome", "click 780 578" ),
+            From( 250, Notes, Planet, "screen", "click 600 252" ), From( 254, Backspaces ), From( 264, "click 780 578" ), // an empty name
+            From( 300, Notes, Planet, "screen", "click 698 578" ), // reopen, Cancel
             From( 310, "click 36 190", Planet ), From( 320, "click 36 446", "click 250 723" ), new string[] { "350 screen" } ) ); // priority 3; find scouts
         Assert.Contains( "] Newhome\n", run.Screen( "frame 252" ) );
         Assert.Contains( "] metal here\n", run.Screen( "frame 252" ) );
@@ -95,8 +95,8 @@ public class InGameTests {
     [Fact]
     public void GalaxyDisplayAndFilterAreSavedAndTheMinimapSizeIsCapped() {
         HostRun run = new HostRun();
-        run.Run( 230, Script( HostRun.FirstProfileAndNewGame, From( 200, "click 1248 431", "click 1248 431", "click 1248 431", "click 1248 431" ), // minimap +
-            From( 210, "click 32 757", "click 200 727", "click 607 739", "click 700 359" ), From( 218, "click 877 739", "click 900 541" ) ) ); // Starships; My Units
+        run.Run( 230, Script( HostRun.FirstProfileAndNewGame, From( 200, "click 1202 367", "click 1202 367", "click 1202 367", "click 1202 367" ), // minimap +
+            From( 210, "click 32 757", "click 200 727", "click 607 747", "click 700 359" ), From( 218, "click 841 747", "click 864 541" ) ) ); // Starships; My Units
         string settings = File.ReadAllText( run.LocalFile( "settings.dat" ) );
         Assert.Contains( "LastGalaxyDisplay:" + (int)GalaxyDisplayMode.Starships + "\n", settings );
         Assert.Contains( "LastGalaxyFilter3:" + (int)GalaxyDisplayFilter.MyUnits + "\n", settings );
@@ -108,9 +108,9 @@ public class InGameTests {
     public void APerPlayerToggleIsSavedAndKeptAndCancelAfterAChangeAsksFirst() {
         HostRun run = new HostRun();
         // Brave scouts, Save; the change is a command, in force on a later turn.
-        run.Run( 310, Script( HostRun.FirstProfileAndNewGame, new string[] { "200 click 92 757", "202 click 115 391", "204 click 925 814" },
-            new string[] { "300 click 92 757", "302 screen", "303 click 115 391", "304 click 755 814", "306 screen" } ) ); // reopen, change, Cancel
-        Assert.Contains( "Toggle [110,381 240x20] [x]", run.Screen( "frame 302" ) );
+        run.Run( 310, Script( HostRun.FirstProfileAndNewGame, new string[] { "200 click 92 757", "202 click 165 350", "204 click 920 665" },
+            new string[] { "300 click 92 757", "302 screen", "303 click 165 350", "304 click 770 665", "306 screen" } ) ); // reopen, change, Cancel
+        Assert.Contains( "Toggle [160,340 240x20] [x]", run.Screen( "frame 302" ) );
         Assert.Contains( "Global_ConfirmAbandonUnsavedChanges", run.Screen( "frame 306" ) );
     }
 
@@ -121,7 +121,7 @@ public class InGameTests {
         // Resource Flow, Ships and Types by Player. Chat is the cheat test's; the journal is empty
         // at the start, as are the technology (no tech researched) and the two by-player tables
         // (nothing built or lost), which show their headers.
-        string[] tabs = { "227 88", "367 88", "507 88", "787 88", "227 124", "367 124", "507 124", "647 124", "787 124", "927 124" };
+        string[] tabs = { "227 78", "349 78", "471 78", "715 78", "227 106", "349 106", "471 106", "593 106", "715 106", "837 106" };
         string[] headers = { null, null, null, null, null, null, "StatTech", null, "StatShip", "StatType" };
         run.Run( 230, Script( HostRun.FirstProfileAndNewGame, new string[] { "200 click 72 757" },
             tabs.SelectMany( ( tab, i ) => From( 202 + 2 * i, "click " + tab, "screen" ) ) ) );
@@ -130,7 +130,7 @@ public class InGameTests {
             if ( headers[i] != null )
                 Assert.Contains( "] " + headers[i] + "\n", screen );
             else // below the tab buttons, a cell with a number
-                Assert.Matches( new Regex( @"^\w+ \[[0-9.]+,(14[5-9]|1[5-9][0-9]|[2-7][0-9][0-9])[^\]]*\] [^\n]*[0-9]", RegexOptions.Multiline ), screen );
+                Assert.Matches( new Regex( @"^\w+ \[[0-9.]+,(119|1[2-9][0-9]|[2-6][0-9][0-9])[^\]]*\] [^\n]*[0-9]", RegexOptions.Multiline ), screen );
         }
     }
 
@@ -140,8 +140,8 @@ public class InGameTests {
         // lands is random): a game without one is started again, a few times at most.
         for ( int attempt = 0; attempt < 4; attempt++ ) {
             HostRun run = new HostRun();
-            run.Run( 204, Script( HostRun.FirstProfileAndNewGame, new string[] { "199 screen", "200 click 100 99", "202 screen" } ) );
-            string warning = Regex.Match( run.Screen( "frame 199" ), @"Label \[12,91 [0-9x]+\] Warn_MiningGolem1(\w+)Warn_MiningGolem2" ).Groups[1].Value;
+            run.Run( 204, Script( HostRun.FirstProfileAndNewGame, new string[] { "199 screen", "200 click 100 89", "202 screen" } ) );
+            string warning = Regex.Match( run.Screen( "frame 199" ), @"Label \[12,81 [0-9x]+\] Warn_MiningGolem1(\w+)Warn_MiningGolem2" ).Groups[1].Value;
             if ( warning == "" )
                 continue;
             Assert.DoesNotContain( "Label [12,12 91x18] " + warning + "\n", run.Screen( "frame 199" ) );

@@ -19,15 +19,15 @@ public class LobbyTests {
     }
 
     private static string[] TypeSeed( int Frame, string Seed ) {
-        return new string[] { Frame + " click 220 739" }.Concat( Enumerable.Range( Frame + 1, 10 ).Select( f => f + " key Backspace" ) )
-            .Concat( new string[] { ( Frame + 12 ) + " type " + Seed, ( Frame + 14 ) + " click 148 775" } ).ToArray(); // then Generate Map
+        return new string[] { Frame + " click 209 737" }.Concat( Enumerable.Range( Frame + 1, 10 ).Select( f => f + " key Backspace" ) )
+            .Concat( new string[] { ( Frame + 12 ) + " type " + Seed, ( Frame + 14 ) + " click 148 765" } ).ToArray(); // then Generate Map
     }
 
     [Fact]
     public void ThePlanetCountStyleAndSeedMakeThatMap() {
         HostRun run = new HostRun();
-        run.Run( 1070, HostRun.Script( InLobby, "84 click 220 631", "86 click 220 385", "1000 click 220 667", "1002 click 220 757" ) // 40, Realistic
-            .Concat( TypeSeed( 1010, "12345" ) ).Concat( new string[] { "1030 screen", "1032 click 372 638", "1036 screen" } ) // New Seed
+        run.Run( 1070, HostRun.Script( InLobby, "84 click 209 653", "86 click 209 407", "1000 click 209 681", "1002 click 209 617" ) // 40, Realistic
+            .Concat( TypeSeed( 1010, "12345" ) ).Concat( new string[] { "1030 screen", "1032 click 336 668", "1036 screen" } ) // New Seed
             .Concat( TypeSeed( 1040, "12345" ) ).Concat( new string[] { "1060 screen" } ).ToArray() );
         string map = Planets( run.Screen( "frame 1030" ) );
         Assert.Equal( 40, map.Split( '\n' ).Length );
@@ -39,7 +39,7 @@ public class LobbyTests {
     [Fact]
     public void TheChosenAITypesAndDifficultiesShowInTheStartedGame() {
         HostRun run = new HostRun();
-        run.Run( 1130, HostRun.Script( InLobby, "84 click 900 473", "86 click 900 667", "1000 click 1070 501", "1002 click 1100 73", // Turtle; difficulty 2
+        run.Run( 1130, HostRun.Script( InLobby, "84 click 985 399", "86 click 1000 593", "1000 click 1132 427", "1002 click 1150 51", // Turtle; difficulty 2
             "1010 " + StartGame, "1120 click 72 757", "1122 screen" ) ); // start, the stats window
         Assert.Contains( "AI1 - Turtle (7 DifficultyAbbr)", run.Screen( "frame 1122" ) );
         Assert.Contains( "AI2 - Random_Easier (2 DifficultyAbbr)", run.Screen( "frame 1122" ) );
@@ -48,7 +48,7 @@ public class LobbyTests {
     [Fact]
     public void ALobbyChatLineShows() {
         HostRun run = new HostRun();
-        run.Run( 90, HostRun.Script( InLobby, "84 click 900 841", "85 type hello lobby", "86 click 1172 841", "88 screen" ) );
+        run.Run( 90, HostRun.Script( InLobby, "84 click 1000 711", "85 type hello lobby", "86 click 1226 711", "88 screen" ) );
         Assert.Contains( "Tester: hello lobby", run.Screen( "frame 88" ) );
     }
 
@@ -58,9 +58,9 @@ public class LobbyTests {
         File.WriteAllText( Path.Combine( run.OwnData(), "Logic", "LobbySetupScripts", "FortyPlanets.xml" ),
             "<Script Name=\"FortyPlanets\" GrammarVersion=\"2\"><LobbySetupScriptOperations>\n"
             + "SetMapSeed(12345);\nSetNumberOfPlanets(40);\n</LobbySetupScriptOperations></Script>\n" );
-        run.Run( 100, HostRun.Script( InLobby, "90 click 220 595", "92 click 220 659", "98 screen" ) );
-        Assert.Contains( "Label [220,623 151x27] 40\n", run.Screen( "frame 98" ) );
-        Assert.Contains( "Label [152,726 150x26] 12345\n", run.Screen( "frame 98" ) );
+        run.Run( 100, HostRun.Script( InLobby, "90 click 209 625", "92 click 209 689", "98 screen" ) );
+        Assert.Contains( "Label [202,645 151x27] 40\n", run.Screen( "frame 98" ) );
+        Assert.Contains( "Label [134,724 150x26] 12345\n", run.Screen( "frame 98" ) );
         Assert.Equal( 40, Planets( run.Screen( "frame 98" ) ).Split( '\n' ).Length );
     }
 }
