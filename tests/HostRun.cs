@@ -27,6 +27,8 @@ public class HostRun {
     public string Output;
     /// <summary>The install folder that holds RuntimeData/; OwnData gives a run its own copy.</summary>
     public string Data = Path.Combine( Root, "data" );
+    /// <summary>The game's own arguments, given after the host's options.</summary>
+    public string GameArguments = string.Empty;
 
     public HostRun() {
         this.Local = Path.Combine( Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString( "N" ) );
@@ -73,7 +75,7 @@ public class HostRun {
         File.WriteAllLines( script, Script );
         string exe = Path.Combine( AppDomain.CurrentDomain.BaseDirectory, "Host.exe" );
         ProcessStartInfo info = new ProcessStartInfo( "mono", "\"" + exe + "\" --data \"" + this.Data + "\" --local \"" + this.Local
-            + "\" --frames " + Frames + " --input \"" + script + "\"" ) {
+            + "\" --frames " + Frames + " --input \"" + script + "\" " + this.GameArguments ) {
             UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
         };
         using ( Process process = Process.Start( info ) ) {
