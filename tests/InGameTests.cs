@@ -140,12 +140,12 @@ public class InGameTests {
         // lands is random): a game without one is started again, a few times at most.
         for ( int attempt = 0; attempt < 4; attempt++ ) {
             HostRun run = new HostRun();
-            run.Run( 204, Script( HostRun.FirstProfileAndNewGame, new string[] { "199 screen", "200 click 100 89", "202 screen" } ) );
-            string warning = Regex.Match( run.Screen( "frame 199" ), @"Label \[12,81 [0-9x]+\] Warn_MiningGolem1(\w+)Warn_MiningGolem2" ).Groups[1].Value;
+            run.Run( 304, Script( HostRun.FirstProfileAndNewGame, new string[] { "299 screen", "300 click 100 89", "302 screen" } ) );
+            string warning = Regex.Match( run.Screen( "frame 299" ), @"Label \[12,81 [0-9x]+\] Warn_MiningGolem1(\w+)Warn_MiningGolem2" ).Groups[1].Value;
             if ( warning == "" )
                 continue;
-            Assert.DoesNotContain( "Label [12,12 91x18] " + warning + "\n", run.Screen( "frame 199" ) );
-            Assert.Contains( "Label [12,12 91x18] " + warning + "\n", run.Screen( "frame 202" ) );
+            Assert.DoesNotContain( "Label [12,12 91x18] " + warning + "\n", run.Screen( "frame 299" ) );
+            Assert.Contains( "Label [12,12 91x18] " + warning + "\n", run.Screen( "frame 302" ) );
             return;
         }
         Assert.True( false, "no planet warning in four games" );
