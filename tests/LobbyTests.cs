@@ -52,12 +52,14 @@ public class LobbyTests {
         Assert.Contains( "Tester: hello lobby", run.Screen( "frame 88" ) );
     }
 
-    [Fact]
-    public void ASetupScriptSetsWhatItNames() {
+    // Grammar 1 names each operation by its element (the default), grammar 2 writes them as calls.
+    [Theory]
+    [InlineData( "", "<SetMapSeed Int1=\"12345\"/><SetNumberOfPlanets Int1=\"40\"/>" )]
+    [InlineData( " GrammarVersion=\"2\"", "SetMapSeed(12345);\nSetNumberOfPlanets(40);\n" )]
+    public void ASetupScriptSetsWhatItNames( string Grammar, string Operations ) {
         HostRun run = new HostRun();
         File.WriteAllText( Path.Combine( run.OwnData(), "Logic", "LobbySetupScripts", "FortyPlanets.xml" ),
-            "<Script Name=\"FortyPlanets\" GrammarVersion=\"2\"><LobbySetupScriptOperations>\n"
-            + "SetMapSeed(12345);\nSetNumberOfPlanets(40);\n</LobbySetupScriptOperations></Script>\n" );
+            "<Script Name=\"FortyPlanets\"" + Grammar + "><LobbySetupScriptOperations>\n" + Operations + "</LobbySetupScriptOperations></Script>\n" );
         run.Run( 100, HostRun.Script( InLobby, "90 click 209 625", "92 click 209 689", "98 screen" ) );
         Assert.Contains( "Label [202,645 151x27] 40\n", run.Screen( "frame 98" ) );
         Assert.Contains( "Label [134,724 150x26] 12345\n", run.Screen( "frame 98" ) );
