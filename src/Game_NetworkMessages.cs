@@ -461,6 +461,7 @@ public partial class Game
             }
             planet.LinkedPlanetIds.Clear();
         }
+        foreach ( Planet planet in this.planets ) planet.SpawnNecessaryWormholes( false, planet.OnLoadOnly_WormholePoints, null, true ); // the wormholes, at their saved places
     }
 
     /// <summary>

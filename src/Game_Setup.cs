@@ -576,6 +576,12 @@ public partial class Game
                 case 13:
                     CurrentMultiStageProcessMessage = Language.Current.GetValue("MultiStage_StartGameFromLobby_15");
 
+                    // Each link gets its wormhole on both ends, before any units are placed
+                    // around them.
+                    foreach (Planet planet in planets)
+                    {
+                        planet.SpawnNecessaryWormholes(false, null, null, true);
+                    }
                     // Junk is populated after ownership and tech levels are set, and before any
                     // units are created.
                     Instance.PopulateJunk(false, 1);

@@ -37,7 +37,8 @@ public partial class Planet
     /// <summary>
     /// Places a wormhole for each link that has none, on the side facing the linked planet in the
     /// galaxy. AlsoOnLinkedPlanets does the same on the other end of each link. Points, when given,
-    /// are used in order before any new position is drawn (saved wormhole positions); Random
+    /// are saved wormhole positions: each link takes the one that faces its planet, as it was
+    /// placed, since a loaded planet's links need not come back in the saved order; Random
     /// defaults to one seeded with the planet's wormhole seed. Outside map generation, wormholes to
     /// planets no longer linked are removed.
     /// </summary>
@@ -55,18 +56,17 @@ public partial class Planet
         }
         if ( Random == null )
             Random = new MersenneTwister( this.NomadMapSeedUsedForPlacingWormholes >= 0 ? this.NomadMapSeedUsedForPlacingWormholes : this.PlanetNumber );
-        int pointIndex = 0;
         for ( int i = 0; i < this.LinkedPlanets.Count; i++ )
         {
             Planet other = this.LinkedPlanets[i];
             if ( this.GetWormholeToPlanet( other ) == null )
             {
                 ZenmevelPoint location;
-                if ( Points != null && pointIndex < Points.Count )
-                    location = Points[pointIndex++];
+                FInt angle = Mat.AngleBetweenPointsDegrees( this.GalaxyLocationOriginalCenter, other.GalaxyLocationOriginalCenter );
+                if ( Points != null && Points.Count > 0 )
+                    location = TakePointFacing( Points, angle );
                 else
                 {
-                    FInt angle = Mat.AngleBetweenPointsDegrees( this.GalaxyLocationOriginalCenter, other.GalaxyLocationOriginalCenter );
                     FInt distance = (FInt)Random.Next( WormholeMinimumDistanceFromCenter, WormholeMaximumDistanceFromCenter );
                     location = Mat.GetPointFromCircleCenter( ZenmevelPoint.ZeroZeroInstance, distance, angle );
                 }
@@ -76,6 +76,26 @@ public partial class Planet
             if ( AlsoOnLinkedPlanets )
                 other.SpawnNecessaryWormholes( false, null, null, IsDuringMapGen );
         }
+    }
+
+    private static ZenmevelPoint TakePointFacing( List<ZenmevelPoint> Points, FInt Angle )
+    {
+        int best = 0;
+        int bestDifference = 360;
+        for ( int i = 0; i < Points.Count; i++ )
+        {
+            int difference = Math.Abs( ( Mat.AngleBetweenPointsDegrees( ZenmevelPoint.ZeroZeroInstance, Points[i] ) - Angle ).IntValue );
+            if ( difference > 180 )
+                difference = 360 - difference;
+            if ( difference < bestDifference )
+            {
+                best = i;
+                bestDifference = difference;
+            }
+        }
+        ZenmevelPoint point = Points[best];
+        Points.RemoveAt( best );
+        return point;
     }
 
     /// <summary>
