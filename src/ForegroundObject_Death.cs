@@ -8,9 +8,10 @@ public partial class ForegroundObject {
     }
 
     /// <summary>
-    /// Kills the unit and takes it out of the game at once: callers that loop over a planet's unit
-    /// lists rely on the unit having left them when this returns. Killer may be null. Causes that
-    /// are not a real death (replacement, absorption, gifting and the like) skip the dying actions.
+    /// Kills the unit and marks it ToBeRemoved: the simulation takes it out of the game in its batch
+    /// after the loop over the planets' units, so a caller's loop over a unit list keeps its list.
+    /// Killer may be null. Causes that are not a real death (replacement, absorption, gifting and
+    /// the like) skip the dying actions.
     /// </summary>
     public void Die( DeathCause Cause, ForegroundObject Killer ) {
         if ( this.HasBeenRemoved )
@@ -37,17 +38,17 @@ public partial class ForegroundObject {
             }
         }
 
-        // Units riding inside go down with their transport.
+        // Units riding inside go down with their transport; being on no planet's list, they are
+        // out of the batch's reach and are removed at once.
         if ( this.TransportObjects != null ) {
             while ( this.TransportObjects.Count > 0 ) {
                 ForegroundObject passenger = this.TransportObjects[this.TransportObjects.Count - 1];
                 this.TransportObjects.RemoveAt( this.TransportObjects.Count - 1 );
                 passenger.transportingObject = null;
                 passenger.Die( Cause, Killer );
+                Game.Instance.RemoveFgObject( passenger, true );
             }
         }
-
-        Game.Instance.RemoveFgObject( this, true );
     }
 
     private static bool GetDoesDeathCauseDoDyingActions( DeathCause Cause ) {

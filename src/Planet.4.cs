@@ -318,16 +318,16 @@ public partial class Planet
           
         if (DestroyPlanetItself)
         {
-            // Each removal or death takes the first element out of its list, so these loops run
-            // until the list is empty; a call that left the element in place would loop forever.
+            // Each removal takes the first element out of its list, so these loops run until the
+            // list is empty; a dying unit stays in its lists until the simulation's removal batch.
             while (this.FgOther.Count > 0)
                 Game.Instance.RemoveOtherObject(this.FgOther[0]);
             while (this.FgEnergyCapsules.Count > 0)
                 Game.Instance.RemoveOtherObject(this.FgEnergyCapsules[0]);
-            while (this.FgMetalHarvesters.Count > 0)
-                this.FgMetalHarvesters[0].Die(DeathCause.Nuked);
-            while (this.FgOtherResources.Count > 0)
-                this.FgOtherResources[0].Die(DeathCause.Nuked);
+            for (int i = 0; i < this.FgMetalHarvesters.Count; i++)
+                this.FgMetalHarvesters[i].Die(DeathCause.Nuked);
+            for (int i = 0; i < this.FgOtherResources.Count; i++)
+                this.FgOtherResources[i].Die(DeathCause.Nuked);
             // The command station falls only when the caller asks for it and its type is not
             // immune to nuclear explosions.
             if (OrbitalCommandStation != null &&
@@ -343,11 +343,12 @@ public partial class Planet
             {
                 list = this.AllUnitLists[i];
                 int x = 0;
-                // Die is expected to take the unit out of this list, so x advances only past
-                // survivors; the loop ends once every entry at or after x has been skipped.
+                // A dying unit stays in the active list until the removal batch (a parked one is
+                // woken out of the cold list), so x advances past survivors and the dying.
                 while (list.Count > x)
                 {
                     ForegroundObject fg = list[x];
+                    if (fg.ToBeRemoved) { x++; continue; }
                         
                     if (!DestroyAllForegroundObjects)
                     {
