@@ -350,6 +350,12 @@ public partial class ForegroundUnitTypeImmutable
                     this.BaseMetalProduction = 20 * level;
                 if ( this.ShipType == ShipType.Science || this.ShipType == ShipType.Advanced_Research )
                     this.BaseKnowledgeProduction = 10 * level;
+                // The AI's warp gate is where its waves and reinforcements come in.
+                if ( this.Type == ForegroundObjectType.WarpGate )
+                {
+                    this.IsWarpGateWave = true;
+                    this.IsWarpGateReinforce = true;
+                }
                 if ( this.ShipType == ShipType.Constructor || this.ShipType == ShipType.Advanced_Factory )
                 {
                     this.CanSetGatherPoint = true;
