@@ -339,6 +339,15 @@ public class MapGenerator
             for ( int i = 0; i < this.planets.Count; i++ )
                 this.planets[i].IsValidStartingPosition = true;
         }
+        // Each place to start from offers a bonus ship type, drawn from those the options allow
+        // that have ships in this game (the lobby's bonus ship window offers the same list).
+        DatabaseContent.RecalculateCurrentBonusShipTypes();
+        DatabaseContent.CurrentBonusShipTypes.RemoveAll( delegate ( ShipType Type ) { return DatabaseContent.FgTriangleAndBonusPrototypes[(int)Type] == null; } );
+        for ( int i = 0; i < this.planets.Count && DatabaseContent.CurrentBonusShipTypes.Count > 0; i++ )
+        {
+            if ( this.planets[i].IsValidStartingPosition )
+                this.planets[i].SetStartingBonusShipType( DatabaseContent.CurrentBonusShipTypes[this.random.Next( 0, DatabaseContent.CurrentBonusShipTypes.Count )] );
+        }
     }
 
     /// <summary>
