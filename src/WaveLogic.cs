@@ -114,9 +114,9 @@ public static class WaveLogic
 
                 Planet toPlanet;
                 // When the entry planet holds a non-AI command station, the target is drawn from
-                // the planets listed for it in the entry map. A planet that only came from the
-                // nearby search may not be a key in that map.
-                if (fromPlanet.OrbitalCommandStation != null && fromPlanet.OrbitalCommandStation.UnitData.Player.Type != PlayerType.AI )
+                // the planets listed for it in the entry map. A planet that is no key in that map
+                // (a forced planet of an AI type that sends no waves) is its own target.
+                if (fromPlanet.OrbitalCommandStation != null && fromPlanet.OrbitalCommandStation.UnitData.Player.Type != PlayerType.AI && enemyPlanetToValidEntry.ContainsKey( fromPlanet ) )
                 {
                     List<Planet> validTargets = enemyPlanetToValidEntry[ fromPlanet ];
                     Configuration.Randomize(validTargets, Configuration.NonSimRandom );
