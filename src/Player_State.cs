@@ -128,6 +128,9 @@ public partial class Player
         ReadList( parts[index++], this.CorruptedBonusShipTypes, delegate( int Value ) { return (ShipType)Value; } );
         ReadList( parts[index++], this.UnlockedCoreBonusTypes, delegate( int Value ) { return (ForegroundObjectType)Value; } );
         ReadList( parts[index++], this.UnlockedSpecialTypes, delegate( int Value ) { return (ForegroundObjectType)Value; } );
+        // The unit types and an AI's buy lists follow the seat and the unlocks just read, as the
+        // start of a game rebuilds them after its unlocks.
+        this.ResetUnitTypes();
     }
 
     private static void ReadList<T>( string Part, List<T> List, Func<int, T> FromInt )
