@@ -54,6 +54,10 @@ public partial class Game
             case NetworkMessageType.S_PingServer:
                 sender.IsConnected = true;
                 break;
+            case NetworkMessageType.S_RequestGameSpeedChange:
+                // "1" or "-1": added to the speed of the next turn the host sends.
+                this.ServerNextGameSpeedOffset += Convert.ToInt32( content );
+                break;
             case NetworkMessageType.S_ReportPause:
                 // The pause takes effect at the end of the current turn, for everyone.
                 if ( this.RunStatus == RunStatus.Running )

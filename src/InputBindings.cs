@@ -110,8 +110,9 @@ public class InputBindings
 
     #region defaults
     /// <summary>
-    /// A binding for every KeyBind, in its input context. Only the binds whose names say which
-    /// key they are get a key; the others start unbound.
+    /// A binding for every KeyBind, in its input context. The modifiers, scrolling, zoom, the menus,
+    /// the chat box, the game speed and the selection menu's orders get a key; the others start
+    /// unbound.
     /// </summary>
     public static InputBindings CreateDefaultInputBindings()
     {
@@ -149,6 +150,66 @@ public class InputBindings
                 return KeyCode.RightArrow;
             case KeyBind.ShowGameMenu:
                 return KeyCode.Escape;
+            case KeyBind.ZoomIn:
+                return KeyCode.PageUp;
+            case KeyBind.ZoomOut:
+                return KeyCode.PageDown;
+            case KeyBind.ContextMenuOnRightClick:
+                return KeyCode.Tab;
+            case KeyBind.OpenChat:
+                return KeyCode.Return;
+            case KeyBind.GameSpeedUp:
+                return KeyCode.Equals;
+            case KeyBind.GameSpeedDown:
+                return KeyCode.Minus;
+            // The selection menu and its move and arc placement menus: these keys act while the
+            // menu shows.
+            case KeyBind.SelectionContextMenuTop_Stop:
+                return KeyCode.S;
+            case KeyBind.SelectionContextMenuTop_OpenMoveContextMenu:
+                return KeyCode.M;
+            case KeyBind.SelectionContextMenuTop_OpenArcPlaceContextMenu:
+                return KeyCode.A;
+            case KeyBind.SelectionContextMenuTop_AutoLoad:
+                return KeyCode.L;
+            case KeyBind.AutoPicket:
+                return KeyCode.P;
+            case KeyBind.SelectionContextMenuTop_SetAutoExplore:
+                return KeyCode.E;
+            case KeyBind.SelectionContextMenuTop_SetAutoGatherKnowledge:
+                return KeyCode.K;
+            case KeyBind.ContextMenu_Move_SetDestination:
+                return KeyCode.D;
+            case KeyBind.ContextMenu_Move_Execute:
+                return KeyCode.X;
+            case KeyBind.ContextMenu_Move_IncreaseDegreesOfArc:
+            case KeyBind.ContextMenu_ArcPlace_IncreaseShipsToPlace:
+                return KeyCode.Period;
+            case KeyBind.ContextMenu_Move_DecreaseDegreesOfArc:
+            case KeyBind.ContextMenu_ArcPlace_DecreaseShipsToPlace:
+                return KeyCode.Comma;
+            case KeyBind.ContextMenu_Move_ToggleFormationMove:
+                return KeyCode.F;
+            case KeyBind.ContextMenu_Move_ToggleGroupMove:
+                return KeyCode.G;
+            case KeyBind.ContextMenu_Move_ToggleIsFilledArc:
+                return KeyCode.I;
+            case KeyBind.ContextMenu_Move_ToggleIsSettingPointOnCircle:
+                return KeyCode.O;
+            case KeyBind.ContextMenu_Move_ToggleMoveStance:
+                return KeyCode.T;
+            case KeyBind.ContextMenu_Move_ToggleQueuedMove:
+                return KeyCode.Q;
+            case KeyBind.ContextMenu_Move_ToggleRememberModes:
+                return KeyCode.R;
+            case KeyBind.ContextMenu_Move_ToggleTreatRightClickAsShiftExecute:
+                return KeyCode.C;
+            case KeyBind.ContextMenu_ArcPlace_IncreaseLinesToPlace:
+                return KeyCode.RightBracket;
+            case KeyBind.ContextMenu_ArcPlace_DecreaseLinesToPlace:
+                return KeyCode.LeftBracket;
+            case KeyBind.ContextMenu_ArcPlace_TogglePackItIn:
+                return KeyCode.P;
             default:
                 return KeyCode.None;
         }
@@ -297,8 +358,9 @@ public class InputBindings
     }
 
     /// <summary>
-    /// Runs the action of a bind that has just been pressed: the selection orders, the game menu, and the key
-    /// handling of the move and arc placement menus.
+    /// Runs the action of a bind that has just been pressed: the selection orders and the menus they
+    /// open, the game menu, the chat box, the game speed, and the key handling of the move and arc
+    /// placement menus.
     /// </summary>
     private void HandleBindPressed( KeyBind Bind, InputKeyBinding Binding )
     {
@@ -319,11 +381,30 @@ public class InputBindings
             case KeyBind.SelectionContextMenuTop_SetAutoGatherKnowledge:
                 Game.Instance.IssueOrderToSelection_SetAutoGatherKnowledge();
                 break;
-            case KeyBind.ShowGameMenu:
-                // The in-game menu (save, settings, quit) opens only while a game is running.
-                if ( Game.Instance.RunStatus != RunStatus.GameStart && !Game.Instance.InLobby )
-                    InGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            case KeyBind.SelectionContextMenuTop_OpenMoveContextMenu:
+                ContextMenuWindow.Instance.SwitchTo( SpecialMoveContextMenuItemSet.Instance );
                 break;
+            case KeyBind.SelectionContextMenuTop_OpenArcPlaceContextMenu:
+                ContextMenuWindow.Instance.SwitchTo( ArcPlaceContextMenuItemSet.Instance );
+                break;
+        }
+        // The game menu, the chat box and the game speed act only while a game is running.
+        if ( Game.Instance.RunStatus != RunStatus.GameStart && !Game.Instance.InLobby )
+        {
+            switch ( Bind )
+            {
+                case KeyBind.ShowGameMenu:
+                    InGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+                    break;
+                case KeyBind.OpenChat:
+                    ChatPopup.Instance.Show();
+                    break;
+                case KeyBind.GameSpeedUp:
+                case KeyBind.GameSpeedDown:
+                    // A request to the host, which adds it to the speed of the next turn it sends.
+                    NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_RequestGameSpeedChange, Bind == KeyBind.GameSpeedUp ? "1" : "-1" );
+                    break;
+            }
         }
 
         if ( Binding == null )

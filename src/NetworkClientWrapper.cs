@@ -113,12 +113,13 @@ public class NetworkClientWrapper {
     }
 
     /// <summary>
-    /// Called by this process's own server: the message is handled at the next CheckClient, like
-    /// one from the network.
+    /// Called by this process's own server: the message is handled at once, so the host's turns
+    /// reach its own game within the simulation step that sent them (a hyperspeed burst runs many
+    /// steps in one frame).
     /// </summary>
     public void ReceiveFromLocalServer( string Text ) {
-        lock ( this.messagesFromLocalServer )
-            this.messagesFromLocalServer.Enqueue( Text );
+        this.localMessagesHandled++;
+        this.HandleServerMessage( Text );
     }
 
     /// <summary>

@@ -51,4 +51,5 @@ public enum NetworkMessageType : byte
     S_SendingSync,
     S_TurnStarting,
     S_PingServer,
+    S_RequestGameSpeedChange,
 }

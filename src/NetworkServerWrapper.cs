@@ -138,12 +138,12 @@ public class NetworkServerWrapper {
     }
 
     /// <summary>
-    /// Called by this process's own client: the message is handled at the next CheckServer, like
-    /// one from the network.
+    /// Called by this process's own client: the message is handled at once, so the host knows its
+    /// own turn has started within the simulation step that sent it.
     /// </summary>
     public void ReceiveFromLocalClient( string Text ) {
-        lock ( this.messagesFromLocalClient )
-            this.messagesFromLocalClient.Enqueue( Text );
+        this.localMessagesHandled++;
+        this.HandleClientMessage( Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ), -1, Text );
     }
 
     /// <summary>
