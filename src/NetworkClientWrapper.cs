@@ -120,13 +120,18 @@ public class NetworkClientWrapper {
     }
 
     /// <summary>
-    /// Called by this process's own server: the message is handled at once, so the host's turns
-    /// reach its own game within the simulation step that sent them (a hyperspeed burst runs many
-    /// steps in one frame).
+    /// Called by this process's own server: the message is handled at the next CheckClient, like
+    /// one from the network. A turn is taken at once, so the host's game has it within the
+    /// simulation step that made it (a hyperspeed burst runs many steps in one frame).
     /// </summary>
     public void ReceiveFromLocalServer( string Text ) {
-        this.localMessagesHandled++;
-        this.HandleServerMessage( Text );
+        if ( Text.StartsWith( (int)NetworkMessageType.ServerSentNextTurnData + "|" ) ) {
+            this.localMessagesHandled++;
+            this.HandleServerMessage( Text );
+            return;
+        }
+        lock ( this.messagesFromLocalServer )
+            this.messagesFromLocalServer.Enqueue( Text );
     }
 
     /// <summary>

@@ -149,12 +149,18 @@ public class NetworkServerWrapper {
     }
 
     /// <summary>
-    /// Called by this process's own client: the message is handled at once, so the host knows its
-    /// own turn has started within the simulation step that sent it.
+    /// Called by this process's own client: the message is handled at the next CheckServer, like
+    /// one from the network. The host's own turn start is taken at once, so the host can make the
+    /// next turn within the same simulation step.
     /// </summary>
     public void ReceiveFromLocalClient( string Text ) {
-        this.localMessagesHandled++;
-        this.HandleClientMessage( Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ), -1, Text );
+        if ( Text.StartsWith( (int)NetworkMessageType.S_TurnStarting + "|" ) ) {
+            this.localMessagesHandled++;
+            this.HandleClientMessage( Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ), -1, Text );
+            return;
+        }
+        lock ( this.messagesFromLocalClient )
+            this.messagesFromLocalClient.Enqueue( Text );
     }
 
     /// <summary>
