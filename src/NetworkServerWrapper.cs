@@ -150,9 +150,15 @@ public class NetworkServerWrapper {
 
     /// <summary>
     /// Called by this process's own client: the message is handled at the next CheckServer, like
-    /// one from the network.
+    /// one from the network. The host's own turn start is taken at once, so the host can make the
+    /// next turn within the same simulation step.
     /// </summary>
     public void ReceiveFromLocalClient( string Text ) {
+        if ( Text.StartsWith( (int)NetworkMessageType.S_TurnStarting + "|" ) ) {
+            this.localMessagesHandled++;
+            this.HandleClientMessage( Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ), -1, Text );
+            return;
+        }
         lock ( this.messagesFromLocalClient )
             this.messagesFromLocalClient.Enqueue( Text );
     }
