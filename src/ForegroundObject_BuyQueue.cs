@@ -43,6 +43,8 @@ public partial class ForegroundObject {
     public void AfterBuyQueueBuild( bool WasSkipped, bool IsWarheadDelaySkip ) {
         if ( this.BuyQueue == null || this.BuyQueue.Count == 0 )
             return;
+        if ( this.IsSelectedNonSim )
+            Game.Instance.SelectedChangedNonSim = true;
         BuyQueueItem head = this.BuyQueue[0];
         if ( WasSkipped ) {
             this.BuyQueue.RemoveAt( 0 );

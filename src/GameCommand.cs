@@ -640,6 +640,9 @@ public class GameCommand
         ForegroundObject obj = GetObject( 0 );
         if ( obj == null )
             return;
+        // The queue row of a selected builder is rebuilt with the selection's menus.
+        if ( obj.IsSelectedNonSim )
+            Game.Instance.SelectedChangedNonSim = true;
         ForegroundObjectType type = (ForegroundObjectType)GetInt( 1 );
         int change = GetInt( 2 ) + GetInt( 3 );
         int templateIndex = GetIntOrDefault( 4, -1 );

@@ -68,8 +68,8 @@ public partial class Game
     public int LastCurrentPlanetShipTypesGameSecond = 0;
 
     /// <summary>
-    /// Set whenever the selection changes; the selection summary flags below are rebuilt from
-    /// selectedObjs on their next read.
+    /// Set whenever the selection changes; selectedObjs, the selection summary flags below and the
+    /// buttons that act on the selection are rebuilt by RefreshSelectionIfChanged.
     /// </summary>
     public bool SelectedChangedNonSim = true;
     //one more than the control groups: the summaries also ask about group 10, their catch-all group
@@ -82,7 +82,7 @@ public partial class Game
     {
         get
         {
-            this.RefreshSelectionSummaryIfChanged();
+            this.RefreshSelectionIfChanged();
             return this.selectedObjControlGroupsInternal;
         }
     }
@@ -92,7 +92,7 @@ public partial class Game
     {
         get
         {
-            this.RefreshSelectionSummaryIfChanged();
+            this.RefreshSelectionIfChanged();
             return this.selectedObjIconsMyInternal;
         }
     }
@@ -102,17 +102,13 @@ public partial class Game
     {
         get
         {
-            this.RefreshSelectionSummaryIfChanged();
+            this.RefreshSelectionIfChanged();
             return this.selectedObjIconsAlliesInternal;
         }
     }
 
-    private void RefreshSelectionSummaryIfChanged()
+    private void RefreshSelectionSummary()
     {
-        if ( !this.SelectedChangedNonSim )
-            return;
-        this.SelectedChangedNonSim = false;
-
         Array.Clear( this.selectedObjControlGroupsInternal, 0, this.selectedObjControlGroupsInternal.Length );
         Array.Clear( this.selectedObjIconsMyInternal, 0, this.selectedObjIconsMyInternal.Length );
         Array.Clear( this.selectedObjIconsAlliesInternal, 0, this.selectedObjIconsAlliesInternal.Length );

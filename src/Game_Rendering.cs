@@ -16,6 +16,7 @@ public partial class Game
         if ( miniMap == null ) miniMap = new MiniMap();
         try
         {
+            this.RefreshSelectionIfChanged();
             if ( this.ShowGalaxyView )
                 this.DrawGalaxyView();
             else
