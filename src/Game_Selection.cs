@@ -66,4 +66,31 @@ public partial class Game
         this.UnloadButton.Type = GameButtonType.Unload;
         this.UnloadButton.IsEnabled = anyTransport;
     }
+
+    /// <summary>
+    /// The selection context menu's scrap: asks first, a second time when the selection holds a
+    /// unit flagged for double confirmation, and offers decolonizing the planet as the third
+    /// button when the selection calls for it.
+    /// </summary>
+    public void ScrapSelectionAfterConfirming()
+    {
+        ZenmevelButtonClickDelegate decolonize = null;
+        if ( this.GetDoesCurrentSelectionIncludeShipsThatShouldOfferDecolonizeOption() )
+            decolonize = this.ActuallyPerformDecolonizeOperationHelper;
+        ConfirmPopup.Instance.Show( Language.Current.GetValue( "ConfirmScrap" ), this.ConfirmScrapOnce, null, null, null,
+            decolonize, Language.Current.GetValue( "ContextMenu_Decolonize" ) );
+    }
+
+    private void ConfirmScrapOnce()
+    {
+        if ( !this.GetDoesCurrentSelectionIncludeShipsThatShouldCauseDoubleConfirmationOfScrapping() )
+        {
+            this.ActuallyPerformScrapOperationHelper();
+            return;
+        }
+        ConfirmPopup.Instance.ShouldStayShowingAfterProcessingConfirmClick = true;
+        ConfirmPopup.Instance.Content = Language.Current.GetValue( "ConfirmScrapAgain" );
+        ConfirmPopup.Instance.ConfirmClickedDelegate = this.ActuallyPerformScrapOperationHelper;
+        ConfirmPopup.Instance.PerformLayoutFromContent();
+    }
 }

@@ -427,9 +427,12 @@ using Zenmevel.Universal;
                 bool mixOfForms = false;
 
                 bool canBeTransported = false;
+                bool canScrap = false;
 
                 foreach ( ForegroundObject fg in objects )
                 {
+                    if ( fg.UnitData.Immutable.CanScrap )
+                        canScrap = true;
                     if ( fg.UnitData.Immutable.IsScout && !fg.UnitData.Immutable.IsHeroShip )
                         showAutoExplore = true;
                     if ( fg.UnitData.Immutable.IsEligibleForConstructionTemplates )
@@ -476,6 +479,13 @@ using Zenmevel.Universal;
 
                 if ( showAutoGatherKnowledge )
                     MenuItems.Add( new KeyBindContextMenuItem( KeyBind.SelectionContextMenuTop_SetAutoGatherKnowledge, Language.Current.GetValue( "ContextMenu_SetAutoGatherKnowledge" ) ) );
+
+                if ( canScrap )
+                    MenuItems.Add( new ClickDelegateContextMenuItem( delegate( ContextMenuClickData a )
+                                                                          {
+                                                                              ContextMenuWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
+                                                                              Game.Instance.ScrapSelectionAfterConfirming();
+                                                                          }, Language.Current.GetValue( "ContextMenu_Scrap" ) ) );
 
                 // Only the first selected object is looked at here, and the result is not used
                 // below.
