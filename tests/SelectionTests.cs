@@ -1,0 +1,49 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The unit menus through the selection, as a player reaches them in the host: the space dock is
+/// picked from the space dock button's list, the view goes to it, and a click in the middle of the
+/// screen selects it.
+/// </summary>
+public class SelectionTests {
+    private static readonly string[] SelectSpaceDock = {
+        "150 click 392 757", "152 click 200 655", "154 click 200 693", "158 click 640 400",
+    };
+
+    private static HostRun RunWithSpaceDockSelected( int Frames, params string[] Script ) {
+        HostRun run = new HostRun();
+        run.Run( Frames, HostRun.FirstProfileAndNewGame.Concat( SelectSpaceDock ).Concat( Script ).ToArray() );
+        Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ), run.Output );
+        return run;
+    }
+
+    private const string QueuedItem = @"Label \[\d+,451 [0-9x]+\] 0/1";
+
+    private static int Metal( HostRun Run, string Heading ) {
+        Match m = Regex.Match( Run.Screen( Heading ), @"Label \[162,12 [0-9x]+\] ([0-9,]+)" );
+        Assert.True( m.Success, "no metal in " + Heading );
+        return int.Parse( m.Groups[1].Value.Replace( ",", "" ) );
+    }
+
+    [Fact]
+    public void TheSelectedSpaceDockQueuesTwoUnitTypesThatAreBuiltWithItsMetal() {
+        HostRun run = RunWithSpaceDockSelected( 800, "170 click 32 557", "172 click 72 557", "200 screen", "800 screen" );
+        string queued = run.Screen( "frame 200" );
+        Assert.Contains( "WindowHeader_Selection1", queued );
+        Assert.Contains( "SpaceDock_Short x1", queued );
+        Assert.Contains( "BuyCategory_I", queued );
+        // The queue row: one item a type, none of it built yet; both are built by frame 800.
+        Assert.Equal( 2, Regex.Matches( queued, QueuedItem ).Count );
+        Assert.Empty( Regex.Matches( run.Screen( "frame 800" ), QueuedItem ) );
+        Assert.True( Metal( run, "frame 800" ) < Metal( run, "frame 200" ), "metal did not go down" );
+    }
+
+    [Fact]
+    public void GiveListsThePlayersThatMayReceiveTheSelection() {
+        HostRun run = RunWithSpaceDockSelected( 200, "170 click 72 682", "180 screen" );
+        Assert.Matches( @"Label \[\d+,610 [0-9x]+\] Tester", run.Screen( "frame 180" ) );
+    }
+}
