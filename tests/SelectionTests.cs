@@ -23,7 +23,8 @@ public class SelectionTests {
     private const string QueuedItem = @"Label \[\d+,451 [0-9x]+\] 0/1";
 
     private static int Metal( HostRun Run, string Heading ) {
-        Match m = Regex.Match( Run.Screen( Heading ), @"Label \[162,12 [0-9x]+\] ([0-9,]+)" );
+        // The resource bar's first number is the stored metal.
+        Match m = Regex.Match( Run.Screen( Heading ), @"Label \[\d+,12 [0-9x]+\] ([0-9][0-9,]*)\r?$", RegexOptions.Multiline );
         Assert.True( m.Success, "no metal in " + Heading );
         return int.Parse( m.Groups[1].Value.Replace( ",", "" ) );
     }
