@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The lobby of a new game: the map options, the AI players, the chat and a setup script. A
+/// dropdown opens only a fifth of a second (on the clock) after the last one closed, and the host
+/// runs lobby frames far faster than 60 a second, so a second dropdown waits some 900 frames.
+/// </summary>
+public class LobbyTests {
+    private static readonly IEnumerable<string> InLobby = HostRun.FirstProfileAndNewGame.Take( 5 );
+    private static readonly string StartGame = HostRun.FirstProfileAndNewGame.Last().Split( new char[] { ' ' }, 2 )[1];
+
+    /// <summary>The planets the lobby map drew, with their places.</summary>
+    private static string Planets( string Screen ) {
+        return string.Join( "\n", Regex.Matches( Screen, @".*13x14\].*" ).Cast<Match>().Select( m => m.Value ) );
+    }
+
+    private static string[] TypeSeed( int Frame, string Seed ) {
+        return new string[] { Frame + " click 209 737" }.Concat( Enumerable.Range( Frame + 1, 10 ).Select( f => f + " key Backspace" ) )
+            .Concat( new string[] { ( Frame + 12 ) + " type " + Seed, ( Frame + 14 ) + " click 148 765" } ).ToArray(); // then Generate Map
+    }
+
+    [Fact]
+    public void ThePlanetCountStyleAndSeedMakeThatMap() {
+        HostRun run = new HostRun();
+        run.Run( 1070, HostRun.Script( InLobby, "84 click 209 653", "86 click 209 407", "1000 click 209 681", "1002 click 209 617" ) // 40, Realistic
+            .Concat( TypeSeed( 1010, "12345" ) ).Concat( new string[] { "1030 screen", "1032 click 336 668", "1036 screen" } ) // New Seed
+            .Concat( TypeSeed( 1040, "12345" ) ).Concat( new string[] { "1060 screen" } ).ToArray() );
+        string map = Planets( run.Screen( "frame 1030" ) );
+        Assert.Equal( 40, map.Split( '\n' ).Length );
+        Assert.Contains( "] Realistic\n", run.Screen( "frame 1030" ) );
+        Assert.NotEqual( map, Planets( run.Screen( "frame 1036" ) ) );
+        Assert.Equal( map, Planets( run.Screen( "frame 1060" ) ) );
+    }
+
+    [Fact]
+    public void TheChosenAITypesAndDifficultiesShowInTheStartedGame() {
+        HostRun run = new HostRun();
+        run.Run( 1130, HostRun.Script( InLobby, "84 click 985 399", "86 click 1000 593", "1000 click 1132 427", "1002 click 1150 51", // Turtle; difficulty 2
+            "1010 " + StartGame, "1120 click 72 757", "1122 screen" ) ); // start, the stats window
+        Assert.Contains( "AI1 - Turtle (7 DifficultyAbbr)", run.Screen( "frame 1122" ) );
+        Assert.Contains( "AI2 - Random_Easier (2 DifficultyAbbr)", run.Screen( "frame 1122" ) );
+    }
+
+    [Fact]
+    public void ALobbyChatLineShows() {
+        HostRun run = new HostRun();
+        run.Run( 90, HostRun.Script( InLobby, "84 click 1000 711", "85 type hello lobby", "86 click 1226 711", "88 screen" ) );
+        Assert.Contains( "Tester: hello lobby", run.Screen( "frame 88" ) );
+    }
+
+    // Grammar 1 names each operation by its element (the default), grammar 2 writes them as calls.
+    [Theory]
+    [InlineData( "", "<SetMapSeed Int1=\"12345\"/><SetNumberOfPlanets Int1=\"40\"/>" )]
+    [InlineData( " GrammarVersion=\"2\"", "SetMapSeed(12345);\nSetNumberOfPlanets(40);\n" )]
+    public void ASetupScriptSetsWhatItNames( string Grammar, string Operations ) {
+        HostRun run = new HostRun();
+        File.WriteAllText( Path.Combine( run.OwnData(), "Logic", "LobbySetupScripts", "FortyPlanets.xml" ),
+            "<Script Name=\"FortyPlanets\"" + Grammar + "><LobbySetupScriptOperations>\n" + Operations + "</LobbySetupScriptOperations></Script>\n" );
+        run.Run( 100, HostRun.Script( InLobby, "90 click 209 625", "92 click 209 689", "98 screen" ) );
+        Assert.Contains( "Label [202,645 151x27] 40\n", run.Screen( "frame 98" ) );
+        Assert.Contains( "Label [134,724 150x26] 12345\n", run.Screen( "frame 98" ) );
+        Assert.Equal( 40, Planets( run.Screen( "frame 98" ) ).Split( '\n' ).Length );
+    }
+}
