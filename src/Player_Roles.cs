@@ -122,12 +122,12 @@ public partial class Player
     }
 
     /// <summary>
-    /// Every player who runs an economy is granted its starting metal and knowledge at the first
-    /// resource event of the game, as the caller's comment says; only a free agent is not.
+    /// A helper starts without a homeworld to gather from, so it is granted its starting metal and
+    /// knowledge instead.
     /// </summary>
     private bool GetShouldGetInitialResourceAllocation()
     {
-        return this.HumanPlayerRole != HumanPlayerRole.FreeAgent;
+        return this.HumanPlayerRole == HumanPlayerRole.HelperOnly;
     }
 
     public bool GetIgnoresEnergyConstraints()
