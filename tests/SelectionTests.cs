@@ -30,16 +30,21 @@ public class SelectionTests {
     }
 
     [Fact]
-    public void TheSelectedSpaceDockQueuesTwoUnitTypesThatAreBuiltWithItsMetal() {
-        HostRun run = RunWithSpaceDockSelected( 800, "170 click 32 557", "172 click 72 557", "200 screen", "800 screen" );
-        string queued = run.Screen( "frame 200" );
-        Assert.Contains( "WindowHeader_Selection1", queued );
-        Assert.Contains( "SpaceDock_Short x1", queued );
-        Assert.Contains( "BuyCategory_I", queued );
-        // The queue row: one item a type, none of it built yet; both are built by frame 800.
-        Assert.Equal( 2, Regex.Matches( queued, QueuedItem ).Count );
-        Assert.Empty( Regex.Matches( run.Screen( "frame 800" ), QueuedItem ) );
-        Assert.True( Metal( run, "frame 800" ) < Metal( run, "frame 200" ), "metal did not go down" );
+    public void TheSelectedSpaceDockQueuesTwoUnitTypesThatWaitForMetalAndAreBuiltWithIt() {
+        HostRun run = RunWithSpaceDockSelected( 900, "170 click 32 557", "172 click 72 557", "240 screen",
+            // The stats window's chat: cheats on, then the metal cheat; Close.
+            "250 click 72 757", "251 click 593 78", "252 click 400 586", "253 type cmd:enable cheats", "254 click 719 586",
+            "290 click 400 586", "291 type p 100000 metal", "292 click 719 586", "300 click 1038 586", "320 screen", "900 screen" );
+        string waiting = run.Screen( "frame 240" );
+        Assert.Contains( "WindowHeader_Selection1", waiting );
+        Assert.Contains( "SpaceDock_Short x1", waiting );
+        Assert.Contains( "BuyCategory_I", waiting );
+        // The queue row: one item a type, none built while the metal is short.
+        Assert.Equal( 2, Regex.Matches( waiting, QueuedItem ).Count );
+        Assert.True( Metal( run, "frame 240" ) < 100 );
+        Assert.Equal( 2, Regex.Matches( run.Screen( "frame 320" ), QueuedItem ).Count );
+        Assert.Empty( Regex.Matches( run.Screen( "frame 900" ), QueuedItem ) );
+        Assert.True( Metal( run, "frame 900" ) < Metal( run, "frame 320" ), "metal did not go down" );
     }
 
     [Fact]
