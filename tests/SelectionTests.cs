@@ -1,0 +1,55 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The unit menus through the selection, as a player reaches them in the host: the space dock is
+/// picked from the space dock button's list, the view goes to it, and a click in the middle of the
+/// screen selects it.
+/// </summary>
+public class SelectionTests {
+    private static readonly string[] SelectSpaceDock = {
+        "150 click 392 757", "152 click 200 655", "154 click 200 693", "158 click 640 400",
+    };
+
+    private static HostRun RunWithSpaceDockSelected( int Frames, params string[] Script ) {
+        HostRun run = new HostRun();
+        run.Run( Frames, HostRun.FirstProfileAndNewGame.Concat( SelectSpaceDock ).Concat( Script ).ToArray() );
+        Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ), run.Output );
+        return run;
+    }
+
+    private const string QueuedItem = @"Label \[\d+,451 [0-9x]+\] 0/1";
+
+    private static int Metal( HostRun Run, string Heading ) {
+        // The resource bar's first number is the stored metal.
+        Match m = Regex.Match( Run.Screen( Heading ), @"Label \[\d+,12 [0-9x]+\] ([0-9][0-9,]*)\r?$", RegexOptions.Multiline );
+        Assert.True( m.Success, "no metal in " + Heading );
+        return int.Parse( m.Groups[1].Value.Replace( ",", "" ) );
+    }
+
+    [Fact]
+    public void TheSelectedSpaceDockQueuesTwoUnitTypesThatWaitForMetalAndAreBuiltWithIt() {
+        HostRun run = RunWithSpaceDockSelected( 900, "170 click 32 557", "172 click 72 557", "240 screen",
+            // The stats window's chat: cheats on, then the metal cheat; Close.
+            "250 click 72 757", "251 click 593 78", "252 click 400 586", "253 type cmd:enable cheats", "254 click 719 586",
+            "290 click 400 586", "291 type p 100000 metal", "292 click 719 586", "300 click 1038 586", "320 screen", "900 screen" );
+        string waiting = run.Screen( "frame 240" );
+        Assert.Contains( "WindowHeader_Selection1", waiting );
+        Assert.Contains( "SpaceDock_Short x1", waiting );
+        Assert.Contains( "BuyCategory_I", waiting );
+        // The queue row: one item a type, none built while the metal is short.
+        Assert.Equal( 2, Regex.Matches( waiting, QueuedItem ).Count );
+        Assert.True( Metal( run, "frame 240" ) < 100 );
+        Assert.Equal( 2, Regex.Matches( run.Screen( "frame 320" ), QueuedItem ).Count );
+        Assert.Empty( Regex.Matches( run.Screen( "frame 900" ), QueuedItem ) );
+        Assert.True( Metal( run, "frame 900" ) < Metal( run, "frame 320" ), "metal did not go down" );
+    }
+
+    [Fact]
+    public void GiveListsThePlayersThatMayReceiveTheSelection() {
+        HostRun run = RunWithSpaceDockSelected( 200, "170 click 72 682", "180 screen" );
+        Assert.Matches( @"Label \[\d+,610 [0-9x]+\] Tester", run.Screen( "frame 180" ) );
+    }
+}
