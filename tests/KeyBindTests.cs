@@ -31,9 +31,13 @@ public class KeyBindTests {
     }
 
     [Fact]
-    public void TheContextMenuKeyHeldWithARightClickOpensTheContextMenu() {
-        HostRun run = RunInGame( 154, "148 rclick 640 400", "149 screen", "150 key Tab", "151 rclick 640 400", "153 screen" );
-        Assert.Contains( "ContextMenu_Back", run.Screen( "frame 153" ) );
-        Assert.DoesNotContain( "ContextMenu_Back", run.Screen( "frame 149" ) );
+    public void TheContextMenuKeyWithARightClickOpensTheSelectionsMenuWhoseKeysGiveItsOrders() {
+        // The space dock is picked from its button's list and selected (as in SelectionTests).
+        HostRun run = RunInGame( 181, "150 click 392 757", "152 click 200 655", "154 click 200 693", "158 click 640 400",
+            "168 rclick 640 300", "169 screen", "170 key Tab", "171 rclick 640 300", "173 screen", "174 key M", "176 screen", "178 key F", "180 screen" );
+        Assert.DoesNotContain( "ContextMenu_Stop (S)", run.Screen( "frame 169" ) );
+        Assert.Contains( "ContextMenu_Stop (S)", run.Screen( "frame 173" ) );
+        Assert.Contains( " ContextMenu_FormationMove (F)", run.Screen( "frame 176" ) );
+        Assert.Contains( "*ContextMenu_FormationMove (F)", run.Screen( "frame 180" ) );
     }
 }
