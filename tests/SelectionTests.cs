@@ -20,6 +20,7 @@ public class SelectionTests {
         return run;
     }
 
+    private const string SpaceDocks = @"Label \[389,776 [0-9x]+\] ";
     private const string QueuedItem = @"Label \[\d+,451 [0-9x]+\] 0/1";
 
     private static int Metal( HostRun Run, string Heading ) {
@@ -51,5 +52,20 @@ public class SelectionTests {
     public void GiveListsThePlayersThatMayReceiveTheSelection() {
         HostRun run = RunWithSpaceDockSelected( 200, "170 click 72 682", "180 screen" );
         Assert.Matches( @"Label \[\d+,610 [0-9x]+\] Tester", run.Screen( "frame 180" ) );
+    }
+
+    [Fact]
+    public void ScrapFromTheSelectionMenuAsksFirstAndCancelKeepsTheUnit() {
+        // The menu key held with a right click opens the selection's menu; its scrap entry asks.
+        HostRun run = RunWithSpaceDockSelected( 260, "168 key Tab", "169 rclick 640 400", "175 click 830 467", "180 screen",
+            "182 click 640 426", "185 screen", // Cancel
+            "190 key Tab", "191 rclick 640 400", "197 click 830 467", "202 click 640 390", "260 screen" ); // OK
+        Assert.Contains( "ConfirmScrap", run.Screen( "frame 180" ) );
+        string cancelled = run.Screen( "frame 185" );
+        Assert.Contains( "SpaceDock_Short x1", cancelled );
+        Assert.Matches( SpaceDocks + "2", cancelled );
+        string scrapped = run.Screen( "frame 260" );
+        Assert.Matches( SpaceDocks + "1", scrapped );
+        Assert.DoesNotContain( "WindowHeader_Selection", scrapped );
     }
 }
