@@ -350,6 +350,10 @@ public partial class ForegroundUnitTypeImmutable
                     this.BaseMetalProduction = 20 * level;
                 if ( this.ShipType == ShipType.Science || this.ShipType == ShipType.Advanced_Research )
                     this.BaseKnowledgeProduction = 10 * level;
+                // The science labs (the home start has one; the Science button lists them) open the
+                // tech menu.
+                if ( TypeName.StartsWith( "ScienceLab" ) )
+                    this.AvailableTechTypes = new TechType[] { TechType.Research };
                 // The AI's warp gate is where its waves and reinforcements come in.
                 if ( this.Type == ForegroundObjectType.WarpGate )
                 {

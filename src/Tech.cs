@@ -55,6 +55,18 @@ public class Tech
                 this.Prerequisite = (TechType)Enum.Parse( typeof( TechType ), priorName );
         }
 
+        // The research category holds every tech bought with knowledge, in enum order; it is the
+        // tech group 1 category whose last opening the tech bar remembers.
+        if ( Type == TechType.Research )
+        {
+            this.Group = 1;
+            for ( TechType t = TechType.UnlockSensor; t < TechType.Research; t++ )
+            {
+                if ( !t.ToString().StartsWith( "UnlockHero" ) )
+                    this.SubTypes.Add( t );
+            }
+        }
+
         if ( Type == TechType.None )
             this.PurchaseCost = 0;
         else if ( this.CostsHeroUnlockPointsInsteadOfKnowledge )

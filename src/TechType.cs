@@ -50,6 +50,9 @@ public enum TechType
     UnlockProjectedShadowDecoy,
     UnlockProjectedShadowTachyonPulseEmitter,
 
+    // The category the science lab's tech menu opens: every tech that costs knowledge.
+    Research,
+
     // Table size; also the "not set" marker of ForegroundUnitTypeImmutable.DropsOnDeath.
     Length,
 }
