@@ -79,4 +79,12 @@ public class ProfileSettingsTests {
         run.Run( 240, HostRun.Script( HostRun.FirstProfileAndNewGame.Skip( 3 ), CloseLicencePrompt, "220 screen" ) );
         Assert.Contains( "TrialRemaining 179:", run.Screen( "frame 220" ) );
     }
+
+    [Fact]
+    public void TheVendorCodeOfVendorDatAsksForThatVendorsLogo() {
+        HostRun run = new HostRun();
+        File.WriteAllText( Path.Combine( run.OwnData(), "vendor.dat" ), "TGC\n" );
+        run.Run( 30 );
+        Assert.Contains( "Images/Logos/VendorTGC", File.ReadAllText( run.LocalFile( "MissingImages.txt" ) ) );
+    }
 }
