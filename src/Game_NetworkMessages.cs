@@ -468,7 +468,9 @@ public partial class Game
             }
             planet.LinkedPlanetIds.Clear();
         }
-        foreach ( Planet planet in this.planets ) planet.SpawnNecessaryWormholes( false, planet.OnLoadOnly_WormholePoints, null, true ); // the wormholes, at their saved places
+        // Once every link is made, each gets its wormholes at their saved places.
+        foreach ( Planet planet in this.planets )
+            planet.SpawnNecessaryWormholes( false, planet.OnLoadOnly_WormholePoints, null, true );
     }
 
     /// <summary>

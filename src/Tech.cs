@@ -32,7 +32,7 @@ public class Tech
         this.Type = Type;
         string name = Type.ToString();
         this.ImageName = name;
-        this.CostsHeroUnlockPointsInsteadOfKnowledge = name.StartsWith( "UnlockHero" );
+        this.CostsHeroUnlockPointsInsteadOfKnowledge = GetIsHeroUnlock( Type );
 
         string baseName = name;
         // Longer endings first, so "III" is not read as "II" and "IV" not as "V".
@@ -62,7 +62,7 @@ public class Tech
             this.Group = 1;
             for ( TechType t = TechType.UnlockSensor; t < TechType.Research; t++ )
             {
-                if ( !t.ToString().StartsWith( "UnlockHero" ) )
+                if ( !GetIsHeroUnlock( t ) )
                     this.SubTypes.Add( t );
             }
         }
@@ -73,6 +73,11 @@ public class Tech
             this.PurchaseCost = 1;
         else
             this.PurchaseCost = KnowledgeCostPerMark * this.Mark;
+    }
+
+    private static bool GetIsHeroUnlock( TechType Type )
+    {
+        return Type.ToString().StartsWith( "UnlockHero" );
     }
 
     public bool IsCategory

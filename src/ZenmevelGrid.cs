@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// A table of text and image cells in a scroll view. Columns and rows size themselves to their
-/// content within their limits, the columns within the grid's width. With FreezeFirstRow the first row (the header) stays at the top
-/// while the other rows scroll under it.
+/// content within their limits, the columns within the grid's width. With FreezeFirstRow the first
+/// row (the header) stays at the top while the other rows scroll under it.
 /// </summary>
 public class ZenmevelGrid : AbstractZenmevelControl
 {
