@@ -82,7 +82,7 @@ public class SpecialUnloadContextMenuItemSet : ContextMenuItemSet<SpecialUnloadC
                 }
                 if (needsNewMenuItem)
                 {
-                    MenuItems.Add(new SpecialUnloadContextMenuItem(carriedFgObj.UnitData));
+                    MenuItems.Add(new SpecialUnloadContextMenuItem(carriedFgObj.UnitData) { TransportedCount = 1 });
                     needsNewContextMenuItems = true;
                 }
             }
