@@ -107,6 +107,31 @@ public partial class Game
 
         this.RenderShipToShipLines( planet.AllUnitLists );
         this.RenderOtherMoving();
+        this.RenderUnitOverlays( planet.AllUnitLists );
+    }
+
+    /// <summary>
+    /// Each unit draws its bars and overlay text, and the one under the cursor, outside the GUI,
+    /// becomes the hover unit that the ship detail window and the double-click read. Under fog,
+    /// only the local team's units can be hovered.
+    /// </summary>
+    private void RenderUnitOverlays( List<ForegroundObject>[] Units )
+    {
+        ForegroundObject hover = null;
+        int localPlayer = this.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor );
+        foreach ( List<ForegroundObject> units in Units )
+        {
+            foreach ( ForegroundObject unit in units )
+            {
+                unit.SetCursorIsOver( this.renderer.IsFarZoom, false );
+                if ( unit.CursorIsOver && !ZenmevelMouseInput.NonGUIInstance.InsideGUIWindow &&
+                    ( currentVisNonSim == FoWVisibilityType.Clear || Player.AreSameTeam( unit.UnitData.PlayerNumber, localPlayer ) ) )
+                    hover = unit;
+                unit.RenderHealth( this.renderer, true );
+                unit.RenderHealth( this.renderer, false );
+            }
+        }
+        this.objectWithCursorOver = hover;
     }
 
     //Junk and rocks are scattered up to this far from the centre of a planet.
