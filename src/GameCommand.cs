@@ -376,6 +376,9 @@ public class GameCommand
             case GameCommandType.MetamorphoseUnit:
                 ExecuteMetamorphose();
                 break;
+            case GameCommandType.GiveResources:
+                Game.Instance.players[GetInt( 0 )].GiveMetalTo( Game.Instance.players[GetInt( 1 )], (FInt)GetInt( 2 ) );
+                break;
             case GameCommandType.GiveUnits:
                 ExecuteGiveUnits();
                 break;

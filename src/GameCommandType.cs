@@ -20,6 +20,7 @@ public enum GameCommandType
     CreateFlare,
     DoAutosave,
     ExecuteCheat,
+    GiveResources,
     GiveUnits,
     IntializePlanetDecolonization,
     MetamorphoseUnit,

@@ -161,6 +161,34 @@ public partial class Game
     }
 
     /// <summary>
+    /// The give-resources menu's binds: a player's toggle marks that player to receive, the metal
+    /// line steps the amount by 1,000 (10,000 with Ctrl, 100,000 with Shift) and not below zero,
+    /// and Execute asks the host to hand that amount to each marked player.
+    /// </summary>
+    public void HandleGiveResourcesKeyBind( KeyBind Bind )
+    {
+        GiveResourcesContextMenuItemSet menu = GiveResourcesContextMenuItemSet.Instance;
+        int toggledPlayer = Bind - KeyBind.ContextMenu_GiveResources_ToggleGivingToPlayer1;
+        if ( toggledPlayer >= 0 && toggledPlayer < 8 )
+            ToggleGivingToPlayerHelper( toggledPlayer );
+        else if ( Bind == KeyBind.ContextMenu_GiveResources_IncreaseMetal )
+            menu.AmountOfMetalToGive += this.GetGiveResourcesAmountForThisKeyPress();
+        else if ( Bind == KeyBind.ContextMenu_GiveResources_DecreaseMetal )
+            menu.AmountOfMetalToGive = Math.Max( 0, menu.AmountOfMetalToGive - this.GetGiveResourcesAmountForThisKeyPress() );
+        else if ( Bind == KeyBind.ContextMenu_GiveResources_ExecuteGive )
+        {
+            for ( int i = 0; i < 8; i++ )
+            {
+                if ( !menu.IsIndicated_ByPlayerOrdinal[i] )
+                    continue;
+                GameCommand command = GameCommand.Create( GameCommandType.GiveResources, false );
+                command.Fill( this.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ), i, menu.AmountOfMetalToGive );
+                this.RequestGameCommand( command );
+            }
+        }
+    }
+
+    /// <summary>
     /// Shows this planet. Unless StayInGalaxyView is set, the galaxy map closes; RestoreOldSettings
     /// brings back the zoom and centre last used there.
     /// </summary>

@@ -360,7 +360,7 @@ public class InputBindings
     /// <summary>
     /// Runs the action of a bind that has just been pressed: the selection orders and the menus they
     /// open, the game menu, the chat box, the game speed, and the key handling of the move and arc
-    /// placement menus.
+    /// placement menus, and of the give-resources menu.
     /// </summary>
     private void HandleBindPressed( KeyBind Bind, InputKeyBinding Binding )
     {
@@ -386,6 +386,9 @@ public class InputBindings
                 break;
             case KeyBind.SelectionContextMenuTop_OpenArcPlaceContextMenu:
                 ContextMenuWindow.Instance.SwitchTo( ArcPlaceContextMenuItemSet.Instance );
+                break;
+            case KeyBind.ContextMenu_TopLevel_OpenGiveResourcesContextMenu:
+                ContextMenuWindow.Instance.SwitchTo( GiveResourcesContextMenuItemSet.Instance );
                 break;
         }
         // The game menu, the chat box and the game speed act only while a game is running.
@@ -416,6 +419,9 @@ public class InputBindings
                 break;
             case InputContext.ContextMenu_ArcPlace:
                 ArcPlaceContextMenuItemSet.Instance.HandleKeyBind( Bind );
+                break;
+            case InputContext.ContextMenu_GiveResources:
+                Game.Instance.HandleGiveResourcesKeyBind( Bind );
                 break;
         }
     }

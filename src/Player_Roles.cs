@@ -88,6 +88,17 @@ public partial class Player
         return this.GetIsHumanPlayerInTheGame() && this.HumanPlayerRole != HumanPlayerRole.FreeAgent;
     }
 
+    /// <summary>
+    /// Metal given from the give-resources menu is paid as DeductMetalCosts pays: all of it, or
+    /// nothing when the stock cannot cover it.
+    /// </summary>
+    public void GiveMetalTo( Player Receiver, FInt Amount )
+    {
+        FInt given;
+        this.DeductMetalCosts( Amount, out given );
+        Receiver.StoredMetal += given;
+    }
+
     public bool GetShouldShowMetalEnergyKnowledgeOnResourceWindow()
     {
         return this.HumanPlayerRole != HumanPlayerRole.FreeAgent;
