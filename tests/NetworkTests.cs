@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class NetworkTests {
     // A second profile; the host's profile is HostRun's "Tester", and a guest may not share its name.
-    private static readonly string[] GuestProfile = { "40 click 640 375", "41 type Guest", "43 click 700 452" };
+    internal static readonly string[] GuestProfile = { "40 click 640 375", "41 type Guest", "43 click 700 452" };
 
     [Fact]
     public void ALoadedGameHasItsSeatsBackAndRuns() {
@@ -65,7 +65,7 @@ public class NetworkTests {
         Assert.Contains( "GuestTrialPlayer", guest.Screen( "frame 3000" ) );
     }
 
-    private static string[] HostLobbyThen( params string[] Lines ) {
+    internal static string[] HostLobbyThen( params string[] Lines ) {
         List<string> script = new List<string>( HostRun.FirstProfileAndNewGame );
         script.RemoveAt( script.Count - 1 ); // stays in the lobby
         script.AddRange( Lines );
@@ -76,7 +76,7 @@ public class NetworkTests {
     /// Runs the host, then, once its lobby is open (its profile notes the lobby's welcome as
     /// seen), the guest on the host's port.
     /// </summary>
-    private static void RunPair( HostRun Host, int HostFrames, string[] HostScript, HostRun Guest, int GuestFrames, string[] GuestScript ) {
+    internal static void RunPair( HostRun Host, int HostFrames, string[] HostScript, HostRun Guest, int GuestFrames, string[] GuestScript ) {
         File.Copy( Host.LocalFile( "settings.dat" ), Guest.LocalFile( "settings.dat" ), true );
         Task hostRun = Task.Run( () => Host.Run( HostFrames, HostScript ) );
         DateTime giveUp = DateTime.UtcNow.AddSeconds( 60 );

@@ -30,4 +30,13 @@ public class OrderTests {
         Assert.Equal( 2, Regex.Matches( run.Screen( "frame 436" ), MovingScout, RegexOptions.Multiline ).Count );
         Assert.Equal( 2, Regex.Matches( run.Screen( "frame 486" ), IdleScout, RegexOptions.Multiline ).Count );
     }
+
+    [Fact]
+    public void TheScoutUnderTheCursorShowsItsDetailsAndADoubleClickSelectsEveryScout() {
+        HostRun run = new HostRun();
+        run.Run( 381, HostRun.Script( HostRun.FirstProfileAndNewGame, "150 click 352 757", "152 click 200 655", "154 click 200 673",
+            "350 move 640 400", "352 move 641 400", "360 screen", "370 dclick 640 400", "380 screen" ) );
+        Assert.Contains( "ArmoredScout_Full - Tester", run.Screen( "frame 360" ) );
+        Assert.Contains( "ArmoredScout_Short x2", run.Screen( "frame 380" ) );
+    }
 }
