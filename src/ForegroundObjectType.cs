@@ -1338,6 +1338,7 @@ public enum ForegroundObjectType
     AIStealthGuardPostIII = 1325,
     AIStealthGuardPostIV = 1326,
     AIStealthGuardPostV = 1327,
+    Saboteur = 1328,
 
     // Table size; also the "not set" marker for optional type fields in ForegroundUnitTypeImmutable.
     Length = 2291,

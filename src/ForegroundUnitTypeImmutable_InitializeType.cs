@@ -458,6 +458,18 @@ public partial class ForegroundUnitTypeImmutable
                 if ( Array.IndexOf( DatabaseContent.AllBonusShipTypes, this.ShipType ) >= 0 )
                 {
                     this.InitializeFleetShipStats();
+                    // The player's saboteur hacks the ship designs of the AI planet it waits on
+                    // once its minute of recharge has run out, and fights no one: the rollups count
+                    // saboteurs apart from military units. The AI's core form keeps fleet stats.
+                    if ( this.Type == ForegroundObjectType.Saboteur )
+                    {
+                        this.HackerType = HackerType.ShipDesignHacker;
+                        this.MovementCausesAbilityRechargeCounterToBeSetTo = 60;
+                        this.ShouldSetOnCreation_MovementCausesAbilityRechargeCounterToBeSetTo = true;
+                        this.ShowAbilityRechargeCountdown = true;
+                        this.SuppressAbilityRechargeCountdownIfPlanetNotHackable = true;
+                        this.BaseAttackPower = 0;
+                    }
                     break;
                 }
                 this.UsesShipCap = false;
