@@ -104,6 +104,9 @@ public partial class ForegroundObject {
             this.LastMovedX = next.X - start.X;
             this.LastMovedY = next.Y - start.Y;
             this.IsMoving = this.LastMovedX != 0 || this.LastMovedY != 0;
+            // A hacker's recharge starts over whenever it moves.
+            if ( this.IsMoving && this.UnitData.Immutable.MovementCausesAbilityRechargeCounterToBeSetTo > 0 )
+                this.AbilityRechargeSeconds = this.UnitData.Immutable.MovementCausesAbilityRechargeCounterToBeSetTo;
             this.LocationCenter = next;
             if ( arrived ) {
                 // Cleared on arrival, so the unit settles through collision checks.
