@@ -8,6 +8,7 @@ using Xunit;
 /// Giving to a teammate: a guest joins the host's game, and the host gives it a space dock from
 /// the selection's Give list and metal from the give-resources menu.
 /// </summary>
+[Collection( "Process pairs" )]
 public class GiveTests {
     private const string SpaceDocks = @"Label \[389,776 [0-9x]+\] ";
 

@@ -10,6 +10,7 @@ using Xunit;
 /// Saved and shared games: a load brings the seats back, two processes on this machine play one
 /// game, and Find LAN Game finds a host in its lobby.
 /// </summary>
+[Collection( "Process pairs" )]
 public class NetworkTests {
     // A second profile; the host's profile is HostRun's "Tester", and a guest may not share its name.
     internal static readonly string[] GuestProfile = { "40 click 640 375", "41 type Guest", "43 click 700 452" };
