@@ -85,6 +85,9 @@ public partial class Game
 
     private void DrawPlanetView()
     {
+        // No planet is hovered here, so the galaxy view's detail window never opens on a planet
+        // left from before, such as the lobby's map that the game start cleared.
+        this.HoverPlanet = null;
         Planet planet = this.LocalCurrentPlanetNonSim;
         if ( planet == null )
             return;
