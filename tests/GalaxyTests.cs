@@ -22,19 +22,16 @@ public class GalaxyTests {
         return lines.ToArray();
     }
 
-    private static string Attack( HostRun Run, string Heading ) {
-        Match m = Regex.Match( Run.Screen( Heading ), @"Label \[820,29 [0-9x]+\] (\d+)" );
-        Assert.True( m.Success, "no attack count in " + Heading );
-        return m.Groups[1].Value;
-    }
+    // The resource bar's count of attacking ships.
+    private const string Attack = "820,29";
 
     [Fact]
     public void AWaveComesInThroughTheWormholesAndAttacksTheHomePlanet() {
         HostRun run = new HostRun();
         run.Run( 600, Script( new string[] { "240 screen", "250 click 70 755" }, Chat( 255, "cmd:enable cheats" ),
             Chat( 300, "immediately spawn wave,any,50" ), new string[] { "310 click 1038 586", "600 screen" } ) );
-        Assert.Equal( "0", Attack( run, "frame 240" ) );
-        Assert.NotEqual( "0", Attack( run, "frame 600" ) );
+        Assert.Equal( 0, run.Number( "frame 240", Attack ) );
+        Assert.NotEqual( 0, run.Number( "frame 600", Attack ) );
         Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ), run.Output );
     }
 

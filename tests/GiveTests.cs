@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -12,11 +11,8 @@ using Xunit;
 public class GiveTests {
     private const string SpaceDocks = @"Label \[389,776 [0-9x]+\] ";
 
-    private static IEnumerable<int> Metal( string Screens ) {
-        // The resource bar's first number is the stored metal.
-        return Regex.Matches( Screens, @"Label \[126,12 [0-9x]+\] ([0-9][0-9,]*)\r?$", RegexOptions.Multiline )
-            .Cast<Match>().Select( m => int.Parse( m.Groups[1].Value.Replace( ",", "" ) ) );
-    }
+    // The resource bar's first number is the stored metal.
+    private const string Metal = "126,12";
 
     [Fact]
     public void TheHostGivesItsGuestASpaceDockAndOnlyMetalItHas() {
@@ -41,8 +37,8 @@ public class GiveTests {
         Assert.Matches( SpaceDocks + "1", host.Screen( "last frame" ) );
         Assert.Matches( SpaceDocks + "3", guest.Output );
         // The first Execute gives nothing; the second gives 1,000 of the cheat's metal.
-        Assert.InRange( Metal( host.Screen( "last frame" ) ).Single(), 99000, 99999 );
-        Assert.InRange( Metal( guest.Output ).Max(), 1000, 1999 );
+        Assert.InRange( HostRun.Numbers( host.Screen( "last frame" ), Metal ).Single(), 99000, 99999 );
+        Assert.InRange( HostRun.Numbers( guest.Output, Metal ).Max(), 1000, 1999 );
         Assert.False( File.Exists( host.LocalFile( "UnhandledErrors.txt" ) ) );
     }
 }

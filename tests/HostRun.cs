@@ -95,6 +95,19 @@ public class HostRun {
         return end < 0 ? this.Output.Substring( start ) : this.Output.Substring( start, end - start );
     }
 
+    /// <summary>The numbers that the labels at At (say "126,12", the resource bar's metal) show in Text, in order.</summary>
+    public static IEnumerable<int> Numbers( string Text, string At ) {
+        return Regex.Matches( Text, @"Label \[" + At + @" [0-9x]+\] ([0-9][0-9,]*)\r?$", RegexOptions.Multiline )
+            .Cast<Match>().Select( m => int.Parse( m.Groups[1].Value.Replace( ",", "" ) ) );
+    }
+
+    /// <summary>The number that the label at At shows on that frame's screen.</summary>
+    public int Number( string Heading, string At ) {
+        List<int> numbers = Numbers( this.Screen( Heading ), At ).ToList();
+        Assert.True( numbers.Count > 0, "no number at " + At + " in " + Heading );
+        return numbers[0];
+    }
+
     /// <summary>The game clock of the resource bar on that frame's screen.</summary>
     public string Clock( string Heading ) {
         Match m = Regex.Match( this.Screen( Heading ), @"Label \[12,29 [0-9x]+\] (\d\d:\d\d)" );

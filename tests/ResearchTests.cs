@@ -1,5 +1,4 @@
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -8,12 +7,8 @@ using Xunit;
 /// category.
 /// </summary>
 public class ResearchTests {
-    private static int Knowledge( HostRun Run, string Heading ) {
-        // The resource bar's knowledge number.
-        Match m = Regex.Match( Run.Screen( Heading ), @"Label \[446,12 [0-9x]+\] ([0-9][0-9,]*)\r?$", RegexOptions.Multiline );
-        Assert.True( m.Success, "no knowledge in " + Heading );
-        return int.Parse( m.Groups[1].Value.Replace( ",", "" ) );
-    }
+    // The resource bar's knowledge number.
+    private const string Knowledge = "446,12";
 
     [Fact]
     public void TheSelectedScienceLabResearchesATechWithKnowledgeOnly() {
@@ -28,7 +23,7 @@ public class ResearchTests {
             "330 click 72 757", "332 click 471 106", "340 screen" ) ); // Stats > Technology
         Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ), run.Output );
         Assert.Contains( "NotEnoughKnowledgeButtons", run.Screen( "frame 175" ) );
-        Assert.True( Knowledge( run, "frame 320" ) < Knowledge( run, "frame 240" ), "knowledge did not go down" );
+        Assert.True( run.Number( "frame 320", Knowledge ) < run.Number( "frame 240", Knowledge ), "knowledge did not go down" );
         Assert.Matches( @"Label \[171,\d+ [0-9x]+\] Tech_UnlockEngineerDroneII", run.Screen( "frame 340" ) );
     }
 }

@@ -23,12 +23,8 @@ public class SelectionTests {
     private const string SpaceDocks = @"Label \[389,776 [0-9x]+\] ";
     private const string QueuedItem = @"Label \[\d+,451 [0-9x]+\] 0/1";
 
-    private static int Metal( HostRun Run, string Heading ) {
-        // The resource bar's first number is the stored metal.
-        Match m = Regex.Match( Run.Screen( Heading ), @"Label \[\d+,12 [0-9x]+\] ([0-9][0-9,]*)\r?$", RegexOptions.Multiline );
-        Assert.True( m.Success, "no metal in " + Heading );
-        return int.Parse( m.Groups[1].Value.Replace( ",", "" ) );
-    }
+    // The resource bar's first number is the stored metal.
+    private const string Metal = "126,12";
 
     [Fact]
     public void TheSelectedSpaceDockQueuesTwoUnitTypesThatWaitForMetalAndAreBuiltWithIt() {
@@ -42,10 +38,10 @@ public class SelectionTests {
         Assert.Contains( "BuyCategory_I", waiting );
         // The queue row: one item a type, none built while the metal is short.
         Assert.Equal( 2, Regex.Matches( waiting, QueuedItem ).Count );
-        Assert.True( Metal( run, "frame 240" ) < 100 );
+        Assert.True( run.Number( "frame 240", Metal ) < 100 );
         Assert.Equal( 2, Regex.Matches( run.Screen( "frame 320" ), QueuedItem ).Count );
         Assert.Empty( Regex.Matches( run.Screen( "frame 900" ), QueuedItem ) );
-        Assert.True( Metal( run, "frame 900" ) < Metal( run, "frame 320" ), "metal did not go down" );
+        Assert.True( run.Number( "frame 900", Metal ) < run.Number( "frame 320", Metal ), "metal did not go down" );
     }
 
     [Fact]
