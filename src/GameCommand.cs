@@ -520,6 +520,7 @@ public class GameCommand
                 break;
             case GameCommandType.PlayAIVoiceCommandClient:
                 Game.Instance.PlaySound( GetString( 0 ), SoundType.Alerts );
+                ZenmevelGUIManager.Instance.AddLocalMessage( VoiceCommands.VoiceItemsByFilename[GetString( 0 )].LocaText, ColorMath.LightRed );
                 break;
         }
     }
