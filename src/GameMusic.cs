@@ -24,6 +24,7 @@ public class GameMusic {
     private bool isStarted = false;
     private bool isPaused = false;
     private bool isDestroyed = false;
+    private bool hasFinished = false;
 
     /// <param name="FadeSpeed">Volume change per second while fading in.</param>
     /// <param name="StartVolume">The volume the track starts at.</param>
@@ -53,15 +54,12 @@ public class GameMusic {
     }
 
     /// <summary>
-    /// True when the track could not be read, or when it played to its end.
+    /// True once EnsurePlaying has found that the track could not be read, or that it played to its
+    /// end. It is set there rather than read live, so the game-over music, which replaces a finished
+    /// track before it plays the one it holds, sees the end in the frame it is found.
     /// </summary>
     public bool HasFinishedPlaying {
-        get {
-            if ( this.hasFailedToLoad )
-                return true;
-            AudioSource source = this.GetSource();
-            return this.isStarted && !this.isPaused && source != null && !source.isPlaying;
-        }
+        get { return this.hasFinished; }
     }
 
     private AudioSource GetSource() {
@@ -71,18 +69,20 @@ public class GameMusic {
     }
 
     /// <summary>
-    /// Once a frame while music should sound: starts or resumes the track once it is read, and
-    /// fades it towards the music volume of the settings.
+    /// Once a frame while music should sound: notes whether the track has finished, else starts or
+    /// resumes it once it is read and fades it towards the music volume of the settings.
     /// </summary>
     public void EnsurePlaying() {
-        if ( this.isDestroyed || !this.isLoaded )
+        AudioSource source = this.GetSource();
+        if ( this.hasFailedToLoad || ( this.isStarted && !this.isPaused && source != null && !source.isPlaying ) )
+            this.hasFinished = true;
+        if ( this.isDestroyed || !this.isLoaded || this.hasFinished )
             return;
         float target = Game.Instance.GameSettings.EffectiveMusicVolume;
         if ( this.volume < target )
             this.volume = System.Math.Min( target, this.volume + this.fadeSpeed * Time.deltaTime );
         else
             this.volume = target;
-        AudioSource source = this.GetSource();
         if ( source == null )
             return;
         source.volume = this.volume;
