@@ -58,7 +58,8 @@ public class ZenmevelGrid : AbstractZenmevelControl
     }
 
     /// <summary>
-    /// Empties the text and image of every cell from FirstRowIndex on; the rows and cells stay.
+    /// Empties the text and image of every cell from FirstRowIndex on; the rows and cells stay, and
+    /// a row takes no room until something fills it again.
     /// </summary>
     public void ClearRowCellContents( int FirstRowIndex )
     {
@@ -98,7 +99,8 @@ public class ZenmevelGrid : AbstractZenmevelControl
 
     /// <summary>
     /// Works out every column width from its widest cell and then every row height from its
-    /// tallest cell, with text wrapped at the column width.
+    /// tallest cell, with text wrapped at the column width. A row with nothing in it takes no
+    /// height, so the rows added after cleared ones show where those were.
     /// </summary>
     private void MeasureCells()
     {
@@ -130,7 +132,7 @@ public class ZenmevelGrid : AbstractZenmevelControl
                 if ( height > tallest )
                     tallest = height;
             }
-            this.rowHeights.Add( Clamp( tallest, row.MinimumHeight, row.MaximumHeight ) );
+            this.rowHeights.Add( tallest > 0 ? Clamp( tallest, row.MinimumHeight, row.MaximumHeight ) : 0 );
         }
     }
 

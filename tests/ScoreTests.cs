@@ -6,12 +6,14 @@ public class ScoreTests {
     [Fact]
     public void AQuitGameAddsItsHighScoreRow() {
         HostRun run = new HostRun();
-        // Esc menu, Quit Game, confirm; on the title screen, High Scores.
-        run.Run( 320, HostRun.Script( HostRun.FirstProfileAndNewGame, "300 key Escape", "302 click 534 521", "304 click 640 400",
-            "310 screen", "312 click 560 479", "314 screen" ) );
+        // Esc menu, Quit Game, confirm; on the title screen, High Scores; OK, and High Scores twice more.
+        run.Run( 330, HostRun.Script( HostRun.FirstProfileAndNewGame, "300 key Escape", "302 click 534 521", "304 click 640 400",
+            "310 screen", "312 click 560 479", "314 screen", "316 click 939 666", "318 click 560 479", "320 click 939 666", "322 click 560 479", "324 screen" ) );
         Assert.DoesNotContain( "HighScores_Incomplete", run.Screen( "frame 310" ) );
-        Assert.Matches( @"Label \[247,[0-9.]+ [0-9x.]+\] Tester\n", run.Screen( "frame 314" ) ); // the first column
+        Match row = Regex.Match( run.Screen( "frame 314" ), @"Label \[247,[0-9.]+ [0-9x.]+\] Tester\n" ); // the first column
+        Assert.True( row.Success );
         Assert.Contains( "] HighScores_Incomplete\n", run.Screen( "frame 314" ) );
+        Assert.Contains( row.Value, run.Screen( "frame 324" ) ); // shown again, the row is still the top one
     }
 
     [Fact]
