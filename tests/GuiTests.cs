@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -79,5 +80,17 @@ public class GuiTests {
         bindings.ReassignBinding( KeyBind.ContextMenu_Move_Execute, KeyCode.Return, KeyCode.LeftControl, KeyCode.None, KeyCode.None, KeyCode.None );
         Assert.Equal( "LeftControl+Return", bindings.Bindings[KeyBind.ContextMenu_Move_Execute].GetHumanReadableDescription() );
         Assert.Equal( InputContext.ContextMenu_SpecialMove, bindings.Bindings[KeyBind.ContextMenu_Move_Execute].Context );
+    }
+
+    [Fact]
+    public void TheRightClickThatOpensALobbyPlanetsBonusShipWindowClicksNoneOfItsButtons() {
+        HostRun run = new HostRun();
+        // Map seed 12345; its planet at 452,274 lies under a button of the window that the release opens.
+        run.Run( 120, HostRun.Script( HostRun.FirstProfileAndNewGame.Take( 5 ), "85 click 200 737" )
+            .Concat( Enumerable.Range( 86, 13 ).Select( f => f + " key Backspace" ) )
+            .Concat( new[] { "99 type 12345", "101 click 148 765", "110 move 452 274", "112 screen", "115 rclick 452 274", "117 screen" } ).ToArray() );
+        Assert.Contains( "] Zacuock (Bulletproof)\n", run.Screen( "frame 112" ) );
+        Assert.Contains( "] Zacuock (Bulletproof)\n", run.Screen( "frame 117" ) );
+        Assert.Contains( "] ChooseBonusShip\n", run.Screen( "frame 117" ) );
     }
 }

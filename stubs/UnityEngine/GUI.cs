@@ -7,8 +7,9 @@ namespace UnityEngine {
     /// Each control reads Event.current when it is called. On a Repaint event it records what it
     /// would draw (rect on screen and text) in DrawnThisFrame; the host clears that list with
     /// ClearFrame at the start of each frame and reads it after the Repaint. A Button or Toggle is
-    /// clicked by a MouseUp event inside its rect (any mouse button), which it then marks Used. The
-    /// text field that has keyboard focus takes the characters of KeyDown events; a MouseDown
+    /// clicked by a MouseUp event inside its rect (any mouse button) when the MouseDown before it
+    /// was inside that rect too, as the control was there for the press; it marks the MouseUp Used.
+    /// The text field that has keyboard focus takes the characters of KeyDown events; a MouseDown
     /// inside a text field, or FocusControl with its name, gives it the focus.
     /// </summary>
     public static class GUI {
@@ -30,6 +31,8 @@ namespace UnityEngine {
 
         private static readonly List<ScrollClip> clips = new List<ScrollClip>();
         private static readonly Dictionary<string, int> controlIdsByName = new Dictionary<string, int>();
+        /// <summary>The screen rects of the buttons and toggles that the last MouseDown was inside.</summary>
+        private static readonly List<Rect> pressedRects = new List<Rect>();
         private static string nextControlName;
         private static string pendingFocusName;
 
@@ -49,6 +52,9 @@ namespace UnityEngine {
         internal static void StartPass() {
             clips.Clear();
             nextControlName = null;
+            if ( Event.current.type == EventType.MouseDown ) {
+                pressedRects.Clear();
+            }
         }
 
         public static void Label( Rect position, string text, GUIStyle style ) {
@@ -193,10 +199,17 @@ namespace UnityEngine {
             return editor.text;
         }
 
-        /// <summary>A click is a MouseUp inside the control's rect (and inside the scroll view it is in); it takes the event.</summary>
+        /// <summary>
+        /// A click is a MouseUp inside the control's rect (and inside the scroll view it is in) after a
+        /// MouseDown inside the same rect; it takes the MouseUp.
+        /// </summary>
         private static bool TakeClick( Rect position ) {
             Event current = Event.current;
-            if ( current.type != EventType.MouseUp || !IsUnderMouse( ToScreen( position ) ) ) {
+            Rect screenRect = ToScreen( position );
+            if ( current.type == EventType.MouseDown && IsUnderMouse( screenRect ) ) {
+                pressedRects.Add( screenRect );
+            }
+            if ( current.type != EventType.MouseUp || !IsUnderMouse( screenRect ) || !pressedRects.Contains( screenRect ) ) {
                 return false;
             }
             current.type = EventType.Used;
