@@ -265,6 +265,10 @@ public class TextScenario {
   /// any other result moves on to the next.
   /// </summary>
   public void ExecuteStartOfScenarioOperations() {
+    // A run starts with none of the last run's declarations, so the script can be chosen again.
+    this.DeclaredIntVariables.Clear();
+    this.DeclaredStringVariables.Clear();
+    this.DeclaredNamedSequencesOfOperations.Clear();
     if ( Game.Instance.DebugOutputOn ) {
       ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
       buffer.Add( "Calling ExecuteStartOfScenarioOperations on" + this.Name + ", operations:\n");
