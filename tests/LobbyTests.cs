@@ -6,8 +6,9 @@ using Xunit;
 
 /// <summary>
 /// The lobby of a new game: the map options, the AI players, the chat and a setup script. A
-/// dropdown opens only a fifth of a second (on the clock) after the last one closed, and the host
-/// runs lobby frames far faster than 60 a second, so a second dropdown waits some 900 frames.
+/// dropdown opens only a fifth of a second (on the clock) after the last one opened, and the host
+/// runs a lobby frame in some 0.15 ms, so the next dropdown waits 4000 frames, a margin that holds
+/// on a faster machine.
 /// </summary>
 public class LobbyTests {
     private static readonly IEnumerable<string> InLobby = HostRun.FirstProfileAndNewGame.Take( 5 );
@@ -26,23 +27,23 @@ public class LobbyTests {
     [Fact]
     public void ThePlanetCountStyleAndSeedMakeThatMap() {
         HostRun run = new HostRun();
-        run.Run( 1070, HostRun.Script( InLobby, "84 click 209 653", "86 click 209 407", "1000 click 209 681", "1002 click 209 617" ) // 40, Realistic
-            .Concat( TypeSeed( 1010, "12345" ) ).Concat( new string[] { "1030 screen", "1032 click 336 668", "1036 screen" } ) // New Seed
-            .Concat( TypeSeed( 1040, "12345" ) ).Concat( new string[] { "1060 screen" } ).ToArray() );
-        string map = Planets( run.Screen( "frame 1030" ) );
+        run.Run( 4070, HostRun.Script( InLobby, "84 click 209 653", "86 click 209 407", "4000 click 209 681", "4002 click 209 617" ) // 40, Realistic
+            .Concat( TypeSeed( 4010, "12345" ) ).Concat( new string[] { "4030 screen", "4032 click 336 668", "4036 screen" } ) // New Seed
+            .Concat( TypeSeed( 4040, "12345" ) ).Concat( new string[] { "4060 screen" } ).ToArray() );
+        string map = Planets( run.Screen( "frame 4030" ) );
         Assert.Equal( 40, map.Split( '\n' ).Length );
-        Assert.Contains( "] Realistic\n", run.Screen( "frame 1030" ) );
-        Assert.NotEqual( map, Planets( run.Screen( "frame 1036" ) ) );
-        Assert.Equal( map, Planets( run.Screen( "frame 1060" ) ) );
+        Assert.Contains( "] Realistic\n", run.Screen( "frame 4030" ) );
+        Assert.NotEqual( map, Planets( run.Screen( "frame 4036" ) ) );
+        Assert.Equal( map, Planets( run.Screen( "frame 4060" ) ) );
     }
 
     [Fact]
     public void TheChosenAITypesAndDifficultiesShowInTheStartedGame() {
         HostRun run = new HostRun();
-        run.Run( 1130, HostRun.Script( InLobby, "84 click 985 399", "86 click 1000 593", "1000 click 1132 427", "1002 click 1150 51", // Turtle; difficulty 2
-            "1010 " + StartGame, "1120 click 72 757", "1122 screen" ) ); // start, the stats window
-        Assert.Contains( "AI1 - Turtle (7 DifficultyAbbr)", run.Screen( "frame 1122" ) );
-        Assert.Contains( "AI2 - Random_Easier (2 DifficultyAbbr)", run.Screen( "frame 1122" ) );
+        run.Run( 4130, HostRun.Script( InLobby, "84 click 985 399", "86 click 1000 593", "4000 click 1132 427", "4002 click 1150 51", // Turtle; difficulty 2
+            "4010 " + StartGame, "4120 click 72 757", "4122 screen" ) ); // start, the stats window
+        Assert.Contains( "AI1 - Turtle (7 DifficultyAbbr)", run.Screen( "frame 4122" ) );
+        Assert.Contains( "AI2 - Random_Easier (2 DifficultyAbbr)", run.Screen( "frame 4122" ) );
     }
 
     [Fact]
