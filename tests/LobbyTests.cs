@@ -54,16 +54,24 @@ public class LobbyTests {
     }
 
     // Grammar 1 names each operation by its element (the default), grammar 2 writes them as calls.
+    // The script declares a variable, so choosing it again shows that each run starts afresh.
     [Theory]
-    [InlineData( "", "<SetMapSeed Int1=\"12345\"/><SetNumberOfPlanets Int1=\"40\"/>" )]
-    [InlineData( " GrammarVersion=\"2\"", "SetMapSeed(12345);\nSetNumberOfPlanets(40);\n" )]
+    [InlineData( "", "<DeclareAndInitializeVariable UniqueName=\"seed\" VariableType=\"Int\" Operand1=\"Int1\" Int1=\"12345\"/>"
+        + "<SetMapSeed Operand1=\"IntVariable1\" IntVariable1=\"seed\"/><SetNumberOfPlanets Int1=\"40\"/>" )]
+    [InlineData( " GrammarVersion=\"2\"", "DeclareVariable(\"Int\", \"seed\");\nSetIntVariableToValue(\"seed\", 12345);\nSetMapSeed(seed);\nSetNumberOfPlanets(40);\n" )]
     public void ASetupScriptSetsWhatItNames( string Grammar, string Operations ) {
         HostRun run = new HostRun();
-        File.WriteAllText( Path.Combine( run.OwnData(), "Logic", "LobbySetupScripts", "FortyPlanets.xml" ),
+        string scripts = Path.Combine( run.OwnData(), "Logic", "LobbySetupScripts" );
+        File.WriteAllText( Path.Combine( scripts, "FortyPlanets.xml" ),
             "<Script Name=\"FortyPlanets\"" + Grammar + "><LobbySetupScriptOperations>\n" + Operations + "</LobbySetupScriptOperations></Script>\n" );
-        run.Run( 100, HostRun.Script( InLobby, "90 click 209 625", "92 click 209 689", "98 screen" ) );
+        File.WriteAllText( Path.Combine( scripts, "Seed777.xml" ), "<Script Name=\"Seed777\" SortOrder=\"1000\"><LobbySetupScriptOperations>" // listed second
+            + "<ChangeLobby ChangeType=\"SetMapSeed\" Operand1=\"Int1\" Int1=\"777\"/></LobbySetupScriptOperations></Script>\n" );
+        run.Run( 8100, HostRun.Script( InLobby, "90 click 209 625", "92 click 209 689", "98 screen", "4090 click 209 625", "4092 click 209 715",
+            "4098 screen", "8090 click 209 625", "8092 click 209 689", "8098 screen" ) ); // FortyPlanets, Seed777, FortyPlanets again
         Assert.Contains( "Label [202,645 151x27] 40\n", run.Screen( "frame 98" ) );
         Assert.Contains( "Label [134,724 150x26] 12345\n", run.Screen( "frame 98" ) );
         Assert.Equal( 40, Planets( run.Screen( "frame 98" ) ).Split( '\n' ).Length );
+        Assert.Contains( "Label [134,724 150x26] 777\n", run.Screen( "frame 4098" ) );
+        Assert.Contains( "Label [134,724 150x26] 12345\n", run.Screen( "frame 8098" ) );
     }
 }
