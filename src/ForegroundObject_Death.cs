@@ -16,8 +16,10 @@ public partial class ForegroundObject {
     public void Die( DeathCause Cause, ForegroundObject Killer ) {
         if ( this.HasBeenRemoved )
             return;
-        // A parked unit is woken first, so the dying actions see its planet.
-        this.RemoveFromColdStorage();
+        // A parked unit is put back on its planet, so the dying actions see it and the removal batch
+        // reaches it; it stays on the cold-storage list, which the batch's cleanup empties.
+        if ( this.CurrentPlanet == null && this.ColdStoragePlanet != null )
+            this.SetCurrentPlanet( this.ColdStoragePlanet, false, false );
         Planet formerPlanet = this.CurrentPlanet;
         this.ToBeRemoved = true;
 

@@ -343,8 +343,8 @@ public partial class Planet
             {
                 list = this.AllUnitLists[i];
                 int x = 0;
-                // A dying unit stays in the active list until the removal batch (a parked one is
-                // woken out of the cold list), so x advances past survivors and the dying.
+                // A dying unit stays in its list until the removal batch (a parked one in the cold
+                // list too), so x advances past survivors and the dying.
                 while (list.Count > x)
                 {
                     ForegroundObject fg = list[x];

@@ -36,16 +36,26 @@ public class InGameTests {
     }
 
     [Fact]
-    public void ACheatIsPlainChatUntilCheatsAreEnabledThenTheMetalCheatRaisesMetal() {
+    public void ACheatIsPlainChatUntilCheatsAreEnabledThenTheMetalCheatRaisesMetalAndDestroyClearsAnAIPlanet() {
         HostRun run = new HostRun();
-        // The stats window's Chat tab: its box and Send.
-        run.Run( 400, Script( HostRun.FirstProfileAndNewGame, From( 200, "click 72 757", "click 593 78" ),
-            From( 204, "click 400 586", "type p 100000 metal", "click 719 586" ), new string[] { "230 screen" },
-            From( 232, "click 400 586", "type cmd:enable cheats", "click 719 586" ),
-            From( 260, "click 400 586", "type p 100000 metal", "click 719 586" ) ) );
+        // The stats window, its Chat tab with its box and Send, and its Objectives tab.
+        const string Stats = "click 72 757", ChatTab = "click 593 78", Box = "click 400 586", Send = "click 719 586";
+        const string Objectives = "click 471 78";
+        run.Run( 4300, Script( HostRun.FirstProfileAndNewGame, From( 200, Stats, ChatTab ),
+            From( 204, Box, "type p 100000 metal", Send ), new string[] { "230 screen" },
+            From( 232, Box, "type cmd:enable cheats", Send ), From( 260, Box, "type p 100000 metal", Send, Box, "type scout all planets", Send ),
+            // The first AI home's objective shows its planet, and the galaxy view takes it out of
+            // view: its idle guards go into cold storage, where the destroy cheat a minute on
+            // reaches them.
+            new string[] { "390 screen", "400 " + Objectives, "402 screen", "405 click 600 191", "410 click 1038 586" },
+            new string[] { "420 click 32 757", "430 click 200 735" },
+            From( 4000, Stats, ChatTab, Box, "type destroy all units on planet", Send ), new string[] { "4100 " + Objectives, "4110 screen" } ) );
         Assert.Contains( "Tester:    p 100000 metal\n", run.Screen( "frame 230" ) );
         Assert.DoesNotMatch( @"Label \[126,12 121x18\] 100,", run.Screen( "frame 230" ) );
-        Assert.Matches( @"Label \[126,12 121x18\] 100,0", run.Screen( "last frame" ) );
+        Assert.Matches( @"Label \[126,12 121x18\] 100,0", run.Screen( "frame 390" ) );
+        Assert.Contains( "Objective_DestroyFirstAIHomeCommandStation", run.Screen( "frame 402" ) );
+        Assert.DoesNotContain( "Objective_DestroyFirstAIHomeCommandStation", run.Screen( "frame 4110" ) );
+        Assert.NotEqual( run.Clock( "frame 4110" ), run.Clock( "last frame" ) );
     }
 
     [Fact]
