@@ -59,9 +59,12 @@ public partial class Game
                 this.ServerNextGameSpeedOffset += Convert.ToInt32( content );
                 break;
             case NetworkMessageType.S_ReportPause:
-                // The pause takes effect at the end of the current turn, for everyone.
-                if ( this.RunStatus == RunStatus.Running )
+                // "1": the pause takes effect at the end of the current turn, for everyone. "0": the
+                // game runs on, and the next turn resumes the clients.
+                if ( content == "1" && this.RunStatus == RunStatus.Running )
                     this.IsPausing = true;
+                else if ( content == "0" && this.RunStatus == RunStatus.Paused )
+                    this.SetRunStatus( RunStatus.Running, false );
                 break;
             case NetworkMessageType.S_LobbyPlayerUpdate:
                 {

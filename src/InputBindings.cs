@@ -111,8 +111,8 @@ public class InputBindings
     #region defaults
     /// <summary>
     /// A binding for every KeyBind, in its input context. The modifiers, scrolling, zoom, the menus,
-    /// the chat box, the game speed and the selection menu's orders get a key; the others start
-    /// unbound.
+    /// the chat box, the game speed, the pause and the selection menu's orders get a key; the others
+    /// start unbound.
     /// </summary>
     public static InputBindings CreateDefaultInputBindings()
     {
@@ -162,6 +162,8 @@ public class InputBindings
                 return KeyCode.Equals;
             case KeyBind.GameSpeedDown:
                 return KeyCode.Minus;
+            case KeyBind.TogglePause:
+                return KeyCode.Pause;
             // The selection menu and its move and arc placement menus: these keys act while the
             // menu shows.
             case KeyBind.SelectionContextMenuTop_Stop:
@@ -359,8 +361,8 @@ public class InputBindings
 
     /// <summary>
     /// Runs the action of a bind that has just been pressed: the selection orders and the menus they
-    /// open, the game menu, the chat box, the game speed, and the key handling of the move and arc
-    /// placement menus, and of the give-resources menu.
+    /// open, the game menu, the chat box, the game speed, the pause, and the key handling of the move
+    /// and arc placement menus, and of the give-resources menu.
     /// </summary>
     private void HandleBindPressed( KeyBind Bind, InputKeyBinding Binding )
     {
@@ -391,7 +393,7 @@ public class InputBindings
                 ContextMenuWindow.Instance.SwitchTo( GiveResourcesContextMenuItemSet.Instance );
                 break;
         }
-        // The game menu, the chat box and the game speed act only while a game is running.
+        // The game menu, the chat box, the game speed and the pause act only while a game is running.
         if ( Game.Instance.RunStatus != RunStatus.GameStart && !Game.Instance.InLobby )
         {
             switch ( Bind )
@@ -406,6 +408,10 @@ public class InputBindings
                 case KeyBind.GameSpeedDown:
                     // A request to the host, which adds it to the speed of the next turn it sends.
                     NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_RequestGameSpeedChange, Bind == KeyBind.GameSpeedUp ? "1" : "-1" );
+                    break;
+                case KeyBind.TogglePause:
+                    // "1" asks the host to pause, "0" to resume.
+                    NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReportPause, Game.Instance.RunStatus == RunStatus.Paused ? "0" : "1" );
                     break;
             }
         }

@@ -4,8 +4,8 @@
 /// Several places index ActiveKeyBinds with plain numbers (8 and 9 as the selection modifiers, 141
 /// and 142 as the x5 and x10 count modifiers, and 10, 11, 23 to 34, 39, 130, 131, 133, 140, 144 to
 /// 146, 148, 159 to 161 and 207): those values keep their place, named for what the code that reads
-/// them does. Values that nothing reads are named by their number; three of them carry the chat and
-/// game speed binds (99 to 101).
+/// them does. Values that nothing reads are named by their number; four of them carry the chat, game
+/// speed and pause binds (99 to 102).
 /// </summary>
 public enum KeyBind
 {
@@ -111,7 +111,7 @@ public enum KeyBind
     OpenChat = 99,
     GameSpeedUp = 100,
     GameSpeedDown = 101,
-    Bind102 = 102,
+    TogglePause = 102,
     Bind103 = 103,
     Bind104 = 104,
     Bind105 = 105,

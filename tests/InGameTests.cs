@@ -59,6 +59,16 @@ public class InGameTests {
     }
 
     [Fact]
+    public void AGamePausedByFocusLossResumesWithThePauseKey() {
+        HostRun run = new HostRun();
+        // Updates without OnPostRender: the game pauses itself.
+        run.Run( 800, Script( HostRun.FirstProfileAndNewGame, From( 300, "blur", "blur", "blur" ),
+            new string[] { "350 screen", "450 screen", "500 key Pause" } ) );
+        Assert.Equal( run.Clock( "frame 350" ), run.Clock( "frame 450" ) );
+        Assert.NotEqual( run.Clock( "frame 450" ), run.Clock( "last frame" ) );
+    }
+
+    [Fact]
     public void ANamedSaveIsWrittenAndAnEmptyNameIsRefused() {
         HostRun run = new HostRun();
         string saves = Path.Combine( run.OwnData(), "Save" );
