@@ -538,6 +538,9 @@ public sealed class AILoop
                             AITactics.CarrierCreationChecks();
                             ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("CarrierCreationChecks; index=" + AIActionIndex);
                             //handle the special ships
+                            ProfilingStopwatchSet.StartRecordingAgainstSample("SubroutineTactics; index=" + AIActionIndex);
+                            AITactics.SubroutineTactics();
+                            ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("SubroutineTactics; index=" + AIActionIndex);
                             ProfilingStopwatchSet.StartRecordingAgainstSample("ShipNonCombatTactics; index=" + AIActionIndex);
                             AITactics.ShipNonCombatTactics();
                             ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ShipNonCombatTactics; index=" + AIActionIndex);

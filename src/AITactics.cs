@@ -136,6 +136,8 @@ public static class AITactics
     #region Per-step tactics
     /// <summary>
     /// On every planet with enemies, the AI's idle military ships attack the enemy closest to them.
+    /// Those are the behaviours that an attack turns Normal (None, Normal, PlantaryRoamer); threat
+    /// fleets, special forces and the strategic reserve follow their own logic on the main thread.
     /// </summary>
     public static void ShipCombatTactics()
     {
@@ -148,7 +150,7 @@ public static class AITactics
             for ( int i = 0; i < rollup.AlliedMilitaryShips.Count; i++ )
             {
                 AIUnit unit = rollup.AlliedMilitaryShips[i];
-                if ( unit.ObjectToKillNumber >= 0 || unit.IsSelfBuilding || unit.AIBehaviorType != AIBehaviorType.Normal )
+                if ( unit.ObjectToKillNumber >= 0 || unit.IsSelfBuilding || !unit.AIBehaviorType.GetMayRevertToNormalWhenAttacking() )
                     continue;
                 AIUnit target = GetClosest( unit.LocationCenter, rollup.EnemyUnits );
                 if ( target == null || Mat.DistanceBetweenPoints( unit.LocationCenter, target.LocationCenter ) > COMBAT_ENGAGE_RANGE )
@@ -194,7 +196,8 @@ public static class AITactics
     }
 
     /// <summary>
-    /// Threat ships on their way to a planet that no longer has any human presence drop the path.
+    /// Threat ships on their way to a planet that no longer has any human presence drop the path,
+    /// where their behaviour lets it be cancelled (not the fleets, the reserve or the roamers).
     /// </summary>
     public static void CheckForCancellingNormalThreatWormholePaths()
     {
@@ -202,7 +205,7 @@ public static class AITactics
         for ( int i = 0; i < units.Count; i++ )
         {
             AIUnit unit = units[i];
-            if ( unit.AIBehaviorType != AIBehaviorType.Normal || unit.UltimateWormholePathDestinationPlanet == null )
+            if ( !unit.AIBehaviorType.MayHaveWormholePathCancelledPreemptivelyWhenUltimateTargetIsNoLongerDesirable() || unit.UltimateWormholePathDestinationPlanet == null )
                 continue;
             AIUnitRollup target = unit.UltimateWormholePathDestinationPlanet.TeamUnits[1];
             if ( target == null || target.EnemyUnits.Count > 0 || !unit.GetMayAcceptMoreCommands() )
@@ -216,6 +219,26 @@ public static class AITactics
             List<AIUnit> one = new List<AIUnit>();
             one.Add( unit );
             Send( command, one );
+        }
+    }
+
+    /// <summary>
+    /// The AI's ships run by a subroutine (its special ships) plan and carry out their missions.
+    /// </summary>
+    public static void SubroutineTactics()
+    {
+        SpecialAISubroutineLogic.BuildCurrentOngoingMissionData();
+        List<AIPlanet> planets = AILoop.Instance.globalPlanetsList;
+        for ( int p = 0; p < planets.Count; p++ )
+        {
+            AIUnitRollup rollup = planets[p].TeamUnits[1];
+            if ( rollup == null )
+                continue;
+            for ( int i = 0; i < rollup.AlliedAIUnitsWithUniqueBehavior.Count; i++ )
+            {
+                if ( rollup.AlliedAIUnitsWithUniqueBehavior[i].SubroutineType != AISubroutineType.None )
+                    SpecialAISubroutineLogic.PlanAndExecuteMissions( rollup.AlliedAIUnitsWithUniqueBehavior[i] );
+            }
         }
     }
 
