@@ -7,11 +7,6 @@ using Xunit;
 /// The AI's thread: with the player's units on an AI planet, it orders its units there to attack.
 /// </summary>
 public class AITests {
-    /// <summary>A chat line typed in the stats window's Chat tab and sent, from Frame on.</summary>
-    private static IEnumerable<string> Chat( int Frame, string Text ) {
-        return new string[] { Frame + " click 400 586", ( Frame + 1 ) + " type " + Text, ( Frame + 2 ) + " click 719 586" };
-    }
-
     [Fact]
     public void TheAIOrdersItsUnitsToAttackThePlayersUnitsOnItsPlanet() {
         HostRun run = new HostRun();
@@ -20,10 +15,10 @@ public class AITests {
         // Where its guards stand changes from game to game, so lasting force fields cover the planet
         // 8000 apart; the AI acts from its 60th game second on, on a clock of its own.
         IEnumerable<string> fields = Enumerable.Range( 0, 81 ).SelectMany( i =>
-            Chat( 1000 + 4 * i, "spawn specific fg type,forcefieldgenerator," + ( i % 9 * 8000 - 32000 ) + "," + ( i / 9 * 8000 - 32000 ) ) );
+            HostRun.Chat( 1000 + 6 * i, "spawn specific fg type,forcefieldgenerator," + ( i % 9 * 8000 - 32000 ) + "," + ( i / 9 * 8000 - 32000 ) ) );
         run.Run( 24000, HostRun.Script( HostRun.FirstProfileAndNewGame.Take( 5 ).Concat( new string[] { "90 click 747 456", HostRun.FirstProfileAndNewGame.Last(),
-            "200 click 32 757", "201 click 200 727", "210 click 1080 550", "220 click 72 757", "222 click 593 78" } ) // the planet; stats, Chat
-            .Concat( Chat( 224, "cmd:enable cheats" ) ).Concat( Chat( 230, "cmd:log ai commands" ) ), fields.ToArray() ) );
+            "200 click 32 757", "201 click 200 727", "210 click 1080 550", "220 click 72 757" } ) // the planet; stats
+            .Concat( HostRun.Chat( 222, "cmd:enable cheats" ) ).Concat( HostRun.Chat( 230, "cmd:log ai commands" ) ), fields.ToArray() ) );
         string log = run.LocalFile( "LogicLog_AIIssuedCommands_AIThread.txt" );
         Assert.True( File.Exists( log ), "the AI gave no orders\n" + run.Screen( "last frame" ) );
         Assert.Contains( "SetAttackTarget (AI ", File.ReadAllText( log ) );

@@ -10,11 +10,6 @@ using Xunit;
 /// picked and the game starts with it.
 /// </summary>
 public class GalaxyTests {
-    /// <summary>The stats window's chat tab (the window open): the text box, the text, Send.</summary>
-    private static IEnumerable<string> Chat( int Frame, string Text ) {
-        return new string[] { Frame + " click 593 78", ( Frame + 2 ) + " click 400 586", ( Frame + 3 ) + " type " + Text, ( Frame + 5 ) + " click 719 586" };
-    }
-
     private static string[] Script( params IEnumerable<string>[] Parts ) {
         List<string> lines = new List<string>( HostRun.FirstProfileAndNewGame );
         foreach ( IEnumerable<string> part in Parts )
@@ -28,8 +23,8 @@ public class GalaxyTests {
     [Fact]
     public void AWaveComesInThroughTheWormholesAndAttacksTheHomePlanet() {
         HostRun run = new HostRun();
-        run.Run( 600, Script( new string[] { "240 screen", "250 click 70 755" }, Chat( 255, "cmd:enable cheats" ),
-            Chat( 300, "immediately spawn wave,any,50" ), new string[] { "310 click 1038 586", "600 screen" } ) );
+        run.Run( 600, Script( new string[] { "240 screen", "250 click 70 755" }, HostRun.Chat( 255, "cmd:enable cheats" ),
+            HostRun.Chat( 300, "immediately spawn wave,any,50" ), new string[] { "310 click 1038 586", "600 screen" } ) );
         Assert.Equal( 0, run.Number( "frame 240", Attack ) );
         Assert.NotEqual( 0, run.Number( "frame 600", Attack ) );
         Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ), run.Output );
@@ -39,9 +34,9 @@ public class GalaxyTests {
     public void DestroyingBothAIHomeworldsWinsTheGame() {
         HostRun run = new HostRun();
         // The objectives tab's lines of the two AI home command stations lead to their planets.
-        run.Run( 520, Script( new string[] { "250 click 70 755" }, Chat( 255, "cmd:enable cheats" ), Chat( 300, "scout all planets" ),
-            new string[] { "350 click 471 78", "355 click 600 191" }, Chat( 360, "destroy all units on planet" ),
-            new string[] { "420 click 471 78", "425 click 600 191" }, Chat( 430, "destroy all units on planet" ) ) );
+        run.Run( 520, Script( new string[] { "250 click 70 755" }, HostRun.Chat( 255, "cmd:enable cheats" ), HostRun.Chat( 300, "scout all planets" ),
+            new string[] { "350 click 471 78", "355 click 600 191" }, HostRun.Chat( 360, "destroy all units on planet" ),
+            new string[] { "420 click 471 78", "425 click 600 191" }, HostRun.Chat( 430, "destroy all units on planet" ) ) );
         // The profile keeps the game's result: won (1) and over (1).
         Assert.Matches( "PlayerProfiles:.*²1³1³", File.ReadAllText( run.LocalFile( "settings.dat" ) ) );
         Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ), run.Output );

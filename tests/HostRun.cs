@@ -18,6 +18,11 @@ public class HostRun {
         "60 click 640 239", "80 click 640 430", "100 click 930 746", // new game, close the lobby note, start
     };
 
+    /// <summary>The stats window's chat tab (the window open), from Frame on: the tab, the text box, the text, Send.</summary>
+    public static IEnumerable<string> Chat( int Frame, string Text ) {
+        return new string[] { Frame + " click 593 78", ( Frame + 2 ) + " click 400 586", ( Frame + 3 ) + " type " + Text, ( Frame + 5 ) + " click 719 586" };
+    }
+
     /// <summary>A script: the lines of Start (say FirstProfileAndNewGame), then the rest.</summary>
     public static string[] Script( IEnumerable<string> Start, params string[] Rest ) {
         return Start.Concat( Rest ).ToArray();

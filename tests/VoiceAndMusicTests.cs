@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -27,9 +28,8 @@ public class VoiceAndMusicTests {
         }
         // Cheats on, then the home planet's units destroyed from the stats window's Chat tab: the
         // home command station falls and the AI wins.
-        run.Run( 400, HostRun.Script( HostRun.FirstProfileAndNewGame, "250 click 70 755", "255 click 593 78", "257 click 400 586",
-            "258 type cmd:enable cheats", "260 click 719 586", "300 click 593 78", "302 click 400 586", "303 type destroy all units on planet",
-            "305 click 719 586", "310 click 1038 586", "400 screen" ) );
+        run.Run( 400, HostRun.Script( HostRun.FirstProfileAndNewGame.Concat( new string[] { "250 click 70 755" } )
+            .Concat( HostRun.Chat( 255, "cmd:enable cheats" ) ).Concat( HostRun.Chat( 300, "destroy all units on planet" ) ), "310 click 1038 586", "400 screen" ) );
         Assert.Contains( "ai victory", run.Screen( "frame 400" ) );
         foreach ( string track in tracks )
             Assert.True( File.GetLastAccessTimeUtc( track ).Year > 2001, track + " was never read" );
