@@ -683,6 +683,7 @@ public class OtherObjectTypeData
 
 
 			case ForegroundObjectType.Shield:
+			case ForegroundObjectType.ShieldBlock: // ExplodeNonSim's flash of a shot that struck
 				// Shield is marked as an explosion, so it dies when its animation ends and gets
 				// mobile data like the other explosions.
 				InitializeAnimator("Shield/", 22, 0);
@@ -761,6 +762,7 @@ public class OtherObjectTypeData
 				IsExplosion = true;
 				break;
 			case ForegroundObjectType.ExplosionSmall:
+			case ForegroundObjectType.ExplosionShotBlocked: // and of one that was blocked
 				InitializeAnimator("Explosion/Small/Small", 18, 0, SpriteDict.d1024, 128);
 
 				Radius = 16;
@@ -1197,6 +1199,8 @@ public class OtherObjectTypeData
             case ForegroundObjectType.ExplosionGrenade:
             case ForegroundObjectType.ExplosionLargeGreen:
             case ForegroundObjectType.ExplosionLargeBlue:
+            case ForegroundObjectType.ExplosionShotBlocked:
+            case ForegroundObjectType.ShieldBlock:
                 UsesTypeAnimator = false;
                 break;
 

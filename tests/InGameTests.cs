@@ -59,6 +59,16 @@ public class InGameTests {
     }
 
     [Fact]
+    public void AShotThatAForceFieldBlocksIsShownAndTheGameGoesOn() {
+        HostRun run = new HostRun();
+        // At the home, our fighters under our force field, and AI fighters (player 8) that fire into it.
+        run.Run( 1000, Script( HostRun.FirstProfileAndNewGame, new string[] { "200 click 72 757" }, HostRun.Chat( 204, "cmd:enable cheats" ),
+            HostRun.Chat( 300, "spawn specific fg type,forcefieldgenerator,500,500" ), HostRun.Chat( 310, "spawn specific fg type,fighteriv,500,500,10" ),
+            HostRun.Chat( 320, "spawn specific fg type,fighteriv,4000,500,10,8" ) ) );
+        Assert.False( File.Exists( run.LocalFile( "UnhandledErrors.txt" ) ) );
+    }
+
+    [Fact]
     public void AGamePausedByFocusLossResumesWithThePauseKey() {
         HostRun run = new HostRun();
         // Updates without OnPostRender: the game pauses itself.
