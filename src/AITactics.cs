@@ -10,7 +10,7 @@ using System.Text;
 public static class AITactics
 {
     /// <summary>
-    /// Units order the attack only when an enemy stands within this range of them.
+    /// A waiting ship that drifts more than a quarter of this from its wait point goes back to it.
     /// </summary>
     private const int COMBAT_ENGAGE_RANGE = 6000;
     private const int REFERENCE_AI_DIFFICULTY = 7;
@@ -135,7 +135,8 @@ public static class AITactics
 
     #region Per-step tactics
     /// <summary>
-    /// On every planet with enemies, the AI's idle military ships attack the enemy closest to them.
+    /// On every planet with enemies, the AI's idle military ships attack the enemy closest to them,
+    /// wherever on the planet it stands.
     /// Those are the behaviours that an attack turns Normal (None, Normal, PlantaryRoamer); threat
     /// fleets, special forces and the strategic reserve follow their own logic on the main thread.
     /// </summary>
@@ -153,8 +154,6 @@ public static class AITactics
                 if ( unit.ObjectToKillNumber >= 0 || unit.IsSelfBuilding || !unit.AIBehaviorType.GetMayRevertToNormalWhenAttacking() )
                     continue;
                 AIUnit target = GetClosest( unit.LocationCenter, rollup.EnemyUnits );
-                if ( target == null || Mat.DistanceBetweenPoints( unit.LocationCenter, target.LocationCenter ) > COMBAT_ENGAGE_RANGE )
-                    continue;
                 List<AIUnit> units = new List<AIUnit>();
                 units.Add( unit );
                 Attack( units, target.FGObjectNumber, 0, 0, false, false, true );
