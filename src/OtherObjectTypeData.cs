@@ -683,7 +683,7 @@ public class OtherObjectTypeData
 
 
 			case ForegroundObjectType.Shield:
-			case ForegroundObjectType.ShieldBlock: // ExplodeNonSim's flash of a shot that struck
+			case ForegroundObjectType.ShieldBlock: // the flash of a shot that struck (ExplodeNonSim)
 				// Shield is marked as an explosion, so it dies when its animation ends and gets
 				// mobile data like the other explosions.
 				InitializeAnimator("Shield/", 22, 0);
@@ -762,7 +762,7 @@ public class OtherObjectTypeData
 				IsExplosion = true;
 				break;
 			case ForegroundObjectType.ExplosionSmall:
-			case ForegroundObjectType.ExplosionShotBlocked: // and of one that was blocked
+			case ForegroundObjectType.ExplosionShotBlocked: // the flash of a blocked shot (ExplodeNonSim, ShieldBlockNonSim)
 				InitializeAnimator("Explosion/Small/Small", 18, 0, SpriteDict.d1024, 128);
 
 				Radius = 16;
