@@ -298,7 +298,7 @@ public static class AIRouting
       if ( PreferFriendlyPlanets == false || shortestPathPlanetIsFriendly == false )
       {
         List<AIPlanet> pathList = FindShortestPathBetweenPlanets(StartPlanet, p, true);
-        if (shortestPathPlanet == null || pathList.Count < shortestPathList.Count)
+        if ((pathList.Count > 0 || StartPlanet == p) && (shortestPathPlanet == null || pathList.Count < shortestPathList.Count))
         {
           shortestPathPlanet = p;
           shortestPathList = pathList;
