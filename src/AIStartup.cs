@@ -264,17 +264,17 @@ public static partial class AIStartup
 
             // Make the buys
             List<ForegroundObjectType> typesForGuardianArmy;
-            // Guardians are bought unless the AI uses only guardians without also using only
-            // starships. An AI that uses only starships tripples its first nonzero extra category,
+            // Guardians are bought unless the AI uses only starships without also using only
+            // guardians. An AI that uses only guardians tripples its first nonzero extra category,
             // or gets three assault mechs if every category is zero.
-            if (!p.AITypeData.UsesOnlyGuardians || p.AITypeData.UsesOnlyStarships)
+            if (!p.AITypeData.UsesOnlyStarships || p.AITypeData.UsesOnlyGuardians)
             {
                 typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.MainCombatGuardiansI].SubTypes;
                 // Planets that are core, or whose home owner number is 8 or more, draw from the
                 // strong guardian list.
                 if (Planet.IsCoreAIPlanet || Planet.PlayerHomePlanet >= 8)
                     typesForGuardianArmy = supportBuyCategories[(int)BuyCategory.MainCombatGuardiansV].SubTypes;
-                if ( p.AITypeData.UsesOnlyStarships )
+                if ( p.AITypeData.UsesOnlyGuardians )
                 {
                     if ( extraGuardianShips > 0 )
                         extraGuardianShips *= 3;
@@ -488,9 +488,9 @@ public static partial class AIStartup
         int humanPlayerCount = 0;
         foreach (Planet planet in Game.Instance.planets)
         {
-            // Counts planets with a home owner from 0 to 8. The adjacency check further down uses
-            // an upper bound of less than 8 instead.
-            if (planet.PlayerHomePlanet >= 0 && planet.PlayerHomePlanet <= 8)
+            // Counts planets with a home owner from 0 to 7. The adjacency check further down uses
+            // the same upper bound of less than 8.
+            if (planet.PlayerHomePlanet >= 0 && planet.PlayerHomePlanet < 8)
                 humanPlayerCount++;
         }
 

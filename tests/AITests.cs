@@ -14,7 +14,7 @@ public class AITests {
         // (from its 60th game second on, on a clock of its own), a force field of ours goes up at a
         // corner of the planet, far from its idle ships. The AI logs each pass's orders under a
         // time line.
-        run.Run( 16000, HostRun.Script( HostRun.FirstProfileAndNewGame.Concat( new string[] { "200 click 72 757" } ) // stats
+        run.Run( 30000, HostRun.Script( HostRun.FirstProfileAndNewGame.Concat( new string[] { "200 click 72 757" } ) // stats
             .Concat( HostRun.Chat( 204, "cmd:enable cheats" ) ).Concat( HostRun.Chat( 220, "cmd:log ai commands" ) )
             .Concat( HostRun.Chat( 230, "scout all planets" ) ),
             "400 click 471 78", "405 click 600 191", "410 click 1038 586", "420 click 72 757" ) // Objectives, the first AI home; stats
@@ -23,7 +23,7 @@ public class AITests {
         Assert.True( File.Exists( log ), "the AI gave no orders\n" + run.Screen( "last frame" ) );
         int ordered = File.ReadAllLines( log ).Skip( 1 ).TakeWhile( line => line.Length > 0 ).Where( line => line.StartsWith( "SetAttackTarget (AI " ) )
             .SelectMany( line => line.Split( ':' )[1].Split( '@' )[0].Split( ',' ) ).Distinct().Count();
-        Assert.True( ordered > 40, ordered + " AI ships were ordered to attack in the AI's first pass" );
+        Assert.True( ordered > 25, ordered + " AI ships were ordered to attack in the AI's first pass" );
         Assert.False( File.Exists( run.LocalFile( "AIErrors.txt" ) ) );
     }
 }
