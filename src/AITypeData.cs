@@ -1348,6 +1348,7 @@ public class AITypeData {
                 }
             case AIType.Random_Harder: {
                     IsRandom_IncludesHard = true;
+                    IsRandom_IncludesTechnologist = true;
                     break;
                 }
             case AIType.Random_All: {
