@@ -185,11 +185,11 @@ public static class AggregateTargetting {
             if ( potentialTargettingLeader.UnitData.Immutable.AggregateTargettingRollsCopiedLists ) {
                 potentialTargettingLeader.AggregateTargettingRollAmount_All++;
                 // A Count of 0 makes the offset 0, so the copy loops below add nothing.
-                if ( potentialTargettingLeader.AggregateTargettingRollAmount_All >= potentialTargettingLeader.BestObjectsToKillAll.Count ) {
+                if ( potentialTargettingLeader.BestObjectsToKillAll == null || potentialTargettingLeader.AggregateTargettingRollAmount_All >= potentialTargettingLeader.BestObjectsToKillAll.Count ) {
                     potentialTargettingLeader.AggregateTargettingRollAmount_All = 0;
                 }
                 potentialTargettingLeader.AggregateTargettingRollAmount_InRange++;
-                if ( potentialTargettingLeader.AggregateTargettingRollAmount_InRange >= potentialTargettingLeader.BestObjectsToKillInRange.Count ) {
+                if ( potentialTargettingLeader.BestObjectsToKillInRange == null || potentialTargettingLeader.AggregateTargettingRollAmount_InRange >= potentialTargettingLeader.BestObjectsToKillInRange.Count ) {
                     potentialTargettingLeader.AggregateTargettingRollAmount_InRange = 0;
                 }
             }
