@@ -125,11 +125,11 @@ public static class AutoExploration {
                                          !fo.UnitData.Immutable.IsShipBasedForceField //these shift around too much to be of a ton of value
                                     ) {
                                         Int32 distanceToPlanet = Mat.VeryBasicWrongRange( fo.LocationCenter, ship.CurrentPlanet.OrbitalCommandStation.LocationCenter );
-                                        // Keeps the candidate with the greatest distance from the
-                                        // station, not the smallest: for example, fields at 300
-                                        // and 900 from the station leave the one at 900.
+                                        // Keeps the candidate with the smallest distance from the
+                                        // station: for example, fields at 300
+                                        // and 900 from the station leave the one at 300.
                                         if ( bestForceField == null ||
-                                             bestDistance < distanceToPlanet
+                                             bestDistance > distanceToPlanet
                                         ) {
                                             bestDistance = distanceToPlanet;
                                             bestForceField = fo;
