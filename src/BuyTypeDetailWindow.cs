@@ -35,6 +35,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow
   private bool lastRenderedForReferenceTab;
   private bool lastRenderedIsNonStandardDisplay;
   private string lastRenderedCannotPlaceReason = string.Empty;
+  private bool lastRenderedPlacementModeRed;
   private List<TextLine> workingLines = new List<TextLine>();
 
   //drawing cache variables
@@ -66,6 +67,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow
     this.lastRenderedForReferenceTab = false;
     this.lastRenderedIsNonStandardDisplay = false;
     this.lastRenderedCannotPlaceReason = string.Empty;
+    this.lastRenderedPlacementModeRed = false;
   }
   #endregion
 
@@ -164,7 +166,8 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow
         || this.lastRenderedAreAllButtonsDisabled != this.AreAllButtonsDisabled
         || this.lastRenderedForReferenceTab != forReferenceTab
         || this.lastRenderedIsNonStandardDisplay != this.IsNonStandardDisplay
-        || this.lastRenderedCannotPlaceReason != cannotPlaceReason )
+        || this.lastRenderedCannotPlaceReason != cannotPlaceReason
+        || this.lastRenderedPlacementModeRed != Game.Instance.LastShipPlacementModeRed )
     {
       //copy what we are rendering
       this.lastRenderedItem = itemToShow;
@@ -175,6 +178,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow
       this.lastRenderedForReferenceTab = forReferenceTab;
       this.lastRenderedIsNonStandardDisplay = this.IsNonStandardDisplay;
       this.lastRenderedCannotPlaceReason = cannotPlaceReason;
+      this.lastRenderedPlacementModeRed = Game.Instance.LastShipPlacementModeRed;
 
       List<ForegroundObject> selectedObjs = Game.Instance.selectedObjs;
 
