@@ -73,7 +73,7 @@ public class ContextMenuWindow : AbstractZenmevelWindow
   {
     this.subclassExplanationLabel = this.AddLabel(400, 40, string.Empty); 
     // The label's width at creation (400) becomes the wrap limit for autosizing.
-    this.subclassExplanationLabel.MaximumWidthForAutosizeToText = (int)this.subclassExplanationLabel.childBounds.x;
+    this.subclassExplanationLabel.MaximumWidthForAutosizeToText = (int)this.subclassExplanationLabel.childBounds.width;
 
     this.buttonSet = this.AddButtonSet<ContextMenuItem>(400, 520, 26, null, (ContextMenuItem Item, bool IsDoubleClick) =>
     {
