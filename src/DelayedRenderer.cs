@@ -877,9 +877,9 @@ public class DelayedRenderer
             ZenmevelDebugging.ZenmevelDebugLog("DelayedRenderer.Render:debug:2c", Verbosity.Silent);
         if (UseDrawMeshNow)
         {
-            // SetPass is skipped when the image and shader match the previous draw. HSV always
-            // rebinds because each sprite may have a different hue.
-            if (this.GameImageID != DelayedRenderer.LastGameImageIDForDrawMeshNow || this.FinalShaderType != DelayedRenderer.LastShaderTypeForDrawMeshNow || this.SetsHSV)
+            // SetPass is skipped when the image and shader match the previous draw. HSV and
+            // inverse-additive always rebind because each sprite may have a different hue or colour.
+            if (this.GameImageID != DelayedRenderer.LastGameImageIDForDrawMeshNow || this.FinalShaderType != DelayedRenderer.LastShaderTypeForDrawMeshNow || this.SetsHSV || this.FinalShaderType == FinalShaderType.InverseAdditive)
             {
                 DelayedRenderer.LastGameImageIDForDrawMeshNow = this.GameImageID;
                 DelayedRenderer.LastShaderTypeForDrawMeshNow = this.FinalShaderType;
