@@ -92,10 +92,10 @@ public class EventAttackLogic {
     // If the exclusions leave no reachable planet, the search is retried with fewer of them.
     // Dangerous worlds are allowed back first, then core worlds, while the access filter is kept
     // each time.
-    if (workingPlanetFindingList.Count <= 0 && TryToAvoidHighlyDangerousAIWorlds) {
+    if (workingPlanetFindingList.Count <= 2 && TryToAvoidHighlyDangerousAIWorlds) {
       FillWorkingPlanetFindingList(originPlanets, false, TryToAvoidAICoreWorlds, RequireAccessibleFromAIHomeworlds);
     }
-    if (workingPlanetFindingList.Count <= 0 && TryToAvoidAICoreWorlds) {
+    if (workingPlanetFindingList.Count <= 2 && TryToAvoidAICoreWorlds) {
       FillWorkingPlanetFindingList(originPlanets, false, false, RequireAccessibleFromAIHomeworlds);
     }
     // Non-AI planets are removed after the layers are built. A layer can end up empty here, and
