@@ -457,7 +457,7 @@ public partial class ForegroundObject
                             // Order of preference: fewer rebuilders already assigned, then not
                             // giving up a non-collector for an energy collector, then staying
                             // within the dual-use distance, then nearer.
-                            if ( numAlreadyAssignedToCurrentTarget >= numAlreadyAssigned )
+                            if ( numAlreadyAssignedToCurrentTarget > numAlreadyAssigned )
                                 continue;
                             if ( rebuildTarget.UnitData.Immutable.RebuildsInto == ForegroundObjectType.EnergyCollector &&
                                 fgo.UnitData.Immutable.RebuildsInto != ForegroundObjectType.EnergyCollector )
