@@ -652,13 +652,13 @@ public partial class ForegroundObject {
                 }
                 if (retriesLeft > 0) {
                     // With several fields, the unit is pushed away from the average of their
-                    // centers. Note that Sin is paired with X and Cos with Y here.
+                    // centers. Note that Cos is paired with X and Sin with Y here.
                     if (retriesLeft > 1) {
                         combinedPoint.X /= retriesLeft;
                         combinedPoint.Y /= retriesLeft;
                         tempCalculatedAngle = Mat.AngleBetweenPointsRadians(combinedPoint, this.locationCenter);
-                        testLoc = ZenmevelPoint.Create(this.locationCenter.X + (foundRange * Mat.Sin(tempCalculatedAngle)).IntValue,
-                            this.locationCenter.Y + (foundRange * Mat.Cos(tempCalculatedAngle)).IntValue);
+                        testLoc = ZenmevelPoint.Create(this.locationCenter.X + (foundRange * Mat.Cos(tempCalculatedAngle)).IntValue,
+                            this.locationCenter.Y + (foundRange * Mat.Sin(tempCalculatedAngle)).IntValue);
                         // In the desperate case, if the pushed point still lies in any field, the
                         // unit goes back to where it was before this move.
                         if (desperateFind) {
