@@ -871,9 +871,9 @@ public partial class ForegroundObject
 			}
 			// A planet-only nuclear unit destroys its planet once it has existed past its timer,
 			// then zeroes its own health.
-			if (this.UnitData.Immutable.PlanetOnlyNuclearExplosionAfterSeconds > 0 && Game.Instance.GameSecond - this.ExistedSinceGameSecond > this.UnitData.Immutable.PlanetOnlyNuclearExplosionAfterSeconds)
+			if (this.UnitData.Immutable.PlanetOnlyNuclearExplosionAfterSeconds > 0 && Game.Instance.GameSecond - this.ExistedSinceGameSecond > this.UnitData.Immutable.PlanetOnlyNuclearExplosionAfterSeconds && this.CurrentPlanet != null)
 			{
-				// CurrentPlanet is dereferenced without a null check here.
+				// CurrentPlanet is known to be set here.
 				this.CurrentPlanet.DestroyPlanet(true, true, false, false, false);
 				this.SetHealth(0, false, false, false, null);
 			}
