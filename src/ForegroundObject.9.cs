@@ -141,7 +141,7 @@ public partial class ForegroundObject
         {
             // Remains of collectors and converters count toward the existing totals here and in
             // the unit loop, so a wreck still blocks a replacement being requested for that slot.
-            ForegroundObject unit = this.CurrentMyRollup.Units[i];
+            ForegroundObject unit = this.CurrentMyRollup.MyRemains[i];
             switch (unit.UnitData.Immutable.Type)
             {
                     #region EnergyCollector
