@@ -26,12 +26,12 @@ public partial class Game
     {
         LoadImage(ImageName + "/Icon", SizeWidthHeight, ExpansionNumber, TextureWrapMode.Clamp);
         LoadImage(ImageName + "/Border", SizeWidthHeight, ExpansionNumber, TextureWrapMode.Clamp);
-        // Icons larger than MAX_ONSCREEN_ALERTS also get a second, smaller Icon32/Border32 pair
-        // loaded at MAX_ONSCREEN_ALERTS size.
-        if (SizeWidthHeight > MAX_ONSCREEN_ALERTS)
+        // Icons larger than 32 also get a second, smaller Icon32/Border32 pair
+        // loaded at 32 size.
+        if (SizeWidthHeight > 32)
         {
-            LoadImage(ImageName + "/Icon32", MAX_ONSCREEN_ALERTS, ExpansionNumber, TextureWrapMode.Clamp);
-            LoadImage(ImageName + "/Border32", MAX_ONSCREEN_ALERTS, ExpansionNumber, TextureWrapMode.Clamp);
+            LoadImage(ImageName + "/Icon32", 32, ExpansionNumber, TextureWrapMode.Clamp);
+            LoadImage(ImageName + "/Border32", 32, ExpansionNumber, TextureWrapMode.Clamp);
         }
     }
 
