@@ -291,11 +291,10 @@ public partial class Game
                     if ( shortestDistance != -1 && shortestDistance < 50 )//50 could be ~133 in radius
                     {
                         SkipCollisionDetection = true;//we're snapping to a legitimate spot
-                        // The offset is added to the clicked X and Y, not to the ship's center, so
-                        // a click 30 units off the ship also shifts the module 30 units off its
-                        // slot.
-                        X += nearestShipStillWithValidSlot.UnitData.Immutable.ShipAttachmentPoints[nearestValidSlotIndex].XOffset;
-                        Y += nearestShipStillWithValidSlot.UnitData.Immutable.ShipAttachmentPoints[nearestValidSlotIndex].YOffset;
+                        // The offset is added to the ship's center, so the module lands on its
+                        // slot wherever near the ship the click was.
+                        X = nearestShipStillWithValidSlot.LocationCenter.X + nearestShipStillWithValidSlot.UnitData.Immutable.ShipAttachmentPoints[nearestValidSlotIndex].XOffset;
+                        Y = nearestShipStillWithValidSlot.LocationCenter.Y + nearestShipStillWithValidSlot.UnitData.Immutable.ShipAttachmentPoints[nearestValidSlotIndex].YOffset;
                         nearestShipStillWithValidSlot.LastModuleTypeToAttachmentPointMappings[nearestValidSlotIndex] = Type;
                         ShipToTackModuleOnTo = nearestShipStillWithValidSlot;
                         ShipModuleAttachPointIndex = nearestValidSlotIndex;
