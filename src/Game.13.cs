@@ -175,6 +175,8 @@ public partial class Game: object { //We don't inherit MonoBehavior
 					try {
 						if ( UpdateWWW.error == null ) {
 							DidFinish = true;
+						} else {
+							UpdatesToDownload.Clear();
 						}
 					} catch {
 						UpdatesToDownload.Clear();
