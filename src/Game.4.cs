@@ -8,7 +8,7 @@ public partial class Game {
     //Run all the other objects on the provided planet here.
     public void RunOther( Planet planet, bool isFullMoveTurnOther ) {
         // Each outer pass takes one list: pass 0 is moving objects and pass 1 is shots and
-        // explosions. Resources are then moved inside the same pass as well.
+        // explosions. Resources are then moved once, inside the last pass.
         List<OtherObject> theseOthers = planet.FgOtherMoving;
         for (int loop = 0; loop < 2; loop++) {
             switch (loop) {
@@ -39,7 +39,7 @@ public partial class Game {
             }
 
             theseOthers = planet.FgResources;
-            if ( DoFullRunOnCurrentTurn ) {
+            if ( DoFullRunOnCurrentTurn && loop == 1 ) {
                 for (int i = 0; i < theseOthers.Count; i++) {
                     OtherObject otherObject = theseOthers[i];
                     otherObject.MoveOther(false);
