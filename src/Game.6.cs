@@ -229,6 +229,7 @@ public partial class Game
 													if (lastPlanet != null && !lastPlanet.HumansCanSeeLinkTo(planetInPath))
 													{
 														addIt = false;
+														pathString = string.Empty;
 														break;
 													}
 													if (pathString != string.Empty)
