@@ -434,6 +434,7 @@ public partial class Game
 				                        // Refuse saves written by a newer game version than this
 				                        // one.
 				                        if (legacyVersion > GameVersion) {
+					                            this.FreezeGameLoop = false;
 					                            ShowModelessPopup(Language.Current.GetValue("LoadFailedT"), 
 							                                              Language.Current.GetValue("LoadFailed1") + "\n" +
 							                                              Language.Current.GetValue("LoadFailed2") + legacyVersion + Language.Current.GetValue("LoadFailed3") + GameVersion + Language.Current.GetValue("LoadFailed4") + legacyVersion + Language.Current.GetValue("LoadFailed5"));
