@@ -173,12 +173,12 @@ public static class HackerTypeExtentionMethods
                 }
                 break;
             case HackerType.ShipDesignDownloader:
-                // The count is read again on each pass, and RemoveAIDesignFromGame removes the
-                // current type from this planet's list. With two types, the second moves to index
-                // 0 after the first is removed, while i becomes 1 and the loop stops.
-                for (int i = 0; i < Hacker.CurrentPlanet.AIBonusTypesTiedToThisPlanet.Count; i++)
+                // Types come from a copy of the planet's list, because RemoveAIDesignFromGame
+                // removes the current type from this planet's list.
+                List<ShipType> downloadTypes = new List<ShipType>(Hacker.CurrentPlanet.AIBonusTypesTiedToThisPlanet);
+                for (int i = 0; i < downloadTypes.Count; i++)
                 {
-                    ShipType type = Hacker.CurrentPlanet.AIBonusTypesTiedToThisPlanet[i];
+                    ShipType type = downloadTypes[i];
                     player.UnlockSpecificBonusUnitTypeForPlayerTeam(Hacker.CurrentPlanet, type, false, false);
                     HackingLogic.Instance.RecordDesignDownload(type);
                     RemoveAIDesignFromGame(Hacker, type);
