@@ -708,6 +708,18 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
                         }
                         return true;
                     });
+                    planet.AddMatchingShipsToList(unfinishedTransceivers, delegate(ForegroundObject unit)
+                    {
+                        if (unit.UnitData.Immutable.Type != ForegroundObjectType.FallenSpire_SpireExoGalacticTransceiver)
+                        {
+                            return false;
+                        }
+                        if (!unit.IsSelfBuilding)
+                        {
+                            return false;
+                        }
+                        return true;
+                    });
                     planet.AddMatchingShipsToList(exoGalacticTransceivers, delegate(ForegroundObject unit)
                     {
                         if (unit.UnitData.Immutable.Type != ForegroundObjectType.FallenSpire_SpireExoGalacticTransceiver)
