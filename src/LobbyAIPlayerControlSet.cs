@@ -360,8 +360,8 @@ public class LobbyAIPlayerControlSet
 
         PlayerSecondaryAITypeSelect.IsVisible = TwoAIsEnabled;
         // The secondary select is editable only when it is shown and this process is the host;
-        // this overrides the AI type lock.
-        PlayerSecondaryAITypeSelect.IsEnabled = PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim;
+        // the AI type lock must also be Normal.
+        PlayerSecondaryAITypeSelect.IsEnabled = PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim && accessibility_AIType == LobbySettingAccessibility.Normal;
         PlayerSecondaryAITypeSelect.childBounds.x = PlayerAITypeSelect.childBounds.x;
         // Placed 2 units under the primary select, so the primary's position must be set first.
         PlayerSecondaryAITypeSelect.childBounds.y = PlayerAITypeSelect.childBounds.yMax + 2;
