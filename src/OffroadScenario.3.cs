@@ -1634,7 +1634,7 @@ public partial class OffroadScenario
                                             // counts, 4000 to 6000 from the base.
                                             if( OffroadScenarioLogic.Instance.GetNumberOfScenariosOfTypeCompletedUnsuccessfully( OffroadScenarioType.ZenithRefugeesVZenithArchitectsAndColonyShips ) > 0 )
                                             {
-                                                if( this.TimePassedCounter % 20 == 1 )
+                                                if( this.TimePassedCounter % 20 == 2 )
                                                 {
                                                     ZenmevelPoint placeToStartPickingSpawnPoints = fg.LocationCenter;
                                                     ZenmevelPoint startingLocation = Mat.GetRandomPointFromCircleCenter( Game.Instance.GameRandomSim, placeToStartPickingSpawnPoints, 4000,6000,false );
