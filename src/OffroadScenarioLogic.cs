@@ -1046,7 +1046,7 @@ public class OffroadScenarioLogic
         if (FromType == OffroadScenarioType.BrawlRoyale)
             levelToGrantIn = 4; //free full access for these special events
         //Also, if they won enough scenarios but have not yet unlocked the third tier, they aren't eligible for the fourth
-        else if (levelToGrantIn > 3 && Instance.GetHighestChampionMarkUnlocked() <= 3)
+        else if (levelToGrantIn > 3 && Instance.GetHighestChampionMarkUnlocked() < 3)
             levelToGrantIn = 3;
 
         if (DEBUG_GIVE_EVERYTHING)
