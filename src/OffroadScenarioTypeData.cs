@@ -36,7 +36,7 @@ public class OffroadScenarioTypeData
 
         HasInitialized = true;
 
-        for (OffroadScenarioType i = OffroadScenarioType.HumanMinersVsHumanMarauders; (int) i < (int) OffroadScenarioType.Length; ++i)
+        for (OffroadScenarioType i = OffroadScenarioType.ScenarioNotYetSelected; (int) i < (int) OffroadScenarioType.Length; ++i)
         {
             OffroadScenarioTypeData D = new OffroadScenarioTypeData(i);
             Lookup[(int) i] = D;
