@@ -1109,6 +1109,8 @@ public class OtherObject
                                         break;
 
                                     int actualDamage = ((enemyUnit.UnitData.GetAttackBonusAgainstThis(beamer.UnitData) * (FInt)totalBeamAttackAmount)).ToInt();
+                                    if (actualDamage <= 0)
+                                        continue;
                                     // Adding 10/1000 to the divisor-ratio makes each hit subtract
                                     // a little more than it did, so totalBeamAttackAmount always
                                     // shrinks and the loop over line-of-fire targets cannot stall
@@ -1125,7 +1127,7 @@ public class OtherObject
                                     objectsInTheLineOfFireSortedByRange[j] = null;
 
                                 //OK, this one made it all the way through, lock it in
-                                if (totalBeamAttackAmount <= 0)
+                                if (totalBeamAttackAmount <= 0 && finalBeamTarget != null)
                                 {
                                     int rangeToEdge2 = finalBeamTarget.WorkingRange;
                                     // A minimum of 10 keeps the shortened beam from collapsing
@@ -1398,27 +1400,28 @@ public class OtherObject
             }
         }
 
+        int hitShotDamage = MobileData.ShotData.ShotDamage;
         if (MobileData.ShotData.ShotBy != null)
         {
             if (actualTarget != null)
             {
-                // Damage is recomputed against whatever actually got hit, so the value set when
-                // the shot was fired is replaced by the real value against the shield or force
-                // field.
-                MobileData.ShotData.ShotDamage = actualTarget.GetAttackPowerAgainstThis(MobileData.ShotData.ShotBy);
+                // Damage is recomputed against whatever actually got hit, so this hit uses the
+                // real value against the shield or force field rather than the value set when
+                // the shot was fired.
+                hitShotDamage = actualTarget.GetAttackPowerAgainstThis(MobileData.ShotData.ShotBy);
 
                 if (MobileData.ShotData.ShotBy.UnitData.Immutable.IsReclamator)
-                    CheckForReclamationDamage(MobileData.ShotData.ShotBy, actualTarget, MobileData.ShotData.ShotDamage);
+                    CheckForReclamationDamage(MobileData.ShotData.ShotBy, actualTarget, hitShotDamage);
 
                 if (MobileData.ShotData.ShotBy.UnitData.Immutable.IsReprocessor)
-                    CheckForReprocessingDamage(MobileData.ShotData.ShotBy, actualTarget, MobileData.ShotData.ShotDamage);
+                    CheckForReprocessingDamage(MobileData.ShotData.ShotBy, actualTarget, hitShotDamage);
 
                 if (MobileData.ShotData.ShotBy.UnitData.Immutable.IsOverloader)
-                    CheckForOverloadDamage(MobileData.ShotData.ShotBy, actualTarget, MobileData.ShotData.ShotDamage);
+                    CheckForOverloadDamage(MobileData.ShotData.ShotBy, actualTarget, hitShotDamage);
 
                 // Side effects such as vampirism, self-damage and replication use damage capped at
                 // the target's remaining health, so overkill grants nothing extra.
-                int effectiveShotDamage = MobileData.ShotData.ShotDamage;
+                int effectiveShotDamage = hitShotDamage;
                 if (effectiveShotDamage > actualTarget.Health)
                     effectiveShotDamage = actualTarget.Health;
 
@@ -1509,7 +1512,7 @@ public class OtherObject
                      && !MobileData.ShotData.ShotBy.UnitData.Immutable.IsImmuneToShotReflection
                     && Mat.ApproxDistanceBetweenPointsFast(MobileData.ShotData.ShotBy.LocationCenter, actualTarget.LocationCenter, actualTarget.UnitData.Immutable.AttackRange) < actualTarget.UnitData.Immutable.AttackRange)
                 {
-                    int reflectedShotPower = MobileData.ShotData.ShotDamage;
+                    int reflectedShotPower = hitShotDamage;
                     if (reflectedShotPower <= 0)
                         reflectedShotPower = actualTarget.UnitData.GetAttackPowerAgainstThis(MobileData.ShotData.ShotBy, MobileData.ShotData.ShotBy.EffectiveArmorBoostedCount, MobileData.ShotData.ShotBy.ArmorDamage, MobileData.ShotData.ShotBy.Health, MobileData.ShotData.ShotBy.ProtectingForceField ?? MobileData.ShotData.ShotBy.CurrentExoShield);
                     // The reflected shot carries four times the original damage; for example 250
@@ -1559,8 +1562,8 @@ public class OtherObject
         if (!wasBlocked)
         {
             int priorHealth = actualTarget.Health;
-            actualTarget.SetHealth(actualTarget.Health - MobileData.ShotData.ShotDamage, true, true, false, MobileData.ShotData.ShotBy);
-            if (MobileData.ShotData.ShotDamage > 0)
+            actualTarget.SetHealth(actualTarget.Health - hitShotDamage, true, true, false, MobileData.ShotData.ShotBy);
+            if (hitShotDamage > 0)
             {
                 if (MobileData.ShotData.ShotBy.UnitData.Immutable.EngineDamageStrength > 0)
                 {
@@ -1629,7 +1632,7 @@ public class OtherObject
             bool hasKnockbackLogic = MobileData.ShotData.ShotBy != null && MobileData.ShotData.ShotBy.UnitData.Immutable.ShotUsesKnockbackLogic;
             if (this.TypeData.Type == ForegroundObjectType.ShotTranslocationLightning || hasKnockbackLogic)
             {
-                if (MobileData.ShotData.ShotDamage > 0
+                if (hitShotDamage > 0
                     && actualTarget.Health > 0
                     && actualTarget.UnitData.MoveSpeed > 0
                     && actualTarget.HeldByTractorBeam == null
