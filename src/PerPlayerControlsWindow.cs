@@ -3066,21 +3066,21 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
                             Game.Instance.RequestGameCommand(gc);
                         }
                     }
-                    if (ship.UnitData.Immutable.IsHeroShip)
+                }
+                if (ship.UnitData.Immutable.IsHeroShip)
+                {
+                    ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
+                    for (int j2 = 0; j2 < shipDesignSelectedDesign.ModuleTypes.Length; j2++)
                     {
-                        ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
-                        for (int j2 = 0; j2 < shipDesignSelectedDesign.ModuleTypes.Length; j2++)
+                        if (buffer.GetLength() > 0)
                         {
-                            if (buffer.GetLength() > 0)
-                            {
-                                buffer.Add(',');
-                            }
-                            buffer.Add((int)shipDesignSelectedDesign.ModuleTypes[j2]);
+                            buffer.Add(',');
                         }
-                        gc = GameCommand.Create(GameCommandType.SwitchHeroShip, false);
-                        gc.Fill(ship.UnitData.Player.Number, (int)ship.UnitData.Immutable.Type, buffer.ToString());
-                        Game.Instance.RequestGameCommand(gc);
+                        buffer.Add((int)shipDesignSelectedDesign.ModuleTypes[j2]);
                     }
+                    gc = GameCommand.Create(GameCommandType.SwitchHeroShip, false);
+                    gc.Fill(ship.UnitData.Player.Number, (int)ship.UnitData.Immutable.Type, buffer.ToString());
+                    Game.Instance.RequestGameCommand(gc);
                 }
             }
             foundAtLeastOneShip = true;
@@ -3222,6 +3222,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
                 // Modules are upgraded in place on the selected design. The slot buttons are
                 // refreshed below.
                 shipDesignSelectedDesign.ModuleTypes[i] = proposedUpgradeType;
+                haveUnsavedDesignChanges = true;
             }
         }
         PopulateListOfSlotsForSelectedUnitType();
