@@ -227,7 +227,7 @@ public partial class Planet {
 						// When enemy planetary cloakers are present, every non-tachyon-immune
 						// enemy is counted under one shared ship type, so the individual enemy
 						// types are not shown.
-						ShipTypeToUse = enemyAirdropsPresent ? (ShipType)DisplayOnly_GALAXY_MAP_CLIPPING_OFFSET : FG.UnitData.Immutable.IntelShipTypeEnemyTeam;
+						ShipTypeToUse = enemyAirdropsPresent ? ShipType.Cloaked : FG.UnitData.Immutable.IntelShipTypeEnemyTeam;
 
 					}
 					if ( this.WorkingShipCountData.ContainsKey(ShipTypeToUse) ) {
@@ -341,10 +341,10 @@ public partial class Planet {
 						case ShipType.Guardian:
 							if ( IntelSummaryBottomIndex.ContainsKey(FG.UnitData.Immutable.Animator) ) IntelSummaryBottomIndex[FG.UnitData.Immutable.Animator].Count++;
 							else {
-								// The count starts at 0 here. Only a repeat of the same animator
-								// increments it, so a single unit displays as " x0".
+								// The count starts at 1 here. A repeat of the same animator
+								// increments it, so a single unit displays as " x1".
 								IntelSummaryBottomIndex[FG.UnitData.Immutable.Animator] = new ForegroundObjectAnimatorDisplay(FG.UnitData.Immutable.Animator,
-									FG.UnitData.Immutable.NicheImage, 0, FG.UnitData.GetPlayerColor(FG.ActionStatus == ActionStatus.MinorFaction),
+									FG.UnitData.Immutable.NicheImage, 1, FG.UnitData.GetPlayerColor(FG.ActionStatus == ActionStatus.MinorFaction),
 									FG.UnitData.Immutable.ShortName);
 								IntelSummaryBottomList.Add(IntelSummaryBottomIndex[FG.UnitData.Immutable.Animator]);
 							 }
@@ -353,7 +353,7 @@ public partial class Planet {
 							if ( IntelSummaryTopIndex.ContainsKey(FG.UnitData.Immutable.Animator) ) IntelSummaryTopIndex[FG.UnitData.Immutable.Animator].Count++;
 							else {
 								IntelSummaryTopIndex[FG.UnitData.Immutable.Animator] = new ForegroundObjectAnimatorDisplay(FG.UnitData.Immutable.Animator,
-									FG.UnitData.Immutable.NicheImage, 0, FG.UnitData.GetPlayerColor(FG.ActionStatus == ActionStatus.MinorFaction),
+									FG.UnitData.Immutable.NicheImage, 1, FG.UnitData.GetPlayerColor(FG.ActionStatus == ActionStatus.MinorFaction),
 									FG.UnitData.Immutable.ShortName);
 								IntelSummaryTopList.Add(IntelSummaryTopIndex[FG.UnitData.Immutable.Animator]);
 							}
