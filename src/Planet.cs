@@ -463,9 +463,11 @@ public partial class Planet
     {
         // The random point is taken around the stationary planet's effective center and then
         // converted from screen to galaxy-map coordinates before it is stored. The move is not
-        // forced, so a point outside the map bounds is ignored and the planet keeps its old
-        // position.
-        PlanetToPlace.DisplayOnly_MoveAlternateLayoutPositionTo(Game.Instance.ComputeInGameGalaxyMapPointFromScreenPoint(Mat.GetRandomPointFromCircleCenter(Configuration.NonSimRandom, StationaryPlanet.DisplayOnly_EffectiveGalaxyLocationCenter, Radius, Radius, false)), false);
+        // forced, so a point outside the map bounds is not stored and the layout slot keeps its
+        // old position. The effective center is set to the tried point so the caller can test it.
+        ZenmevelPoint screenPoint = Mat.GetRandomPointFromCircleCenter(Configuration.NonSimRandom, StationaryPlanet.DisplayOnly_EffectiveGalaxyLocationCenter, Radius, Radius, false);
+        PlanetToPlace.DisplayOnly_MoveAlternateLayoutPositionTo(Game.Instance.ComputeInGameGalaxyMapPointFromScreenPoint(screenPoint), false);
+        PlanetToPlace.DisplayOnly_EffectiveGalaxyLocationCenter = screenPoint;
     }
 
     /// <summary>
