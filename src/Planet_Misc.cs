@@ -384,7 +384,7 @@ public partial class Planet
                     }
                     else
                     {
-                        p = this.OrbitalCommandStation.UnitData.Player;
+                        p = isRepro ? Killer.UnitData.Player : this.OrbitalCommandStation.UnitData.Player;
                     }
                 }
                 FInt AIDifficultyEffectOnKillSalvage;
@@ -467,14 +467,13 @@ public partial class Planet
             AITechLevel = 4;
             if ( Game.Instance.GameSettings.EnableReinforcementLogging )
                 Player.tempBuffer_ReinforcementsLoggingMainThread.Add( "since FromPlanet is core or homeworld, AITechLevel = " ).Add( AITechLevel.ToString() ).Add( Environment.NewLine );
-            // AITechLevel was just set to 4, so this condition is never true and the extra level
-            // is never added.
-            if ( player.AITypeData.GetsHighTechLevels && AITechLevel < 4 )
-            {
-                AITechLevel++;
-                if ( Game.Instance.GameSettings.EnableReinforcementLogging )
-                    Player.tempBuffer_ReinforcementsLoggingMainThread.Add( "since player's AITypeData has the GetsHighTechLevels flag, AITechLevel = " ).Add( AITechLevel.ToString() ).Add( Environment.NewLine );
-            }
+        }
+        // The flag adds one extra level, but never raises the level above 4.
+        if ( player.AITypeData.GetsHighTechLevels && AITechLevel < 4 )
+        {
+            AITechLevel++;
+            if ( Game.Instance.GameSettings.EnableReinforcementLogging )
+                Player.tempBuffer_ReinforcementsLoggingMainThread.Add( "since player's AITypeData has the GetsHighTechLevels flag, AITechLevel = " ).Add( AITechLevel.ToString() ).Add( Environment.NewLine );
         }
 
         return AITechLevel;
