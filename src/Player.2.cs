@@ -493,7 +493,8 @@ public partial class Player
                 return;
 
             //if we are still here, we can actually make it happen!
-            this.UnlockBonusShipType( ShipType, false );
+            if ( !this.UnlockBonusShipType( ShipType, false ) )
+                return;
             //now claim a nomination
             PlanetWithShipRecommended.RemainingBonusShipTypeUnlocksByPlayer[this.Number]--;
 
