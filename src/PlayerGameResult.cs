@@ -100,7 +100,7 @@ public class PlayerGameResult
 				num3 += player2.Stats.TotalShipsLost;
 				TotalTeamScore += player2.Score;
 				PlayerNames = PlayerNames + ", " + player2.Name;
-				if (player2.CommandStationsHome.Count > 0 || (InGameOptions.Campaign.Type == CampaignType.None && player2.CommandStations.Count > 0))
+				if (player2.CommandStationsHome.Count > 0 || (InGameOptions.Campaign.Type != CampaignType.None && player2.CommandStations.Count > 0))
 				{
 					flag = false;
 				}
@@ -259,8 +259,8 @@ public class PlayerGameResult
 			}
 			// Each handicap point above the AI divides the score, so a difference of 2 gives
 			// score*50. A negative difference multiplies by its size/100. A difference between 0
-			// and 1 gives IntValue 0, which makes this divide by zero.
-			if (HandicapDiff > 0)
+			// and 1 gives IntValue 0 and leaves the score as it is.
+			if (HandicapDiff.IntValue > 0)
 			{
 				num = num * 100 / HandicapDiff.IntValue;
 			}
