@@ -279,15 +279,14 @@ public static class ShapeMoveFunctions {
 
         int x, y;
         FInt projectedX, projectedY;
-        FInt rotation = ParameterSet.RotationInDegrees;
+        FInt rotation = ParameterSet.RotationInDegrees * (Mat.PI / 180);
 
         // Half the grid extent, counting unit widths plus division gaps, so the grid centres on
         // the origin. Result points are relative to (0,0), not a centre point.
         halfOfTheProjectedWidth = ((ParameterSet.UnitsAlongXAxis - 1) * 2 * ParameterSet.UnitRadius + ParameterSet.LengthBetweenDivisionsOnXAxis * ((FInt)(ParameterSet.UnitsAlongXAxis - 1) / ParameterSet.UnitsPerDivisionAlongXAxis)) / 2;
         halfOfTheProjectedHeight = ((ParameterSet.UnitsAlongYAxis - 1) * 2 * ParameterSet.UnitRadius + ParameterSet.LengthBetweenDivisionsOnYAxis * ((FInt)(ParameterSet.UnitsAlongYAxis - 1) / ParameterSet.UnitsPerDivisionAlongYAxis)) / 2;
 
-        // Rotation matrix from Mat.Cos and Mat.Sin of the degree value. Whether Mat takes degrees
-        // is not shown.
+        // Rotation matrix from Mat.Cos and Mat.Sin of the rotation converted to radians.
         toRotateX[0] = Mat.Cos(rotation);
         toRotateX[1] = Mat.Zero - Mat.Sin(rotation);
         toRotateY[0] = Mat.Zero - toRotateX[1];
@@ -313,7 +312,7 @@ public static class ShapeMoveFunctions {
         FInt ringOccurrenceInDivision = ParameterSet.RingsPerDivision;
         FInt arcAngle = ParameterSet.ArcAngleInDegrees * (Mat.PI / 180);
         FInt lengthBetweenSegments = ParameterSet.LengthBetweenSegments;
-        FInt rotationAngle = ParameterSet.RotationInDegrees;
+        FInt rotationAngle = ParameterSet.RotationInDegrees * (Mat.PI / 180);
         FInt oneOverRootTwo = Mat.Sin(Mat.QuarterPIF);
 
         FInt firstAngle;
@@ -359,7 +358,7 @@ public static class ShapeMoveFunctions {
         double ringOccurrenceInDivision = ParameterSet.RingsPerDivision;
         double arcAngle = ParameterSet.ArcAngleInDegrees * (System.Math.PI / 180);
         double lengthBetweenSegments = ParameterSet.LengthBetweenSegments;
-        double rotationAngle = ParameterSet.RotationInDegrees;
+        double rotationAngle = ParameterSet.RotationInDegrees * (System.Math.PI / 180);
         double oneOverRootTwo = Math.Sin(Math.PI / 4);
 
         double firstAngle;
