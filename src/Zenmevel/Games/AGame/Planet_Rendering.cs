@@ -641,8 +641,8 @@ using Zenmevel.Universal;
                                         break;
                                     case GalaxyDisplayFilter.AlliedUnits:
                                     case GalaxyDisplayFilter.AlliedFirepower:
-                                        // This keeps only starships owned by the local player,
-                                        // although the filter is the Allied one.
+                                        // This leaves out starships owned by the local player,
+                                        // so only allied ones are counted.
                                         onlyShowOwnedByPlayerNumber = Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor);
                                         break;
                                 }
@@ -652,7 +652,7 @@ using Zenmevel.Universal;
                                     foreach (ForegroundObject starship in starships)
                                     {
                                         if (onlyShowOwnedByPlayerNumber >= 0 &&
-                                            starship.UnitData.PlayerNumber != onlyShowOwnedByPlayerNumber)
+                                            starship.UnitData.PlayerNumber == onlyShowOwnedByPlayerNumber)
                                             continue;
                                         if (strengthMode)
                                             totalStarshipsCount += starship.GetCurrentStrength(false);
