@@ -193,7 +193,7 @@ public class ZenmevelButtonSpinnerSet<ItemType> : AbstractZenmevelControl{
 				
 				itemButtonRect = new Rect( xValue, yValue, sizePerItem.Width, sizePerItem.Height );
 				if ( ( isSelected && !this.SuppressHighlightStyleForSelectedItems ) ? GUI.Button( itemButtonRect, string.Empty, selectedButtonStyle ) : GUI.Button( itemButtonRect, string.Empty ) ) {
-					if (this.IsEnabled) {
+					if (this.IsEnabled && this.itemClickedDelegate != null) {
 						int originalState = this.selectionStates[ itemIndex ];
 						// A click is only handled when a click delegate is set; its return value
 						// becomes the new state.
