@@ -40,7 +40,7 @@ public partial class ForegroundObject {
         if ( !this.GetEffectiveCanPause() )
             return;
         GameCommand command = GameCommand.Create( GameCommandType.SetBuyQueueEnabled, false );
-        command.Fill( (object)this.FGObjectNumber, this.IsBuyQueueEnabled ? 0 : 1 );
+        command.Fill( this.FGObjectNumber, this.IsBuyQueueEnabled ? 0 : 1 );
         Game.Instance.RequestGameCommand( command );
     }
 

@@ -351,7 +351,7 @@ public class ForegroundUnitType
     int num5 = num4 + 80;
     if (!this.Immutable.IsActuallyInstantBuild)
     {
-      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly((object) Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, (object) Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), num5, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
+      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly(Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), num5, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
       num5 += 120;
     }
     R.DrawGUIText(Language.Current.GetValue("UnitStatsM6") + (this.Immutable.UsesShipCap ? this.GetEffectiveShipCap((Planet) null, true).ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")), num5, BaseY, 10000f, 10000f, ColorMath.LightGreen, FontType.MediumInfo);
@@ -442,15 +442,15 @@ public class ForegroundUnitType
       return this.resourceGeneration;
     string str1 = string.Empty;
     if (this.GetEffectiveKillNegativeAIP() > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "-" + (object) this.GetEffectiveKillNegativeAIP() + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillBonus");
+      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "-" + this.GetEffectiveKillNegativeAIP() + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillBonus");
     if (this.Immutable.PositiveAIProgressionOnDeath > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.Immutable.PositiveAIProgressionOnDeath + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenalty");
+      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeath + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenalty");
     if (this.Immutable.PositiveAIProgressionOnDeathAIOnly > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.Immutable.PositiveAIProgressionOnDeathAIOnly + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenaltyAIOnly");
+      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeathAIOnly + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenaltyAIOnly");
     if (this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI + " " + Language.CurrentShips.GetValue("Ability_AIProgressFloorKillPenalty");
+      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI + " " + Language.CurrentShips.GetValue("Ability_AIProgressFloorKillPenalty");
     if (this.PositiveAIProgressionOnMetamorphosis > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.PositiveAIProgressionOnMetamorphosis + " " + Language.CurrentShips.GetValue("Ability_AIProgressOnMetamorphosis");
+      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.PositiveAIProgressionOnMetamorphosis + " " + Language.CurrentShips.GetValue("Ability_AIProgressOnMetamorphosis");
     string str2 = string.Empty;
     if (this.EnergyProduction != 0 || this.FinalMetalProduction != 0 || this.EffectiveKnowledgeProduction != 0)
     {
@@ -517,13 +517,13 @@ public class ForegroundUnitType
     {
       // The range shown for a negative attack range has 1000 added to it.
       if (this.AttackPower > 0 && (this.Immutable.ExplosionAfterDeathPower <= 0L || this.Immutable.ShipType == ShipType.YounglingFirefly))
-        textLineList.Add(new TextLine("At", Language.Current.GetValue("UnitStatsM1") + DatabaseContent.OtherPrototypes[(int) this.Immutable.ShotType].TypeData.ShotType + Language.Current.GetValue("UnitStatsM2") + this.AttackPower.ToString("#,##0") + (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) <= 0 ? (this.Immutable.BeamWeaponWidthInBeams <= 1 ? (this.Immutable.GainsOneSecondaryShotPerThisManyCarrierListEntries <= 0 && this.Immutable.GainsOneSecondaryShotPerThisManyTransportedUnits <= 0 ? string.Empty : Language.Current.GetValue("VariableSalvo")) : " x" + (object) this.Immutable.BeamWeaponWidthInBeams) : " x" + (object) (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) + 1)) + Language.Current.GetValue("UnitStatsM3") + (this.Immutable.AttackRange >= 0 ? this.Immutable.AttackRange : this.Immutable.AttackRange + 1000).ToString("#,##0") + Language.Current.GetValue("UnitStatsM4") + this.AttackRechargeSeconds.ToString("#,##") + Language.Current.GetValue("UnitStatsM5"), FontType.MediumTooltip, ColorMath.White));
+        textLineList.Add(new TextLine("At", Language.Current.GetValue("UnitStatsM1") + DatabaseContent.OtherPrototypes[(int) this.Immutable.ShotType].TypeData.ShotType + Language.Current.GetValue("UnitStatsM2") + this.AttackPower.ToString("#,##0") + (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) <= 0 ? (this.Immutable.BeamWeaponWidthInBeams <= 1 ? (this.Immutable.GainsOneSecondaryShotPerThisManyCarrierListEntries <= 0 && this.Immutable.GainsOneSecondaryShotPerThisManyTransportedUnits <= 0 ? string.Empty : Language.Current.GetValue("VariableSalvo")) : " x" + this.Immutable.BeamWeaponWidthInBeams) : " x" + (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) + 1)) + Language.Current.GetValue("UnitStatsM3") + (this.Immutable.AttackRange >= 0 ? this.Immutable.AttackRange : this.Immutable.AttackRange + 1000).ToString("#,##0") + Language.Current.GetValue("UnitStatsM4") + this.AttackRechargeSeconds.ToString("#,##") + Language.Current.GetValue("UnitStatsM5"), FontType.MediumTooltip, ColorMath.White));
       if (this.Immutable.MineDamage > 0)
         textLineList.Add(new TextLine("At", Language.Current.GetValue("UnitStatsMine") + this.Immutable.MineDamage.ToString("#,##0"), FontType.MediumTooltip, ColorMath.White));
       // EngineHealth at or above 200000000 is the marker for unrepairable engines and is shown as
       // infinite.
       if (!effectiveIsHealthless)
-        textLineList.Add(new TextLine("Hl", Language.Current.GetValue("UnitStatsA1") + (object) this.MoveSpeed + Language.Current.GetValue("UnitStatsA2") + this.MaxHealth.ToString("#,##0") + Language.Current.GetValue("UnitStatsA5") + (this.EngineHealth < 200000000 ? this.EngineHealth.ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")) + Language.Current.GetValue("UnitStatsA3") + this.ArmorRating.ToString("#,##0") + Language.Current.GetValue("UnitStatsA4") + HullTypeData.Dictionary[(int) this.Immutable.HullType].Name, FontType.MediumTooltip, ColorMath.White));
+        textLineList.Add(new TextLine("Hl", Language.Current.GetValue("UnitStatsA1") + this.MoveSpeed + Language.Current.GetValue("UnitStatsA2") + this.MaxHealth.ToString("#,##0") + Language.Current.GetValue("UnitStatsA5") + (this.EngineHealth < 200000000 ? this.EngineHealth.ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")) + Language.Current.GetValue("UnitStatsA3") + this.ArmorRating.ToString("#,##0") + Language.Current.GetValue("UnitStatsA4") + HullTypeData.Dictionary[(int) this.Immutable.HullType].Name, FontType.MediumTooltip, ColorMath.White));
       if (this.Immutable.BaseAttackPower > 0)
       {
         string withAttackHullBonusesString = DatabaseContent.FgPrototypes[(int) this.Immutable.Type].UnitData.Immutable.GetAttackHullBonusesString(R);
@@ -882,7 +882,7 @@ public class ForegroundUnitType
     {
       fint1 = (FInt) this.Immutable.SelfBuildTime;
       if (this.Immutable.SelfBuildTime <= 0)
-        UnityEngine.Debug.Log((object) ("Missing SelfBuildTime for " + (object) this.Immutable.Type));
+        UnityEngine.Debug.Log("Missing SelfBuildTime for " + this.Immutable.Type);
     }
     else
     {
@@ -907,7 +907,7 @@ public class ForegroundUnitType
     }
     this.BuildSeconds = fint1;
     if (this.BuildSeconds == 0)
-      UnityEngine.Debug.Log((object) ("Missing BuildSeconds for " + (object) this.Immutable.Type));
+      UnityEngine.Debug.Log("Missing BuildSeconds for " + this.Immutable.Type);
     if (this.BuildSeconds > 0)
     {
       this.BuildMetalPerSecond = (FInt) num1 / this.BuildSeconds;
@@ -918,14 +918,14 @@ public class ForegroundUnitType
       }
       if (this.MetalCost == 0)
       {
-        UnityEngine.Debug.Log((object) ("Missing BuildPointsMax for " + (object) this.Immutable.Type));
+        UnityEngine.Debug.Log("Missing BuildPointsMax for " + this.Immutable.Type);
       }
       else
       {
         if (this.MetalCost > 0)
         {
           if (this.MaxHealth == 0)
-            ZenmevelDebugging.ZenmevelDebugLog("ForegroundObjectType." + (object) this.Immutable.Type + " has no max health defined!", Verbosity.Silent);
+            ZenmevelDebugging.ZenmevelDebugLog("ForegroundObjectType." + this.Immutable.Type + " has no max health defined!", Verbosity.Silent);
           // The cost per hit point is floored at the smallest fixed-point step so damage taken
           // during construction always costs some metal. A MaxHealth of 0 is only logged here
           // before the division.
@@ -947,7 +947,7 @@ public class ForegroundUnitType
             fint1 /= (FInt) 4;
           this.RepairHealthPerSecond = (FInt) this.MaxHealth / fint1;
           if (this.RepairMetalPerSecond == Mat.Zero && this.Immutable.RepairCostMultiplier != Mat.Zero)
-            UnityEngine.Debug.Log((object) ("Missing repair costs for " + (object) this.Immutable.Type + ": " + (object) this.RepairMetalPerSecond.ToDoubleNonSim()));
+            UnityEngine.Debug.Log("Missing repair costs for " + this.Immutable.Type + ": " + this.RepairMetalPerSecond.ToDoubleNonSim());
         }
       }
     }

@@ -289,20 +289,20 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 int Row = 2;
                                 int num = 0;
                                 GameButton gameButton1 = Game.Instance.ButtonRows[Row][num];
-                                gameButton1.Tag = (object)null;
-                                gameButton1.SecondaryTag = (object)null;
+                                gameButton1.Tag = null;
+                                gameButton1.SecondaryTag = null;
                                 gameButton1.ParentButton = this;
                                 gameButton1.Type = GameButtonType.ChampionModuleMenuText;
                                 ++num;
                                 GameButton gameButton2 = Game.Instance.ButtonRows[Row][num];
-                                gameButton2.Tag = (object)null;
-                                gameButton2.SecondaryTag = (object)null;
+                                gameButton2.Tag = null;
+                                gameButton2.SecondaryTag = null;
                                 gameButton2.ParentButton = this;
                                 gameButton2.Type = GameButtonType.BuyMenuSpacer;
                                 ++num;
                                 GameButton gameButton3 = Game.Instance.ButtonRows[Row][num];
-                                gameButton3.Tag = (object)null;
-                                gameButton3.SecondaryTag = (object)null;
+                                gameButton3.Tag = null;
+                                gameButton3.SecondaryTag = null;
                                 gameButton3.ParentButton = this;
                                 gameButton3.Type = GameButtonType.BuyMenuSpacer;
                                 ++num;
@@ -382,8 +382,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                             else
                                             {
                                                 GameButton gameButton = Game.Instance.ButtonRows[row][num1];
-                                                gameButton.Tag = (object)unitData;
-                                                gameButton.SecondaryTag = (object)null;
+                                                gameButton.Tag = unitData;
+                                                gameButton.SecondaryTag = null;
                                                 gameButton.ParentButton = this;
                                                 gameButton.Type = GameButtonType.BuyType;
                                                 ++num1;
@@ -399,8 +399,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                                         if (!unitData.Immutable.ModularShipTemplates[num1 - 1].GetIsAIOnly())
                                                         {
                                                             GameButton gameButton2 = Game.Instance.ButtonRows[row][num1];
-                                                            gameButton2.Tag = (object)unitData;
-                                                            gameButton2.SecondaryTag = (object)(num1 - 1);
+                                                            gameButton2.Tag = unitData;
+                                                            gameButton2.SecondaryTag = num1 - 1;
                                                             gameButton2.ParentButton = this;
                                                             gameButton2.Type = GameButtonType.BuyType;
                                                         }
@@ -418,8 +418,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                                         if (design.ParentShipType == unitData.Immutable.Type)
                                                         {
                                                             GameButton gameButton2 = Game.Instance.ButtonRows[row][num1];
-                                                            gameButton2.Tag = (object)unitData;
-                                                            gameButton2.SecondaryTag = (object)-(num4 + num3);
+                                                            gameButton2.Tag = unitData;
+                                                            gameButton2.SecondaryTag = -(num4 + num3);
                                                             gameButton2.ParentButton = this;
                                                             gameButton2.Type = GameButtonType.BuyType;
                                                             ++num1;
@@ -483,8 +483,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                                     else
                                                     {
                                                         GameButton gameButton = Game.Instance.ButtonRows[row][num1];
-                                                        gameButton.Tag = (object)unitData;
-                                                        gameButton.SecondaryTag = (object)null;
+                                                        gameButton.Tag = unitData;
+                                                        gameButton.SecondaryTag = null;
                                                         gameButton.ParentButton = this;
                                                         gameButton.Type = GameButtonType.BuyType;
                                                     }
@@ -553,8 +553,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                                 else
                                                 {
                                                     GameButton gameButton = Game.Instance.ButtonRows[row][num1];
-                                                    gameButton.Tag = (object)unitData;
-                                                    gameButton.SecondaryTag = (object)null;
+                                                    gameButton.Tag = unitData;
+                                                    gameButton.SecondaryTag = null;
                                                     gameButton.ParentButton = this;
                                                     gameButton.Type = GameButtonType.BuyType;
                                                 }
@@ -604,14 +604,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             // DoTypeClicked).
                             GameButton gameButton1 = Game.Instance.ButtonRows[2][0];
                             gameButton1.ParentButton = this;
-                            gameButton1.Tag = (object)1;
-                            gameButton1.SecondaryTag = (object)null;
+                            gameButton1.Tag = 1;
+                            gameButton1.SecondaryTag = null;
                             gameButton1.Type = GameButtonType.Scroll;
                             gameButton1.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
                             GameButton gameButton2 = Game.Instance.ButtonRows[3][0];
                             gameButton2.ParentButton = this;
-                            gameButton2.Tag = (object)3;
-                            gameButton2.SecondaryTag = (object)null;
+                            gameButton2.Tag = 3;
+                            gameButton2.SecondaryTag = null;
                             gameButton2.Type = GameButtonType.Scroll;
                             gameButton2.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
                             ++num2;
@@ -654,8 +654,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     if (foregroundUnitType1.Immutable.Type != ForegroundObjectType.Fighter || row <= 2)
                                     {
                                         GameButton gameButton3 = Game.Instance.ButtonRows[row][num2];
-                                        gameButton3.Tag = (object)foregroundUnitType1;
-                                        gameButton3.SecondaryTag = (object)null;
+                                        gameButton3.Tag = foregroundUnitType1;
+                                        gameButton3.SecondaryTag = null;
                                         gameButton3.ParentButton = this;
                                         gameButton3.Type = GameButtonType.BuyType;
                                     }
@@ -666,14 +666,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             // 4 moves by ten. This needs each row to have at least 12 buttons.
                             GameButton gameButton5 = Game.Instance.ButtonRows[2][11];
                             gameButton5.ParentButton = this;
-                            gameButton5.Tag = (object)2;
-                            gameButton5.SecondaryTag = (object)null;
+                            gameButton5.Tag = 2;
+                            gameButton5.SecondaryTag = null;
                             gameButton5.Type = GameButtonType.Scroll;
                             gameButton5.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
                             GameButton gameButton6 = Game.Instance.ButtonRows[3][11];
                             gameButton6.ParentButton = this;
-                            gameButton6.Tag = (object)4;
-                            gameButton6.SecondaryTag = (object)null;
+                            gameButton6.Tag = 4;
+                            gameButton6.SecondaryTag = null;
                             gameButton6.Type = GameButtonType.Scroll;
                             gameButton6.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
                             this.MaxShopY = num3;
@@ -812,8 +812,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         if (Game.Instance.ButtonRows[Row].Length <= num1)
                                             break;
                                         GameButton gameButton = Game.Instance.ButtonRows[Row][num1];
-                                        gameButton.Tag = (object)techType;
-                                        gameButton.SecondaryTag = (object)null;
+                                        gameButton.Tag = techType;
+                                        gameButton.SecondaryTag = null;
                                         gameButton.Type = GameButtonType.TechType;
                                         // A tech that is already unlocked gets a check mark and is
                                         // disabled. Otherwise it is enabled only if it has no
@@ -838,15 +838,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         }
         catch (System.Exception ex)
         {
-            ZenmevelDebugging.ZenmevelDebugLog("GameButton InitializeType exception occurred in switch statement, type: " + (object)this.type, Verbosity.Displayed);
+            ZenmevelDebugging.ZenmevelDebugLog("GameButton InitializeType exception occurred in switch statement, type: " + this.type, Verbosity.Displayed);
             throw ex;
         }
         // Tag-based types keep their tags. Every other type drops the tags and parent left over
         // from an earlier type.
         if (this.IsTagBased)
             return;
-        this.Tag = (object)null;
-        this.SecondaryTag = (object)null;
+        this.Tag = null;
+        this.SecondaryTag = null;
         this.ParentButton = (GameButton)null;
     }
 
@@ -856,7 +856,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
 
     private void Helper_LogNotEnoughRowsFor(GameButtonType buttonType, bool templateMode, ForegroundObjectType s)
     {
-        ZenmevelDebugging.ZenmevelDebugLog("Please Report To Developer: Not Enough Rows For " + (object)buttonType + "," + (object)templateMode + "," + (object)s);
+        ZenmevelDebugging.ZenmevelDebugLog("Please Report To Developer: Not Enough Rows For " + buttonType + "," + templateMode + "," + s);
     }
 
     /// <summary>
@@ -1026,8 +1026,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         if (techPrototype.SubTypes.Count != 0 && (!techPrototype.IsShipDesignHackingCategory || techPrototype.GetHasSubTypesAvailableForPlanet(Game.Instance.selectedObjs[0].CurrentPlanet)))
                         {
                             GameButton gameButton = buttonRow[index];
-                            gameButton.Tag = (object)techType;
-                            gameButton.SecondaryTag = (object)null;
+                            gameButton.Tag = techType;
+                            gameButton.SecondaryTag = null;
                             gameButton.Type = GameButtonType.TechTypeCategory;
                             gameButton.ParentButton = this;
                             ++index;
@@ -1106,8 +1106,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 }
                             }
                             GameButton gameButton = Game.Instance.ButtonRows[1][num1];
-                            gameButton.Tag = (object)group;
-                            gameButton.SecondaryTag = (object)null;
+                            gameButton.Tag = group;
+                            gameButton.SecondaryTag = null;
                             gameButton.ParentButton = this;
                             // Setting Type here runs that button's InitializeType. A highlighted
                             // category lays out its child rows right away and sets its MaxShopY,
@@ -1125,8 +1125,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             {
                                 Buy buyCategory = DatabaseContent.BuyCategories[(int)group.OverflowCategory];
                                 GameButton gameButton2 = Game.Instance.ButtonRows[1][num1];
-                                gameButton2.Tag = (object)buyCategory;
-                                gameButton2.SecondaryTag = (object)null;
+                                gameButton2.Tag = buyCategory;
+                                gameButton2.SecondaryTag = null;
                                 gameButton2.ParentButton = this;
                                 gameButton2.Type = GameButtonType.BuyTypeCategory;
                                 if (gameButton2.IsHighlighted)
@@ -1153,15 +1153,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         else
                         {
                             GameButton repeatButton = gameButtonArray[index];
-                            repeatButton.Tag = (object)buildingObject;
-                            repeatButton.SecondaryTag = (object)null;
+                            repeatButton.Tag = buildingObject;
+                            repeatButton.SecondaryTag = null;
                             repeatButton.Type = GameButtonType.BuyQueueType;
                             repeatButton.IsEnabled = true;
                             ++index;
                         }
                         GameButton pauseButton = gameButtonArray[index];
-                        pauseButton.Tag = (object)buildingObject;
-                        pauseButton.SecondaryTag = (object)null;
+                        pauseButton.Tag = buildingObject;
+                        pauseButton.SecondaryTag = null;
                         pauseButton.Type = GameButtonType.BuyQueuePlayPause;
                         pauseButton.IsEnabled = true;
 
@@ -1197,12 +1197,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     if (index >= gameButtonArray.Length)
                                         break;
                                     GameButton gameButton = gameButtonArray[index];
-                                    gameButton.Tag = (object)buyQueueItem;
-                                    gameButton.SecondaryTag = (object)null;
+                                    gameButton.Tag = buyQueueItem;
+                                    gameButton.SecondaryTag = null;
                                     // Carries the item's template index so the queue button draws
                                     // and adjusts the same design variant.
                                     if (buyQueueItem.TemplateIndex != -1)
-                                        gameButton.SecondaryTag = (object)buyQueueItem.TemplateIndex;
+                                        gameButton.SecondaryTag = buyQueueItem.TemplateIndex;
                                     gameButton.Type = GameButtonType.BuyQueueItemDisplay;
                                     gameButton.IsEnabled = true;
                                 }
@@ -1221,8 +1221,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 if (index >= gameButtonArray.Length)
                                     break;
                                 GameButton gameButton = gameButtonArray[index];
-                                gameButton.Tag = (object)selectedObject;
-                                gameButton.SecondaryTag = (object)null;
+                                gameButton.Tag = selectedObject;
+                                gameButton.SecondaryTag = null;
                                 gameButton.Type = GameButtonType.ConstructorQueue;
                                 gameButton.IsEnabled = true;
                             }
@@ -1381,7 +1381,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         GameCommand c = GameCommand.Create(GameCommandType.SetBuyQueueLooping, false);
                         // Every selected object is set to the opposite of the tagged object's
                         // looping state, so a mixed selection ends up uniform.
-                        c.Fill((object)selectObject.FGObjectNumber, foregroundObject.IsBuyQueueLooping ? 0 : 1);
+                        c.Fill(selectObject.FGObjectNumber, foregroundObject.IsBuyQueueLooping ? 0 : 1);
                         Game.Instance.RequestGameCommand(c);
                     }
                     break;
@@ -1398,7 +1398,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         GameCommand c = GameCommand.Create(GameCommandType.SetBuyQueueEnabled, false);
                         // The play/pause state is copied from the tagged object in the same way,
                         // so a mixed selection ends up uniform.
-                        c.Fill((object)selectObject.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
+                        c.Fill(selectObject.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
                         Game.Instance.RequestGameCommand(c);
                     }
                     break;
@@ -1417,7 +1417,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         if (!foregroundObject1.GetEffectiveCanPause())
                             continue;
                         GameCommand c = GameCommand.Create(GameCommandType.SetBuyQueueEnabled, false);
-                        c.Fill((object)foregroundObject1.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
+                        c.Fill(foregroundObject1.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
                         Game.Instance.RequestGameCommand(c);
                     }
                     break;
@@ -1432,7 +1432,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         if (!selectObject.IsSelfBuilding)
                         {
                             GameCommand c = GameCommand.Create(GameCommandType.ClearBuyQueue, false);
-                            c.Fill((object)selectObject.FGObjectNumber);
+                            c.Fill(selectObject.FGObjectNumber);
                             Game.Instance.RequestGameCommand(c);
                         }
                     }
@@ -1482,7 +1482,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 if (Game.Instance.ActiveKeyBinds[8])
                                 {
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                                    c.Fill((object)selectObject.FGObjectNumber, (object)(int)type, (object)0, (object)(IsLeftClick ? 1 : -1), (object)TemplateIndex1, (object)0);
+                                    c.Fill(selectObject.FGObjectNumber, (int)type, 0, (IsLeftClick ? 1 : -1), TemplateIndex1, 0);
                                     Game.Instance.RequestGameCommand(c);
                                 }
                                 else
@@ -1491,7 +1491,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     if (!IsLeftClick)
                                         count *= -1;
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                                    c.Fill((object)selectObject.FGObjectNumber, (object)(int)type, (object)count, (object)0, (object)TemplateIndex1, (object)0);
+                                    c.Fill(selectObject.FGObjectNumber, (int)type, count, 0, TemplateIndex1, 0);
                                     Game.Instance.RequestGameCommand(c);
                                 }
                             }
@@ -1506,7 +1506,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (this.Tag == null || !(this.Tag is TechType))
                         return;
                     GameCommand c = GameCommand.Create(GameCommandType.ResearchTech, false);
-                    c.Fill((object)(int)this.Tag, Game.Instance.relatedPlayer);
+                    c.Fill((int)this.Tag, Game.Instance.relatedPlayer);
                     Game.Instance.RequestGameCommand(c);
                     break;
                 }
@@ -1565,7 +1565,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 }
                             }
 
-                            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GiftShips, (object)player, player.Name + (count <= 0 ? string.Empty : " (" + Language.Current.GetValue("CanGift") + (object)num + " / " + (object)count + ")")));
+                            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GiftShips, player, player.Name + (count <= 0 ? string.Empty : " (" + Language.Current.GetValue("CanGift") + num + " / " + count + ")")));
                         }
                     }
                     GameButtonWindow buttonWindow = this.GetGameButtonWindow();
@@ -1587,7 +1587,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             if (foregroundObject.TransportObjects != null && foregroundObject.TransportObjects.Count > 0)
                             {
                                 GameCommand c = GameCommand.Create(GameCommandType.UnloadTransport, false);
-                                c.Fill((object)foregroundObject.FGObjectNumber);
+                                c.Fill(foregroundObject.FGObjectNumber);
                                 Game.Instance.RequestGameCommand(c);
                             }
                         }
@@ -1765,12 +1765,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         GameButton.PopulateListboxForParentShipList_UnitTypes.Sort((System.Comparison<ForegroundUnitType>)((LeftItem, RightItem) =>
         {
             if (LeftItem.Immutable.ShipType != RightItem.Immutable.ShipType)
-                return LeftItem.Immutable.ShipType.CompareTo((object)RightItem.Immutable.ShipType);
+                return LeftItem.Immutable.ShipType.CompareTo(RightItem.Immutable.ShipType);
             return LeftItem.Immutable.ShipLevel != RightItem.Immutable.ShipLevel ? LeftItem.Immutable.ShipLevel.CompareTo(RightItem.Immutable.ShipLevel) : LeftItem.Immutable.ShortName.CompareTo(RightItem.Immutable.ShortName);
         }));
         Game.Instance.PopupListbox.StartAddingItems(Title, (IGameButton)this);
-        string caption1 = Language.BAll + " (" + (object)num1 + ")";
-        Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (object)(ZenmevelProcedureDelegate)(() =>
+        string caption1 = Language.BAll + " (" + num1 + ")";
+        Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
         {
             Game.Instance.PopupListbox.ClearItems();
             this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, true, true);
@@ -1780,8 +1780,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             // Each delegate gets its own copy of the loop variable, so every entry filters by its
             // own unit type.
             ForegroundUnitType unitTypeForDelegate = unitType1;
-            string caption2 = unitType1.Immutable.ShortName + " (" + (object)GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType1] + ")";
-            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (object)(ZenmevelProcedureDelegate)(() =>
+            string caption2 = unitType1.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType1] + ")";
+            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, unitTypeForDelegate, IsForLowPowerList, !IsForLowPowerList);
@@ -1789,14 +1789,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         }
         if (!IsForLowPowerList)
         {
-            string caption2 = Language.ParentShipListLowPower + " (" + (object)num2 + ")";
-            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (object)(ZenmevelProcedureDelegate)(() =>
+            string caption2 = Language.ParentShipListLowPower + " (" + num2 + ")";
+            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, true, false);
             }), caption2));
-            string caption3 = Language.ParentShipListNonLowPower + " (" + (object)num4 + ")";
-            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (object)(ZenmevelProcedureDelegate)(() =>
+            string caption3 = Language.ParentShipListNonLowPower + " (" + num4 + ")";
+            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, false, true);
@@ -1828,7 +1828,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             if ((foregroundObject.CurrentPlanet != null || foregroundObject.TransportingObject != null && foregroundObject.TransportingObject.CurrentPlanet != null) && foregroundObject.Health > 0 && (UnitType == null || foregroundObject.UnitData == UnitType) && (AllowLowPower || foregroundObject.IsBuyQueueEnabled) && (AllowNonLowPower || !foregroundObject.IsBuyQueueEnabled))
             {
                 addendum = this.GetShipAddendumString(foregroundObject);
-                Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GotoShip, (object)foregroundObject, (object)this, "#" + (object)num1 + ":     " + (foregroundObject.CurrentPlanet == null ? (foregroundObject.TransportingObject == null || foregroundObject.TransportingObject.CurrentPlanet == null ? string.Empty : foregroundObject.TransportingObject.CurrentPlanet.Name) : foregroundObject.CurrentPlanet.Name) + "    " + foregroundObject.UnitData.Immutable.TypeName + (addendum != string.Empty ? " - " + addendum : string.Empty)));
+                Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GotoShip, foregroundObject, this, "#" + num1 + ":     " + (foregroundObject.CurrentPlanet == null ? (foregroundObject.TransportingObject == null || foregroundObject.TransportingObject.CurrentPlanet == null ? string.Empty : foregroundObject.TransportingObject.CurrentPlanet.Name) : foregroundObject.CurrentPlanet.Name) + "    " + foregroundObject.UnitData.Immutable.TypeName + (addendum != string.Empty ? " - " + addendum : string.Empty)));
                 ++num1;
             }
         }
@@ -1859,7 +1859,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         {
             case ForegroundObjectType.TransportShip:
             case ForegroundObjectType.TransportShipII:
-                str = "(" + (object)(obj.TransportObjects == null ? 0 : obj.TransportObjects.Count) + " / " + (object)obj.UnitData.Immutable.TransportCapacity + ")";
+                str = "(" + (obj.TransportObjects == null ? 0 : obj.TransportObjects.Count) + " / " + obj.UnitData.Immutable.TransportCapacity + ")";
                 break;
             case ForegroundObjectType.ScienceLab:
             case ForegroundObjectType.ScienceLabII:
@@ -1942,7 +1942,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 double Percent = (float)obj.Health / (float)obj.UnitData.MaxHealth * 100.0;
                 str = Percent.ToString("##0") + "%";
                 if (int64 > 0L)
-                    str = str + " **** " + (object)int64 + Language.Command_Station;
+                    str = str + " **** " + int64 + Language.Command_Station;
             }
         }
         else if (obj.UnitData.Immutable.IsScout && obj.UnitData.MoveSpeed > 0)
@@ -1983,7 +1983,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     {
                         str += " (";
                         if (obj.PerSecondMetalGathered > 0)
-                            str = str + "-" + (object)obj.PerSecondMetalGathered.IntValue + Language.PerSecond + " " + Language.Abbrev_metal;
+                            str = str + "-" + obj.PerSecondMetalGathered.IntValue + Language.PerSecond + " " + Language.Abbrev_metal;
                         str += ")";
                     }
                 }
@@ -2049,7 +2049,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         GameButton.PopulateListboxForParentShipList_UnitTypes.Sort((System.Comparison<ForegroundUnitType>)((LeftItem, RightItem) =>
         {
             if (LeftItem.Immutable.ShipType != RightItem.Immutable.ShipType)
-                return LeftItem.Immutable.ShipType.CompareTo((object)RightItem.Immutable.ShipType);
+                return LeftItem.Immutable.ShipType.CompareTo(RightItem.Immutable.ShipType);
             return LeftItem.Immutable.ShipLevel != RightItem.Immutable.ShipLevel ? LeftItem.Immutable.ShipLevel.CompareTo(RightItem.Immutable.ShipLevel) : LeftItem.Immutable.ShortName.CompareTo(RightItem.Immutable.ShortName);
         }));
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
@@ -2059,14 +2059,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         int num5 = 0;
         if (num1 > 0)
         {
-            stringBuilder.Append(Language.BAll + " (" + (object)num1 + ")");
+            stringBuilder.Append(Language.BAll + " (" + num1 + ")");
             ++num5;
         }
         foreach (ForegroundUnitType unitType in GameButton.PopulateListboxForParentShipList_UnitTypes)
         {
             if (stringBuilder.Length != 0)
                 stringBuilder.Append("\n");
-            stringBuilder.Append(unitType.Immutable.ShortName + " (" + (object)GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType] + ")");
+            stringBuilder.Append(unitType.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType] + ")");
             ++num5;
             --num4;
             if (num4 <= 0)
@@ -2078,14 +2078,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             {
                 if (stringBuilder.Length != 0)
                     stringBuilder.Append("\n");
-                stringBuilder.Append(Language.ParentShipListLowPower + " (" + (object)num2 + ")");
+                stringBuilder.Append(Language.ParentShipListLowPower + " (" + num2 + ")");
                 ++num5;
             }
             if (num3 > 0)
             {
                 if (stringBuilder.Length != 0)
                     stringBuilder.Append("\n");
-                stringBuilder.Append(Language.ParentShipListNonLowPower + " (" + (object)num3 + ")");
+                stringBuilder.Append(Language.ParentShipListNonLowPower + " (" + num3 + ")");
                 ++num5;
             }
         }
@@ -2262,7 +2262,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 foreach (System.Collections.Generic.KeyValuePair<ForegroundObjectType, long[]> keyValuePair in wantToBeHere)
                 {
                     keyValuePair.Value[3] = (int)System.Math.Round((double)keyValuePair.Value[2] / (double)keyValuePair.Value[1] * 100.0);
-                    stringList.Add(player1.UnitTypes[(int)keyValuePair.Key].Immutable.ShortName + "       x" + (object)keyValuePair.Value[0] + "          " + (object)keyValuePair.Value[3] + "%");
+                    stringList.Add(player1.UnitTypes[(int)keyValuePair.Key].Immutable.ShortName + "       x" + keyValuePair.Value[0] + "          " + keyValuePair.Value[3] + "%");
                 }
                 stringList.Sort();
                 int num1 = 1;
@@ -2282,7 +2282,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     --num1;
                 if (str == string.Empty)
                     str = Language.NoSelectedShips;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.TransportUnload1 + (object)num + Language.TransportUnload2 + "\n" + str, TooltipLinePriorityType.Normal);
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.TransportUnload1 + num + Language.TransportUnload2 + "\n" + str, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.ConstructorQueue:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
@@ -2299,7 +2299,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             Str1 += "\n";
                         // Only the first queue item shows built/scheduled. The rest show just the
                         // number scheduled.
-                        Str1 = Str1 + DatabaseContent.FgPrototypes[(int)buyQueueItem.TypeToBuild].UnitData.Immutable.ShortName + "     (" + (flag ? (object)(buyQueueItem.NumberBuilt.ToString() + "/" + (object)buyQueueItem.NumberScheduled) : buyQueueItem.NumberScheduled.ToString()) + ")";
+                        Str1 = Str1 + DatabaseContent.FgPrototypes[(int)buyQueueItem.TypeToBuild].UnitData.Immutable.ShortName + "     (" + (flag ? (buyQueueItem.NumberBuilt.ToString() + "/" + buyQueueItem.NumberScheduled) : buyQueueItem.NumberScheduled.ToString()) + ")";
                         flag = false;
                         ++num2;
                     }
@@ -2994,7 +2994,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         }
         catch (System.Exception ex)
         {
-            Configuration.WriteToErrorFile("ButtonSelfRenderErrors.txt", "row:" + (object)this.Row + ", col:" + (object)this.Col + ", debugStep:" + (object)caseNumber, ex.ToString());
+            Configuration.WriteToErrorFile("ButtonSelfRenderErrors.txt", "row:" + this.Row + ", col:" + this.Col + ", debugStep:" + caseNumber, ex.ToString());
             ZenmevelGUIManager.Instance.AddLocalMessage("ButtonSelfRender Error");
         }
     }
@@ -3125,7 +3125,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // Every render status needs a case here. A value without one throws, and
                 // RenderSelf catches and logs it.
                 default:
-                    throw new System.Exception("Unknown render status " + (object)RenderStatus + "!");
+                    throw new System.Exception("Unknown render status " + RenderStatus + "!");
             }
         }
     }

@@ -908,13 +908,13 @@ public partial class Player
                             GameCommand gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
                             gameCommand.Fill(new object[]
                                 {
-                            (object) -1,
-                            (object) 777,
-                            (object) 8,
-                            (object) spawnAt.PlanetNumber,
-                            (object) global::Configuration.NonSimRandom.Next(4000, 10000),
-                            (object) global::Configuration.NonSimRandom.Next(4000, 10000),
-                            (object) -97
+                            -1,
+                            777,
+                            8,
+                            spawnAt.PlanetNumber,
+                            global::Configuration.NonSimRandom.Next(4000, 10000),
+                            global::Configuration.NonSimRandom.Next(4000, 10000),
+                            -97
                                 });
                             Game.Instance.RequestGameCommand(gameCommand);
                         }

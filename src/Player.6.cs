@@ -920,7 +920,7 @@ public partial class Player
             {
                 ++numAI;
             }
-            if ((object)player == (object)this)
+            if (player == this)
             {
                 return numAI;
             }

@@ -706,7 +706,7 @@ public partial class Player {
             // output does not linger.
             if ( fo.IsSelfBuilding ||
                 fo.Health <= 0 || fo.ToBeRemoved ||
-                (object)fo.CurrentPlanet == null ||
+                fo.CurrentPlanet == null ||
                 !fo.IsBuyQueueEnabled ||
                 !fo.HasSupply ||
                 fo.ActionStatus != ActionStatus.Normal ) {

@@ -16,7 +16,7 @@ public partial class Player
         if ( !Game.Instance.IsGameHostNonSim )
             return;
         GameCommand gameCommand = GameCommand.Create( GameCommandType.AIBuyShip, false );
-        gameCommand.Fill( new object[] { (object)-1, (object)(int)Type, (object)this.Number, (object)Planet.PlanetNumber, (object)X, (object)Y, (object)MinorFactionSpawnMarker } );
+        gameCommand.Fill( new object[] { -1, (int)Type, this.Number, Planet.PlanetNumber, X, Y, MinorFactionSpawnMarker } );
         Game.Instance.RequestGameCommand( gameCommand );
     }
 

@@ -35,7 +35,7 @@ public class ProfileMenu : AbstractZenmevelWindow
             delegate(PlayerProfile Item) {
                 // The current profile is matched by reference, so only that exact instance gets
                 // the marker.
-                return ZenmevelGUIContent.GetNextFree(Item.PlayerName + ((object)Game.Instance.GameSettings.CurrentProfile == (object)Item ? " " + Language.Current.GetValue("Current") : string.Empty));
+                return ZenmevelGUIContent.GetNextFree(Item.PlayerName + (Game.Instance.GameSettings.CurrentProfile == Item ? " " + Language.Current.GetValue("Current") : string.Empty));
             });
 
         this.BeginRow();
