@@ -63,7 +63,7 @@ public class PlayerGameResult
 		// The player counts as defeated when no home stations are left. In a campaign, any
 		// remaining command station also keeps them alive. A teammate who still qualifies turns
 		// this back to false.
-		bool flag = player.CommandStationsHome.Count == 0 && (InGameOptions.Campaign.Type == CampaignType.None || player.CommandStations.Count == 0);
+		bool isDefeated = player.CommandStationsHome.Count == 0 && (InGameOptions.Campaign.Type == CampaignType.None || player.CommandStations.Count == 0);
 		TotalPlayerKills = player.Stats.TotalShipsKilled;
 		foreach (System.Collections.Generic.KeyValuePair<ForegroundObjectType, int> item in player.Stats.ShipsBuilt)
 		{
@@ -79,13 +79,13 @@ public class PlayerGameResult
 				MostBuiltPlayerShip = item.Key;
 			}
 		}
-		FInt l = player.HandicapInteger;
+		FInt humanHandicap = player.HandicapInteger;
 		TotalPlayers = 1;
-		FInt fInt = Mat.Zero;
-		int num = 0;
-		int num2 = player.Stats.TotalShipsKilled;
-		int num3 = player.Stats.TotalShipsLost;
-		bool flag2 = true;
+		FInt aiHandicap = Mat.Zero;
+		int aiCount = 0;
+		int teamShipsKilled = player.Stats.TotalShipsKilled;
+		int teamShipsLost = player.Stats.TotalShipsLost;
+		bool isFirstAI = true;
 		foreach (Player player2 in Players)
 		{
 			if (player2.Number == LocalPlayer)
@@ -94,24 +94,24 @@ public class PlayerGameResult
 			}
 			if (player2.Type == PlayerType.Player)
 			{
-				l += player2.HandicapInteger;
+				humanHandicap += player2.HandicapInteger;
 				TotalPlayers++;
-				num2 += player2.Stats.TotalShipsKilled;
-				num3 += player2.Stats.TotalShipsLost;
+				teamShipsKilled += player2.Stats.TotalShipsKilled;
+				teamShipsLost += player2.Stats.TotalShipsLost;
 				TotalTeamScore += player2.Score;
 				PlayerNames = PlayerNames + ", " + player2.Name;
 				if (player2.CommandStationsHome.Count > 0 || (InGameOptions.Campaign.Type == CampaignType.None && player2.CommandStations.Count > 0))
 				{
-					flag = false;
+					isDefeated = false;
 				}
 			}
 			else if (player2.Type == PlayerType.AI)
 			{
-				fInt += player2.HandicapInteger;
-				num++;
-				if (flag2)
+				aiHandicap += player2.HandicapInteger;
+				aiCount++;
+				if (isFirstAI)
 				{
-					flag2 = false;
+					isFirstAI = false;
 					AIType1 = player2.AITypeData.AITypes[0];
 					AIDifficulty1 = player2.AIDifficulty;
 				}
@@ -124,15 +124,15 @@ public class PlayerGameResult
 		}
 		// Average human handicap minus average AI handicap. For example, humans 3 and 5 against AI
 		// 2 give 4 - 2 = 2. If there is no AI, the AI side is 0.
-		l /= TotalPlayers;
-		if (num > 0)
+		humanHandicap /= TotalPlayers;
+		if (aiCount > 0)
 		{
-			fInt /= num;
+			aiHandicap /= aiCount;
 		}
-		HandicapDiff = l - fInt;
-		IsVictory = !flag;
+		HandicapDiff = humanHandicap - aiHandicap;
+		IsVictory = !isDefeated;
 		this.IsGameOver = IsGameOver;
-		if (num3 == 0)
+		if (teamShipsLost == 0)
 		{
 			// When no ships were lost, the ratio is fixed at 100, which avoids dividing by zero.
 			// Otherwise it is kills/losses*100, so 30 kills and 20 losses give 150.
@@ -140,7 +140,7 @@ public class PlayerGameResult
 		}
 		else
 		{
-			TeamKillToLossRatio = ((FInt)num2 / (FInt)num3 * 100).IntValue;
+			TeamKillToLossRatio = ((FInt)teamShipsKilled / (FInt)teamShipsLost * 100).IntValue;
 		}
 	}
 
@@ -154,12 +154,12 @@ public class PlayerGameResult
 			}
 			// Integer score per second, at least 1. When game time is zero or less, the raw score
 			// is used.
-			int num = TotalPlayerScore / TotalGameTime;
-			if (num < 1)
+			int scorePerSecond = TotalPlayerScore / TotalGameTime;
+			if (scorePerSecond < 1)
 			{
-				num = 1;
+				scorePerSecond = 1;
 			}
-			return num;
+			return scorePerSecond;
 		}
 	}
 
@@ -174,22 +174,22 @@ public class PlayerGameResult
 			{
 				// This factor applies only above 10, which means a ratio over 550, and it is
 				// capped at 400. For example, a ratio of 1000 gives 20 and doubles the score.
-				int num2 = PlayerKillToLossRatio / 50;
-				if (num2 > 400)
+				int killRatioFactor = PlayerKillToLossRatio / 50;
+				if (killRatioFactor > 400)
 				{
-					num2 = 400;
+					killRatioFactor = 400;
 				}
-				if (num2 > 10)
+				if (killRatioFactor > 10)
 				{
-					num *= num2;
+					num *= killRatioFactor;
 					num /= 10;
 				}
 			}
 			// One point for each full five minutes, added only from ten minutes up.
-			int num3 = TotalGameTime / 60 / 5;
-			if (num3 > 1)
+			int fiveMinutePeriods = TotalGameTime / 60 / 5;
+			if (fiveMinutePeriods > 1)
 			{
-				num += num3;
+				num += fiveMinutePeriods;
 			}
 			if (!Options.HasUsedCheats && IsVictory)
 			{
