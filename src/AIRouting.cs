@@ -105,17 +105,17 @@ public static class AIRouting
     if (StartingPlanets.Length == 0 || StartingPlanets == null)
       return;
 
-    bool noPlanet = false;
+    bool hasStartingPlanet = false;
     for (int i = 0; i < StartingPlanets.Length; i++)
     {
       if(StartingPlanets[i] != null)
       {
         StartingPlanets[i].WorkingDistanceFromTargetPlanet = 0;
-        noPlanet = true;
+        hasStartingPlanet = true;
       }
     }
 
-    if (!noPlanet)
+    if (!hasStartingPlanet)
       return;
 
     int planetIterations = 0;
@@ -130,14 +130,14 @@ public static class AIRouting
 
       for (int i = 0; i < count; i++)
       {
-        AIPlanet plan = workingPlanetArray_FindDistancesFromPlanets[i];
-        if (plan.IsObstacle)
+        AIPlanet planet = workingPlanetArray_FindDistancesFromPlanets[i];
+        if (planet.IsObstacle)
           continue;
-        if (plan.WorkingDistanceFromTargetPlanet != desiredDistance)
+        if (planet.WorkingDistanceFromTargetPlanet != desiredDistance)
           continue;
-        for (int j = 0; j < plan.LinkedPlanets.Count; j++)
+        for (int j = 0; j < planet.LinkedPlanets.Count; j++)
         {
-          AIPlanet linkedPlanet = plan.LinkedPlanets[j];
+          AIPlanet linkedPlanet = planet.LinkedPlanets[j];
           if (linkedPlanet.WorkingDistanceFromTargetPlanet >= 0) //already analyzed
             continue;
           linkedPlanet.WorkingDistanceFromTargetPlanet = planetIterations;
@@ -166,17 +166,17 @@ public static class AIRouting
     if ( StartingPlanets.Length == 0 || StartingPlanets == null )
       return;
 
-    bool noPlanet = false;
+    bool hasStartingPlanet = false;
     for ( int i = 0; i < StartingPlanets.Length; i++ )
     {
       if ( StartingPlanets[i] != null )
       {
         StartingPlanets[i].WorkingDistanceFromTargetPlanet = 0;
-        noPlanet = true;
+        hasStartingPlanet = true;
       }
     }
 
-    if ( !noPlanet )
+    if ( !hasStartingPlanet )
       return;
 
     int planetIterations = 0;
@@ -189,14 +189,14 @@ public static class AIRouting
 
       for ( int i = 0; i < count; i++ )
       {
-        AIPlanet plan = workingPlanetArray_FindDistancesFromPlanets[i];
-        if ( plan.WorkingDistanceFromTargetPlanet != desiredDistance )
+        AIPlanet planet = workingPlanetArray_FindDistancesFromPlanets[i];
+        if ( planet.WorkingDistanceFromTargetPlanet != desiredDistance )
           continue;
-        if ( plan.IsObstacle )
+        if ( planet.IsObstacle )
           continue;
-        for ( int j = 0; j < plan.LinkedPlanets.Count; j++ )
+        for ( int j = 0; j < planet.LinkedPlanets.Count; j++ )
         {
-          AIPlanet linkedPlanet = plan.LinkedPlanets[j];
+          AIPlanet linkedPlanet = planet.LinkedPlanets[j];
           if ( linkedPlanet.WorkingDistanceFromTargetPlanet >= 0 ) //already analyzed
             continue;
           if ( AllowPlayerPlanets == false )
