@@ -385,30 +385,30 @@ public class ForegroundUnitType
     List<ForegroundObject> Assistants,
     FInt MetalSoFar)
   {
-    int num1;
+    int seconds;
     if (this.BuildMetalPerSecond <= Mat.Zero)
     {
-      num1 = 0;
+      seconds = 0;
     }
     else
     {
-      FInt fint1 = this.BuildMetalPerSecond;
+      FInt buildRate = this.BuildMetalPerSecond;
       if (Builder != null)
-        fint1 *= Builder.UnitData.Immutable.BuildRateForNormalQueueProduction;
+        buildRate *= Builder.UnitData.Immutable.BuildRateForNormalQueueProduction;
       if (Assistants != null)
       {
         foreach (ForegroundObject assistant in Assistants)
         {
           if (assistant.IsInAssistanceRange && assistant.IsBuyQueueEnabled && !assistant.IsSelfBuilding)
-            fint1 += this.BuildMetalPerSecond * assistant.UnitData.Immutable.BuildAssistBoostRate;
+            buildRate += this.BuildMetalPerSecond * assistant.UnitData.Immutable.BuildAssistBoostRate;
         }
       }
-      FInt fint2 = this.MetalCost - MetalSoFar;
-      if (fint2 < Mat.Zero)
-        fint2 = Mat.Zero;
-      num1 = fint1 <= Mat.Zero ? 0 : (int) Math.Ceiling((fint2 / fint1).ToDoubleNonSim());
+      FInt metalLeft = this.MetalCost - MetalSoFar;
+      if (metalLeft < Mat.Zero)
+        metalLeft = Mat.Zero;
+      seconds = buildRate <= Mat.Zero ? 0 : (int) Math.Ceiling((metalLeft / buildRate).ToDoubleNonSim());
     }
-    return num1;
+    return seconds;
   }
 
   /// <summary>
@@ -430,47 +430,47 @@ public class ForegroundUnitType
   {
     if (P == null || BuildMetalSoFar <= Mat.Zero)
       return;
-    FInt fint = BuildMetalSoFar;
-    if (fint > this.MetalCost)
-      fint = (FInt) this.MetalCost;
-    P.StoredMetal += fint;
+    FInt refund = BuildMetalSoFar;
+    if (refund > this.MetalCost)
+      refund = (FInt) this.MetalCost;
+    P.StoredMetal += refund;
   }
 
   public string GetResourceGenerationString()
   {
     if (this.resourceGeneration != "N")
       return this.resourceGeneration;
-    string str1 = string.Empty;
+    string aiProgressText = string.Empty;
     if (this.GetEffectiveKillNegativeAIP() > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "-" + this.GetEffectiveKillNegativeAIP() + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillBonus");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "-" + this.GetEffectiveKillNegativeAIP() + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillBonus");
     if (this.Immutable.PositiveAIProgressionOnDeath > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeath + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenalty");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeath + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenalty");
     if (this.Immutable.PositiveAIProgressionOnDeathAIOnly > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeathAIOnly + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenaltyAIOnly");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeathAIOnly + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenaltyAIOnly");
     if (this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI + " " + Language.CurrentShips.GetValue("Ability_AIProgressFloorKillPenalty");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI + " " + Language.CurrentShips.GetValue("Ability_AIProgressFloorKillPenalty");
     if (this.PositiveAIProgressionOnMetamorphosis > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + this.PositiveAIProgressionOnMetamorphosis + " " + Language.CurrentShips.GetValue("Ability_AIProgressOnMetamorphosis");
-    string str2 = string.Empty;
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.PositiveAIProgressionOnMetamorphosis + " " + Language.CurrentShips.GetValue("Ability_AIProgressOnMetamorphosis");
+    string productionText = string.Empty;
     if (this.EnergyProduction != 0 || this.FinalMetalProduction != 0 || this.EffectiveKnowledgeProduction != 0)
     {
-      str2 = str2 + Language.Current.GetValue("Produces");
+      productionText = productionText + Language.Current.GetValue("Produces");
       if (this.FinalMetalProduction != 0)
-        str2 = str2 + "    " + this.FinalMetalProduction.ToString("#,##0") + Language.Current.GetValue("PMetal");
+        productionText = productionText + "    " + this.FinalMetalProduction.ToString("#,##0") + Language.Current.GetValue("PMetal");
       if (this.EnergyProduction != 0)
-        str2 = str2 + "    " + this.EnergyProduction.ToString("#,##0") + Language.Current.GetValue("PEnergy");
+        productionText = productionText + "    " + this.EnergyProduction.ToString("#,##0") + Language.Current.GetValue("PEnergy");
       if (this.EffectiveKnowledgeProduction != 0)
-        str2 = str2 + "    " + this.EffectiveKnowledgeProduction.ToString("#,##0") + Language.Current.GetValue("PKnowledge");
+        productionText = productionText + "    " + this.EffectiveKnowledgeProduction.ToString("#,##0") + Language.Current.GetValue("PKnowledge");
     }
-    if (str2.Length <= 0 && str1.Length <= 0)
+    if (productionText.Length <= 0 && aiProgressText.Length <= 0)
     {
       this.resourceGeneration = string.Empty;
       return this.resourceGeneration;
     }
-    this.resourceGeneration = str1;
-    if (this.resourceGeneration.Length > 0 && str2.Length > 0)
+    this.resourceGeneration = aiProgressText;
+    if (this.resourceGeneration.Length > 0 && productionText.Length > 0)
       this.resourceGeneration += "    ";
-    this.resourceGeneration += str2;
+    this.resourceGeneration += productionText;
     return this.resourceGeneration;
   }
 
