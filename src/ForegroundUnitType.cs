@@ -207,7 +207,7 @@ public class ForegroundUnitType
     // Example: 16 becomes 16, 8, 4 and 2.
     if (this.Immutable.HumanPerPlanetShipCap >= 0)
     {
-      int num = this.Immutable.HumanPerPlanetShipCap;
+      int perPlanetCap = this.Immutable.HumanPerPlanetShipCap;
       if (this.Immutable.UsesScaledShipCaps)
       {
         switch (Game.Instance.Options.UnitCapScale.Type)
@@ -215,35 +215,35 @@ public class ForegroundUnitType
           case UnitCapScaleType.High:
             break;
           case UnitCapScaleType.Normal:
-            num >>= 1;
+            perPlanetCap >>= 1;
             break;
           case UnitCapScaleType.Low:
-            num >>= 2;
+            perPlanetCap >>= 2;
             break;
           case UnitCapScaleType.UltraLow:
-            num >>= 3;
+            perPlanetCap >>= 3;
             break;
         }
       }
-      return num;
+      return perPlanetCap;
     }
     if (this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy == null || this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement <= 0)
     {
       if (this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist != null)
         return this.effectiveShipCap;
     }
-    int num1 = this.effectiveShipCap;
+    int shipCap = this.effectiveShipCap;
     if ((this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy != null && this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement > 0 || this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds) && this.Player != null)
     {
       if (this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy != null && this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement > 0)
       {
-        FInt fint = Mat.Zero;
+        FInt supportingShips = Mat.Zero;
         foreach (ForegroundObjectType capIncrementsByEachShip in this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy)
         {
           if (capIncrementsByEachShip != ForegroundObjectType.None)
           {
-            fint += SpecialLogic_FallenSpire.Instance.GetStoryRelatedUnitTypeCountExcludingSelfBuildingUnits(capIncrementsByEachShip);
-            fint += OffroadScenarioLogic.Instance.GetFoldoutCountControlledByPlayer(capIncrementsByEachShip, this.Player);
+            supportingShips += SpecialLogic_FallenSpire.Instance.GetStoryRelatedUnitTypeCountExcludingSelfBuildingUnits(capIncrementsByEachShip);
+            supportingShips += OffroadScenarioLogic.Instance.GetFoldoutCountControlledByPlayer(capIncrementsByEachShip, this.Player);
             if (Game.Instance.Options.AIMinorFactions[25] > 0)
             {
               switch (capIncrementsByEachShip)
@@ -255,7 +255,7 @@ public class ForegroundUnitType
                 case ForegroundObjectType.HumanResistanceOffroadRewardStructure:
                   // Every reward-structure type in the list adds a third of this option value, so
                   // several listed types add it several times.
-                  fint += (FInt) Game.Instance.Options.AIMinorFactions[25] / (FInt) 3;
+                  supportingShips += (FInt) Game.Instance.Options.AIMinorFactions[25] / (FInt) 3;
                   break;
               }
             }
@@ -264,25 +264,25 @@ public class ForegroundUnitType
         // Each full set of supporting ships adds SizeOfShipCapIncrement, rounded down only after
         // the multiply. Example: 5 supporters, 2 required per step and a step size of 3 give 5 / 2
         // * 3 = 7.5, which becomes 7.
-        if (fint > 0)
-          num1 += (fint / (FInt) this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement * this.Immutable.SizeOfShipCapIncrement).IntValue;
+        if (supportingShips > 0)
+          shipCap += (supportingShips / (FInt) this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement * this.Immutable.SizeOfShipCapIncrement).IntValue;
       }
       if (this.Player.Type != PlayerType.AI && !this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxyShouldNotMultiplyByNumberOfHumanHomeCommandStations)
       {
-        int number1 = this.Player.CommandStationsHome.Count;
+        int capMultiplier = this.Player.CommandStationsHome.Count;
         // When the champion count is larger than the number of home stations, the champion count
         // is used as the multiplier.
         if (this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds)
         {
           int championsInGame = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame();
-          if (number1 < championsInGame)
-            number1 = championsInGame;
+          if (capMultiplier < championsInGame)
+            capMultiplier = championsInGame;
         }
-        if (number1 > 0)
-          num1 *= number1;
+        if (capMultiplier > 0)
+          shipCap *= capMultiplier;
       }
     }
-    return num1;
+    return shipCap;
   }
 
   /// <summary>
@@ -292,38 +292,38 @@ public class ForegroundUnitType
   /// </summary>
   private void ResetInternalValues()
   {
-    FInt fint = Mat.One;
+    FInt handicapMultiplier = Mat.One;
     if (this.PlayerNumber >= 0)
     {
       if (this.IsForAILoop)
       {
-        fint = AILoop.Instance.players[this.PlayerNumber].GetHandicapMultiplier(true);
+        handicapMultiplier = AILoop.Instance.players[this.PlayerNumber].GetHandicapMultiplier(true);
       }
       else
       {
-        fint = this.Player.GetHandicapMultiplier(true);
+        handicapMultiplier = this.Player.GetHandicapMultiplier(true);
       }
     }
     this.FinalMetalProduction = this.Immutable.BaseMetalProduction + this.Immutable.BaseOtherMetalProduction;
     this.EffectiveKnowledgeProduction = this.Immutable.BaseKnowledgeProduction;
-    if (fint > Mat.One)
+    if (handicapMultiplier > Mat.One)
     {
       if (this.FinalMetalProduction > 0)
-        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * fint).IntValue;
+        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * handicapMultiplier).IntValue;
       if (this.EffectiveKnowledgeProduction > 0)
-        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * fint).IntValue;
+        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * handicapMultiplier).IntValue;
     }
-    else if (fint < Mat.One)
+    else if (handicapMultiplier < Mat.One)
     {
       if (this.FinalMetalProduction >= 1)
       {
-        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * fint).IntValue;
+        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * handicapMultiplier).IntValue;
         if (this.FinalMetalProduction < 1)
           this.FinalMetalProduction = 1;
       }
       if (this.EffectiveKnowledgeProduction >= 1)
       {
-        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * fint).IntValue;
+        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * handicapMultiplier).IntValue;
         if (this.EffectiveKnowledgeProduction < 1)
           this.EffectiveKnowledgeProduction = 1;
       }
@@ -1252,15 +1252,15 @@ public class ForegroundUnitType
   {
     if (this.Immutable.KillNegativeAIProgression == 0)
       return 0;
-    int num = this.Immutable.KillNegativeAIProgression;
+    int reduction = this.Immutable.KillNegativeAIProgression;
     FInt difficultyOfAnyAiPlayer = Player.GetHighestAIPlayerDifficulty();
     // Difficulty 9 or higher halves the AIP reduction, and difficulty 8 cuts it to three quarters.
     // Example: 8 becomes 4 or 6.
     if (difficultyOfAnyAiPlayer >= (FInt) 9)
-      num >>= 1;
+      reduction >>= 1;
     else if (difficultyOfAnyAiPlayer >= (FInt) 8)
-      num = num + num + num >> 2;
-    return num;
+      reduction = reduction + reduction + reduction >> 2;
+    return reduction;
   }
 
   public bool GetEffectiveHasCostLine()
@@ -1291,17 +1291,17 @@ public class ForegroundUnitType
       return ModuleType;
     if (!player.UnlockedTechTypes.Contains(supersedingTech.Type))
       return ModuleType;
-    ForegroundObjectType ModuleType1 = ForegroundObjectType.None;
+    ForegroundObjectType upgradeType = ForegroundObjectType.None;
     for (int index = 0; index < DatabaseContent.ImmutableUnitTypes.Length; ++index)
     {
-      ForegroundUnitTypeImmutable unitTypeImmutable1 = DatabaseContent.ImmutableUnitTypes[index];
-      if (unitTypeImmutable1 != null && unitTypeImmutable1.Prerequisite == supersedingTech.Type && unitTypeImmutable1.SpecialModuleType == unitTypeImmutable.SpecialModuleType && this.GetCanMountModuleAtAll(unitTypeImmutable1.Type))
+      ForegroundUnitTypeImmutable candidate = DatabaseContent.ImmutableUnitTypes[index];
+      if (candidate != null && candidate.Prerequisite == supersedingTech.Type && candidate.SpecialModuleType == unitTypeImmutable.SpecialModuleType && this.GetCanMountModuleAtAll(candidate.Type))
       {
-        ModuleType1 = unitTypeImmutable1.Type;
+        upgradeType = candidate.Type;
         break;
       }
     }
-    return ModuleType1 == ForegroundObjectType.None ? ModuleType : this.GetAutoUpgradeModuleTypeForBaseModuleType(ModuleType1);
+    return upgradeType == ForegroundObjectType.None ? ModuleType : this.GetAutoUpgradeModuleTypeForBaseModuleType(upgradeType);
   }
 
   public bool GetCanMountModuleAtAll(ForegroundObjectType ModuleType)
@@ -1324,21 +1324,21 @@ public class ForegroundUnitType
   {
     if (this.Immutable.SpecialStrengthCostForWave > Mat.Zero)
       return this.Immutable.SpecialStrengthCostForWave;
-    FInt fint = this.Strength;
+    FInt cost = this.Strength;
     if (this.Immutable.UsefulnessInAIWaveMultiplier > Mat.Zero)
-      fint /= this.Immutable.UsefulnessInAIWaveMultiplier;
-    if (fint <= Mat.Zero)
-      fint = Mat.One;
-    return fint;
+      cost /= this.Immutable.UsefulnessInAIWaveMultiplier;
+    if (cost <= Mat.Zero)
+      cost = Mat.One;
+    return cost;
   }
 
   private int ComputeSalvageValue()
   {
-    FInt fint = (FInt) this.MetalCost;
+    FInt salvage = (FInt) this.MetalCost;
     if (this.Immutable.ScrapsInefficiently)
-      fint *= FInt.FromParts(0, 1);
+      salvage *= FInt.FromParts(0, 1);
     else
-      fint *= this.Immutable.SalvageEfficiency;
-    return fint.IntValue;
+      salvage *= this.Immutable.SalvageEfficiency;
+    return salvage.IntValue;
   }
 }
