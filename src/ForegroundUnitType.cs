@@ -523,7 +523,7 @@ public class ForegroundUnitType
       // EngineHealth at or above 200000000 is the marker for unrepairable engines and is shown as
       // infinite.
       if (!effectiveIsHealthless)
-        textLineList.Add(new TextLine("Hl", Language.Current.GetValue("UnitStatsA1") + this.MoveSpeed + Language.Current.GetValue("UnitStatsA2") + this.MaxHealth.ToString("#,##0") + Language.Current.GetValue("UnitStatsA5") + (this.EngineHealth < 200000000 ? this.EngineHealth.ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")) + Language.Current.GetValue("UnitStatsA3") + this.ArmorRating.ToString("#,##0") + Language.Current.GetValue("UnitStatsA4") + HullTypeData.Dictionary[(int) this.Immutable.HullType].Name, FontType.MediumTooltip, ColorMath.White));
+        textLineList.Add(new TextLine("Hl", Language.Current.GetValue("UnitStatsA1") + this.MoveSpeed + Language.Current.GetValue("UnitStatsA2") + this.MaxHealth.ToString("#,##0") + Language.Current.GetValue("UnitStatsA5") + (this.EngineHealth < ForegroundObject.INFINITE_ENGINE_HEALTH ? this.EngineHealth.ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")) + Language.Current.GetValue("UnitStatsA3") + this.ArmorRating.ToString("#,##0") + Language.Current.GetValue("UnitStatsA4") + HullTypeData.Dictionary[(int) this.Immutable.HullType].Name, FontType.MediumTooltip, ColorMath.White));
       if (this.Immutable.BaseAttackPower > 0)
       {
         string withAttackHullBonusesString = DatabaseContent.FgPrototypes[(int) this.Immutable.Type].UnitData.Immutable.GetAttackHullBonusesString(R);
@@ -954,8 +954,8 @@ public class ForegroundUnitType
     if (this.RepairHealthPerSecond > 100000)
       this.RepairHealthPerSecond = (FInt) 100000;
     if (!this.CanBeRepaired)
-      this.EngineHealth = 200000000;
-    if (this.EngineHealth > 0 && this.EngineHealth < 200000000)
+      this.EngineHealth = ForegroundObject.INFINITE_ENGINE_HEALTH;
+    if (this.EngineHealth > 0 && this.EngineHealth < ForegroundObject.INFINITE_ENGINE_HEALTH)
     {
       // Engines self-repair at half their engine health per second, at least 60 per second.
       this.SelfEngineRepairPerSecond = this.EngineHealth / (FInt) 10 * (FInt) 5;

@@ -456,7 +456,7 @@ public partial class ForegroundUnitTypeImmutable
             IsUnhittableByShipsThatCannotHitFleetShips = false;
         if (IsSpirecraft)
         {
-            BaseEngineHealth = 200000000;
+            BaseEngineHealth = ForegroundObject.INFINITE_ENGINE_HEALTH;
             IsImmuneToTractorBeams = true;
         }
         switch (Type)
@@ -1272,7 +1272,7 @@ public partial class ForegroundUnitTypeImmutable
             Debug.Log("SelfBuildTime set for " + Type + ", which is NOT built via direct placement.");
         // Stationary units, and units that can't be repaired, get an engine health of 200000000.
         if (BaseMoveSpeed == 0)
-            BaseEngineHealth = 200000000;
+            BaseEngineHealth = ForegroundObject.INFINITE_ENGINE_HEALTH;
         // Production pausing is decided in stages. The ship-type switch below overrides this line,
         // and having buy categories (line 1218) then disables pausing for everything except
         // starships. The order of these steps decides the result.
@@ -1882,7 +1882,7 @@ public partial class ForegroundUnitTypeImmutable
         }
         if (!BaseCanBeRepaired)
         {
-            BaseEngineHealth = 200000000;
+            BaseEngineHealth = ForegroundObject.INFINITE_ENGINE_HEALTH;
         }
         if (AIEyeBehaviorType != AIEyeBehaviorType.Length)
         {

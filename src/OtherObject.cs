@@ -1866,7 +1866,7 @@ public class OtherObject
         }
 
         if (attacker.UnitData.Immutable.EngineDamageStrength > 0
-            && FGObjectToKill.UnitData.EngineHealth < 200000000)
+            && FGObjectToKill.UnitData.EngineHealth < ForegroundObject.INFINITE_ENGINE_HEALTH)
         {
             //if my shot is actually *effective* (i.e. the shot has the potential for doing damage to this shot... so not Bubble Beam)
             FGObjectToKill.EngineDamage += attacker.UnitData.Immutable.EngineDamageStrength;

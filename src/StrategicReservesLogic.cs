@@ -182,7 +182,7 @@ public class StrategicReservesLogic
                     // Ships with base engine health of 200000000 or more are never absorbed for
                     // wear. On a planet that still qualifies, they are only absorbed if the planet
                     // stops qualifying.
-                    if (!allowedToAddFromThisPlanet || (fo.UnitData.Immutable.BaseEngineHealth < 200000000 && fo.EngineHealthRemaining <= armorPercentThresholdToAllowStoringStrength))
+                    if (!allowedToAddFromThisPlanet || (fo.UnitData.Immutable.BaseEngineHealth < ForegroundObject.INFINITE_ENGINE_HEALTH && fo.EngineHealthRemaining <= armorPercentThresholdToAllowStoringStrength))
                     {
                         // The ship's strength is credited back to its own faction's pool, clamped
                         // to that faction's cap. Any strength above the cap is lost.
