@@ -787,7 +787,7 @@ public partial class ForegroundObject
 							{
 								// A shot range over 10000000 counts as sniper damage. All other
 								// shots count as non-sniper damage.
-								if (shot.MobileData.ShotData.ShotAttackRange > 10000000)
+								if (shot.MobileData.ShotData.ShotAttackRange > OtherObject.SNIPER_SHOT_RANGE_THRESHOLD)
 								{
 									this.SniperIncomingShotDamage += shot.MobileData.ShotData.ShotDamage;
 								}

@@ -864,7 +864,7 @@ public partial class ForegroundUnitTypeImmutable
             ImmuneToEMPs = false;
         // Ranges above 10000000 are sniper shots. Ion and mass driver sniper shots cannot be
         // blocked.
-        if (AttackRange > 10000000)
+        if (AttackRange > OtherObject.SNIPER_SHOT_RANGE_THRESHOLD)
         {
             ShotIsSniper = true;
             if (ShotType != ForegroundObjectType.ShotIon && ShotType != ForegroundObjectType.ShotMassDriver)
@@ -876,13 +876,13 @@ public partial class ForegroundUnitTypeImmutable
         // flags use the unpadded range. For example a range of 17500 stays below the 20000
         // very-long-range mark even though it becomes 20500 here. Melee, exploding and
         // sniper-range units are never padded.
-        if (!ShotIsMelee && BaseAttackPower > 0 && ExplosionRange <= 0 && AttackRange < 10000000)
+        if (!ShotIsMelee && BaseAttackPower > 0 && ExplosionRange <= 0 && AttackRange < OtherObject.SNIPER_SHOT_RANGE_THRESHOLD)
             AttackRange += 3000;
         // Unlike the checks above it, this check sees the padded range. A value of true here can
         // only be kept, never granted, because the default has to already be true.
         if (EligibleForAutoRetreatBehavior)
             EligibleForAutoRetreatBehavior = AttackRange >= 20000 ||
-                (!ShotIsMelee && BaseAttackPower > 0 && ExplosionRange <= 0 && AttackRange < 10000000);
+                (!ShotIsMelee && BaseAttackPower > 0 && ExplosionRange <= 0 && AttackRange < OtherObject.SNIPER_SHOT_RANGE_THRESHOLD);
         // Units whose movement resets their reload or ability counter never retreat or use FRD
         // automatically. This overrides the range test above.
         if (MovementCausesAbilityRechargeCounterToBeSetTo > 0 || MovementCausesReloadTimeToBeSetToMax)
@@ -932,7 +932,7 @@ public partial class ForegroundUnitTypeImmutable
         else
             AggregateTargettingInclusionRadius = 0;
         // Only sniper-class ranges (above 10000000) consider every target on the planet.
-        AggregateTargettingIncludesAllOnPlanet = AttackRange > 10000000;
+        AggregateTargettingIncludesAllOnPlanet = AttackRange > OtherObject.SNIPER_SHOT_RANGE_THRESHOLD;
         // This is the radius multiplied by pi, not pi times the radius squared. For example a
         // radius of 50 gives 157.
         BaseLoneUnitCircularAreaForPurposesOfBoostCapacityCalculation = ((FInt)LoneUnitRadius * Mat.PI).ToInt();
