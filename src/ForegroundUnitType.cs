@@ -207,7 +207,7 @@ public class ForegroundUnitType
     // Example: 16 becomes 16, 8, 4 and 2.
     if (this.Immutable.HumanPerPlanetShipCap >= 0)
     {
-      int num = this.Immutable.HumanPerPlanetShipCap;
+      int perPlanetCap = this.Immutable.HumanPerPlanetShipCap;
       if (this.Immutable.UsesScaledShipCaps)
       {
         switch (Game.Instance.Options.UnitCapScale.Type)
@@ -215,35 +215,35 @@ public class ForegroundUnitType
           case UnitCapScaleType.High:
             break;
           case UnitCapScaleType.Normal:
-            num >>= 1;
+            perPlanetCap >>= 1;
             break;
           case UnitCapScaleType.Low:
-            num >>= 2;
+            perPlanetCap >>= 2;
             break;
           case UnitCapScaleType.UltraLow:
-            num >>= 3;
+            perPlanetCap >>= 3;
             break;
         }
       }
-      return num;
+      return perPlanetCap;
     }
     if (this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy == null || this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement <= 0)
     {
       if (this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist != null)
         return this.effectiveShipCap;
     }
-    int num1 = this.effectiveShipCap;
+    int shipCap = this.effectiveShipCap;
     if ((this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy != null && this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement > 0 || this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds) && this.Player != null)
     {
       if (this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy != null && this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement > 0)
       {
-        FInt fint = Mat.Zero;
+        FInt supportingShips = Mat.Zero;
         foreach (ForegroundObjectType capIncrementsByEachShip in this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy)
         {
           if (capIncrementsByEachShip != ForegroundObjectType.None)
           {
-            fint += SpecialLogic_FallenSpire.Instance.GetStoryRelatedUnitTypeCountExcludingSelfBuildingUnits(capIncrementsByEachShip);
-            fint += OffroadScenarioLogic.Instance.GetFoldoutCountControlledByPlayer(capIncrementsByEachShip, this.Player);
+            supportingShips += SpecialLogic_FallenSpire.Instance.GetStoryRelatedUnitTypeCountExcludingSelfBuildingUnits(capIncrementsByEachShip);
+            supportingShips += OffroadScenarioLogic.Instance.GetFoldoutCountControlledByPlayer(capIncrementsByEachShip, this.Player);
             if (Game.Instance.Options.AIMinorFactions[25] > 0)
             {
               switch (capIncrementsByEachShip)
@@ -255,7 +255,7 @@ public class ForegroundUnitType
                 case ForegroundObjectType.HumanResistanceOffroadRewardStructure:
                   // Every reward-structure type in the list adds a third of this option value, so
                   // several listed types add it several times.
-                  fint += (FInt) Game.Instance.Options.AIMinorFactions[25] / (FInt) 3;
+                  supportingShips += (FInt) Game.Instance.Options.AIMinorFactions[25] / (FInt) 3;
                   break;
               }
             }
@@ -264,25 +264,25 @@ public class ForegroundUnitType
         // Each full set of supporting ships adds SizeOfShipCapIncrement, rounded down only after
         // the multiply. Example: 5 supporters, 2 required per step and a step size of 3 give 5 / 2
         // * 3 = 7.5, which becomes 7.
-        if (fint > 0)
-          num1 += (fint / (FInt) this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement * this.Immutable.SizeOfShipCapIncrement).IntValue;
+        if (supportingShips > 0)
+          shipCap += (supportingShips / (FInt) this.Immutable.NumberOfSupportingShipTypesRequiredForShipCapIncrement * this.Immutable.SizeOfShipCapIncrement).IntValue;
       }
       if (this.Player.Type != PlayerType.AI && !this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxyShouldNotMultiplyByNumberOfHumanHomeCommandStations)
       {
-        int number1 = this.Player.CommandStationsHome.Count;
+        int capMultiplier = this.Player.CommandStationsHome.Count;
         // When the champion count is larger than the number of home stations, the champion count
         // is used as the multiplier.
         if (this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds)
         {
           int championsInGame = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame();
-          if (number1 < championsInGame)
-            number1 = championsInGame;
+          if (capMultiplier < championsInGame)
+            capMultiplier = championsInGame;
         }
-        if (number1 > 0)
-          num1 *= number1;
+        if (capMultiplier > 0)
+          shipCap *= capMultiplier;
       }
     }
-    return num1;
+    return shipCap;
   }
 
   /// <summary>
@@ -292,38 +292,38 @@ public class ForegroundUnitType
   /// </summary>
   private void ResetInternalValues()
   {
-    FInt fint = Mat.One;
+    FInt handicapMultiplier = Mat.One;
     if (this.PlayerNumber >= 0)
     {
       if (this.IsForAILoop)
       {
-        fint = AILoop.Instance.players[this.PlayerNumber].GetHandicapMultiplier(true);
+        handicapMultiplier = AILoop.Instance.players[this.PlayerNumber].GetHandicapMultiplier(true);
       }
       else
       {
-        fint = this.Player.GetHandicapMultiplier(true);
+        handicapMultiplier = this.Player.GetHandicapMultiplier(true);
       }
     }
     this.FinalMetalProduction = this.Immutable.BaseMetalProduction + this.Immutable.BaseOtherMetalProduction;
     this.EffectiveKnowledgeProduction = this.Immutable.BaseKnowledgeProduction;
-    if (fint > Mat.One)
+    if (handicapMultiplier > Mat.One)
     {
       if (this.FinalMetalProduction > 0)
-        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * fint).IntValue;
+        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * handicapMultiplier).IntValue;
       if (this.EffectiveKnowledgeProduction > 0)
-        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * fint).IntValue;
+        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * handicapMultiplier).IntValue;
     }
-    else if (fint < Mat.One)
+    else if (handicapMultiplier < Mat.One)
     {
       if (this.FinalMetalProduction >= 1)
       {
-        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * fint).IntValue;
+        this.FinalMetalProduction = ((FInt) this.FinalMetalProduction * handicapMultiplier).IntValue;
         if (this.FinalMetalProduction < 1)
           this.FinalMetalProduction = 1;
       }
       if (this.EffectiveKnowledgeProduction >= 1)
       {
-        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * fint).IntValue;
+        this.EffectiveKnowledgeProduction = ((FInt) this.EffectiveKnowledgeProduction * handicapMultiplier).IntValue;
         if (this.EffectiveKnowledgeProduction < 1)
           this.EffectiveKnowledgeProduction = 1;
       }
@@ -351,7 +351,7 @@ public class ForegroundUnitType
     int num5 = num4 + 80;
     if (!this.Immutable.IsActuallyInstantBuild)
     {
-      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly((object) Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, (object) Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), num5, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
+      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly(Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), num5, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
       num5 += 120;
     }
     R.DrawGUIText(Language.Current.GetValue("UnitStatsM6") + (this.Immutable.UsesShipCap ? this.GetEffectiveShipCap((Planet) null, true).ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")), num5, BaseY, 10000f, 10000f, ColorMath.LightGreen, FontType.MediumInfo);
@@ -385,30 +385,30 @@ public class ForegroundUnitType
     List<ForegroundObject> Assistants,
     FInt MetalSoFar)
   {
-    int num1;
+    int seconds;
     if (this.BuildMetalPerSecond <= Mat.Zero)
     {
-      num1 = 0;
+      seconds = 0;
     }
     else
     {
-      FInt fint1 = this.BuildMetalPerSecond;
+      FInt buildRate = this.BuildMetalPerSecond;
       if (Builder != null)
-        fint1 *= Builder.UnitData.Immutable.BuildRateForNormalQueueProduction;
+        buildRate *= Builder.UnitData.Immutable.BuildRateForNormalQueueProduction;
       if (Assistants != null)
       {
         foreach (ForegroundObject assistant in Assistants)
         {
           if (assistant.IsInAssistanceRange && assistant.IsBuyQueueEnabled && !assistant.IsSelfBuilding)
-            fint1 += this.BuildMetalPerSecond * assistant.UnitData.Immutable.BuildAssistBoostRate;
+            buildRate += this.BuildMetalPerSecond * assistant.UnitData.Immutable.BuildAssistBoostRate;
         }
       }
-      FInt fint2 = this.MetalCost - MetalSoFar;
-      if (fint2 < Mat.Zero)
-        fint2 = Mat.Zero;
-      num1 = fint1 <= Mat.Zero ? 0 : (int) Math.Ceiling((fint2 / fint1).ToDoubleNonSim());
+      FInt metalLeft = this.MetalCost - MetalSoFar;
+      if (metalLeft < Mat.Zero)
+        metalLeft = Mat.Zero;
+      seconds = buildRate <= Mat.Zero ? 0 : (int) Math.Ceiling((metalLeft / buildRate).ToDoubleNonSim());
     }
-    return num1;
+    return seconds;
   }
 
   /// <summary>
@@ -430,47 +430,47 @@ public class ForegroundUnitType
   {
     if (P == null || BuildMetalSoFar <= Mat.Zero)
       return;
-    FInt fint = BuildMetalSoFar;
-    if (fint > this.MetalCost)
-      fint = (FInt) this.MetalCost;
-    P.StoredMetal += fint;
+    FInt refund = BuildMetalSoFar;
+    if (refund > this.MetalCost)
+      refund = (FInt) this.MetalCost;
+    P.StoredMetal += refund;
   }
 
   public string GetResourceGenerationString()
   {
     if (this.resourceGeneration != "N")
       return this.resourceGeneration;
-    string str1 = string.Empty;
+    string aiProgressText = string.Empty;
     if (this.GetEffectiveKillNegativeAIP() > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "-" + (object) this.GetEffectiveKillNegativeAIP() + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillBonus");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "-" + this.GetEffectiveKillNegativeAIP() + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillBonus");
     if (this.Immutable.PositiveAIProgressionOnDeath > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.Immutable.PositiveAIProgressionOnDeath + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenalty");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeath + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenalty");
     if (this.Immutable.PositiveAIProgressionOnDeathAIOnly > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.Immutable.PositiveAIProgressionOnDeathAIOnly + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenaltyAIOnly");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.PositiveAIProgressionOnDeathAIOnly + " " + Language.CurrentShips.GetValue("Ability_AIProgressKillPenaltyAIOnly");
     if (this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI + " " + Language.CurrentShips.GetValue("Ability_AIProgressFloorKillPenalty");
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI + " " + Language.CurrentShips.GetValue("Ability_AIProgressFloorKillPenalty");
     if (this.PositiveAIProgressionOnMetamorphosis > 0)
-      str1 = str1 + (str1 == string.Empty ? string.Empty : "    ") + "+" + (object) this.PositiveAIProgressionOnMetamorphosis + " " + Language.CurrentShips.GetValue("Ability_AIProgressOnMetamorphosis");
-    string str2 = string.Empty;
+      aiProgressText = aiProgressText + (aiProgressText == string.Empty ? string.Empty : "    ") + "+" + this.PositiveAIProgressionOnMetamorphosis + " " + Language.CurrentShips.GetValue("Ability_AIProgressOnMetamorphosis");
+    string productionText = string.Empty;
     if (this.EnergyProduction != 0 || this.FinalMetalProduction != 0 || this.EffectiveKnowledgeProduction != 0)
     {
-      str2 = str2 + Language.Current.GetValue("Produces");
+      productionText = productionText + Language.Current.GetValue("Produces");
       if (this.FinalMetalProduction != 0)
-        str2 = str2 + "    " + this.FinalMetalProduction.ToString("#,##0") + Language.Current.GetValue("PMetal");
+        productionText = productionText + "    " + this.FinalMetalProduction.ToString("#,##0") + Language.Current.GetValue("PMetal");
       if (this.EnergyProduction != 0)
-        str2 = str2 + "    " + this.EnergyProduction.ToString("#,##0") + Language.Current.GetValue("PEnergy");
+        productionText = productionText + "    " + this.EnergyProduction.ToString("#,##0") + Language.Current.GetValue("PEnergy");
       if (this.EffectiveKnowledgeProduction != 0)
-        str2 = str2 + "    " + this.EffectiveKnowledgeProduction.ToString("#,##0") + Language.Current.GetValue("PKnowledge");
+        productionText = productionText + "    " + this.EffectiveKnowledgeProduction.ToString("#,##0") + Language.Current.GetValue("PKnowledge");
     }
-    if (str2.Length <= 0 && str1.Length <= 0)
+    if (productionText.Length <= 0 && aiProgressText.Length <= 0)
     {
       this.resourceGeneration = string.Empty;
       return this.resourceGeneration;
     }
-    this.resourceGeneration = str1;
-    if (this.resourceGeneration.Length > 0 && str2.Length > 0)
+    this.resourceGeneration = aiProgressText;
+    if (this.resourceGeneration.Length > 0 && productionText.Length > 0)
       this.resourceGeneration += "    ";
-    this.resourceGeneration += str2;
+    this.resourceGeneration += productionText;
     return this.resourceGeneration;
   }
 
@@ -517,13 +517,13 @@ public class ForegroundUnitType
     {
       // The range shown for a negative attack range has 1000 added to it.
       if (this.AttackPower > 0 && (this.Immutable.ExplosionAfterDeathPower <= 0L || this.Immutable.ShipType == ShipType.YounglingFirefly))
-        textLineList.Add(new TextLine("At", Language.Current.GetValue("UnitStatsM1") + DatabaseContent.OtherPrototypes[(int) this.Immutable.ShotType].TypeData.ShotType + Language.Current.GetValue("UnitStatsM2") + this.AttackPower.ToString("#,##0") + (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) <= 0 ? (this.Immutable.BeamWeaponWidthInBeams <= 1 ? (this.Immutable.GainsOneSecondaryShotPerThisManyCarrierListEntries <= 0 && this.Immutable.GainsOneSecondaryShotPerThisManyTransportedUnits <= 0 ? string.Empty : Language.Current.GetValue("VariableSalvo")) : " x" + (object) this.Immutable.BeamWeaponWidthInBeams) : " x" + (object) (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) + 1)) + Language.Current.GetValue("UnitStatsM3") + (this.Immutable.AttackRange >= 0 ? this.Immutable.AttackRange : this.Immutable.AttackRange + 1000).ToString("#,##0") + Language.Current.GetValue("UnitStatsM4") + this.AttackRechargeSeconds.ToString("#,##") + Language.Current.GetValue("UnitStatsM5"), FontType.MediumTooltip, ColorMath.White));
+        textLineList.Add(new TextLine("At", Language.Current.GetValue("UnitStatsM1") + DatabaseContent.OtherPrototypes[(int) this.Immutable.ShotType].TypeData.ShotType + Language.Current.GetValue("UnitStatsM2") + this.AttackPower.ToString("#,##0") + (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) <= 0 ? (this.Immutable.BeamWeaponWidthInBeams <= 1 ? (this.Immutable.GainsOneSecondaryShotPerThisManyCarrierListEntries <= 0 && this.Immutable.GainsOneSecondaryShotPerThisManyTransportedUnits <= 0 ? string.Empty : Language.Current.GetValue("VariableSalvo")) : " x" + this.Immutable.BeamWeaponWidthInBeams) : " x" + (this.Immutable.GetEffectiveNumberOfSecondaryShots(Mat.Zero, 0) + 1)) + Language.Current.GetValue("UnitStatsM3") + (this.Immutable.AttackRange >= 0 ? this.Immutable.AttackRange : this.Immutable.AttackRange + 1000).ToString("#,##0") + Language.Current.GetValue("UnitStatsM4") + this.AttackRechargeSeconds.ToString("#,##") + Language.Current.GetValue("UnitStatsM5"), FontType.MediumTooltip, ColorMath.White));
       if (this.Immutable.MineDamage > 0)
         textLineList.Add(new TextLine("At", Language.Current.GetValue("UnitStatsMine") + this.Immutable.MineDamage.ToString("#,##0"), FontType.MediumTooltip, ColorMath.White));
       // EngineHealth at or above 200000000 is the marker for unrepairable engines and is shown as
       // infinite.
       if (!effectiveIsHealthless)
-        textLineList.Add(new TextLine("Hl", Language.Current.GetValue("UnitStatsA1") + (object) this.MoveSpeed + Language.Current.GetValue("UnitStatsA2") + this.MaxHealth.ToString("#,##0") + Language.Current.GetValue("UnitStatsA5") + (this.EngineHealth < 200000000 ? this.EngineHealth.ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")) + Language.Current.GetValue("UnitStatsA3") + this.ArmorRating.ToString("#,##0") + Language.Current.GetValue("UnitStatsA4") + HullTypeData.Dictionary[(int) this.Immutable.HullType].Name, FontType.MediumTooltip, ColorMath.White));
+        textLineList.Add(new TextLine("Hl", Language.Current.GetValue("UnitStatsA1") + this.MoveSpeed + Language.Current.GetValue("UnitStatsA2") + this.MaxHealth.ToString("#,##0") + Language.Current.GetValue("UnitStatsA5") + (this.EngineHealth < ForegroundObject.INFINITE_ENGINE_HEALTH ? this.EngineHealth.ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")) + Language.Current.GetValue("UnitStatsA3") + this.ArmorRating.ToString("#,##0") + Language.Current.GetValue("UnitStatsA4") + HullTypeData.Dictionary[(int) this.Immutable.HullType].Name, FontType.MediumTooltip, ColorMath.White));
       if (this.Immutable.BaseAttackPower > 0)
       {
         string withAttackHullBonusesString = DatabaseContent.FgPrototypes[(int) this.Immutable.Type].UnitData.Immutable.GetAttackHullBonusesString(R);
@@ -882,7 +882,7 @@ public class ForegroundUnitType
     {
       fint1 = (FInt) this.Immutable.SelfBuildTime;
       if (this.Immutable.SelfBuildTime <= 0)
-        UnityEngine.Debug.Log((object) ("Missing SelfBuildTime for " + (object) this.Immutable.Type));
+        UnityEngine.Debug.Log("Missing SelfBuildTime for " + this.Immutable.Type);
     }
     else
     {
@@ -907,7 +907,7 @@ public class ForegroundUnitType
     }
     this.BuildSeconds = fint1;
     if (this.BuildSeconds == 0)
-      UnityEngine.Debug.Log((object) ("Missing BuildSeconds for " + (object) this.Immutable.Type));
+      UnityEngine.Debug.Log("Missing BuildSeconds for " + this.Immutable.Type);
     if (this.BuildSeconds > 0)
     {
       this.BuildMetalPerSecond = (FInt) num1 / this.BuildSeconds;
@@ -918,14 +918,14 @@ public class ForegroundUnitType
       }
       if (this.MetalCost == 0)
       {
-        UnityEngine.Debug.Log((object) ("Missing BuildPointsMax for " + (object) this.Immutable.Type));
+        UnityEngine.Debug.Log("Missing BuildPointsMax for " + this.Immutable.Type);
       }
       else
       {
         if (this.MetalCost > 0)
         {
           if (this.MaxHealth == 0)
-            ZenmevelDebugging.ZenmevelDebugLog("ForegroundObjectType." + (object) this.Immutable.Type + " has no max health defined!", Verbosity.Silent);
+            ZenmevelDebugging.ZenmevelDebugLog("ForegroundObjectType." + this.Immutable.Type + " has no max health defined!", Verbosity.Silent);
           // The cost per hit point is floored at the smallest fixed-point step so damage taken
           // during construction always costs some metal. A MaxHealth of 0 is only logged here
           // before the division.
@@ -947,15 +947,15 @@ public class ForegroundUnitType
             fint1 /= (FInt) 4;
           this.RepairHealthPerSecond = (FInt) this.MaxHealth / fint1;
           if (this.RepairMetalPerSecond == Mat.Zero && this.Immutable.RepairCostMultiplier != Mat.Zero)
-            UnityEngine.Debug.Log((object) ("Missing repair costs for " + (object) this.Immutable.Type + ": " + (object) this.RepairMetalPerSecond.ToDoubleNonSim()));
+            UnityEngine.Debug.Log("Missing repair costs for " + this.Immutable.Type + ": " + this.RepairMetalPerSecond.ToDoubleNonSim());
         }
       }
     }
     if (this.RepairHealthPerSecond > 100000)
       this.RepairHealthPerSecond = (FInt) 100000;
     if (!this.CanBeRepaired)
-      this.EngineHealth = 200000000;
-    if (this.EngineHealth > 0 && this.EngineHealth < 200000000)
+      this.EngineHealth = ForegroundObject.INFINITE_ENGINE_HEALTH;
+    if (this.EngineHealth > 0 && this.EngineHealth < ForegroundObject.INFINITE_ENGINE_HEALTH)
     {
       // Engines self-repair at half their engine health per second, at least 60 per second.
       this.SelfEngineRepairPerSecond = this.EngineHealth / (FInt) 10 * (FInt) 5;
@@ -1252,15 +1252,15 @@ public class ForegroundUnitType
   {
     if (this.Immutable.KillNegativeAIProgression == 0)
       return 0;
-    int num = this.Immutable.KillNegativeAIProgression;
+    int reduction = this.Immutable.KillNegativeAIProgression;
     FInt difficultyOfAnyAiPlayer = Player.GetHighestAIPlayerDifficulty();
     // Difficulty 9 or higher halves the AIP reduction, and difficulty 8 cuts it to three quarters.
     // Example: 8 becomes 4 or 6.
     if (difficultyOfAnyAiPlayer >= (FInt) 9)
-      num >>= 1;
+      reduction >>= 1;
     else if (difficultyOfAnyAiPlayer >= (FInt) 8)
-      num = num + num + num >> 2;
-    return num;
+      reduction = reduction + reduction + reduction >> 2;
+    return reduction;
   }
 
   public bool GetEffectiveHasCostLine()
@@ -1291,17 +1291,17 @@ public class ForegroundUnitType
       return ModuleType;
     if (!player.UnlockedTechTypes.Contains(supersedingTech.Type))
       return ModuleType;
-    ForegroundObjectType ModuleType1 = ForegroundObjectType.None;
+    ForegroundObjectType upgradeType = ForegroundObjectType.None;
     for (int index = 0; index < DatabaseContent.ImmutableUnitTypes.Length; ++index)
     {
-      ForegroundUnitTypeImmutable unitTypeImmutable1 = DatabaseContent.ImmutableUnitTypes[index];
-      if (unitTypeImmutable1 != null && unitTypeImmutable1.Prerequisite == supersedingTech.Type && unitTypeImmutable1.SpecialModuleType == unitTypeImmutable.SpecialModuleType && this.GetCanMountModuleAtAll(unitTypeImmutable1.Type))
+      ForegroundUnitTypeImmutable candidate = DatabaseContent.ImmutableUnitTypes[index];
+      if (candidate != null && candidate.Prerequisite == supersedingTech.Type && candidate.SpecialModuleType == unitTypeImmutable.SpecialModuleType && this.GetCanMountModuleAtAll(candidate.Type))
       {
-        ModuleType1 = unitTypeImmutable1.Type;
+        upgradeType = candidate.Type;
         break;
       }
     }
-    return ModuleType1 == ForegroundObjectType.None ? ModuleType : this.GetAutoUpgradeModuleTypeForBaseModuleType(ModuleType1);
+    return upgradeType == ForegroundObjectType.None ? ModuleType : this.GetAutoUpgradeModuleTypeForBaseModuleType(upgradeType);
   }
 
   public bool GetCanMountModuleAtAll(ForegroundObjectType ModuleType)
@@ -1324,21 +1324,21 @@ public class ForegroundUnitType
   {
     if (this.Immutable.SpecialStrengthCostForWave > Mat.Zero)
       return this.Immutable.SpecialStrengthCostForWave;
-    FInt fint = this.Strength;
+    FInt cost = this.Strength;
     if (this.Immutable.UsefulnessInAIWaveMultiplier > Mat.Zero)
-      fint /= this.Immutable.UsefulnessInAIWaveMultiplier;
-    if (fint <= Mat.Zero)
-      fint = Mat.One;
-    return fint;
+      cost /= this.Immutable.UsefulnessInAIWaveMultiplier;
+    if (cost <= Mat.Zero)
+      cost = Mat.One;
+    return cost;
   }
 
   private int ComputeSalvageValue()
   {
-    FInt fint = (FInt) this.MetalCost;
+    FInt salvage = (FInt) this.MetalCost;
     if (this.Immutable.ScrapsInefficiently)
-      fint *= FInt.FromParts(0, 1);
+      salvage *= FInt.FromParts(0, 1);
     else
-      fint *= this.Immutable.SalvageEfficiency;
-    return fint.IntValue;
+      salvage *= this.Immutable.SalvageEfficiency;
+    return salvage.IntValue;
   }
 }
