@@ -173,7 +173,7 @@ public class TextScenario {
   /// <summary>
   /// Reads one operation starting at readingFromIndex and leaves the index just past its
   /// terminator. An operation ends at a ';' outside braces, or at the '}' that closes its outermost
-  /// '{'. For example, "a;  b{ c; }" gives "a" first, then "  b{ c; ". Returns null on trailing
+  /// '{'. For example, "a;  b{ c; }" gives "a;" first, then "  b{ c; }". Returns null on trailing
   /// whitespace only, an unmatched '}', or unterminated text.
   /// </summary>
   public static TextScenarioOperation ReadOperationFromString( string XMLFilename, string scriptText, ref int readingFromIndex ) {
@@ -248,10 +248,11 @@ public class TextScenario {
       }
       return null;
     }
-    // The terminator itself is left out of the operation text. When the text ran to the end, the
-    // last character is also dropped.
+    // The terminator stays in the operation text, as the parser reads it to close the statement
+    // or body. When the text ran to the end, the last character is dropped.
     int operationEndingIndex = ( readingFromIndex >= scriptText.Length ? scriptText.Length - 1 : readingFromIndex );
-    // An empty span (for example a lone ';') yields null, which ends the caller's reading loop.
+    // An empty span (for example a lone ';' that ends the text) yields null, which ends the
+    // caller's reading loop.
     if ( operationEndingIndex > startReadingFrom ) {
       string operationTextAsString = scriptText.Substring( startReadingFrom, operationEndingIndex - startReadingFrom );
       toReturn = TextScenarioOperation.GrammarVersion2_CreateFromString( operationTextAsString );
