@@ -160,9 +160,9 @@ public class ForegroundUnitType
   /// </summary>
   private void ComputeEffectiveShipCap()
   {
-    int number1 = 1;
+    int capMultiplier = 1;
     if (this.Player != null && !this.IsForAILoop && (this.Player.Type != PlayerType.AI && this.Player.CommandStationsHome.Count > 0))
-      number1 = this.Player.CommandStationsHome.Count;
+      capMultiplier = this.Player.CommandStationsHome.Count;
     if (this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy != null)
     {
       this.effectiveShipCap = 0;
@@ -176,8 +176,8 @@ public class ForegroundUnitType
         this.effectiveShipCap = 1;
       // Types that multiply by champion count skip this step; GetEffectiveShipCap applies that
       // multiplier instead.
-      if (number1 > 1 && !this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds)
-        this.effectiveShipCap *= number1;
+      if (capMultiplier > 1 && !this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds)
+        this.effectiveShipCap *= capMultiplier;
       if (this.effectiveShipCap <= this.Immutable.AbsoluteShipCap)
         return;
       this.effectiveShipCap = this.Immutable.AbsoluteShipCap;
@@ -1004,7 +1004,7 @@ public class ForegroundUnitType
       return 0;
     if (this.Immutable.HumanPerPlanetShipCap >= 0)
     {
-      int num = this.Immutable.HumanPerPlanetShipCap;
+      int perPlanetCap = this.Immutable.HumanPerPlanetShipCap;
       if (this.Immutable.UsesScaledShipCaps)
       {
         switch (Game.Instance.Options.UnitCapScale.Type)
@@ -1012,13 +1012,13 @@ public class ForegroundUnitType
           case UnitCapScaleType.High:
             break;
           case UnitCapScaleType.Normal:
-            num >>= 1;
+            perPlanetCap >>= 1;
             break;
           case UnitCapScaleType.Low:
-            num >>= 2;
+            perPlanetCap >>= 2;
             break;
           case UnitCapScaleType.UltraLow:
-            num >>= 3;
+            perPlanetCap >>= 3;
             break;
         }
       }
@@ -1028,44 +1028,44 @@ public class ForegroundUnitType
         // energy collectors, and then each same-type unit of this player already on the planet
         // uses up one slot. The result is never below zero.
         if (this.Immutable.Type != ForegroundObjectType.EnergyCollector && this.Player.CommandStationsHome.Count > 0)
-          num *= this.Player.CommandStationsHome.Count;
+          perPlanetCap *= this.Player.CommandStationsHome.Count;
         for (int index = 0; index < Planet.FgPerPlanetShipCapUnits.Count; ++index)
         {
           ForegroundObject fgPerPlanetShipCapUnit = Planet.FgPerPlanetShipCapUnits[index];
           if (fgPerPlanetShipCapUnit.UnitData.Immutable.Type == this.Immutable.Type && fgPerPlanetShipCapUnit.UnitData.Player.Number == this.Player.Number)
-            --num;
+            --perPlanetCap;
         }
-        if (num < 0)
-          num = 0;
+        if (perPlanetCap < 0)
+          perPlanetCap = 0;
       }
-      return num;
+      return perPlanetCap;
     }
     if (this.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap)
     {
-      int num1 = this.GetEffectiveShipCap(Planet, !IsForNormalBuildingPurposes) - this.Player.GetUnitTypeCount(this.Immutable.Type);
+      int capRemaining = this.GetEffectiveShipCap(Planet, !IsForNormalBuildingPurposes) - this.Player.GetUnitTypeCount(this.Immutable.Type);
       if (this.Immutable.AutoBuildsLimitedToTypeWhenComplete)
-        num1 -= this.Player.GetUnitTypeCount(this.Immutable.BuildLimitedToType);
+        capRemaining -= this.Player.GetUnitTypeCount(this.Immutable.BuildLimitedToType);
       // The planet's allowance for restricted types comes from its development tier. A tier
       // outside the table allows zero, and the remaining cap is lowered to fit that allowance.
       if (this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist != null && Planet != null)
       {
-        int num2 = 0;
+        int restrictedTypeCount = 0;
         for (int index = 0; index < this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist.Length; ++index)
-          num2 += Planet.GetCountOfType(this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist[index]);
-        int num3 = 0;
+          restrictedTypeCount += Planet.GetCountOfType(this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist[index]);
+        int allowedRestrictedCount = 0;
         if (this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier != null)
         {
           int developmentLevel = (int) Planet.DevelopmentLevel;
           if (0 <= developmentLevel && developmentLevel < this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier.Length)
-            num3 = this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier[developmentLevel];
+            allowedRestrictedCount = this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier[developmentLevel];
         }
-        int num4 = num3 - num2;
-        if (num4 < 0)
-          num4 = 0;
-        if (num1 > num4)
-          num1 = num4;
+        int restrictedAllowanceLeft = allowedRestrictedCount - restrictedTypeCount;
+        if (restrictedAllowanceLeft < 0)
+          restrictedAllowanceLeft = 0;
+        if (capRemaining > restrictedAllowanceLeft)
+          capRemaining = restrictedAllowanceLeft;
       }
-      return num1;
+      return capRemaining;
     }
     // When ship caps do not apply, 10000 is returned as a practically unlimited count.
     return 10000;
@@ -1077,23 +1077,23 @@ public class ForegroundUnitType
   {
     if (HackingLogic.Instance.HackedConstructorTypes.Contains(FabricatorType))
       return true;
-    bool flag = false;
-    for (int index1 = 0; index1 < Game.Instance.players.Length; ++index1)
+    bool teamHasFabricator = false;
+    for (int playerIndex = 0; playerIndex < Game.Instance.players.Length; ++playerIndex)
     {
-      Player player = Game.Instance.players[index1];
+      Player player = Game.Instance.players[playerIndex];
       if (Player.AreSameTeam(player.Number, PlayerNumber))
       {
-        for (int index2 = 0; index2 < player.Fabricators.Count; ++index2)
+        for (int fabricatorIndex = 0; fabricatorIndex < player.Fabricators.Count; ++fabricatorIndex)
         {
-          if (player.Fabricators[index2].UnitData.Immutable.Type == FabricatorType)
+          if (player.Fabricators[fabricatorIndex].UnitData.Immutable.Type == FabricatorType)
           {
-            flag = true;
+            teamHasFabricator = true;
             break;
           }
         }
       }
     }
-    return flag;
+    return teamHasFabricator;
   }
 
   public int ShipCapUsed
