@@ -584,20 +584,20 @@ public class ForegroundUnitType
   /// </summary>
   public static void ClearAllRememberedAttackPowers()
   {
-    for (int index1 = 0; index1 < Game.Instance.players.Length; ++index1)
+    for (int playerIndex = 0; playerIndex < Game.Instance.players.Length; ++playerIndex)
     {
-      Player player = Game.Instance.players[index1];
+      Player player = Game.Instance.players[playerIndex];
       if (player != null && player.UnitTypes != null)
       {
-        for (ForegroundObjectType index2 = ForegroundObjectType.None; (int) index2 < 2291; ++index2)
+        for (ForegroundObjectType type = ForegroundObjectType.None; (int) type < 2291; ++type)
         {
-          if (player.UnitTypes[(int) index2] != null)
+          if (player.UnitTypes[(int) type] != null)
           {
-            ForegroundUnitType unitType = player.UnitTypes[(int) index2];
+            ForegroundUnitType unitType = player.UnitTypes[(int) type];
             if (unitType.AttackPowers != null)
             {
-              for (int index3 = 0; index3 < unitType.AttackPowers.Length; ++index3)
-                unitType.AttackPowers[index3] = -1;
+              for (int attackerSlot = 0; attackerSlot < unitType.AttackPowers.Length; ++attackerSlot)
+                unitType.AttackPowers[attackerSlot] = -1;
             }
           }
         }
@@ -605,15 +605,15 @@ public class ForegroundUnitType
     }
     if (DatabaseContent.UnitTypes == null)
       return;
-    for (ForegroundObjectType index1 = ForegroundObjectType.None; (int) index1 < 2291; ++index1)
+    for (ForegroundObjectType type = ForegroundObjectType.None; (int) type < 2291; ++type)
     {
-      if (DatabaseContent.UnitTypes[(int) index1] != null)
+      if (DatabaseContent.UnitTypes[(int) type] != null)
       {
-        ForegroundUnitType unitType = DatabaseContent.UnitTypes[(int) index1];
+        ForegroundUnitType unitType = DatabaseContent.UnitTypes[(int) type];
         if (unitType.AttackPowers != null)
         {
-          for (int index2 = 0; index2 < unitType.AttackPowers.Length; ++index2)
-            unitType.AttackPowers[index2] = -1;
+          for (int attackerSlot = 0; attackerSlot < unitType.AttackPowers.Length; ++attackerSlot)
+            unitType.AttackPowers[attackerSlot] = -1;
         }
       }
     }
@@ -638,12 +638,12 @@ public class ForegroundUnitType
     // through forcefields skip this.
     if (ProtectingForcefield != null && ProtectingForcefield.UnitData.Immutable.Type != this.Immutable.Type && !AttackingUnit.UnitData.Immutable.CanShootThroughForcefields)
       return ProtectingForcefield.UnitData.GetAttackPowerAgainstThis(AttackingUnit, ProtectingForcefield.EffectiveArmorBoostedCount, ProtectingForcefield.ArmorDamage, ProtectingForcefield.Health, (ForegroundObject) null);
-    int num = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
+    int damage = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
     // This multiplier applies only after the inner calculation and so is never stored in the
     // cache; it depends on where the attacker stands.
     if (this.Immutable.DamageMultiplierOnEnemyPlanets > 0 && AttackingUnit.CurrentPlanet != null && AttackingUnit.CurrentPlanet.ControllingPlayer >= 0 && !Player.AreSameTeam(AttackingUnit.CurrentPlanet.ControllingPlayer, this.PlayerNumber))
-      num *= this.Immutable.DamageMultiplierOnEnemyPlanets;
-    return num;
+      damage *= this.Immutable.DamageMultiplierOnEnemyPlanets;
+    return damage;
   }
 
   public int GetAttackPowerAgainstThis(
@@ -657,10 +657,10 @@ public class ForegroundUnitType
     // forcefield.
     if (ProtectingForcefield != null && ProtectingForcefield.UnitData.Immutable.Type != this.Immutable.Type && !AttackingUnit.UnitData.Immutable.CanShootThroughForcefields)
       return ProtectingForcefield.UnitData.GetAttackPowerAgainstThis(AttackingUnit, ProtectingForcefield.EffectiveArmorBoostedCount, 0, ProtectingForcefield.GetHealth(false), (AIUnit) null);
-    int num = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
+    int damage = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
     if (this.Immutable.DamageMultiplierOnEnemyPlanets > 0 && AttackingUnit.CurrentPlanet != null && AttackingUnit.CurrentPlanet.ControllingPlayer >= 0 && !AIPlayer.AreSameTeam(AttackingUnit.CurrentPlanet.ControllingPlayer, this.PlayerNumber))
-      num *= this.Immutable.DamageMultiplierOnEnemyPlanets;
-    return num;
+      damage *= this.Immutable.DamageMultiplierOnEnemyPlanets;
+    return damage;
   }
 
   public int GetAttackPowerAgainstThisInner(
@@ -669,7 +669,7 @@ public class ForegroundUnitType
     int ArmorDamage,
     int Health)
   {
-    int num1 = 0;
+    int damage = 0;
     if (AttackingUnitType.AttackPower == 0)
       return 0;
     // A unit type the attacker cannot hit takes zero damage before any other rule is applied,
@@ -683,12 +683,12 @@ public class ForegroundUnitType
     {
       // Health is divided by 100 as an int before the multiply, so any health below 100 gives 0
       // here and falls through to the floor of 1.
-      int num2 = (Health / 100 * AttackingUnitType.Immutable.ShotImplosionPercent).IntValue;
+      int implosionDamage = (Health / 100 * AttackingUnitType.Immutable.ShotImplosionPercent).IntValue;
       if (this.Immutable.ImplosionResistance > Mat.Zero)
-        num2 = (num2 * (Mat.One - this.Immutable.ImplosionResistance)).IntValue;
-      if (num2 <= 0)
-        num2 = 1;
-      return num2;
+        implosionDamage = (implosionDamage * (Mat.One - this.Immutable.ImplosionResistance)).IntValue;
+      if (implosionDamage <= 0)
+        implosionDamage = 1;
+      return implosionDamage;
     }
     // One slot per unit type, sized to match the loops in ClearAllRememberedAttackPowers; all
     // slots start at -1 to mark them as empty.
@@ -698,15 +698,15 @@ public class ForegroundUnitType
       for (int index = 0; index < this.AttackPowers.Length; ++index)
         this.AttackPowers[index] = -1;
     }
-    int num3;
+    int armor;
     if (AttackingUnitType.Immutable.UsesScaledShipCaps)
-      num3 = this.ArmorRating;
+      armor = this.ArmorRating;
     else
-      num3 = this.ArmorRatingAgainstNonScaledAttackers;
+      armor = this.ArmorRatingAgainstNonScaledAttackers;
     // The per-attacker cache is read only when there is no armor boost and no armor damage, or
     // when the chosen armor value is zero, because only then does the result depend on the two
     // unit types alone.
-    if (ArmorBoost == 0 && ArmorDamage <= 0 || num3 == 0)
+    if (ArmorBoost == 0 && ArmorDamage <= 0 || armor == 0)
     {
       int attackPower = this.AttackPowers[(int) AttackingUnitType.Immutable.Type];
       // A cached value of -1 means "not computed yet"; any stored damage is never negative because
@@ -717,67 +717,67 @@ public class ForegroundUnitType
     // An insta-kill sets a flat 1000000 that still passes through the impulse and armor steps, so
     // armor can shave it but never below one fifth of it.
     if (AttackingUnitType.Immutable.InstaKillsCloakedShips && this.Immutable.HasCloaking)
-      num1 = 1000000;
+      damage = 1000000;
     if (AttackingUnitType.Immutable.InstaKillsLowerShips && this.Immutable.ShipLevel <= AttackingUnitType.Immutable.ShipLevel && !this.Immutable.ImmuneToBeingInstaKilled)
-      num1 = 1000000;
+      damage = 1000000;
     if (AttackingUnitType.Immutable.InstaKillsWarheads && this.Immutable.ShipType == ShipType.Launched_Missile)
-      num1 = 1000000;
-    if (num1 == 0)
+      damage = 1000000;
+    if (damage == 0)
     {
       FInt attackBonusAgainstThis = this.GetAttackBonusAgainstThis(AttackingUnitType);
-      num1 = (AttackingUnitType.AttackPower * attackBonusAgainstThis).IntValue;
-      if (num1 == 0 && AttackingUnitType.Immutable.AlwaysDoesAtLeastOneDamage)
-        num1 = 1;
+      damage = (AttackingUnitType.AttackPower * attackBonusAgainstThis).IntValue;
+      if (damage == 0 && AttackingUnitType.Immutable.AlwaysDoesAtLeastOneDamage)
+        damage = 1;
     }
     // Impulse-reactive shots scale with the target's energy use: EnergyUse shifted left by 4 is
     // added to the raw fixed-point value of one, then the result is clamped between the attacker's
     // minimum and maximum multipliers.
     if (AttackingUnitType.Immutable.ShotIsImpulseReactive)
     {
-      FInt fint1 = FInt.Create(Mat.One.RawValue + (this.EnergyUse << 4), false);
-      if (fint1 > AttackingUnitType.Immutable.MaximumAttackMultiplier)
-        fint1 = (FInt) AttackingUnitType.Immutable.MaximumAttackMultiplier;
-      if (fint1 < AttackingUnitType.Immutable.MinimumAttackMultiplier)
-        fint1 = (FInt) AttackingUnitType.Immutable.MinimumAttackMultiplier;
-      num1 = ((FInt) num1 * fint1).IntValue;
+      FInt impulseMultiplier = FInt.Create(Mat.One.RawValue + (this.EnergyUse << 4), false);
+      if (impulseMultiplier > AttackingUnitType.Immutable.MaximumAttackMultiplier)
+        impulseMultiplier = (FInt) AttackingUnitType.Immutable.MaximumAttackMultiplier;
+      if (impulseMultiplier < AttackingUnitType.Immutable.MinimumAttackMultiplier)
+        impulseMultiplier = (FInt) AttackingUnitType.Immutable.MinimumAttackMultiplier;
+      damage = ((FInt) damage * impulseMultiplier).IntValue;
     }
     // Armor damage reduces the armor used for this hit, but never below zero.
-    if (num3 > 0 && ArmorDamage >= 0)
+    if (armor > 0 && ArmorDamage >= 0)
     {
-      num3 -= ArmorDamage;
-      if (num3 <= 0)
-        num3 = 0;
+      armor -= ArmorDamage;
+      if (armor <= 0)
+        armor = 0;
     }
     // A negative ArmorBoost skips armor entirely; a positive boost first raises armor to at least
     // 1000 and then multiplies whatever is left after piercing.
-    if (num3 > 0 && ArmorBoost >= 0)
+    if (armor > 0 && ArmorBoost >= 0)
     {
-      int num2 = num3;
-      if (ArmorBoost > 0 && num2 < 1000)
-        num2 = 1000;
-      int num4 = num2 - AttackingUnitType.ArmorPiercing;
-      if (ArmorBoost > 0 && num4 > 0)
-        num4 *= ArmorBoost;
+      int boostedArmor = armor;
+      if (ArmorBoost > 0 && boostedArmor < 1000)
+        boostedArmor = 1000;
+      int netArmor = boostedArmor - AttackingUnitType.ArmorPiercing;
+      if (ArmorBoost > 0 && netArmor > 0)
+        netArmor *= ArmorBoost;
       // Armor never lowers damage below one fifth of the pre-armor value, and never below 1.
       // Example: damage 100 against a net armor of 500 gives max(100 - 500, 20) = 20.
-      if (num4 > 0)
+      if (netArmor > 0)
       {
-        int num5 = num1 / 5;
-        if (num5 < 1)
-          num5 = 1;
-        int num6 = num1 - num4;
-        if (num6 < num5)
-          num6 = num5;
-        num1 = num6;
+        int minimumDamage = damage / 5;
+        if (minimumDamage < 1)
+          minimumDamage = 1;
+        int damageAfterArmor = damage - netArmor;
+        if (damageAfterArmor < minimumDamage)
+          damageAfterArmor = minimumDamage;
+        damage = damageAfterArmor;
       }
     }
-    if (num1 < 0)
-      num1 = 0;
+    if (damage < 0)
+      damage = 0;
     // The write-back checks ArmorRating instead of the value chosen at the read above, so for
     // scaled targets hit by non-scaled attackers the two conditions can differ.
     if (ArmorBoost == 0 && ArmorDamage <= 0 || this.ArmorRating == 0)
-      this.AttackPowers[(int) AttackingUnitType.Immutable.Type] = num1;
-    return num1;
+      this.AttackPowers[(int) AttackingUnitType.Immutable.Type] = damage;
+    return damage;
   }
 
   /// <summary>
