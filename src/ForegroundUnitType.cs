@@ -339,22 +339,22 @@ public class ForegroundUnitType
     int BaseY,
     List<ForegroundObject> Selected)
   {
-    int num1 = BaseX - 9;
-    R.DrawGUIImage(Game.metalImageSmall, (float) num1, (float) (BaseY - 8));
-    int num2 = num1 + 29;
-    R.DrawGUIText(this.MetalCostString, num2, BaseY, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumInfo);
-    R.DrawGUIText(this.MetalCostPerSecondString, num2 + this.MetalCostStringWidth + 5, BaseY + 1, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumSmallerInfo);
-    int num3 = num2 + 140;
-    R.DrawGUIImage(Game.energyImage, (float) num3, (float) (BaseY - 8));
-    int num4 = num3 + 26;
-    R.DrawGUIText(this.EnergyUse.ToString("#,##0"), num4, BaseY, 10000f, 10000f, ColorMath.EnergyOuter, FontType.MediumInfo);
-    int num5 = num4 + 80;
+    int metalIconX = BaseX - 9;
+    R.DrawGUIImage(Game.metalImageSmall, (float) metalIconX, (float) (BaseY - 8));
+    int metalTextX = metalIconX + 29;
+    R.DrawGUIText(this.MetalCostString, metalTextX, BaseY, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumInfo);
+    R.DrawGUIText(this.MetalCostPerSecondString, metalTextX + this.MetalCostStringWidth + 5, BaseY + 1, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumSmallerInfo);
+    int energyIconX = metalTextX + 140;
+    R.DrawGUIImage(Game.energyImage, (float) energyIconX, (float) (BaseY - 8));
+    int energyTextX = energyIconX + 26;
+    R.DrawGUIText(this.EnergyUse.ToString("#,##0"), energyTextX, BaseY, 10000f, 10000f, ColorMath.EnergyOuter, FontType.MediumInfo);
+    int nextTextX = energyTextX + 80;
     if (!this.Immutable.IsActuallyInstantBuild)
     {
-      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly(Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), num5, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
-      num5 += 120;
+      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly(Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), nextTextX, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
+      nextTextX += 120;
     }
-    R.DrawGUIText(Language.Current.GetValue("UnitStatsM6") + (this.Immutable.UsesShipCap ? this.GetEffectiveShipCap((Planet) null, true).ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")), num5, BaseY, 10000f, 10000f, ColorMath.LightGreen, FontType.MediumInfo);
+    R.DrawGUIText(Language.Current.GetValue("UnitStatsM6") + (this.Immutable.UsesShipCap ? this.GetEffectiveShipCap((Planet) null, true).ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")), nextTextX, BaseY, 10000f, 10000f, ColorMath.LightGreen, FontType.MediumInfo);
   }
 
   /// <summary>
@@ -819,10 +819,10 @@ public class ForegroundUnitType
     // use scaled caps, or for hybrid-hive tech production.
     if (this.AutoCreateAtBuildPointCount > 0 || this.AbstractedAutoFactoryBuildPointsPerShip > 0)
     {
-      bool flag = false;
+      bool usesScaledAutoCreation = false;
       if (this.Immutable.AutoCreatesShipsOfThisTechLevelForHybridHives > 0)
       {
-        flag = true;
+        usesScaledAutoCreation = true;
       }
       else
       {
@@ -832,13 +832,13 @@ public class ForegroundUnitType
           {
             if (DatabaseContent.UnitTypes[(int) outsidePossibility] != null && DatabaseContent.UnitTypes[(int) outsidePossibility].Immutable.UsesScaledShipCaps)
             {
-              flag = true;
+              usesScaledAutoCreation = true;
               break;
             }
           }
         }
       }
-      if (flag)
+      if (usesScaledAutoCreation)
       {
         UnitDataScaledStatisticsSet scaleAlternative = this.Immutable.scaleAlternatives[(int) Game.Instance.Options.UnitCapScale.Type];
         this.AutoCreateAtBuildPointCount = scaleAlternative.ScaledAutoCreateAtBuildPointCount;
@@ -869,18 +869,18 @@ public class ForegroundUnitType
     // Example: 4800 health is eaten at 20 per second.
     if (this.MaxHealth > 0)
     {
-      int num = 240;
-      this.GetsEatenPerSecond = this.MaxHealth / num;
+      int secondsToBeEaten = 240;
+      this.GetsEatenPerSecond = this.MaxHealth / secondsToBeEaten;
     }
-    FInt fint1 = Mat.Zero;
+    FInt buildSeconds = Mat.Zero;
     // The cost is floored at 1 so build time and rate never divide by zero. If the original cost
     // was 0, MetalCost is raised to 1 below.
-    int num1 = this.MetalCost;
-    if (num1 <= 0)
-      num1 = 1;
+    int buildCost = this.MetalCost;
+    if (buildCost <= 0)
+      buildCost = 1;
     if (this.Immutable.BuiltViaDirectPlacement)
     {
-      fint1 = (FInt) this.Immutable.SelfBuildTime;
+      buildSeconds = (FInt) this.Immutable.SelfBuildTime;
       if (this.Immutable.SelfBuildTime <= 0)
         UnityEngine.Debug.Log("Missing SelfBuildTime for " + this.Immutable.Type);
     }
@@ -888,7 +888,7 @@ public class ForegroundUnitType
     {
       // The build time is the cost divided by 120 metal per second, or by 480 for the listed
       // mercenaries, with a minimum of one second. Example: a cost of 6000 gives 50 seconds.
-      FInt fint2 = (FInt) 120;
+      FInt metalPerSecond = (FInt) 120;
       switch (this.Immutable.Type)
       {
         case ForegroundObjectType.MercenaryNeinzulEnclaveStarship:
@@ -898,22 +898,22 @@ public class ForegroundUnitType
         case ForegroundObjectType.MercenaryFighter:
         case ForegroundObjectType.MercenaryBomber:
         case ForegroundObjectType.MercenaryCruiser:
-          fint2 = (FInt) 480;
+          metalPerSecond = (FInt) 480;
           break;
       }
-      fint1 = num1 / fint2;
-      if (fint1 < Mat.One)
-        fint1 = Mat.One;
+      buildSeconds = buildCost / metalPerSecond;
+      if (buildSeconds < Mat.One)
+        buildSeconds = Mat.One;
     }
-    this.BuildSeconds = fint1;
+    this.BuildSeconds = buildSeconds;
     if (this.BuildSeconds == 0)
       UnityEngine.Debug.Log("Missing BuildSeconds for " + this.Immutable.Type);
     if (this.BuildSeconds > 0)
     {
-      this.BuildMetalPerSecond = (FInt) num1 / this.BuildSeconds;
-      if (num1 > this.MetalCost)
+      this.BuildMetalPerSecond = (FInt) buildCost / this.BuildSeconds;
+      if (buildCost > this.MetalCost)
       {
-        this.MetalCost = num1;
+        this.MetalCost = buildCost;
         this.SalvageValue = this.ComputeSalvageValue();
       }
       if (this.MetalCost == 0)
@@ -935,7 +935,7 @@ public class ForegroundUnitType
         }
         else
           this.BuildMetalLostPerHitPoint = Mat.Zero;
-        if (this.CanBeRepaired && fint1 > 0)
+        if (this.CanBeRepaired && buildSeconds > 0)
         {
           this.RepairMetalPerSecond = this.BuildMetalPerSecond;
           if (this.Immutable.RepairCostMultiplier != Mat.One)
@@ -943,9 +943,9 @@ public class ForegroundUnitType
           // Repairs take a quarter of the build time, and that time drives health repaired per
           // second. Example: 50 build seconds and 4800 health give 4800 / 12.5 = 384 per second.
           // The result is capped at 100000.
-          if (fint1 >= (FInt) 4)
-            fint1 /= (FInt) 4;
-          this.RepairHealthPerSecond = (FInt) this.MaxHealth / fint1;
+          if (buildSeconds >= (FInt) 4)
+            buildSeconds /= (FInt) 4;
+          this.RepairHealthPerSecond = (FInt) this.MaxHealth / buildSeconds;
           if (this.RepairMetalPerSecond == Mat.Zero && this.Immutable.RepairCostMultiplier != Mat.Zero)
             UnityEngine.Debug.Log("Missing repair costs for " + this.Immutable.Type + ": " + this.RepairMetalPerSecond.ToDoubleNonSim());
         }
@@ -1149,31 +1149,31 @@ public class ForegroundUnitType
       this.EnemiesWillOverkillBy += (this.AttackPower2x / ((FInt) 10 / (FInt) this.AttackRechargeSeconds)).IntValue;
     if (this.Immutable.InternalRegenSecondsToTake > 0)
       this.EnemiesWillOverkillBy += this.RegenPerSecond10X;
-    bool flag1 = Game.Instance.Options.AIMinorFactions[13] >= 1;
-    bool flag2 = Game.Instance.Options.AIMinorFactions[19] >= 1;
-    bool flag3 = Game.Instance.Options.AIMinorFactions[16] >= 1;
+    bool isBrokenGolemsModerateOn = Game.Instance.Options.AIMinorFactions[13] >= 1;
+    bool isBotnetGolemModerateOn = Game.Instance.Options.AIMinorFactions[19] >= 1;
+    bool isSpirecraftModerateOn = Game.Instance.Options.AIMinorFactions[16] >= 1;
     if (this.Immutable.ShipType == ShipType.Golem && this.Immutable.AssociatedExpansion != Expansion.DestroyerOfWorlds)
     {
       if (this.Immutable.Type == ForegroundObjectType.BotnetGolem)
-        this.EnergyUse = !flag2 ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
+        this.EnergyUse = !isBotnetGolemModerateOn ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
       else
-        this.EnergyUse = !flag1 ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
+        this.EnergyUse = !isBrokenGolemsModerateOn ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
     }
     if (this.Immutable.ShipType == ShipType.BrokenGolem)
     {
       if (this.Immutable.AssociatedExpansion == Expansion.DestroyerOfWorlds)
         this.PositiveAIProgressionOnMetamorphosis = 0;
       else if (this.Immutable.Type == ForegroundObjectType.BotnetGolemBroken)
-        this.PositiveAIProgressionOnMetamorphosis = !flag2 ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
+        this.PositiveAIProgressionOnMetamorphosis = !isBotnetGolemModerateOn ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
       else
-        this.PositiveAIProgressionOnMetamorphosis = !flag1 ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
+        this.PositiveAIProgressionOnMetamorphosis = !isBrokenGolemsModerateOn ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
     }
     if (!this.Immutable.IsSpirecraft)
       return;
     // When the option is on, spirecraft cannot be repaired or regenerated and use five times the
     // energy. Otherwise the base flags are restored, so turning the option off undoes the change.
     this.EnergyUse = this.Immutable.BaseEnergyUse;
-    if (flag3)
+    if (isSpirecraftModerateOn)
     {
       this.CanBeRepaired = false;
       this.CanBeRegenerated = false;
@@ -1215,9 +1215,9 @@ public class ForegroundUnitType
   /// </summary>
   public void SetFarZoomIcon()
   {
-    Color new1 = this.Immutable.SkipFarZoomColorization ? ColorMath.White : this.GetPlayerColor(false);
-    if (this.PlayerFarZoomIcon == null || this.PlayerFarZoomIcon.IconColor != new1)
-      this.PlayerFarZoomIcon = this.SetFarZoomIconInner(new1);
+    Color iconColor = this.Immutable.SkipFarZoomColorization ? ColorMath.White : this.GetPlayerColor(false);
+    if (this.PlayerFarZoomIcon == null || this.PlayerFarZoomIcon.IconColor != iconColor)
+      this.PlayerFarZoomIcon = this.SetFarZoomIconInner(iconColor);
     if (this.MinorFactionFarZoomIcon != null)
       return;
     this.MinorFactionFarZoomIcon = this.SetFarZoomIconInner(this.GetPlayerColor(true));
