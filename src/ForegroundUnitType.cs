@@ -160,9 +160,9 @@ public class ForegroundUnitType
   /// </summary>
   private void ComputeEffectiveShipCap()
   {
-    int number1 = 1;
+    int capMultiplier = 1;
     if (this.Player != null && !this.IsForAILoop && (this.Player.Type != PlayerType.AI && this.Player.CommandStationsHome.Count > 0))
-      number1 = this.Player.CommandStationsHome.Count;
+      capMultiplier = this.Player.CommandStationsHome.Count;
     if (this.Immutable.ShipCapIncrementsByEachShipOfTheseTypesInTheGalaxy != null)
     {
       this.effectiveShipCap = 0;
@@ -176,8 +176,8 @@ public class ForegroundUnitType
         this.effectiveShipCap = 1;
       // Types that multiply by champion count skip this step; GetEffectiveShipCap applies that
       // multiplier instead.
-      if (number1 > 1 && !this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds)
-        this.effectiveShipCap *= number1;
+      if (capMultiplier > 1 && !this.Immutable.ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds)
+        this.effectiveShipCap *= capMultiplier;
       if (this.effectiveShipCap <= this.Immutable.AbsoluteShipCap)
         return;
       this.effectiveShipCap = this.Immutable.AbsoluteShipCap;
@@ -339,22 +339,22 @@ public class ForegroundUnitType
     int BaseY,
     List<ForegroundObject> Selected)
   {
-    int num1 = BaseX - 9;
-    R.DrawGUIImage(Game.metalImageSmall, (float) num1, (float) (BaseY - 8));
-    int num2 = num1 + 29;
-    R.DrawGUIText(this.MetalCostString, num2, BaseY, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumInfo);
-    R.DrawGUIText(this.MetalCostPerSecondString, num2 + this.MetalCostStringWidth + 5, BaseY + 1, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumSmallerInfo);
-    int num3 = num2 + 140;
-    R.DrawGUIImage(Game.energyImage, (float) num3, (float) (BaseY - 8));
-    int num4 = num3 + 26;
-    R.DrawGUIText(this.EnergyUse.ToString("#,##0"), num4, BaseY, 10000f, 10000f, ColorMath.EnergyOuter, FontType.MediumInfo);
-    int num5 = num4 + 80;
+    int metalIconX = BaseX - 9;
+    R.DrawGUIImage(Game.metalImageSmall, (float) metalIconX, (float) (BaseY - 8));
+    int metalTextX = metalIconX + 29;
+    R.DrawGUIText(this.MetalCostString, metalTextX, BaseY, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumInfo);
+    R.DrawGUIText(this.MetalCostPerSecondString, metalTextX + this.MetalCostStringWidth + 5, BaseY + 1, 10000f, 10000f, ColorMath.MetalOuter, FontType.MediumSmallerInfo);
+    int energyIconX = metalTextX + 140;
+    R.DrawGUIImage(Game.energyImage, (float) energyIconX, (float) (BaseY - 8));
+    int energyTextX = energyIconX + 26;
+    R.DrawGUIText(this.EnergyUse.ToString("#,##0"), energyTextX, BaseY, 10000f, 10000f, ColorMath.EnergyOuter, FontType.MediumInfo);
+    int nextTextX = energyTextX + 80;
     if (!this.Immutable.IsActuallyInstantBuild)
     {
-      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly(Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), num5, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
-      num5 += 120;
+      R.DrawGUIText(Language.BuildTime + Configuration.ToMinutesString(this.GetBuildSecondsDisplayOnly(Selected != null && Selected.Count > 0 ? Selected[0] : (ForegroundObject) null, Selected != null && Selected.Count > 0 ? Selected[0].AssistingObjects : (List<ForegroundObject>) null, Mat.Zero)), nextTextX, BaseY, 10000f, 10000f, ColorMath.SlateGray, FontType.MediumInfo);
+      nextTextX += 120;
     }
-    R.DrawGUIText(Language.Current.GetValue("UnitStatsM6") + (this.Immutable.UsesShipCap ? this.GetEffectiveShipCap((Planet) null, true).ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")), num5, BaseY, 10000f, 10000f, ColorMath.LightGreen, FontType.MediumInfo);
+    R.DrawGUIText(Language.Current.GetValue("UnitStatsM6") + (this.Immutable.UsesShipCap ? this.GetEffectiveShipCap((Planet) null, true).ToString("#,##0") : Language.Current.GetValue("UnitStatsAInf")), nextTextX, BaseY, 10000f, 10000f, ColorMath.LightGreen, FontType.MediumInfo);
   }
 
   /// <summary>
@@ -584,20 +584,20 @@ public class ForegroundUnitType
   /// </summary>
   public static void ClearAllRememberedAttackPowers()
   {
-    for (int index1 = 0; index1 < Game.Instance.players.Length; ++index1)
+    for (int playerIndex = 0; playerIndex < Game.Instance.players.Length; ++playerIndex)
     {
-      Player player = Game.Instance.players[index1];
+      Player player = Game.Instance.players[playerIndex];
       if (player != null && player.UnitTypes != null)
       {
-        for (ForegroundObjectType index2 = ForegroundObjectType.None; (int) index2 < 2291; ++index2)
+        for (ForegroundObjectType type = ForegroundObjectType.None; (int) type < 2291; ++type)
         {
-          if (player.UnitTypes[(int) index2] != null)
+          if (player.UnitTypes[(int) type] != null)
           {
-            ForegroundUnitType unitType = player.UnitTypes[(int) index2];
+            ForegroundUnitType unitType = player.UnitTypes[(int) type];
             if (unitType.AttackPowers != null)
             {
-              for (int index3 = 0; index3 < unitType.AttackPowers.Length; ++index3)
-                unitType.AttackPowers[index3] = -1;
+              for (int attackerSlot = 0; attackerSlot < unitType.AttackPowers.Length; ++attackerSlot)
+                unitType.AttackPowers[attackerSlot] = -1;
             }
           }
         }
@@ -605,15 +605,15 @@ public class ForegroundUnitType
     }
     if (DatabaseContent.UnitTypes == null)
       return;
-    for (ForegroundObjectType index1 = ForegroundObjectType.None; (int) index1 < 2291; ++index1)
+    for (ForegroundObjectType type = ForegroundObjectType.None; (int) type < 2291; ++type)
     {
-      if (DatabaseContent.UnitTypes[(int) index1] != null)
+      if (DatabaseContent.UnitTypes[(int) type] != null)
       {
-        ForegroundUnitType unitType = DatabaseContent.UnitTypes[(int) index1];
+        ForegroundUnitType unitType = DatabaseContent.UnitTypes[(int) type];
         if (unitType.AttackPowers != null)
         {
-          for (int index2 = 0; index2 < unitType.AttackPowers.Length; ++index2)
-            unitType.AttackPowers[index2] = -1;
+          for (int attackerSlot = 0; attackerSlot < unitType.AttackPowers.Length; ++attackerSlot)
+            unitType.AttackPowers[attackerSlot] = -1;
         }
       }
     }
@@ -638,12 +638,12 @@ public class ForegroundUnitType
     // through forcefields skip this.
     if (ProtectingForcefield != null && ProtectingForcefield.UnitData.Immutable.Type != this.Immutable.Type && !AttackingUnit.UnitData.Immutable.CanShootThroughForcefields)
       return ProtectingForcefield.UnitData.GetAttackPowerAgainstThis(AttackingUnit, ProtectingForcefield.EffectiveArmorBoostedCount, ProtectingForcefield.ArmorDamage, ProtectingForcefield.Health, (ForegroundObject) null);
-    int num = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
+    int damage = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
     // This multiplier applies only after the inner calculation and so is never stored in the
     // cache; it depends on where the attacker stands.
     if (this.Immutable.DamageMultiplierOnEnemyPlanets > 0 && AttackingUnit.CurrentPlanet != null && AttackingUnit.CurrentPlanet.ControllingPlayer >= 0 && !Player.AreSameTeam(AttackingUnit.CurrentPlanet.ControllingPlayer, this.PlayerNumber))
-      num *= this.Immutable.DamageMultiplierOnEnemyPlanets;
-    return num;
+      damage *= this.Immutable.DamageMultiplierOnEnemyPlanets;
+    return damage;
   }
 
   public int GetAttackPowerAgainstThis(
@@ -657,10 +657,10 @@ public class ForegroundUnitType
     // forcefield.
     if (ProtectingForcefield != null && ProtectingForcefield.UnitData.Immutable.Type != this.Immutable.Type && !AttackingUnit.UnitData.Immutable.CanShootThroughForcefields)
       return ProtectingForcefield.UnitData.GetAttackPowerAgainstThis(AttackingUnit, ProtectingForcefield.EffectiveArmorBoostedCount, 0, ProtectingForcefield.GetHealth(false), (AIUnit) null);
-    int num = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
+    int damage = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
     if (this.Immutable.DamageMultiplierOnEnemyPlanets > 0 && AttackingUnit.CurrentPlanet != null && AttackingUnit.CurrentPlanet.ControllingPlayer >= 0 && !AIPlayer.AreSameTeam(AttackingUnit.CurrentPlanet.ControllingPlayer, this.PlayerNumber))
-      num *= this.Immutable.DamageMultiplierOnEnemyPlanets;
-    return num;
+      damage *= this.Immutable.DamageMultiplierOnEnemyPlanets;
+    return damage;
   }
 
   public int GetAttackPowerAgainstThisInner(
@@ -669,7 +669,7 @@ public class ForegroundUnitType
     int ArmorDamage,
     int Health)
   {
-    int num1 = 0;
+    int damage = 0;
     if (AttackingUnitType.AttackPower == 0)
       return 0;
     // A unit type the attacker cannot hit takes zero damage before any other rule is applied,
@@ -683,12 +683,12 @@ public class ForegroundUnitType
     {
       // Health is divided by 100 as an int before the multiply, so any health below 100 gives 0
       // here and falls through to the floor of 1.
-      int num2 = (Health / 100 * AttackingUnitType.Immutable.ShotImplosionPercent).IntValue;
+      int implosionDamage = (Health / 100 * AttackingUnitType.Immutable.ShotImplosionPercent).IntValue;
       if (this.Immutable.ImplosionResistance > Mat.Zero)
-        num2 = (num2 * (Mat.One - this.Immutable.ImplosionResistance)).IntValue;
-      if (num2 <= 0)
-        num2 = 1;
-      return num2;
+        implosionDamage = (implosionDamage * (Mat.One - this.Immutable.ImplosionResistance)).IntValue;
+      if (implosionDamage <= 0)
+        implosionDamage = 1;
+      return implosionDamage;
     }
     // One slot per unit type, sized to match the loops in ClearAllRememberedAttackPowers; all
     // slots start at -1 to mark them as empty.
@@ -698,15 +698,15 @@ public class ForegroundUnitType
       for (int index = 0; index < this.AttackPowers.Length; ++index)
         this.AttackPowers[index] = -1;
     }
-    int num3;
+    int armor;
     if (AttackingUnitType.Immutable.UsesScaledShipCaps)
-      num3 = this.ArmorRating;
+      armor = this.ArmorRating;
     else
-      num3 = this.ArmorRatingAgainstNonScaledAttackers;
+      armor = this.ArmorRatingAgainstNonScaledAttackers;
     // The per-attacker cache is read only when there is no armor boost and no armor damage, or
     // when the chosen armor value is zero, because only then does the result depend on the two
     // unit types alone.
-    if (ArmorBoost == 0 && ArmorDamage <= 0 || num3 == 0)
+    if (ArmorBoost == 0 && ArmorDamage <= 0 || armor == 0)
     {
       int attackPower = this.AttackPowers[(int) AttackingUnitType.Immutable.Type];
       // A cached value of -1 means "not computed yet"; any stored damage is never negative because
@@ -717,67 +717,67 @@ public class ForegroundUnitType
     // An insta-kill sets a flat 1000000 that still passes through the impulse and armor steps, so
     // armor can shave it but never below one fifth of it.
     if (AttackingUnitType.Immutable.InstaKillsCloakedShips && this.Immutable.HasCloaking)
-      num1 = 1000000;
+      damage = 1000000;
     if (AttackingUnitType.Immutable.InstaKillsLowerShips && this.Immutable.ShipLevel <= AttackingUnitType.Immutable.ShipLevel && !this.Immutable.ImmuneToBeingInstaKilled)
-      num1 = 1000000;
+      damage = 1000000;
     if (AttackingUnitType.Immutable.InstaKillsWarheads && this.Immutable.ShipType == ShipType.Launched_Missile)
-      num1 = 1000000;
-    if (num1 == 0)
+      damage = 1000000;
+    if (damage == 0)
     {
       FInt attackBonusAgainstThis = this.GetAttackBonusAgainstThis(AttackingUnitType);
-      num1 = (AttackingUnitType.AttackPower * attackBonusAgainstThis).IntValue;
-      if (num1 == 0 && AttackingUnitType.Immutable.AlwaysDoesAtLeastOneDamage)
-        num1 = 1;
+      damage = (AttackingUnitType.AttackPower * attackBonusAgainstThis).IntValue;
+      if (damage == 0 && AttackingUnitType.Immutable.AlwaysDoesAtLeastOneDamage)
+        damage = 1;
     }
     // Impulse-reactive shots scale with the target's energy use: EnergyUse shifted left by 4 is
     // added to the raw fixed-point value of one, then the result is clamped between the attacker's
     // minimum and maximum multipliers.
     if (AttackingUnitType.Immutable.ShotIsImpulseReactive)
     {
-      FInt fint1 = FInt.Create(Mat.One.RawValue + (this.EnergyUse << 4), false);
-      if (fint1 > AttackingUnitType.Immutable.MaximumAttackMultiplier)
-        fint1 = (FInt) AttackingUnitType.Immutable.MaximumAttackMultiplier;
-      if (fint1 < AttackingUnitType.Immutable.MinimumAttackMultiplier)
-        fint1 = (FInt) AttackingUnitType.Immutable.MinimumAttackMultiplier;
-      num1 = ((FInt) num1 * fint1).IntValue;
+      FInt impulseMultiplier = FInt.Create(Mat.One.RawValue + (this.EnergyUse << 4), false);
+      if (impulseMultiplier > AttackingUnitType.Immutable.MaximumAttackMultiplier)
+        impulseMultiplier = (FInt) AttackingUnitType.Immutable.MaximumAttackMultiplier;
+      if (impulseMultiplier < AttackingUnitType.Immutable.MinimumAttackMultiplier)
+        impulseMultiplier = (FInt) AttackingUnitType.Immutable.MinimumAttackMultiplier;
+      damage = ((FInt) damage * impulseMultiplier).IntValue;
     }
     // Armor damage reduces the armor used for this hit, but never below zero.
-    if (num3 > 0 && ArmorDamage >= 0)
+    if (armor > 0 && ArmorDamage >= 0)
     {
-      num3 -= ArmorDamage;
-      if (num3 <= 0)
-        num3 = 0;
+      armor -= ArmorDamage;
+      if (armor <= 0)
+        armor = 0;
     }
     // A negative ArmorBoost skips armor entirely; a positive boost first raises armor to at least
     // 1000 and then multiplies whatever is left after piercing.
-    if (num3 > 0 && ArmorBoost >= 0)
+    if (armor > 0 && ArmorBoost >= 0)
     {
-      int num2 = num3;
-      if (ArmorBoost > 0 && num2 < 1000)
-        num2 = 1000;
-      int num4 = num2 - AttackingUnitType.ArmorPiercing;
-      if (ArmorBoost > 0 && num4 > 0)
-        num4 *= ArmorBoost;
+      int boostedArmor = armor;
+      if (ArmorBoost > 0 && boostedArmor < 1000)
+        boostedArmor = 1000;
+      int netArmor = boostedArmor - AttackingUnitType.ArmorPiercing;
+      if (ArmorBoost > 0 && netArmor > 0)
+        netArmor *= ArmorBoost;
       // Armor never lowers damage below one fifth of the pre-armor value, and never below 1.
       // Example: damage 100 against a net armor of 500 gives max(100 - 500, 20) = 20.
-      if (num4 > 0)
+      if (netArmor > 0)
       {
-        int num5 = num1 / 5;
-        if (num5 < 1)
-          num5 = 1;
-        int num6 = num1 - num4;
-        if (num6 < num5)
-          num6 = num5;
-        num1 = num6;
+        int minimumDamage = damage / 5;
+        if (minimumDamage < 1)
+          minimumDamage = 1;
+        int damageAfterArmor = damage - netArmor;
+        if (damageAfterArmor < minimumDamage)
+          damageAfterArmor = minimumDamage;
+        damage = damageAfterArmor;
       }
     }
-    if (num1 < 0)
-      num1 = 0;
+    if (damage < 0)
+      damage = 0;
     // The write-back checks ArmorRating instead of the value chosen at the read above, so for
     // scaled targets hit by non-scaled attackers the two conditions can differ.
     if (ArmorBoost == 0 && ArmorDamage <= 0 || this.ArmorRating == 0)
-      this.AttackPowers[(int) AttackingUnitType.Immutable.Type] = num1;
-    return num1;
+      this.AttackPowers[(int) AttackingUnitType.Immutable.Type] = damage;
+    return damage;
   }
 
   /// <summary>
@@ -819,10 +819,10 @@ public class ForegroundUnitType
     // use scaled caps, or for hybrid-hive tech production.
     if (this.AutoCreateAtBuildPointCount > 0 || this.AbstractedAutoFactoryBuildPointsPerShip > 0)
     {
-      bool flag = false;
+      bool usesScaledAutoCreation = false;
       if (this.Immutable.AutoCreatesShipsOfThisTechLevelForHybridHives > 0)
       {
-        flag = true;
+        usesScaledAutoCreation = true;
       }
       else
       {
@@ -832,13 +832,13 @@ public class ForegroundUnitType
           {
             if (DatabaseContent.UnitTypes[(int) outsidePossibility] != null && DatabaseContent.UnitTypes[(int) outsidePossibility].Immutable.UsesScaledShipCaps)
             {
-              flag = true;
+              usesScaledAutoCreation = true;
               break;
             }
           }
         }
       }
-      if (flag)
+      if (usesScaledAutoCreation)
       {
         UnitDataScaledStatisticsSet scaleAlternative = this.Immutable.scaleAlternatives[(int) Game.Instance.Options.UnitCapScale.Type];
         this.AutoCreateAtBuildPointCount = scaleAlternative.ScaledAutoCreateAtBuildPointCount;
@@ -869,18 +869,18 @@ public class ForegroundUnitType
     // Example: 4800 health is eaten at 20 per second.
     if (this.MaxHealth > 0)
     {
-      int num = 240;
-      this.GetsEatenPerSecond = this.MaxHealth / num;
+      int secondsToBeEaten = 240;
+      this.GetsEatenPerSecond = this.MaxHealth / secondsToBeEaten;
     }
-    FInt fint1 = Mat.Zero;
+    FInt buildSeconds = Mat.Zero;
     // The cost is floored at 1 so build time and rate never divide by zero. If the original cost
     // was 0, MetalCost is raised to 1 below.
-    int num1 = this.MetalCost;
-    if (num1 <= 0)
-      num1 = 1;
+    int buildCost = this.MetalCost;
+    if (buildCost <= 0)
+      buildCost = 1;
     if (this.Immutable.BuiltViaDirectPlacement)
     {
-      fint1 = (FInt) this.Immutable.SelfBuildTime;
+      buildSeconds = (FInt) this.Immutable.SelfBuildTime;
       if (this.Immutable.SelfBuildTime <= 0)
         UnityEngine.Debug.Log("Missing SelfBuildTime for " + this.Immutable.Type);
     }
@@ -888,7 +888,7 @@ public class ForegroundUnitType
     {
       // The build time is the cost divided by 120 metal per second, or by 480 for the listed
       // mercenaries, with a minimum of one second. Example: a cost of 6000 gives 50 seconds.
-      FInt fint2 = (FInt) 120;
+      FInt metalPerSecond = (FInt) 120;
       switch (this.Immutable.Type)
       {
         case ForegroundObjectType.MercenaryNeinzulEnclaveStarship:
@@ -898,22 +898,22 @@ public class ForegroundUnitType
         case ForegroundObjectType.MercenaryFighter:
         case ForegroundObjectType.MercenaryBomber:
         case ForegroundObjectType.MercenaryCruiser:
-          fint2 = (FInt) 480;
+          metalPerSecond = (FInt) 480;
           break;
       }
-      fint1 = num1 / fint2;
-      if (fint1 < Mat.One)
-        fint1 = Mat.One;
+      buildSeconds = buildCost / metalPerSecond;
+      if (buildSeconds < Mat.One)
+        buildSeconds = Mat.One;
     }
-    this.BuildSeconds = fint1;
+    this.BuildSeconds = buildSeconds;
     if (this.BuildSeconds == 0)
       UnityEngine.Debug.Log("Missing BuildSeconds for " + this.Immutable.Type);
     if (this.BuildSeconds > 0)
     {
-      this.BuildMetalPerSecond = (FInt) num1 / this.BuildSeconds;
-      if (num1 > this.MetalCost)
+      this.BuildMetalPerSecond = (FInt) buildCost / this.BuildSeconds;
+      if (buildCost > this.MetalCost)
       {
-        this.MetalCost = num1;
+        this.MetalCost = buildCost;
         this.SalvageValue = this.ComputeSalvageValue();
       }
       if (this.MetalCost == 0)
@@ -935,7 +935,7 @@ public class ForegroundUnitType
         }
         else
           this.BuildMetalLostPerHitPoint = Mat.Zero;
-        if (this.CanBeRepaired && fint1 > 0)
+        if (this.CanBeRepaired && buildSeconds > 0)
         {
           this.RepairMetalPerSecond = this.BuildMetalPerSecond;
           if (this.Immutable.RepairCostMultiplier != Mat.One)
@@ -943,9 +943,9 @@ public class ForegroundUnitType
           // Repairs take a quarter of the build time, and that time drives health repaired per
           // second. Example: 50 build seconds and 4800 health give 4800 / 12.5 = 384 per second.
           // The result is capped at 100000.
-          if (fint1 >= (FInt) 4)
-            fint1 /= (FInt) 4;
-          this.RepairHealthPerSecond = (FInt) this.MaxHealth / fint1;
+          if (buildSeconds >= (FInt) 4)
+            buildSeconds /= (FInt) 4;
+          this.RepairHealthPerSecond = (FInt) this.MaxHealth / buildSeconds;
           if (this.RepairMetalPerSecond == Mat.Zero && this.Immutable.RepairCostMultiplier != Mat.Zero)
             UnityEngine.Debug.Log("Missing repair costs for " + this.Immutable.Type + ": " + this.RepairMetalPerSecond.ToDoubleNonSim());
         }
@@ -1004,7 +1004,7 @@ public class ForegroundUnitType
       return 0;
     if (this.Immutable.HumanPerPlanetShipCap >= 0)
     {
-      int num = this.Immutable.HumanPerPlanetShipCap;
+      int perPlanetCap = this.Immutable.HumanPerPlanetShipCap;
       if (this.Immutable.UsesScaledShipCaps)
       {
         switch (Game.Instance.Options.UnitCapScale.Type)
@@ -1012,13 +1012,13 @@ public class ForegroundUnitType
           case UnitCapScaleType.High:
             break;
           case UnitCapScaleType.Normal:
-            num >>= 1;
+            perPlanetCap >>= 1;
             break;
           case UnitCapScaleType.Low:
-            num >>= 2;
+            perPlanetCap >>= 2;
             break;
           case UnitCapScaleType.UltraLow:
-            num >>= 3;
+            perPlanetCap >>= 3;
             break;
         }
       }
@@ -1028,44 +1028,44 @@ public class ForegroundUnitType
         // energy collectors, and then each same-type unit of this player already on the planet
         // uses up one slot. The result is never below zero.
         if (this.Immutable.Type != ForegroundObjectType.EnergyCollector && this.Player.CommandStationsHome.Count > 0)
-          num *= this.Player.CommandStationsHome.Count;
+          perPlanetCap *= this.Player.CommandStationsHome.Count;
         for (int index = 0; index < Planet.FgPerPlanetShipCapUnits.Count; ++index)
         {
           ForegroundObject fgPerPlanetShipCapUnit = Planet.FgPerPlanetShipCapUnits[index];
           if (fgPerPlanetShipCapUnit.UnitData.Immutable.Type == this.Immutable.Type && fgPerPlanetShipCapUnit.UnitData.Player.Number == this.Player.Number)
-            --num;
+            --perPlanetCap;
         }
-        if (num < 0)
-          num = 0;
+        if (perPlanetCap < 0)
+          perPlanetCap = 0;
       }
-      return num;
+      return perPlanetCap;
     }
     if (this.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap)
     {
-      int num1 = this.GetEffectiveShipCap(Planet, !IsForNormalBuildingPurposes) - this.Player.GetUnitTypeCount(this.Immutable.Type);
+      int capRemaining = this.GetEffectiveShipCap(Planet, !IsForNormalBuildingPurposes) - this.Player.GetUnitTypeCount(this.Immutable.Type);
       if (this.Immutable.AutoBuildsLimitedToTypeWhenComplete)
-        num1 -= this.Player.GetUnitTypeCount(this.Immutable.BuildLimitedToType);
+        capRemaining -= this.Player.GetUnitTypeCount(this.Immutable.BuildLimitedToType);
       // The planet's allowance for restricted types comes from its development tier. A tier
       // outside the table allows zero, and the remaining cap is lowered to fit that allowance.
       if (this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist != null && Planet != null)
       {
-        int num2 = 0;
+        int restrictedTypeCount = 0;
         for (int index = 0; index < this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist.Length; ++index)
-          num2 += Planet.GetCountOfType(this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist[index]);
-        int num3 = 0;
+          restrictedTypeCount += Planet.GetCountOfType(this.Immutable.CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist[index]);
+        int allowedRestrictedCount = 0;
         if (this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier != null)
         {
           int developmentLevel = (int) Planet.DevelopmentLevel;
           if (0 <= developmentLevel && developmentLevel < this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier.Length)
-            num3 = this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier[developmentLevel];
+            allowedRestrictedCount = this.Immutable.AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier[developmentLevel];
         }
-        int num4 = num3 - num2;
-        if (num4 < 0)
-          num4 = 0;
-        if (num1 > num4)
-          num1 = num4;
+        int restrictedAllowanceLeft = allowedRestrictedCount - restrictedTypeCount;
+        if (restrictedAllowanceLeft < 0)
+          restrictedAllowanceLeft = 0;
+        if (capRemaining > restrictedAllowanceLeft)
+          capRemaining = restrictedAllowanceLeft;
       }
-      return num1;
+      return capRemaining;
     }
     // When ship caps do not apply, 10000 is returned as a practically unlimited count.
     return 10000;
@@ -1077,23 +1077,23 @@ public class ForegroundUnitType
   {
     if (HackingLogic.Instance.HackedConstructorTypes.Contains(FabricatorType))
       return true;
-    bool flag = false;
-    for (int index1 = 0; index1 < Game.Instance.players.Length; ++index1)
+    bool teamHasFabricator = false;
+    for (int playerIndex = 0; playerIndex < Game.Instance.players.Length; ++playerIndex)
     {
-      Player player = Game.Instance.players[index1];
+      Player player = Game.Instance.players[playerIndex];
       if (Player.AreSameTeam(player.Number, PlayerNumber))
       {
-        for (int index2 = 0; index2 < player.Fabricators.Count; ++index2)
+        for (int fabricatorIndex = 0; fabricatorIndex < player.Fabricators.Count; ++fabricatorIndex)
         {
-          if (player.Fabricators[index2].UnitData.Immutable.Type == FabricatorType)
+          if (player.Fabricators[fabricatorIndex].UnitData.Immutable.Type == FabricatorType)
           {
-            flag = true;
+            teamHasFabricator = true;
             break;
           }
         }
       }
     }
-    return flag;
+    return teamHasFabricator;
   }
 
   public int ShipCapUsed
@@ -1149,31 +1149,31 @@ public class ForegroundUnitType
       this.EnemiesWillOverkillBy += (this.AttackPower2x / ((FInt) 10 / (FInt) this.AttackRechargeSeconds)).IntValue;
     if (this.Immutable.InternalRegenSecondsToTake > 0)
       this.EnemiesWillOverkillBy += this.RegenPerSecond10X;
-    bool flag1 = Game.Instance.Options.AIMinorFactions[13] >= 1;
-    bool flag2 = Game.Instance.Options.AIMinorFactions[19] >= 1;
-    bool flag3 = Game.Instance.Options.AIMinorFactions[16] >= 1;
+    bool isBrokenGolemsModerateOn = Game.Instance.Options.AIMinorFactions[13] >= 1;
+    bool isBotnetGolemModerateOn = Game.Instance.Options.AIMinorFactions[19] >= 1;
+    bool isSpirecraftModerateOn = Game.Instance.Options.AIMinorFactions[16] >= 1;
     if (this.Immutable.ShipType == ShipType.Golem && this.Immutable.AssociatedExpansion != Expansion.DestroyerOfWorlds)
     {
       if (this.Immutable.Type == ForegroundObjectType.BotnetGolem)
-        this.EnergyUse = !flag2 ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
+        this.EnergyUse = !isBotnetGolemModerateOn ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
       else
-        this.EnergyUse = !flag1 ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
+        this.EnergyUse = !isBrokenGolemsModerateOn ? this.Immutable.BaseEnergyUse : this.Immutable.BaseEnergyUse * 10;
     }
     if (this.Immutable.ShipType == ShipType.BrokenGolem)
     {
       if (this.Immutable.AssociatedExpansion == Expansion.DestroyerOfWorlds)
         this.PositiveAIProgressionOnMetamorphosis = 0;
       else if (this.Immutable.Type == ForegroundObjectType.BotnetGolemBroken)
-        this.PositiveAIProgressionOnMetamorphosis = !flag2 ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
+        this.PositiveAIProgressionOnMetamorphosis = !isBotnetGolemModerateOn ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
       else
-        this.PositiveAIProgressionOnMetamorphosis = !flag1 ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
+        this.PositiveAIProgressionOnMetamorphosis = !isBrokenGolemsModerateOn ? 0 : this.Immutable.BasePositiveAIProgressionOnMetamorphosis;
     }
     if (!this.Immutable.IsSpirecraft)
       return;
     // When the option is on, spirecraft cannot be repaired or regenerated and use five times the
     // energy. Otherwise the base flags are restored, so turning the option off undoes the change.
     this.EnergyUse = this.Immutable.BaseEnergyUse;
-    if (flag3)
+    if (isSpirecraftModerateOn)
     {
       this.CanBeRepaired = false;
       this.CanBeRegenerated = false;
@@ -1215,9 +1215,9 @@ public class ForegroundUnitType
   /// </summary>
   public void SetFarZoomIcon()
   {
-    Color new1 = this.Immutable.SkipFarZoomColorization ? ColorMath.White : this.GetPlayerColor(false);
-    if (this.PlayerFarZoomIcon == null || this.PlayerFarZoomIcon.IconColor != new1)
-      this.PlayerFarZoomIcon = this.SetFarZoomIconInner(new1);
+    Color iconColor = this.Immutable.SkipFarZoomColorization ? ColorMath.White : this.GetPlayerColor(false);
+    if (this.PlayerFarZoomIcon == null || this.PlayerFarZoomIcon.IconColor != iconColor)
+      this.PlayerFarZoomIcon = this.SetFarZoomIconInner(iconColor);
     if (this.MinorFactionFarZoomIcon != null)
       return;
     this.MinorFactionFarZoomIcon = this.SetFarZoomIconInner(this.GetPlayerColor(true));
