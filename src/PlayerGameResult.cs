@@ -86,39 +86,39 @@ public class PlayerGameResult
 		int teamShipsKilled = player.Stats.TotalShipsKilled;
 		int teamShipsLost = player.Stats.TotalShipsLost;
 		bool isFirstAI = true;
-		foreach (Player player2 in Players)
+		foreach (Player otherPlayer in Players)
 		{
-			if (player2.Number == LocalPlayer)
+			if (otherPlayer.Number == LocalPlayer)
 			{
 				continue;
 			}
-			if (player2.Type == PlayerType.Player)
+			if (otherPlayer.Type == PlayerType.Player)
 			{
-				humanHandicap += player2.HandicapInteger;
+				humanHandicap += otherPlayer.HandicapInteger;
 				TotalPlayers++;
-				teamShipsKilled += player2.Stats.TotalShipsKilled;
-				teamShipsLost += player2.Stats.TotalShipsLost;
-				TotalTeamScore += player2.Score;
-				PlayerNames = PlayerNames + ", " + player2.Name;
-				if (player2.CommandStationsHome.Count > 0 || (InGameOptions.Campaign.Type != CampaignType.None && player2.CommandStations.Count > 0))
+				teamShipsKilled += otherPlayer.Stats.TotalShipsKilled;
+				teamShipsLost += otherPlayer.Stats.TotalShipsLost;
+				TotalTeamScore += otherPlayer.Score;
+				PlayerNames = PlayerNames + ", " + otherPlayer.Name;
+				if (otherPlayer.CommandStationsHome.Count > 0 || (InGameOptions.Campaign.Type != CampaignType.None && otherPlayer.CommandStations.Count > 0))
 				{
 					isDefeated = false;
 				}
 			}
-			else if (player2.Type == PlayerType.AI)
+			else if (otherPlayer.Type == PlayerType.AI)
 			{
-				aiHandicap += player2.HandicapInteger;
+				aiHandicap += otherPlayer.HandicapInteger;
 				aiCount++;
 				if (isFirstAI)
 				{
 					isFirstAI = false;
-					AIType1 = player2.AITypeData.AITypes[0];
-					AIDifficulty1 = player2.AIDifficulty;
+					AIType1 = otherPlayer.AITypeData.AITypes[0];
+					AIDifficulty1 = otherPlayer.AIDifficulty;
 				}
 				else
 				{
-					AIType2 = player2.AITypeData.AITypes[0];
-					AIDifficulty2 = player2.AIDifficulty;
+					AIType2 = otherPlayer.AITypeData.AITypes[0];
+					AIDifficulty2 = otherPlayer.AIDifficulty;
 				}
 			}
 		}
@@ -169,7 +169,7 @@ public class PlayerGameResult
 		{
 			// The score is kept in a long until the clamp at the end, because the chain of
 			// multipliers can pass int range.
-			long num = PScoreOverTime * 10;
+			long score = PScoreOverTime * 10;
 			if (PlayerKillToLossRatio > 0)
 			{
 				// This factor applies only above 10, which means a ratio over 550, and it is
@@ -181,103 +181,103 @@ public class PlayerGameResult
 				}
 				if (killRatioFactor > 10)
 				{
-					num *= killRatioFactor;
-					num /= 10;
+					score *= killRatioFactor;
+					score /= 10;
 				}
 			}
 			// One point for each full five minutes, added only from ten minutes up.
 			int fiveMinutePeriods = TotalGameTime / 60 / 5;
 			if (fiveMinutePeriods > 1)
 			{
-				num += fiveMinutePeriods;
+				score += fiveMinutePeriods;
 			}
 			if (!Options.HasUsedCheats && IsVictory)
 			{
-				num += 300;
+				score += 300;
 			}
 			// Cheat-free games are multiplied by 75. Games with cheats are divided by 1000 and
 			// kept at a minimum of 1.
 			if (!Options.HasUsedCheats)
 			{
-				num *= 75;
+				score *= 75;
 			}
 			else
 			{
-				num /= 1000;
-				if (num < 1)
+				score /= 1000;
+				if (score < 1)
 				{
-					num = 1L;
+					score = 1L;
 				}
 			}
 			// FInt.IntValue drops the fraction, so a difficulty below 1 makes the score zero.
-			num *= AIDifficulty1.IntValue;
-			num *= AIDifficulty2.IntValue;
+			score *= AIDifficulty1.IntValue;
+			score *= AIDifficulty2.IntValue;
 			switch (Options.FowType)
 			{
 			case FogOfWarType.None:
-				num /= 4;
+				score /= 4;
 				break;
 			case FogOfWarType.PlanetOwnershipAlwaysVisible:
-				num /= 2;
+				score /= 2;
 				break;
 			case FogOfWarType.Extra:
-				num *= 2;
+				score *= 2;
 				break;
 			}
 			// Only the first of these three mods that is set takes effect.
 			if (Options.AIMods[5])
 			{
-				num /= 50;
+				score /= 50;
 			}
 			else if (Options.AIMods[3])
 			{
-				num /= 25;
+				score /= 25;
 			}
 			else if (Options.AIMods[2])
 			{
-				num *= 25;
+				score *= 25;
 			}
 			if (Options.AIMinorFactions[12] >= 1)
 			{
-				num /= 2;
+				score /= 2;
 			}
 			if (Options.AIMinorFactions[18] >= 1)
 			{
-				num /= 2;
+				score /= 2;
 			}
 			if (Options.AIMinorFactions[15] >= 1)
 			{
-				num /= 2;
+				score /= 2;
 			}
 			if (Options.AIMods[4])
 			{
-				num = num * 3 / 2;
+				score = score * 3 / 2;
 			}
 			if (Options.AIMods[1])
 			{
-				num = num * 7 / 6;
+				score = score * 7 / 6;
 			}
 			// Each handicap point above the AI divides the score, so a difference of 2 gives
 			// score*50. A negative difference multiplies by its size/100. A difference between 0
 			// and 1 gives IntValue 0 and leaves the score as it is.
 			if (HandicapDiff.IntValue > 0)
 			{
-				num = num * 100 / HandicapDiff.IntValue;
+				score = score * 100 / HandicapDiff.IntValue;
 			}
 			else if (HandicapDiff < 0)
 			{
-				num = num * -HandicapDiff.IntValue / 100;
+				score = score * -HandicapDiff.IntValue / 100;
 			}
 			// Games under one hour are capped at 100000.
-			if (TotalGameTime < 3600 && num > 100000)
+			if (TotalGameTime < 3600 && score > 100000)
 			{
-				num = 100000L;
+				score = 100000L;
 			}
-			if (num > 2147483647L)
+			if (score > 2147483647L)
 			{
 				return int.MaxValue;
 			}
-			return (int)num;
+			return (int)score;
 		}
 	}
 
@@ -313,31 +313,31 @@ public class PlayerGameResult
 	public static PlayerGameResult DeserializeFromString(string SerializedString)
 	{
 		PlayerGameResult playerGameResult = new PlayerGameResult();
-		string[] array = SerializedString.Split(new char[]
+		string[] fields = SerializedString.Split(new char[]
 		{
 			'³'
 		});
-		playerGameResult.IsVictory = Configuration.ReadBool(array[0]);
-		playerGameResult.IsGameOver = Configuration.ReadBool(array[1]);
-		playerGameResult.MapSeed = System.Convert.ToInt32(array[2]);
-		playerGameResult.TotalTeamScore = System.Convert.ToInt32(array[3]);
-		playerGameResult.TotalPlayerScore = System.Convert.ToInt32(array[4]);
-		playerGameResult.TotalPlayers = System.Convert.ToInt32(array[5]);
-		playerGameResult.TotalGameTime = System.Convert.ToInt32(array[6]);
-		playerGameResult.PlayerKillToLossRatio = System.Convert.ToInt32(array[7]);
-		playerGameResult.TeamKillToLossRatio = System.Convert.ToInt32(array[8]);
-		playerGameResult.TotalPlayerKills = System.Convert.ToInt32(array[9]);
-		playerGameResult.MostBuiltPlayerShipCount = System.Convert.ToInt32(array[10]);
-		playerGameResult.MapSeed = System.Convert.ToInt32(array[11]);
-		playerGameResult.PlayerNames = array[12];
-		playerGameResult.AIType1 = (AIType)System.Convert.ToInt32(array[13]);
-		playerGameResult.AIType2 = (AIType)System.Convert.ToInt32(array[14]);
-		playerGameResult.MostBuiltPlayerShip = (ForegroundObjectType)System.Convert.ToInt32(array[15]);
+		playerGameResult.IsVictory = Configuration.ReadBool(fields[0]);
+		playerGameResult.IsGameOver = Configuration.ReadBool(fields[1]);
+		playerGameResult.MapSeed = System.Convert.ToInt32(fields[2]);
+		playerGameResult.TotalTeamScore = System.Convert.ToInt32(fields[3]);
+		playerGameResult.TotalPlayerScore = System.Convert.ToInt32(fields[4]);
+		playerGameResult.TotalPlayers = System.Convert.ToInt32(fields[5]);
+		playerGameResult.TotalGameTime = System.Convert.ToInt32(fields[6]);
+		playerGameResult.PlayerKillToLossRatio = System.Convert.ToInt32(fields[7]);
+		playerGameResult.TeamKillToLossRatio = System.Convert.ToInt32(fields[8]);
+		playerGameResult.TotalPlayerKills = System.Convert.ToInt32(fields[9]);
+		playerGameResult.MostBuiltPlayerShipCount = System.Convert.ToInt32(fields[10]);
+		playerGameResult.MapSeed = System.Convert.ToInt32(fields[11]);
+		playerGameResult.PlayerNames = fields[12];
+		playerGameResult.AIType1 = (AIType)System.Convert.ToInt32(fields[13]);
+		playerGameResult.AIType2 = (AIType)System.Convert.ToInt32(fields[14]);
+		playerGameResult.MostBuiltPlayerShip = (ForegroundObjectType)System.Convert.ToInt32(fields[15]);
 		// FInt fields are stored as their raw value and rebuilt with Create(raw, false).
-		playerGameResult.AIDifficulty1 = FInt.Create(System.Convert.ToInt64(array[16]), false);
-		playerGameResult.AIDifficulty2 = FInt.Create(System.Convert.ToInt64(array[17]), false);
-		playerGameResult.HandicapDiff = FInt.Create(System.Convert.ToInt64(array[18]), false);
-		playerGameResult.Options.ReadStateString(array[19], false);
+		playerGameResult.AIDifficulty1 = FInt.Create(System.Convert.ToInt64(fields[16]), false);
+		playerGameResult.AIDifficulty2 = FInt.Create(System.Convert.ToInt64(fields[17]), false);
+		playerGameResult.HandicapDiff = FInt.Create(System.Convert.ToInt64(fields[18]), false);
+		playerGameResult.Options.ReadStateString(fields[19], false);
 		return playerGameResult;
 	}
 }
