@@ -1829,11 +1829,11 @@ public partial class GameSettings
                             if ( strValue.Trim().Length > 0 )
 						    {
 							    string[] split2 = strValue.Split( ',' );
-							    foreach ( string str2 in split2 )
+							    foreach ( string indexText in split2 )
 							    {
 								    // The indices are used directly on a fixed array of 7. An
 								    // out-of-range index throws, and the whole parse fails.
-								    toReturn.ExpansionsDisabled[Convert.ToInt32( str2 )] = true;
+								    toReturn.ExpansionsDisabled[Convert.ToInt32( indexText )] = true;
 							    }
 						    }
 						    break;
@@ -1843,11 +1843,11 @@ public partial class GameSettings
 						    if ( strValue.Trim().Length > 0 )
 						    {
 							    string[] split2 = strValue.Split( ',' );
-							    foreach ( string str2 in split2 )
+							    foreach ( string indexText in split2 )
 							    {
 								    // The indices address the fixed 11-element LastAIMods array.
 								    // An index of 11 or more throws, and the whole load fails.
-								    toReturn.LastAIMods[Convert.ToInt32( str2 )] = true;
+								    toReturn.LastAIMods[Convert.ToInt32( indexText )] = true;
 							    }
 						    }
 						    break;
@@ -1877,9 +1877,9 @@ public partial class GameSettings
                         }
                                 else
                         {
-                                    foreach (string str2 in split2)
+                                    foreach (string indexText in split2)
                                     {
-                                        int index = Convert.ToInt32(str2);
+                                        int index = Convert.ToInt32(indexText);
                                         toReturn.LastFirstAIPlayerPlots[index] = AIPlotData.Dictionary[index].DefaultIntensity;
                         }
                     }
@@ -1907,9 +1907,9 @@ public partial class GameSettings
                         }
                                 else
                         {
-                                    foreach (string str2 in split2)
+                                    foreach (string indexText in split2)
                                     {
-                                        int index = Convert.ToInt32(str2);
+                                        int index = Convert.ToInt32(indexText);
                                         toReturn.LastSecondAIPlayerPlots[index] = AIPlotData.Dictionary[index].DefaultIntensity;
                         }
                     }
@@ -1938,9 +1938,9 @@ public partial class GameSettings
                         }
                                 else
                         {
-                                    foreach (string str2 in split2)
+                                    foreach (string indexText in split2)
                                     {
-                                        int index = Convert.ToInt32(str2);
+                                        int index = Convert.ToInt32(indexText);
                                         toReturn.LastAIMinorFactions[index] = AIMinorFactionData.Dictionary[index].DefaultIntensity;
                         }
                     }
@@ -1958,9 +1958,9 @@ public partial class GameSettings
 						    else if ( strValue.Trim().Length > 0 )
 						    {
 							    string[] split2 = strValue.Split( '|' );
-							    foreach ( string str2 in split2 )
+							    foreach ( string templateState in split2 )
 							    {
-								    toReturn.ConstructionTemplates.Add( ConstructionTemplate.ReadFromStateString( str2 ) );
+								    toReturn.ConstructionTemplates.Add( ConstructionTemplate.ReadFromStateString( templateState ) );
 							    }
 						    }
 						    break;
@@ -1972,9 +1972,9 @@ public partial class GameSettings
                                 // Profiles are separated by '|', so a profile's own serialized
                                 // text must not contain '|' or ':'.
                                 string[] split2 = strValue.Split( '|' );
-                                foreach ( string str2 in split2 )
+                                foreach ( string serializedProfile in split2 )
                                 {
-                                    toReturn.PlayerProfiles.Add( PlayerProfile.DeserializeFromString( str2 ) );
+                                    toReturn.PlayerProfiles.Add( PlayerProfile.DeserializeFromString( serializedProfile ) );
                                 }
                             }
                             break;
@@ -2064,11 +2064,11 @@ public partial class GameSettings
                             // renamed, drops only that bind and leaves its default in place.
                             KeyBind bind = (KeyBind)Enum.Parse( typeof( KeyBind ), splitvalue[0] );
                             KeyCode keyboardKey = (KeyCode)Enum.Parse( typeof( KeyCode ), splitvalue[1] );
-                            KeyCode key2 = (KeyCode)Enum.Parse( typeof( KeyCode ), splitvalue[2] );
-                            KeyCode key3 = (KeyCode)Enum.Parse( typeof( KeyCode ), splitvalue[3] );
+                            KeyCode modifierKey1 = (KeyCode)Enum.Parse( typeof( KeyCode ), splitvalue[2] );
+                            KeyCode modifierKey2 = (KeyCode)Enum.Parse( typeof( KeyCode ), splitvalue[3] );
                             KeyCode mouseKey = (KeyCode)Enum.Parse( typeof( KeyCode ), splitvalue[4] );
                             KeyCode joystickKey = (KeyCode)Enum.Parse( typeof( KeyCode ), splitvalue[5] );
-                            this.Bindings.ReassignBinding( bind, keyboardKey, key2, key3, mouseKey, joystickKey );
+                            this.Bindings.ReassignBinding( bind, keyboardKey, modifierKey1, modifierKey2, mouseKey, joystickKey );
                         }
                         catch
                         {
