@@ -389,27 +389,27 @@ public partial class Game
 						{
 							int viewportRight = ViewportX + ViewportWidth;
 							int viewportBottom = ViewportY + ViewportHeight;
-							ForegroundObject obj;
+							ForegroundObject unit;
 							for (int itr = fgPlayerUnits.Count - 1; itr >= 0; itr--)
 							{
-								obj = fgPlayerUnits[itr];
-								if (obj.IsSelectedNonSim)
-									obj.IsSelectedNonSim = true;
+								unit = fgPlayerUnits[itr];
+								if (unit.IsSelectedNonSim)
+									unit.IsSelectedNonSim = true;
 							}
 							if (objectWithCursorOver != null)
 							{
 								bool wasSelected = false;
 								ZenmevelRectangle rect;
-								foreach (ForegroundObject obj2 in fgPlayerUnits)
+								foreach (ForegroundObject candidateUnit in fgPlayerUnits)
 								{
 									bool shouldSelect = false;
-									if (obj2.UnitData.Immutable.Type == objectWithCursorOver.UnitData.Immutable.Type)
+									if (candidateUnit.UnitData.Immutable.Type == objectWithCursorOver.UnitData.Immutable.Type)
 									{
 										shouldSelect = true;
 									}
 									else if (isSecondRapidClick)
 									{
-										switch (obj2.UnitData.Immutable.ShipType)
+										switch (candidateUnit.UnitData.Immutable.ShipType)
 										{
 											case ShipType.HumanMinerCombatShip:
 											case ShipType.ZenithRefugeeCombatShip:
@@ -419,31 +419,31 @@ public partial class Game
 												// For these ship types the tier is matched by the
 												// suffix of the type name, so normal, advanced and
 												// command ships are grouped separately.
-												if (obj2.UnitData.Immutable.Type.ToString().EndsWith("NormalCombatShip") && objectWithCursorOver.UnitData.Immutable.Type.ToString().EndsWith("NormalCombatShip"))
+												if (candidateUnit.UnitData.Immutable.Type.ToString().EndsWith("NormalCombatShip") && objectWithCursorOver.UnitData.Immutable.Type.ToString().EndsWith("NormalCombatShip"))
 													shouldSelect = true;
-												else if (obj2.UnitData.Immutable.Type.ToString().EndsWith("AdvancedCombatShip") && objectWithCursorOver.UnitData.Immutable.Type.ToString().EndsWith("AdvancedCombatShip"))
+												else if (candidateUnit.UnitData.Immutable.Type.ToString().EndsWith("AdvancedCombatShip") && objectWithCursorOver.UnitData.Immutable.Type.ToString().EndsWith("AdvancedCombatShip"))
 													shouldSelect = true;
-												else if (obj2.UnitData.Immutable.Type.ToString().EndsWith("CommandShip") && objectWithCursorOver.UnitData.Immutable.Type.ToString().EndsWith("CommandShip"))
+												else if (candidateUnit.UnitData.Immutable.Type.ToString().EndsWith("CommandShip") && objectWithCursorOver.UnitData.Immutable.Type.ToString().EndsWith("CommandShip"))
 													shouldSelect = true;
 												break;
 											default:
-												if (obj2.UnitData.Immutable.ShipType == objectWithCursorOver.UnitData.Immutable.ShipType)
+												if (candidateUnit.UnitData.Immutable.ShipType == objectWithCursorOver.UnitData.Immutable.ShipType)
 													shouldSelect = true;
 												break;
 										}
 									}
 									if (!shouldSelect)
 										continue;
-									rect = obj2.CalculateDisplayBounds();
+									rect = candidateUnit.CalculateDisplayBounds();
 									// Only units whose display bounds overlap the viewport are
 									// added by a double-click.
 									if (rect.Right < ViewportX || rect.Bottom < ViewportY || rect.X > viewportRight || rect.Y > viewportBottom)
 										continue;
-									wasSelected = obj2.IsSelectedNonSim;
+									wasSelected = candidateUnit.IsSelectedNonSim;
 									// Holding key bind 8 deselects the matched units instead of
 									// selecting them.
-									obj2.IsSelectedNonSim = !ActiveKeyBinds[8];
-									if (wasSelected != obj2.IsSelectedNonSim)
+									candidateUnit.IsSelectedNonSim = !ActiveKeyBinds[8];
+									if (wasSelected != candidateUnit.IsSelectedNonSim)
 										PlaySoundIfNotPlaying("SelectUnits", SoundType.Interface);
 								}
 								// The release would otherwise run a box selection that replaces
@@ -522,10 +522,10 @@ public partial class Game
 					}
 					if (assignAll > -999)
 					{
-						foreach (Planet planet2 in allPlanets)
+						foreach (Planet planet in allPlanets)
 						{
-							if (planet2.ControllingPlayer < 0 && planet2.IsValidStartingPosition)
-								Instance.RequestPlanetControl(planet2.PlanetNumber, assignAll);
+							if (planet.ControllingPlayer < 0 && planet.IsValidStartingPosition)
+								Instance.RequestPlanetControl(planet.PlanetNumber, assignAll);
 						}
 					}
 				}
