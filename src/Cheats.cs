@@ -1124,13 +1124,13 @@ public class Cheats {
                 {
                     // Each player that reports it should receive experience gets 1000. This
                     // variant gives 1000, and the next branch gives 10000000.
-                    Player player0;
+                    Player eachPlayer;
                     for ( int i = 0; i < Game.Instance.players.Length; i++ )
                     {
-                        player0 = Game.Instance.players[i];
-                        if ( !player0.GetShouldReceiveExperiencePoints() )
+                        eachPlayer = Game.Instance.players[i];
+                        if ( !eachPlayer.GetShouldReceiveExperiencePoints() )
                             continue;
-                        player0.GainExperience( 1000 );
+                        eachPlayer.GainExperience( 1000 );
                     }
                 }
                 else if(Text == Language.Current.GetValue("Cheat_GiveAllChampionUnlocks") )
@@ -1144,13 +1144,13 @@ public class Cheats {
                 }
                 else if ( Text == Language.Current.GetValue( "Cheat_GiveChampionManyLevels" ) )
                 {
-                    Player player0;
+                    Player eachPlayer;
                     for ( int i = 0; i < Game.Instance.players.Length; i++ )
                     {
-                        player0 = Game.Instance.players[i];
-                        if ( !player0.GetShouldReceiveExperiencePoints() )
+                        eachPlayer = Game.Instance.players[i];
+                        if ( !eachPlayer.GetShouldReceiveExperiencePoints() )
                             continue;
-                        player0.GainExperience( 10000000 );
+                        eachPlayer.GainExperience( 10000000 );
                     }
                 }
                 else if(Text == Language.Current.GetValue("Cheat_AddDarkSpire"))
