@@ -4,101 +4,101 @@ public partial class Buy
 	{
 		// An empty ShipType means the general buy list; any other value limits the adds to that
 		// one modular family.
-		bool flag = IsForModularShipType == ShipType.None;
+		bool isGeneralList = IsForModularShipType == ShipType.None;
 		// A request for exactly mark 5 also adds the modular families (riot, spire corvette,
 		// protector) even when no modular ship type is given.
-		bool flag2 = StartingMark == 5 && EndingMark == 5;
+		bool isMarkFiveOnly = StartingMark == 5 && EndingMark == 5;
 		if (!Game.Instance.Options.HasStarships)
 		{
 			return;
 		}
-		if (flag)
+		if (isGeneralList)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.LightStarship, ForegroundObjectType.Flagship, ForegroundObjectType.FlagshipIII, ForegroundObjectType.FlagshipIV, ForegroundObjectType.FlagshipV);
 		}
-		if (flag)
+		if (isGeneralList)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.ZenithStarshipI, ForegroundObjectType.ZenithStarshipII, ForegroundObjectType.ZinthStarship, ForegroundObjectType.ZenithStarshipIV, ForegroundObjectType.ZenithStarshipV);
 		}
-		if (flag)
+		if (isGeneralList)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.SpireStarshipI, ForegroundObjectType.SpireStarshipII, ForegroundObjectType.SpireStarship, ForegroundObjectType.SpireStarshipIV, ForegroundObjectType.SpireStarshipV);
 		}
-		if (flag)
+		if (isGeneralList)
 		{
 			// Without cloaking, marks 3 to 5 of this line are None, so only the first two raid
 			// marks can be added.
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.RaidStarship, ForegroundObjectType.RaidStarshipII, Game.Instance.Options.HasCloaking ? ForegroundObjectType.CloakedRaidStarship : ForegroundObjectType.None, Game.Instance.Options.HasCloaking ? ForegroundObjectType.CloakFieldStarship : ForegroundObjectType.None, Game.Instance.Options.HasCloaking ? ForegroundObjectType.CloakFieldStarshipII : ForegroundObjectType.None);
 		}
-		if (Game.Instance.Options.HasParasites && flag)
+		if (Game.Instance.Options.HasParasites && isGeneralList)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.LeechStarship, ForegroundObjectType.LeechStarshipII, ForegroundObjectType.LeechStarshipIII, ForegroundObjectType.LeechStarshipIV, ForegroundObjectType.LeechStarshipV);
 		}
-		if (flag)
+		if (isGeneralList)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.Dreadnought, ForegroundObjectType.DreadnoughtII, ForegroundObjectType.DreadnoughtIII, ForegroundObjectType.DreadnoughtIV, ForegroundObjectType.DreadnoughtV);
 		}
-		if (flag)
+		if (isGeneralList)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.BomberStarship, ForegroundObjectType.BomberStarshipII, ForegroundObjectType.BomberStarshipIII, ForegroundObjectType.BomberStarshipIV, ForegroundObjectType.BomberStarshipV);
 		}
-		if (IsForModularShipType == ShipType.RiotStarship || flag2)
+		if (IsForModularShipType == ShipType.RiotStarship || isMarkFiveOnly)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.RiotControlStarshipI, ForegroundObjectType.RiotControlStarshipII, ForegroundObjectType.RiotControlStarshipIII);
 		}
 		if (Game.Instance.Options.EnabledExpansions[1] && Game.Instance.Options.HasCloaking)
 		{
-			if (flag)
+			if (isGeneralList)
 			{
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.CloakerStarship, ForegroundObjectType.CloakerStarshipII, ForegroundObjectType.CloakerStarshipIII);
 			}
-			if (flag)
+			if (isGeneralList)
 			{
 				// The four leading None entries put this type at mark 5 only.
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.None, ForegroundObjectType.None, ForegroundObjectType.None, ForegroundObjectType.None, ForegroundObjectType.BeamStarship);
 			}
-			// HasCloaking is already required by the enclosing block, so here only flag decides.
-			if (Game.Instance.Options.HasCloaking && flag)
+			// HasCloaking is already required by the enclosing block, so here only isGeneralList decides.
+			if (Game.Instance.Options.HasCloaking && isGeneralList)
 			{
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.None, ForegroundObjectType.None, ForegroundObjectType.None, ForegroundObjectType.None, ForegroundObjectType.WarbirdStarship);
 			}
 		}
-		if (Game.Instance.Options.EnabledExpansions[2] && flag)
+		if (Game.Instance.Options.EnabledExpansions[2] && isGeneralList)
 		{
 			// This line has no mark 5 type, so a mark-5-only request adds nothing from it.
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.NeinzulEnclaveStarship, ForegroundObjectType.NeinzulEnclaveStarshipII, ForegroundObjectType.NeinzulEnclaveStarshipIII, ForegroundObjectType.NeinzulEnclaveStarshipIV);
 		}
-		if (Game.Instance.Options.EnabledExpansions[4] && (IsForModularShipType == ShipType.SpireCorvette || flag2))
+		if (Game.Instance.Options.EnabledExpansions[4] && (IsForModularShipType == ShipType.SpireCorvette || isMarkFiveOnly))
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.SpireCorvette, ForegroundObjectType.SpireCorvetteII, ForegroundObjectType.SpireCorvetteIII, ForegroundObjectType.SpireCorvetteIV, ForegroundObjectType.CoreSpireCorvette);
 		}
 		if (Game.Instance.Options.EnabledExpansions[5])
 		{
-			if (flag)
+			if (isGeneralList)
 			{
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.ZenithDevestator, ForegroundObjectType.ZenithDevestatorII, ForegroundObjectType.ZenithDevestatorIII, ForegroundObjectType.ZenithDevestatorIV, ForegroundObjectType.CoreZenithDevestator);
 			}
-			if (IsForModularShipType == ShipType.ProtectorStarship || flag2)
+			if (IsForModularShipType == ShipType.ProtectorStarship || isMarkFiveOnly)
 			{
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.ProtectorStarship, ForegroundObjectType.ProtectorStarshipII, ForegroundObjectType.ProtectorStarshipIII, ForegroundObjectType.ProtectorStarshipIV, ForegroundObjectType.CoreProtectorStarship);
 			}
 		}
 		if (Game.Instance.Options.EnabledExpansions[6])
 		{
-			if (flag)
+			if (isGeneralList)
 			{
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.NeinzulCombatCarrier, ForegroundObjectType.NeinzulCombatCarrierII, ForegroundObjectType.NeinzulCombatCarrierIII, ForegroundObjectType.NeinzulCombatCarrierIV, ForegroundObjectType.CoreNeinzulCombatCarrier);
 			}
-			if (flag)
+			if (isGeneralList)
 			{
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.LightningStarship, ForegroundObjectType.LightningStarshipII, ForegroundObjectType.LightningStarshipIII, ForegroundObjectType.LightningStarshipIV, ForegroundObjectType.LightningStarshipV);
 			}
-			if (flag)
+			if (isGeneralList)
 			{
 				CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.TranslocatorStarship, ForegroundObjectType.TranslocatorStarshipII, ForegroundObjectType.TranslocatorStarshipIII, ForegroundObjectType.TranslocatorStarshipIV, ForegroundObjectType.TranslocatorStarshipV);
 			}
 		}
-		if (flag)
+		if (isGeneralList)
 		{
 			CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.ScoutStarship, ForegroundObjectType.ScoutStarshipII, ForegroundObjectType.ScoutStarshipIII, ForegroundObjectType.ScoutStarshipIV);
 		}
@@ -123,31 +123,31 @@ public partial class Buy
 	/// </summary>
 	private void CtorHelperAddTypesByMarks(int StartingMark, int EndingMark, params ForegroundObjectType[] TypesByMark)
 	{
-		ForegroundObjectType type = ((TypesByMark.Length > 0) ? TypesByMark[0] : ForegroundObjectType.None);
-		ForegroundObjectType type2 = ((TypesByMark.Length > 1) ? TypesByMark[1] : ForegroundObjectType.None);
-		ForegroundObjectType type3 = ((TypesByMark.Length > 2) ? TypesByMark[2] : ForegroundObjectType.None);
-		ForegroundObjectType type4 = ((TypesByMark.Length > 3) ? TypesByMark[3] : ForegroundObjectType.None);
-		ForegroundObjectType type5 = ((TypesByMark.Length > 4) ? TypesByMark[4] : ForegroundObjectType.None);
+		ForegroundObjectType mark1Type = ((TypesByMark.Length > 0) ? TypesByMark[0] : ForegroundObjectType.None);
+		ForegroundObjectType mark2Type = ((TypesByMark.Length > 1) ? TypesByMark[1] : ForegroundObjectType.None);
+		ForegroundObjectType mark3Type = ((TypesByMark.Length > 2) ? TypesByMark[2] : ForegroundObjectType.None);
+		ForegroundObjectType mark4Type = ((TypesByMark.Length > 3) ? TypesByMark[3] : ForegroundObjectType.None);
+		ForegroundObjectType mark5Type = ((TypesByMark.Length > 4) ? TypesByMark[4] : ForegroundObjectType.None);
 		// Comparing against 0 means None, which callers pass to leave a mark without a type.
-		if (type != 0 && StartingMark <= 1 && EndingMark >= 1)
+		if (mark1Type != 0 && StartingMark <= 1 && EndingMark >= 1)
 		{
-			AddSubType(type);
+			AddSubType(mark1Type);
 		}
-		if (type2 != 0 && StartingMark <= 2 && EndingMark >= 2)
+		if (mark2Type != 0 && StartingMark <= 2 && EndingMark >= 2)
 		{
-			AddSubType(type2);
+			AddSubType(mark2Type);
 		}
-		if (type3 != 0 && StartingMark <= 3 && EndingMark >= 3)
+		if (mark3Type != 0 && StartingMark <= 3 && EndingMark >= 3)
 		{
-			AddSubType(type3);
+			AddSubType(mark3Type);
 		}
-		if (type4 != 0 && StartingMark <= 4 && EndingMark >= 4)
+		if (mark4Type != 0 && StartingMark <= 4 && EndingMark >= 4)
 		{
-			AddSubType(type4);
+			AddSubType(mark4Type);
 		}
-		if (type5 != 0 && StartingMark <= 5 && EndingMark >= 5)
+		if (mark5Type != 0 && StartingMark <= 5 && EndingMark >= 5)
 		{
-			AddSubType(type5);
+			AddSubType(mark5Type);
 		}
 	}
 
