@@ -86,10 +86,10 @@ public partial class Game {
                     rollup.PlanetHasSupply = rollup.BasicTeamNumber == Player.PlayerToTeam(planet.ControllingPlayer, true);
                     if ( !rollup.PlanetHasSupply ) {
                         for ( int linkedLoop = 0; linkedLoop < planet.LinkedPlanets.Count; linkedLoop++ ) {
-                            Planet planet2 = planet.LinkedPlanets[linkedLoop];
-                            if ( planet2.IsDestroyed )
+                            Planet linked = planet.LinkedPlanets[linkedLoop];
+                            if ( linked.IsDestroyed )
                                 continue;
-                            if (rollup.BasicTeamNumber == Player.PlayerToTeam(planet2.ControllingPlayer, true)) {
+                            if (rollup.BasicTeamNumber == Player.PlayerToTeam(linked.ControllingPlayer, true)) {
                                 rollup.PlanetHasSupply = true;
                                 break;
                             }
@@ -149,9 +149,9 @@ public partial class Game {
             if ( RequireVisibility && PlayerToCheckFriendlinessFor >= 8 )
                 RequireVisibility = false;
 
-        List<Planet> list = Instance.planets;
-        for ( int i = 0; i < list.Count; i++ ) {
-                Planet planet = list[i];
+        List<Planet> allPlanets = Instance.planets;
+        for ( int i = 0; i < allPlanets.Count; i++ ) {
+                Planet planet = allPlanets[i];
                 if ( planet.IsOffroad ) {
                     planet.HasFriendlyPathToOtherPlanet = false;
                     planet.DistanceFromOtherPlanet = -1;
@@ -177,7 +177,7 @@ public partial class Game {
             curDistance++;
             changesMade = 0;
 
-            foreach (Planet planet in list) {
+            foreach (Planet planet in allPlanets) {
                 if ( planet.IsObstacle || planet.IsOffroad )
                     continue;
                 if ( RequireVisibility && !planet.KnownToHumans() )
@@ -215,7 +215,7 @@ public partial class Game {
             curDistance++;
             changesMade = 0;
 
-            foreach (Planet planet in list) {
+            foreach (Planet planet in allPlanets) {
                 if ( planet.IsObstacle || planet.IsOffroad )
                     continue;
                 if ( RequireVisibility && !planet.KnownToHumans() )
