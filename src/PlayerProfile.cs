@@ -64,12 +64,12 @@ public class PlayerProfile
 		PlayerName = Configuration.GetSanitizedStringForStringBasedSerialization(PlayerName);
 		Builder.Append(PlayerName).Append('°');
 		Builder.Append(ColorMath.SerializeToInt(PreferredColor).ToString()).Append('°');
-		bool flag = true;
+		bool isFirstEntry = true;
 		foreach (KeyValuePair<int, PlayerGameResult> bestMapResult in BestMapResults)
 		{
-			if (flag)
+			if (isFirstEntry)
 			{
-				flag = false;
+				isFirstEntry = false;
 			}
 			else
 			{
@@ -81,12 +81,12 @@ public class PlayerProfile
 			bestMapResult.Value.WriteStateToStringBuilder(Builder);
 		}
 		Builder.Append('°');
-		flag = true;
+		isFirstEntry = true;
 		foreach (KeyValuePair<AchievementType, System.DateTime> completedAchievement in CompletedAchievements)
 		{
-			if (flag)
+			if (isFirstEntry)
 			{
-				flag = false;
+				isFirstEntry = false;
 			}
 			else
 			{
@@ -103,54 +103,54 @@ public class PlayerProfile
 	public static PlayerProfile DeserializeFromString(string SerializedString)
 	{
 		PlayerProfile playerProfile = new PlayerProfile();
-		string[] array = SerializedString.Split(new char[]
+		string[] fields = SerializedString.Split(new char[]
 		{
 			'°'
 		});
-		playerProfile.PlayerName = array[1];
-		playerProfile.PreferredColor = ColorMath.DeserializeFromInt(System.Convert.ToInt32(array[2]));
+		playerProfile.PlayerName = fields[1];
+		playerProfile.PreferredColor = ColorMath.DeserializeFromInt(System.Convert.ToInt32(fields[2]));
 		// An empty section means no entries. Splitting it anyway would hand ToInt32 an empty
 		// string.
-		if (array[3].Trim().Length > 0)
+		if (fields[3].Trim().Length > 0)
 		{
-			string[] array2 = array[3].Split(new char[]
+			string[] mapResultEntries = fields[3].Split(new char[]
 			{
 				'±'
 			});
-			string[] array3 = array2;
-			foreach (string text in array3)
+			string[] mapResultEntriesToRead = mapResultEntries;
+			foreach (string mapResultEntry in mapResultEntriesToRead)
 			{
-				string[] array4 = text.Split(new char[]
+				string[] mapResultParts = mapResultEntry.Split(new char[]
 				{
 					'²'
 				});
-				int @int = System.Convert.ToInt32(array4[0]);
-				PlayerGameResult value = PlayerGameResult.DeserializeFromString(array4[1]);
-				playerProfile.BestMapResults.Add(@int, value);
+				int mapSeed = System.Convert.ToInt32(mapResultParts[0]);
+				PlayerGameResult mapResult = PlayerGameResult.DeserializeFromString(mapResultParts[1]);
+				playerProfile.BestMapResults.Add(mapSeed, mapResult);
 			}
 		}
-		if (array[4].Trim().Length > 0)
+		if (fields[4].Trim().Length > 0)
 		{
-			string[] array5 = array[4].Split(new char[]
+			string[] achievementEntries = fields[4].Split(new char[]
 			{
 				'±'
 			});
-			string[] array6 = array5;
-			foreach (string text2 in array6)
+			string[] achievementEntriesToRead = achievementEntries;
+			foreach (string achievementEntry in achievementEntriesToRead)
 			{
-				string[] array7 = text2.Split(new char[]
+				string[] achievementParts = achievementEntry.Split(new char[]
 				{
 					'²'
 				});
-				AchievementType key = (AchievementType)System.Convert.ToInt32(array7[0]);
-				System.DateTime value2 = System.DateTime.FromBinary(System.Convert.ToInt64(array7[1]));
-				playerProfile.CompletedAchievements.Add(key, value2);
+				AchievementType key = (AchievementType)System.Convert.ToInt32(achievementParts[0]);
+				System.DateTime completedDate = System.DateTime.FromBinary(System.Convert.ToInt64(achievementParts[1]));
+				playerProfile.CompletedAchievements.Add(key, completedDate);
 			}
 		}
 		// Older saves may stop after the achievements; then the welcome flag stays false.
-		if (array.Length > 5)
+		if (fields.Length > 5)
 		{
-			playerProfile.HasSeenLobbyWelcomeMessage = Configuration.ReadBool(array[5]);
+			playerProfile.HasSeenLobbyWelcomeMessage = Configuration.ReadBool(fields[5]);
 		}
 		return playerProfile;
 	}
