@@ -53,19 +53,19 @@ public partial class ForegroundObject
 		{
 			// With -1 in either index, the caller gives no scan position, so the resume-point
 			// check is skipped and the high-water mark is left as it is.
-			bool flag = PerformanceThrottling.CurrentPlanetIndex == -1 || PerformanceThrottling.CurrentFGObjectIndex == -1;
+			bool hasNoScanPosition = PerformanceThrottling.CurrentPlanetIndex == -1 || PerformanceThrottling.CurrentFGObjectIndex == -1;
 			// A throttled sweep resumes after the furthest (planet, object) pair reached in the
 			// previous cycle. With a mark of planet 3, object 10, the unit at planet 3, object 11,
 			// or on planet 4, syncs; the unit at planet 3, object 10, or on planet 2, waits. Later
 			// units get their turn even when the budget runs out early each cycle.
-			if (flag || Game.Instance.HighestPlanetIndexAISyncReachedLastTime < PerformanceThrottling.CurrentPlanetIndex || (Game.Instance.HighestPlanetIndexAISyncReachedLastTime == PerformanceThrottling.CurrentPlanetIndex && Game.Instance.HighestFGObjectIndexAISyncReachedLastTime < PerformanceThrottling.CurrentFGObjectIndex))
+			if (hasNoScanPosition || Game.Instance.HighestPlanetIndexAISyncReachedLastTime < PerformanceThrottling.CurrentPlanetIndex || (Game.Instance.HighestPlanetIndexAISyncReachedLastTime == PerformanceThrottling.CurrentPlanetIndex && Game.Instance.HighestFGObjectIndexAISyncReachedLastTime < PerformanceThrottling.CurrentFGObjectIndex))
 			{
 				AIUnit.SendStateToAI(this);
 				aiSyncsRemaining--;
 				// Stamping the cycle here keeps the same unit from syncing twice in one cycle,
 				// even when the sweep revisits it.
 				LastAISyncCycleNonSim = Game.Instance.CurrentAISyncCycleNonSim;
-				if (!flag)
+				if (!hasNoScanPosition)
 				{
 					Game.Instance.HighestPlanetIndexAISyncReachedLastTime = PerformanceThrottling.CurrentPlanetIndex;
 					Game.Instance.HighestFGObjectIndexAISyncReachedLastTime = PerformanceThrottling.CurrentFGObjectIndex;
@@ -98,11 +98,11 @@ public partial class ForegroundObject
 		if (CurrentPlanet != null)
 		{
 			CurrentPlanet.FgPlayerUnits.Remove(this);
-			foreach (global::PlanetUnitRollup item in CurrentPlanet.TeamUnits)
+			foreach (global::PlanetUnitRollup teamRollup in CurrentPlanet.TeamUnits)
 			{
-				if (IsAnotherOtherThanColdStorageChange || item.IsAITeam)
+				if (IsAnotherOtherThanColdStorageChange || teamRollup.IsAITeam)
 				{
-					item.RemoveShip(this);
+					teamRollup.RemoveShip(this);
 				}
 			}
 			// A unit with an interplanetary effect is also counted in the team tallies of every
@@ -113,20 +113,20 @@ public partial class ForegroundObject
 				for (int i = 0; i < CurrentPlanet.LinkedPlanets.Count; i++)
 				{
 					global::Planet planet = CurrentPlanet.LinkedPlanets[i];
-					foreach (global::PlanetUnitRollup item2 in planet.TeamUnits)
+					foreach (global::PlanetUnitRollup teamRollup in planet.TeamUnits)
 					{
-						if (IsAnotherOtherThanColdStorageChange || item2.IsAITeam)
+						if (IsAnotherOtherThanColdStorageChange || teamRollup.IsAITeam)
 						{
-							item2.RemoveShip(this);
+							teamRollup.RemoveShip(this);
 						}
 					}
 				}
 			}
-			foreach (global::PlanetUnitHumanRollup item3 in from mp in CurrentPlanet.PlayerUnits
+			foreach (global::PlanetUnitHumanRollup playerRollup in from mp in CurrentPlanet.PlayerUnits
 				where !mp.IsEmptyPlayer
 				select mp)
 			{
-				item3.RemoveShip(this);
+				playerRollup.RemoveShip(this);
 			}
 			if (UnitData.Immutable.IsWarpGateWave || UnitData.Immutable.IsWarpGateReinforce)
 			{
@@ -374,24 +374,24 @@ public partial class ForegroundObject
 			// player number directly.
 			CurrentRollup = value.TeamUnits[Player.PlayerToTeam(UnitData.PlayerNumber, false)];
 			CurrentMyRollup = value.PlayerUnits[UnitData.PlayerNumber];
-			foreach (PlanetUnitRollup item4 in CurrentPlanet.TeamUnits.Where((PlanetUnitRollup tu) => IsAnotherOtherThanColdStorageChange || tu.IsAITeam))
+			foreach (PlanetUnitRollup teamRollup in CurrentPlanet.TeamUnits.Where((PlanetUnitRollup tu) => IsAnotherOtherThanColdStorageChange || tu.IsAITeam))
 			{
-				item4.AddShip(this);
+				teamRollup.AddShip(this);
 			}
 			if (UnitData.Immutable.HasInterplanetaryEffect)
 			{
 				for (int j = 0; j < CurrentPlanet.LinkedPlanets.Count; j++)
 				{
-					global::Planet planet2 = CurrentPlanet.LinkedPlanets[j];
-					foreach (global::PlanetUnitRollup item5 in planet2.TeamUnits.Where((PlanetUnitRollup tu) => IsAnotherOtherThanColdStorageChange || tu.IsAITeam))
+					global::Planet planet = CurrentPlanet.LinkedPlanets[j];
+					foreach (global::PlanetUnitRollup teamRollup in planet.TeamUnits.Where((PlanetUnitRollup tu) => IsAnotherOtherThanColdStorageChange || tu.IsAITeam))
 					{
-						item5.AddShip(this);
+						teamRollup.AddShip(this);
 					}
 				}
 			}
-			foreach (PlanetUnitHumanRollup item6 in CurrentPlanet.PlayerUnits.Where((PlanetUnitHumanRollup mp) => !mp.IsEmptyPlayer))
+			foreach (PlanetUnitHumanRollup playerRollup in CurrentPlanet.PlayerUnits.Where((PlanetUnitHumanRollup mp) => !mp.IsEmptyPlayer))
 			{
-				item6.AddShip(this);
+				playerRollup.AddShip(this);
 			}
 			// Units flagged IsAtBottom go to the front of FgPlayerUnits; others are appended.
 			if (UnitData.Immutable.IsAtBottom)
