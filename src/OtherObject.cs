@@ -1118,9 +1118,9 @@ public class OtherObject
                                     // 2x bonus gives actualDamage 200 and a multiplier of 0.51, so
                                     // 200 damage done removes 102.
                                     FInt damageMultiplier = (FInt)totalBeamAttackAmount / (FInt)actualDamage + FInt.FromParts(0, 10); //rounding error calculation to make sure it *never* gets into an infinite loop
-                                    int totalDamageDone2;
-                                    TryHitTargetWithAreaDamage(enemyUnit, range, true, true, actualDamage, enemyUnit.UnitData.Immutable.CreatesForceField, out totalDamageDone2);
-                                    totalBeamAttackAmount -= ((FInt)totalDamageDone2 * damageMultiplier).ToInt();
+                                    int damageDone;
+                                    TryHitTargetWithAreaDamage(enemyUnit, range, true, true, actualDamage, enemyUnit.UnitData.Immutable.CreatesForceField, out damageDone);
+                                    totalBeamAttackAmount -= ((FInt)damageDone * damageMultiplier).ToInt();
                                     finalBeamTarget = enemyUnit;
                                 }
                                 for (int j = 0; j < objectsInTheLineOfFireSortedByRange.Length; j++)
@@ -1129,31 +1129,31 @@ public class OtherObject
                                 //OK, this one made it all the way through, lock it in
                                 if (totalBeamAttackAmount <= 0 && finalBeamTarget != null)
                                 {
-                                    int rangeToEdge2 = finalBeamTarget.WorkingRange;
+                                    int finalRangeToEdge = finalBeamTarget.WorkingRange;
                                     // A minimum of 10 keeps the shortened beam from collapsing
                                     // onto the beamer's own center when the last target's range
                                     // rounds to zero or goes negative after subtracting a force
                                     // field radius.
-                                    if (rangeToEdge2 < 10)
-                                        rangeToEdge2 = 10; //rounding error precaution
+                                    if (finalRangeToEdge < 10)
+                                        finalRangeToEdge = 10; //rounding error precaution
 
                                     if (i == -1)
                                     {
                                         if (isAlreadyExtended)
                                             beamer.BeamWeaponPoint = Mat.GetPointOnLine(beamer.LocationCenter, beamer.BeamWeaponPoint,
-                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, beamer.BeamWeaponPoint, range), rangeToEdge2);
+                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, beamer.BeamWeaponPoint, range), finalRangeToEdge);
                                         else if (targetObj != null)
                                             beamer.BeamWeaponPoint = Mat.GetPointOnLine(beamer.LocationCenter, targetObj.LocationCenter,
-                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, targetObj.LocationCenter, -1), rangeToEdge2);
+                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, targetObj.LocationCenter, -1), finalRangeToEdge);
                                     }
                                     else
                                     {
                                         if (isAlreadyExtended)
                                             beamer.ExtraBeamWeaponPoints[i] = Mat.GetPointOnLine(beamer.LocationCenter, beamer.ExtraBeamWeaponPoints[i],
-                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, beamer.ExtraBeamWeaponPoints[i], -1), rangeToEdge2);
+                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, beamer.ExtraBeamWeaponPoints[i], -1), finalRangeToEdge);
                                         else
                                             beamer.ExtraBeamWeaponPoints[i] = Mat.GetPointOnLine(beamer.LocationCenter, beamer.ExtraBeamWeaponPoints[i],
-                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, beamer.ExtraBeamWeaponPoints[i], -1), rangeToEdge2);
+                                                Mat.ApproxDistanceBetweenPointsFast(beamer.LocationCenter, beamer.ExtraBeamWeaponPoints[i], -1), finalRangeToEdge);
                                     }
                                 }
                             }
