@@ -237,13 +237,13 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         if (this.Tag == null || !(this.Tag is ForegroundUnitType))
                             return;
                         ForegroundUnitType tag = (ForegroundUnitType)this.Tag;
-                        int num = -1;
+                        int templateIndex = -1;
                         if (this.SecondaryTag != null && this.SecondaryTag is int)
-                            num = (int)this.SecondaryTag;
+                            templateIndex = (int)this.SecondaryTag;
                         this.ClickSound = "ButtonClick";
                         this.BgImage = GameButton.imgBuy;
                         this.CenterText = tag.Immutable.ButtonText;
-                        this.IsEnabled = Game.Instance.players[Game.Instance.relatedPlayer].GetHasTechForShipDesign(tag, num);
+                        this.IsEnabled = Game.Instance.players[Game.Instance.relatedPlayer].GetHasTechForShipDesign(tag, templateIndex);
                         this.Image = Game.Instance.GetGameImage("Buy/" + tag.Immutable.BuyText, TextureWrapMode.Clamp);
                         // Units without their own buy icon get the Fighter icon with the short
                         // name as text, so the button is never blank.
@@ -287,35 +287,35 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             if (tag.Group == "Hero" && tag.Type.ToString().Contains("Modules") && !Game.Instance.GameSettings.ShowBuildMenuForModularShipsInsteadOfShipDesignButton)
                             {
                                 int Row = 2;
-                                int num = 0;
-                                GameButton gameButton1 = Game.Instance.ButtonRows[Row][num];
-                                gameButton1.Tag = null;
-                                gameButton1.SecondaryTag = null;
-                                gameButton1.ParentButton = this;
-                                gameButton1.Type = GameButtonType.ChampionModuleMenuText;
-                                ++num;
-                                GameButton gameButton2 = Game.Instance.ButtonRows[Row][num];
-                                gameButton2.Tag = null;
-                                gameButton2.SecondaryTag = null;
-                                gameButton2.ParentButton = this;
-                                gameButton2.Type = GameButtonType.BuyMenuSpacer;
-                                ++num;
-                                GameButton gameButton3 = Game.Instance.ButtonRows[Row][num];
-                                gameButton3.Tag = null;
-                                gameButton3.SecondaryTag = null;
-                                gameButton3.ParentButton = this;
-                                gameButton3.Type = GameButtonType.BuyMenuSpacer;
-                                ++num;
+                                int column = 0;
+                                GameButton menuTextButton = Game.Instance.ButtonRows[Row][column];
+                                menuTextButton.Tag = null;
+                                menuTextButton.SecondaryTag = null;
+                                menuTextButton.ParentButton = this;
+                                menuTextButton.Type = GameButtonType.ChampionModuleMenuText;
+                                ++column;
+                                GameButton firstSpacerButton = Game.Instance.ButtonRows[Row][column];
+                                firstSpacerButton.Tag = null;
+                                firstSpacerButton.SecondaryTag = null;
+                                firstSpacerButton.ParentButton = this;
+                                firstSpacerButton.Type = GameButtonType.BuyMenuSpacer;
+                                ++column;
+                                GameButton secondSpacerButton = Game.Instance.ButtonRows[Row][column];
+                                secondSpacerButton.Tag = null;
+                                secondSpacerButton.SecondaryTag = null;
+                                secondSpacerButton.ParentButton = this;
+                                secondSpacerButton.Type = GameButtonType.BuyMenuSpacer;
+                                ++column;
                             }
                             else
                             {
-                                // Layout cursor. col is the row a new column restarts at, row/num1
-                                // is the current grid cell, and num2 is the deepest row used,
+                                // Layout cursor. col is the row a new column restarts at, row/column
+                                // is the current grid cell, and maxShopY is the deepest row used,
                                 // which ends up in MaxShopY.
                                 int col = 2;
                                 int row = 2;
-                                int num1 = 0;
-                                int num2 = 2;
+                                int column = 0;
+                                int maxShopY = 2;
                                 bool templateMode = false;
                                 // Template mode is chosen when any eligible subtype has modular
                                 // templates or a player design built on it. In that mode each unit
@@ -351,79 +351,79 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 ForegroundUnitType unitData = (ForegroundUnitType)null;
                                 if (templateMode)
                                 {
-                                    num2 = row;
-                                    bool flag1 = true;
-                                    for (int index1 = 0; index1 < tag.SubTypes.Count; ++index1)
+                                    maxShopY = row;
+                                    bool isFirst = true;
+                                    for (int subTypeIndex = 0; subTypeIndex < tag.SubTypes.Count; ++subTypeIndex)
                                     {
-                                        ForegroundObjectType subType = tag.SubTypes[index1];
+                                        ForegroundObjectType subType = tag.SubTypes[subTypeIndex];
                                         unitData = buildingPlayer.UnitTypes[(int)subType];
                                         if (this.HelperGetShouldActuallyIncludeBuyButtonFor(buildingObject, unitData, buildingPlayer))
                                         {
-                                            ++num2;
-                                            if (flag1)
+                                            ++maxShopY;
+                                            if (isFirst)
                                             {
-                                                flag1 = false;
+                                                isFirst = false;
                                             }
                                             else
                                             {
                                                 ++row;
-                                                num1 = 0;
+                                                column = 0;
                                             }
                                             if (Game.Instance.ButtonRows.Count <= row)
                                             {
                                                 this.Helper_LogNotEnoughRowsFor(this.type, templateMode, subType);
                                                 break;
                                             }
-                                            else if (Game.Instance.ButtonRows[row].Length <= num1)
+                                            else if (Game.Instance.ButtonRows[row].Length <= column)
                                             {
                                                 this.Helper_LogNotEnoughColumnsFor(this.type, templateMode, subType);
                                                 break;
                                             }
                                             else
                                             {
-                                                GameButton gameButton = Game.Instance.ButtonRows[row][num1];
+                                                GameButton gameButton = Game.Instance.ButtonRows[row][column];
                                                 gameButton.Tag = unitData;
                                                 gameButton.SecondaryTag = null;
                                                 gameButton.ParentButton = this;
                                                 gameButton.Type = GameButtonType.BuyType;
-                                                ++num1;
+                                                ++column;
                                                 // Cells after the base unit hold the templates that
                                                 // are not AI-only. SecondaryTag is set to the
-                                                // template index, which is num1 - 1. AI-only
+                                                // template index, which is column - 1. AI-only
                                                 // templates still use up a column and leave that
                                                 // cell empty.
                                                 if (unitData.Immutable.ModularShipTemplates != null && !unitData.Immutable.BuiltViaDirectPlacement)
                                                 {
-                                                    while (num1 - 1 < unitData.Immutable.ModularShipTemplates.Length && num1 < Game.Instance.ButtonRows[row].Length)
+                                                    while (column - 1 < unitData.Immutable.ModularShipTemplates.Length && column < Game.Instance.ButtonRows[row].Length)
                                                     {
-                                                        if (!unitData.Immutable.ModularShipTemplates[num1 - 1].GetIsAIOnly())
+                                                        if (!unitData.Immutable.ModularShipTemplates[column - 1].GetIsAIOnly())
                                                         {
-                                                            GameButton gameButton2 = Game.Instance.ButtonRows[row][num1];
-                                                            gameButton2.Tag = unitData;
-                                                            gameButton2.SecondaryTag = num1 - 1;
-                                                            gameButton2.ParentButton = this;
-                                                            gameButton2.Type = GameButtonType.BuyType;
+                                                            GameButton templateButton = Game.Instance.ButtonRows[row][column];
+                                                            templateButton.Tag = unitData;
+                                                            templateButton.SecondaryTag = column - 1;
+                                                            templateButton.ParentButton = this;
+                                                            templateButton.Type = GameButtonType.BuyType;
                                                         }
-                                                        ++num1;
+                                                        ++column;
                                                     }
-                                                    int num3 = 0;
+                                                    int designOrdinal = 0;
                                                     // Player designs are tagged -((player number + 1) *
                                                     // 100 + design ordinal). For example, player 0's
                                                     // third matching design becomes -(100 + 2) = -102.
                                                     // Player 2's first becomes -300.
-                                                    int num4 = (buildingPlayer.Number + 1) * 100;
-                                                    for (int index2 = 0; index2 < buildingPlayer.GalaxySettings.ShipDesigns.Count && num1 < Game.Instance.ButtonRows[row].Length; ++index2)
+                                                    int designTagBase = (buildingPlayer.Number + 1) * 100;
+                                                    for (int designIndex = 0; designIndex < buildingPlayer.GalaxySettings.ShipDesigns.Count && column < Game.Instance.ButtonRows[row].Length; ++designIndex)
                                                     {
-                                                        ModularShipTemplate design = buildingPlayer.GalaxySettings.ShipDesigns[index2].Design;
+                                                        ModularShipTemplate design = buildingPlayer.GalaxySettings.ShipDesigns[designIndex].Design;
                                                         if (design.ParentShipType == unitData.Immutable.Type)
                                                         {
-                                                            GameButton gameButton2 = Game.Instance.ButtonRows[row][num1];
-                                                            gameButton2.Tag = unitData;
-                                                            gameButton2.SecondaryTag = -(num4 + num3);
-                                                            gameButton2.ParentButton = this;
-                                                            gameButton2.Type = GameButtonType.BuyType;
-                                                            ++num1;
-                                                            ++num3;
+                                                            GameButton designButton = Game.Instance.ButtonRows[row][column];
+                                                            designButton.Tag = unitData;
+                                                            designButton.SecondaryTag = -(designTagBase + designOrdinal);
+                                                            designButton.ParentButton = this;
+                                                            designButton.Type = GameButtonType.BuyType;
+                                                            ++column;
+                                                            ++designOrdinal;
                                                         }
                                                     }
                                                 }
@@ -444,45 +444,45 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     // Interleaved layout: each subcategory gets its own row, and
                                     // the nth entry of every subcategory shares column n. The
                                     // number of columns comes from the first subcategory only.
-                                    int num3 = tag.SubCategoryBuys[0].SubTypes.Count;
-                                    for (int index1 = 0; index1 < num3; ++index1)
+                                    int columnCount = tag.SubCategoryBuys[0].SubTypes.Count;
+                                    for (int entryIndex = 0; entryIndex < columnCount; ++entryIndex)
                                     {
-                                        for (int index2 = 0; index2 < tag.SubCategoryBuys.Length; ++index2)
+                                        for (int subCategoryIndex = 0; subCategoryIndex < tag.SubCategoryBuys.Length; ++subCategoryIndex)
                                         {
-                                            if (tag.SubCategoryBuys.Length > index2 && tag.SubCategoryBuys[index2].SubTypes.Count > index1)
+                                            if (tag.SubCategoryBuys.Length > subCategoryIndex && tag.SubCategoryBuys[subCategoryIndex].SubTypes.Count > entryIndex)
                                             {
-                                                ForegroundObjectType subType = tag.SubCategoryBuys[index2].SubTypes[index1];
+                                                ForegroundObjectType subType = tag.SubCategoryBuys[subCategoryIndex].SubTypes[entryIndex];
                                                 unitData = buildingPlayer.UnitTypes[(int)subType];
                                                 if (this.HelperGetShouldActuallyIncludeBuyButtonFor(buildingObject, unitData, buildingPlayer))
                                                 {
                                                     // The next subcategory goes one row down in the same
                                                     // column. The first subcategory of the next index
                                                     // starts a new column back at row 2.
-                                                    if (index1 > 0 || index2 > 0)
+                                                    if (entryIndex > 0 || subCategoryIndex > 0)
                                                     {
-                                                        if (index2 > 0)
+                                                        if (subCategoryIndex > 0)
                                                             ++row;
                                                         else
                                                         {
                                                             row = col;
-                                                            ++num1;
+                                                            ++column;
                                                         }
                                                     }
-                                                    if (row > num2)
-                                                        num2 = row;
+                                                    if (row > maxShopY)
+                                                        maxShopY = row;
                                                     if (Game.Instance.ButtonRows.Count <= row)
                                                     {
                                                         this.Helper_LogNotEnoughRowsFor(this.type, templateMode, subType);
                                                         break;
                                                     }
-                                                    else if (Game.Instance.ButtonRows[row].Length <= num1)
+                                                    else if (Game.Instance.ButtonRows[row].Length <= column)
                                                     {
                                                         this.Helper_LogNotEnoughColumnsFor(this.type, templateMode, subType);
                                                         break;
                                                     }
                                                     else
                                                     {
-                                                        GameButton gameButton = Game.Instance.ButtonRows[row][num1];
+                                                        GameButton gameButton = Game.Instance.ButtonRows[row][column];
                                                         gameButton.Tag = unitData;
                                                         gameButton.SecondaryTag = null;
                                                         gameButton.ParentButton = this;
@@ -495,64 +495,64 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 }
                                 else
                                 {
-                                    bool flag1 = true;
+                                    bool isFirst = true;
                                     // Paged layout: PageOffset * 20 columns are skipped before
                                     // anything is placed. For example, PageOffset 1 skips the
                                     // first 20 columns. GetNumberOfPagesInThisButtonBuyMenu counts
                                     // columns the same way.
-                                    int num3 = tag.PageOffset * 20;
-                                    int num4 = 0;
-                                    ShipType shipType1 = ShipType.None;
-                                    bool flag2 = true;
+                                    int pageStartColumn = tag.PageOffset * 20;
+                                    int columnNumber = 0;
+                                    ShipType previousShipType = ShipType.None;
+                                    bool isFirstPlaced = true;
                                     foreach (ForegroundObjectType subType in tag.SubTypes)
                                     {
                                         unitData = buildingPlayer.UnitTypes[(int)subType];
                                         // This flag is computed but not read below.
-                                        bool flag3 = unitData.Immutable.ShipType == ShipType.Fleet_Starship || unitData.Immutable.ShipType == ShipType.ZenithStarship || unitData.Immutable.ShipType == ShipType.SpireStarship;
+                                        bool isStarship = unitData.Immutable.ShipType == ShipType.Fleet_Starship || unitData.Immutable.ShipType == ShipType.ZenithStarship || unitData.Immutable.ShipType == ShipType.SpireStarship;
                                         if (this.HelperGetShouldActuallyIncludeBuyButtonFor(buildingObject, unitData, buildingPlayer))
                                         {
-                                            bool flag4 = false;
-                                            if (flag1)
+                                            bool startsNewColumn = false;
+                                            if (isFirst)
                                             {
-                                                flag1 = false;
+                                                isFirst = false;
                                             }
-                                            else if (unitData.Immutable.IsStackedOnPriorBuyEntry || (unitData.Immutable.IsTriangleOrBonusFleetShip || unitData.Immutable.ShipType == ShipType.Scout) && unitData.Immutable.ShipType == shipType1)
+                                            else if (unitData.Immutable.IsStackedOnPriorBuyEntry || (unitData.Immutable.IsTriangleOrBonusFleetShip || unitData.Immutable.ShipType == ShipType.Scout) && unitData.Immutable.ShipType == previousShipType)
                                             {
                                                 ++row;
                                             }
                                             else
                                             {
                                                 row = col;
-                                                ++num4;
-                                                flag4 = true;
+                                                ++columnNumber;
+                                                startsNewColumn = true;
                                             }
-                                            shipType1 = unitData.Immutable.ShipType;
+                                            previousShipType = unitData.Immutable.ShipType;
                                             // Columns before the page start are counted but not
                                             // placed. The first placed column stays at column 0 no
                                             // matter how many were skipped.
-                                            if (num4 >= num3)
+                                            if (columnNumber >= pageStartColumn)
                                             {
-                                                if (flag2)
+                                                if (isFirstPlaced)
                                                 {
-                                                    flag2 = false;
+                                                    isFirstPlaced = false;
                                                 }
-                                                else if (flag4)
-                                                    ++num1;
-                                                if (row > num2)
-                                                    num2 = row;
+                                                else if (startsNewColumn)
+                                                    ++column;
+                                                if (row > maxShopY)
+                                                    maxShopY = row;
                                                 if (Game.Instance.ButtonRows.Count <= row)
                                                 {
                                                     this.Helper_LogNotEnoughRowsFor(this.type, templateMode, subType);
                                                     break;
                                                 }
-                                                else if (Game.Instance.ButtonRows[row].Length <= num1)
+                                                else if (Game.Instance.ButtonRows[row].Length <= column)
                                                 {
                                                     this.Helper_LogNotEnoughColumnsFor(this.type, templateMode, subType);
                                                     break;
                                                 }
                                                 else
                                                 {
-                                                    GameButton gameButton = Game.Instance.ButtonRows[row][num1];
+                                                    GameButton gameButton = Game.Instance.ButtonRows[row][column];
                                                     gameButton.Tag = unitData;
                                                     gameButton.SecondaryTag = null;
                                                     gameButton.ParentButton = this;
@@ -562,7 +562,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         }
                                     }
                                 }
-                                this.MaxShopY = num2;
+                                this.MaxShopY = maxShopY;
                                 break;
                             }
                         }
@@ -589,48 +589,48 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         if (this.IsHighlighted)
                         {
                             this.ClearButtonRowAndAbove(2);
-                            ForegroundUnitType foregroundUnitType1;
+                            ForegroundUnitType unitType;
                             Player player = Game.Instance.players[Game.Instance.relatedPlayer];
                             int col = 2;
                             int row = 2;
-                            int num2 = 0;
-                            int num3 = 2;
+                            int column = 0;
+                            int maxShopY = 2;
                             bool isFirst = true;
-                            // num4 counts subtypes consumed. Together with OmniIndex it forms a
-                            // horizontal scroll window five entries wide per column.
-                            int num4 = 0;
+                            // subTypesConsumed counts subtypes consumed. Together with OmniIndex it
+                            // forms a horizontal scroll window five entries wide per column.
+                            int subTypesConsumed = 0;
                             // Rows 2 and 3 of column 0 hold the scroll-left buttons. Tag 1 moves
                             // by one column and tag 3 moves by ten (see the Scroll case in
                             // DoTypeClicked).
-                            GameButton gameButton1 = Game.Instance.ButtonRows[2][0];
-                            gameButton1.ParentButton = this;
-                            gameButton1.Tag = 1;
-                            gameButton1.SecondaryTag = null;
-                            gameButton1.Type = GameButtonType.Scroll;
-                            gameButton1.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
-                            GameButton gameButton2 = Game.Instance.ButtonRows[3][0];
-                            gameButton2.ParentButton = this;
-                            gameButton2.Tag = 3;
-                            gameButton2.SecondaryTag = null;
-                            gameButton2.Type = GameButtonType.Scroll;
-                            gameButton2.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
-                            ++num2;
+                            GameButton scrollLeftButton = Game.Instance.ButtonRows[2][0];
+                            scrollLeftButton.ParentButton = this;
+                            scrollLeftButton.Tag = 1;
+                            scrollLeftButton.SecondaryTag = null;
+                            scrollLeftButton.Type = GameButtonType.Scroll;
+                            scrollLeftButton.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
+                            GameButton scrollLeftTenButton = Game.Instance.ButtonRows[3][0];
+                            scrollLeftTenButton.ParentButton = this;
+                            scrollLeftTenButton.Tag = 3;
+                            scrollLeftTenButton.SecondaryTag = null;
+                            scrollLeftTenButton.Type = GameButtonType.Scroll;
+                            scrollLeftTenButton.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
+                            ++column;
                             foreach (ForegroundObjectType subType in _group.SubTypes)
                             {
                                 // Skips the five entries of each column scrolled past. For
                                 // example, OmniIndex 3 skips the first 15 subtypes.
-                                if (num4 < 5 * GameButton.OmniIndex)
+                                if (subTypesConsumed < 5 * GameButton.OmniIndex)
                                 {
-                                    ++num4;
+                                    ++subTypesConsumed;
                                 }
                                 else
                                 {
                                     // Stops after about OmniColumns columns past the scroll start,
                                     // so at most 10 columns of five go between the scroll buttons.
-                                    if (num4 > 5 * (GameButton.OmniColumns + GameButton.OmniIndex))
+                                    if (subTypesConsumed > 5 * (GameButton.OmniColumns + GameButton.OmniIndex))
                                         break;
-                                    foregroundUnitType1 = player.UnitTypes[(int)subType];
-                                    if (!this.HelperGetShouldActuallyIncludeBuyButtonFor((ForegroundObject)null, foregroundUnitType1, player))
+                                    unitType = player.UnitTypes[(int)subType];
+                                    if (!this.HelperGetShouldActuallyIncludeBuyButtonFor((ForegroundObject)null, unitType, player))
                                         continue;
                                     if (isFirst)
                                     {
@@ -643,40 +643,40 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     else
                                     {
                                         row = col;
-                                        ++num2;
+                                        ++column;
                                     }
-                                    if (row > num3)
-                                        num3 = row;
-                                    if (Game.Instance.ButtonRows[row].Length <= num2)
+                                    if (row > maxShopY)
+                                        maxShopY = row;
+                                    if (Game.Instance.ButtonRows[row].Length <= column)
                                         break;
                                     // Fighters are only placed when they fall in row 2. A Fighter
                                     // that lands in a lower row leaves its cell empty.
-                                    if (foregroundUnitType1.Immutable.Type != ForegroundObjectType.Fighter || row <= 2)
+                                    if (unitType.Immutable.Type != ForegroundObjectType.Fighter || row <= 2)
                                     {
-                                        GameButton gameButton3 = Game.Instance.ButtonRows[row][num2];
-                                        gameButton3.Tag = foregroundUnitType1;
-                                        gameButton3.SecondaryTag = null;
-                                        gameButton3.ParentButton = this;
-                                        gameButton3.Type = GameButtonType.BuyType;
+                                        GameButton buyButton = Game.Instance.ButtonRows[row][column];
+                                        buyButton.Tag = unitType;
+                                        buyButton.SecondaryTag = null;
+                                        buyButton.ParentButton = this;
+                                        buyButton.Type = GameButtonType.BuyType;
                                     }
-                                    ++num4;
+                                    ++subTypesConsumed;
                                 }
                             }
                             // Column 11 holds the scroll-right buttons: tag 2 moves by one and tag
                             // 4 moves by ten. This needs each row to have at least 12 buttons.
-                            GameButton gameButton5 = Game.Instance.ButtonRows[2][11];
-                            gameButton5.ParentButton = this;
-                            gameButton5.Tag = 2;
-                            gameButton5.SecondaryTag = null;
-                            gameButton5.Type = GameButtonType.Scroll;
-                            gameButton5.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
-                            GameButton gameButton6 = Game.Instance.ButtonRows[3][11];
-                            gameButton6.ParentButton = this;
-                            gameButton6.Tag = 4;
-                            gameButton6.SecondaryTag = null;
-                            gameButton6.Type = GameButtonType.Scroll;
-                            gameButton6.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
-                            this.MaxShopY = num3;
+                            GameButton scrollRightButton = Game.Instance.ButtonRows[2][11];
+                            scrollRightButton.ParentButton = this;
+                            scrollRightButton.Tag = 2;
+                            scrollRightButton.SecondaryTag = null;
+                            scrollRightButton.Type = GameButtonType.Scroll;
+                            scrollRightButton.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
+                            GameButton scrollRightTenButton = Game.Instance.ButtonRows[3][11];
+                            scrollRightTenButton.ParentButton = this;
+                            scrollRightTenButton.Tag = 4;
+                            scrollRightTenButton.SecondaryTag = null;
+                            scrollRightTenButton.Type = GameButtonType.Scroll;
+                            scrollRightTenButton.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
+                            this.MaxShopY = maxShopY;
                         }
                         break;
                     }
@@ -771,10 +771,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         {
                             this.ClearButtonRowAndAbove(2);
                             int Row = 2;
-                            int num1 = 0;
+                            int column = 0;
                             int col = 2;
                             int num2 = 0;
-                            int num3 = 2;
+                            int maxRow = 2;
                             System.Collections.Generic.List<TechType> subTypes = techPrototype.SubTypes;
                             // Ship-design-hacking categories list only the subtypes available on
                             // the planet currently shown.
@@ -782,7 +782,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 subTypes = (System.Collections.Generic.List<TechType>)techPrototype.GetEffectiveSubTypeListForPlanet(Game.Instance.LocalCurrentPlanetNonSim);
                             if (subTypes != null)
                             {
-                                bool flag = true;
+                                bool isFirst = true;
                                 foreach (TechType techType in subTypes)
                                 {
                                     // Techs without a ship type are skipped. Bonus ship techs are
@@ -794,9 +794,9 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         ShipType techShipType = DatabaseContent.TechShipTypes[(int)techType];
                                         if (!techPrototype.IsShipDesignHackingCategory && DatabaseContent.BonusShipTypeDictionary[(int)techShipType] && !p.GetCanUseBonusType(techShipType))
                                             continue;
-                                        if (flag)
+                                        if (isFirst)
                                         {
-                                            flag = false;
+                                            isFirst = false;
                                         }
                                         else if (tech.IsStackedOnPriorBuyEntry)
                                         {
@@ -805,13 +805,13 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         else
                                         {
                                             Row = col;
-                                            ++num1;
+                                            ++column;
                                         }
-                                        if (Row > num3)
-                                            num3 = Row;
-                                        if (Game.Instance.ButtonRows[Row].Length <= num1)
+                                        if (Row > maxRow)
+                                            maxRow = Row;
+                                        if (Game.Instance.ButtonRows[Row].Length <= column)
                                             break;
-                                        GameButton gameButton = Game.Instance.ButtonRows[Row][num1];
+                                        GameButton gameButton = Game.Instance.ButtonRows[Row][column];
                                         gameButton.Tag = techType;
                                         gameButton.SecondaryTag = null;
                                         gameButton.Type = GameButtonType.TechType;
