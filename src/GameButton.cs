@@ -1048,10 +1048,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     }
                     ForegroundObject foregroundObject = Game.Instance.selectedObjs[0];
                     BuyCategory[] buyCategories = foregroundObject.UnitData.Immutable.BuyCategories;
-                    int num1 = 0;
-                    // num2 is the deepest row used by the highlighted category's buttons. It
+                    int column = 0;
+                    // maxShopY is the deepest row used by the highlighted category's buttons. It
                     // starts at 2, and the queue row goes one row below it.
-                    int num2 = 2;
+                    int maxShopY = 2;
                     Player local = Game.Instance.players[Game.Instance.relatedPlayer];
                     foreach (BuyCategory type in buyCategories)
                     {
@@ -1087,25 +1087,25 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 // local player's team.
                                 if (group.OnlyShowsIfAnyCoreTurretControllerHeldByTeam)
                                 {
-                                    bool flag1 = false;
-                                    for (int number1 = 0; number1 < Game.Instance.players.Length; ++number1)
+                                    bool isCoreTurretControllerHeld = false;
+                                    for (int playerNumber = 0; playerNumber < Game.Instance.players.Length; ++playerNumber)
                                     {
-                                        if (Player.AreSameTeam(Game.Instance.relatedPlayer, number1))
+                                        if (Player.AreSameTeam(Game.Instance.relatedPlayer, playerNumber))
                                         {
-                                            Player player = Game.Instance.players[number1];
+                                            Player player = Game.Instance.players[playerNumber];
                                             for (int index = 0; index < player.Fabricators.Count; ++index)
                                             {
                                                 ForegroundObject fabricator = player.Fabricators[index];
                                                 if (fabricator.UnitData.Immutable.LoadedDescriptionType == ForegroundObjectType.CoreNeedlerTurretController)
-                                                    flag1 = true;
+                                                    isCoreTurretControllerHeld = true;
                                             }
                                         }
                                     }
-                                    if (!flag1)
+                                    if (!isCoreTurretControllerHeld)
                                         continue;
                                 }
                             }
-                            GameButton gameButton = Game.Instance.ButtonRows[1][num1];
+                            GameButton gameButton = Game.Instance.ButtonRows[1][column];
                             gameButton.Tag = group;
                             gameButton.SecondaryTag = null;
                             gameButton.ParentButton = this;
@@ -1117,31 +1117,31 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             else
                                 gameButton.Type = GameButtonType.BuyTypeCategory;
                             if (gameButton.IsHighlighted)
-                                num2 = gameButton.MaxShopY;
-                            ++num1;
+                                maxShopY = gameButton.MaxShopY;
+                            ++column;
                             // Categories whose menu runs past one page (more than 20 columns) are
                             // followed by their overflow category button.
                             if ((int)group.OverflowCategory != 0 && gameButton.GetNumberOfPagesInThisButtonBuyMenu() > 1)
                             {
                                 Buy buyCategory = DatabaseContent.BuyCategories[(int)group.OverflowCategory];
-                                GameButton gameButton2 = Game.Instance.ButtonRows[1][num1];
-                                gameButton2.Tag = buyCategory;
-                                gameButton2.SecondaryTag = null;
-                                gameButton2.ParentButton = this;
-                                gameButton2.Type = GameButtonType.BuyTypeCategory;
-                                if (gameButton2.IsHighlighted)
-                                    num2 = gameButton2.MaxShopY;
-                                ++num1;
+                                GameButton overflowButton = Game.Instance.ButtonRows[1][column];
+                                overflowButton.Tag = buyCategory;
+                                overflowButton.SecondaryTag = null;
+                                overflowButton.ParentButton = this;
+                                overflowButton.Type = GameButtonType.BuyTypeCategory;
+                                if (overflowButton.IsHighlighted)
+                                    maxShopY = overflowButton.MaxShopY;
+                                ++column;
                             }
                         }
                     }
 
                     // For example, children reaching row 4 put the queue row at row 5. With no
                     // highlighted category it lands on row 3.
-                    ++num2;
+                    ++maxShopY;
 
                     ForegroundObject buildingObject = Game.Instance.selectedObjs[0];
-                    GameButton[] gameButtonArray = Game.Instance.ButtonRows[num2];
+                    GameButton[] gameButtonArray = Game.Instance.ButtonRows[maxShopY];
                     if (buildingObject.UnitData.Immutable.HasBuildQueue)
                     {
                         int index = 0;
@@ -1295,7 +1295,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         int count = Game.Instance.ActiveKeyBinds[141] ? 5 : (Game.Instance.ActiveKeyBinds[142] ? 10 : 1);
                         if (!IsLeftClick)
                             count *= -1;
-                        bool flag = false;
+                        bool listsUnit = false;
                         foreach (ForegroundObject foregroundObject in Game.Instance.selectedObjs)
                         {
                             // A command goes only to selected builders that have a queue, have the
@@ -1303,7 +1303,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             // categories or cached subcategories.
                             if (foregroundObject.UnitData.Immutable.BuyCategories != null && foregroundObject.UnitData.Immutable.HasBuildQueue)
                             {
-                                flag = false;
+                                listsUnit = false;
                                 if (foregroundObject.UnitData.Player.GetHasTechForShipDesign(unitData, templateIndex))
                                 {
                                     foreach (BuyCategory buyCategory in foregroundObject.UnitData.Immutable.BuyCategories)
@@ -1311,7 +1311,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         Buy buy = DatabaseContent.BuyCategories[(int)buyCategory];
                                         if (buy.SubTypes.Contains(unitData.Immutable.Type))
                                         {
-                                            flag = true;
+                                            listsUnit = true;
                                             break;
                                         }
                                         if (buy.SubCategoryBuys != null)
@@ -1320,15 +1320,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                             {
                                                 if (subCategoryBuy.SubTypes.Contains(unitData.Immutable.Type))
                                                 {
-                                                    flag = true;
+                                                    listsUnit = true;
                                                     break;
                                                 }
                                             }
-                                            if (flag)
+                                            if (listsUnit)
                                                 break;
                                         }
                                     }
-                                    if (flag)
+                                    if (listsUnit)
                                     {
                                         GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
                                         c.Fill(foregroundObject.FGObjectNumber, (int)unitData.Immutable.Type, count, 0, templateIndex, 0);
@@ -1410,14 +1410,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (this.Tag == null || !(this.Tag is ForegroundObject))
                         return;
                     ForegroundObject foregroundObject = (ForegroundObject)this.Tag;
-                    foreach (ForegroundObject foregroundObject1 in Game.Instance.selectedObjs)
+                    foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
                     {
                         // Objects that cannot pause are skipped. The others all get the inverse of
                         // the tagged object's state.
-                        if (!foregroundObject1.GetEffectiveCanPause())
+                        if (!selectObject.GetEffectiveCanPause())
                             continue;
                         GameCommand c = GameCommand.Create(GameCommandType.SetBuyQueueEnabled, false);
-                        c.Fill(foregroundObject1.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
+                        c.Fill(selectObject.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
                         Game.Instance.RequestGameCommand(c);
                     }
                     break;
@@ -1443,21 +1443,21 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (this.Tag == null || !(this.Tag is BuyQueueItem))
                         return;
                     ForegroundObjectType type = ((BuyQueueItem)this.Tag).TypeToBuild;
-                    int TemplateIndex1 = -1;
+                    int templateIndex = -1;
                     if (this.SecondaryTag != null && this.SecondaryTag is int)
-                        TemplateIndex1 = (int)this.SecondaryTag;
-                    bool local = false;
+                        templateIndex = (int)this.SecondaryTag;
+                    bool listsUnit = false;
                     foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
                     {
                         if (!(selectObject.UnitData.Immutable.BuyCategories == null) && selectObject.UnitData.Immutable.HasBuildQueue)
                         {
-                            local = false;
+                            listsUnit = false;
                             foreach (BuyCategory buyCategory in selectObject.UnitData.Immutable.BuyCategories)
                             {
                                 Buy buy = DatabaseContent.BuyCategories[(int)buyCategory];
                                 if (buy.SubTypes.Contains(type))
                                 {
-                                    local = true;
+                                    listsUnit = true;
                                     break;
                                 }
                                 if (buy.SubCategoryBuys != null)
@@ -1466,15 +1466,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     {
                                         if (subCategoryBuy.SubTypes.Contains(type))
                                         {
-                                            local = true;
+                                            listsUnit = true;
                                             break;
                                         }
                                     }
-                                    if (local)
+                                    if (listsUnit)
                                         break;
                                 }
                             }
-                            if (local)
+                            if (listsUnit)
                             {
                                 // With key bind 8 held, the count is 0 and the fourth argument
                                 // carries +1 (left click) or -1 (right click) instead of a count
@@ -1482,7 +1482,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 if (Game.Instance.ActiveKeyBinds[8])
                                 {
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                                    c.Fill(selectObject.FGObjectNumber, (int)type, 0, (IsLeftClick ? 1 : -1), TemplateIndex1, 0);
+                                    c.Fill(selectObject.FGObjectNumber, (int)type, 0, (IsLeftClick ? 1 : -1), templateIndex, 0);
                                     Game.Instance.RequestGameCommand(c);
                                 }
                                 else
@@ -1491,7 +1491,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     if (!IsLeftClick)
                                         count *= -1;
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                                    c.Fill(selectObject.FGObjectNumber, (int)type, count, 0, TemplateIndex1, 0);
+                                    c.Fill(selectObject.FGObjectNumber, (int)type, count, 0, templateIndex, 0);
                                     Game.Instance.RequestGameCommand(c);
                                 }
                             }
@@ -1533,7 +1533,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         // every such player when the local player is omnipotent.
                         if (player.GetMayBeGivenResourcesOrShips() && (Player.AreSameTeam(player.Number, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)) || Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).IsOmnipotent))
                         {
-                            int num = 0;
+                            int giftableCount = 0;
                             int count = 0;
                             System.Collections.Generic.Dictionary<ForegroundObjectType, int> dictionary = new System.Collections.Generic.Dictionary<ForegroundObjectType, int>();
                             foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
@@ -1561,11 +1561,11 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         if (dictionary[selectObject.UnitData.Immutable.Type] < 0)
                                             continue;
                                     }
-                                    ++num;
+                                    ++giftableCount;
                                 }
                             }
 
-                            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GiftShips, player, player.Name + (count <= 0 ? string.Empty : " (" + Language.Current.GetValue("CanGift") + num + " / " + count + ")")));
+                            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GiftShips, player, player.Name + (count <= 0 ? string.Empty : " (" + Language.Current.GetValue("CanGift") + giftableCount + " / " + count + ")")));
                         }
                     }
                     GameButtonWindow buttonWindow = this.GetGameButtonWindow();
