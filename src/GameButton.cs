@@ -1718,9 +1718,9 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         // refilled on each call.
         GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Clear();
         GameButton.PopulateListboxForParentShipList_UnitTypes.Clear();
-        int num1 = 0;
-        int num2 = 0;
-        int num4 = 0;
+        int shipCount = 0;
+        int lowPowerCount = 0;
+        int nonLowPowerCount = 0;
         using (System.Collections.Generic.List<ForegroundObject>.Enumerator enumerator = Ships.GetEnumerator())
         {
             while (enumerator.MoveNext())
@@ -1730,10 +1730,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // Ships with the buy queue disabled are counted as low power.
                 if ((current.CurrentPlanet != null || current.TransportingObject != null && current.TransportingObject.CurrentPlanet != null) && current.Health > 0)
                 {
-                    ++num1;
+                    ++shipCount;
                     if (current.IsBuyQueueEnabled)
                     {
-                        ++num4;
+                        ++nonLowPowerCount;
                         if (!GameButton.PopulateListboxForParentShipList_UnitTypeCounts.ContainsKey(current.UnitData))
                         {
                             GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Add(current.UnitData, 1);
@@ -1744,7 +1744,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     }
                     else
                     {
-                        ++num2;
+                        ++lowPowerCount;
                         // The per-type rows of a normal list count only non-low-power ships. The
                         // low-power list counts only ships with the buy queue disabled.
                         if (IsForLowPowerList)
@@ -1769,38 +1769,38 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             return LeftItem.Immutable.ShipLevel != RightItem.Immutable.ShipLevel ? LeftItem.Immutable.ShipLevel.CompareTo(RightItem.Immutable.ShipLevel) : LeftItem.Immutable.ShortName.CompareTo(RightItem.Immutable.ShortName);
         }));
         Game.Instance.PopupListbox.StartAddingItems(Title, (IGameButton)this);
-        string caption1 = Language.BAll + " (" + num1 + ")";
+        string allCaption = Language.BAll + " (" + shipCount + ")";
         Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
         {
             Game.Instance.PopupListbox.ClearItems();
             this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, true, true);
-        }), caption1));
-        foreach (ForegroundUnitType unitType1 in GameButton.PopulateListboxForParentShipList_UnitTypes)
+        }), allCaption));
+        foreach (ForegroundUnitType unitType in GameButton.PopulateListboxForParentShipList_UnitTypes)
         {
             // Each delegate gets its own copy of the loop variable, so every entry filters by its
             // own unit type.
-            ForegroundUnitType unitTypeForDelegate = unitType1;
-            string caption2 = unitType1.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType1] + ")";
+            ForegroundUnitType unitTypeForDelegate = unitType;
+            string unitTypeCaption = unitType.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType] + ")";
             Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, unitTypeForDelegate, IsForLowPowerList, !IsForLowPowerList);
-            }), caption2));
+            }), unitTypeCaption));
         }
         if (!IsForLowPowerList)
         {
-            string caption2 = Language.ParentShipListLowPower + " (" + num2 + ")";
+            string lowPowerCaption = Language.ParentShipListLowPower + " (" + lowPowerCount + ")";
             Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, true, false);
-            }), caption2));
-            string caption3 = Language.ParentShipListNonLowPower + " (" + num4 + ")";
+            }), lowPowerCaption));
+            string nonLowPowerCaption = Language.ParentShipListNonLowPower + " (" + nonLowPowerCount + ")";
             Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, false, true);
-            }), caption3));
+            }), nonLowPowerCaption));
         }
         GameButtonWindow buttonWindow = this.GetGameButtonWindow();
         ZenmevelPoint Point = buttonWindow == null ? ZenmevelPoint.Create(0, Game.Instance.ViewportBaseHeight - 8) : ZenmevelPoint.Create(Mathf.RoundToInt(buttonWindow.Bounds.x), Mathf.RoundToInt(buttonWindow.Bounds.y) - 8);
@@ -1820,7 +1820,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             Game.Instance.PopupListbox.ClearItems();
             return;
         }
-        int num1 = 1;
+        int listNumber = 1;
         Game.Instance.PopupListbox.StartAddingItems(Title, (IGameButton)this);
         string addendum = string.Empty;
         foreach (ForegroundObject foregroundObject in Ships)
@@ -1828,8 +1828,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             if ((foregroundObject.CurrentPlanet != null || foregroundObject.TransportingObject != null && foregroundObject.TransportingObject.CurrentPlanet != null) && foregroundObject.Health > 0 && (UnitType == null || foregroundObject.UnitData == UnitType) && (AllowLowPower || foregroundObject.IsBuyQueueEnabled) && (AllowNonLowPower || !foregroundObject.IsBuyQueueEnabled))
             {
                 addendum = this.GetShipAddendumString(foregroundObject);
-                Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GotoShip, foregroundObject, this, "#" + num1 + ":     " + (foregroundObject.CurrentPlanet == null ? (foregroundObject.TransportingObject == null || foregroundObject.TransportingObject.CurrentPlanet == null ? string.Empty : foregroundObject.TransportingObject.CurrentPlanet.Name) : foregroundObject.CurrentPlanet.Name) + "    " + foregroundObject.UnitData.Immutable.TypeName + (addendum != string.Empty ? " - " + addendum : string.Empty)));
-                ++num1;
+                Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GotoShip, foregroundObject, this, "#" + listNumber + ":     " + (foregroundObject.CurrentPlanet == null ? (foregroundObject.TransportingObject == null || foregroundObject.TransportingObject.CurrentPlanet == null ? string.Empty : foregroundObject.TransportingObject.CurrentPlanet.Name) : foregroundObject.CurrentPlanet.Name) + "    " + foregroundObject.UnitData.Immutable.TypeName + (addendum != string.Empty ? " - " + addendum : string.Empty)));
+                ++listNumber;
             }
         }
         GameButtonWindow buttonWindow = this.GetGameButtonWindow();
@@ -1844,22 +1844,22 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
     /// </summary>
     private string GetShipAddendumString(ForegroundObject obj)
     {
-        string str = string.Empty;
+        string addendum = string.Empty;
         if (obj.IsSelfBuilding)
         {
-            str = Language.IsSelfBuilding;
-            return str;
+            addendum = Language.IsSelfBuilding;
+            return addendum;
         }
         if (obj.TransportingObject != null)
         {
-            str = Language.ShipTransported;
-            return str;
+            addendum = Language.ShipTransported;
+            return addendum;
         }
         switch (obj.UnitData.Immutable.Type)
         {
             case ForegroundObjectType.TransportShip:
             case ForegroundObjectType.TransportShipII:
-                str = "(" + (obj.TransportObjects == null ? 0 : obj.TransportObjects.Count) + " / " + obj.UnitData.Immutable.TransportCapacity + ")";
+                addendum = "(" + (obj.TransportObjects == null ? 0 : obj.TransportObjects.Count) + " / " + obj.UnitData.Immutable.TransportCapacity + ")";
                 break;
             case ForegroundObjectType.ScienceLab:
             case ForegroundObjectType.ScienceLabII:
@@ -1873,15 +1873,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     // planet reaches its own gathering limit.
                     if (obj.UnitData.Immutable.BaseKnowledgeProduction > 0 && !obj.IsSelfBuilding && (obj.CurrentPlanet != null && obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber] >= obj.GetEffectiveMaxKnowledgeCanGather()))
                     {
-                        str = Language.LabExhausted;
+                        addendum = Language.LabExhausted;
                         break;
                     }
                     if (obj.CurrentPlanet != null)
                     {
-                        string str2 = "0";
+                        string knowledgeText = "0";
                         if (obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber] > 0L)
-                            str2 = obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber].ToString("#,##0");
-                        str = str2;
+                            knowledgeText = obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber].ToString("#,##0");
+                        addendum = knowledgeText;
                         break;
                     }
                     break;
@@ -1895,39 +1895,39 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 {
                     if (obj.ObjectToAssist.Health < obj.ObjectToAssist.UnitData.MaxHealth)
                     {
-                        str = Language.EngRepairing;
+                        addendum = Language.EngRepairing;
                     }
                     else
                     {
                         if (obj.ObjectToAssistSetByPlayer && obj.ObjectToAssist.UnitData.Immutable.BuyCategories.Length > 0 && obj.ObjectToAssist.UnitData.Immutable.HasBuildQueue)
                         {
-                            str = Language.EngAccelingQ;
+                            addendum = Language.EngAccelingQ;
                         }
                     }
                 }
                 else if (!Mat.IsPointEmpty(obj.DestinationPoint))
                 {
-                    str = Language.EngMoving;
+                    addendum = Language.EngMoving;
                 }
                 else
                 {
-                    str = Language.EngIdle;
+                    addendum = Language.EngIdle;
                 }
 
                 // Free-roaming and attack-move tags are appended with a slash. For example, the
                 // text reads "Idle/" followed by the free-roaming text.
                 if (obj.IsFreeRoaming)
                 {
-                    if (str != string.Empty)
-                        str = str + "/";
-                    str += Language.EngFRD;
+                    if (addendum != string.Empty)
+                        addendum = addendum + "/";
+                    addendum += Language.EngFRD;
                     break;
                 }
                 else if (obj.IsAttackMoving)
                 {
-                    if (str != string.Empty)
-                        str = str + "/";
-                    str += Language.EngAMove;
+                    if (addendum != string.Empty)
+                        addendum = addendum + "/";
+                    addendum += Language.EngAMove;
                     break;
                 }
                 break;
@@ -1936,20 +1936,20 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         {
             if (obj.CurrentPlanet != null)
             {
-                long int64 = obj.CurrentPlanet.GetDangerousAIShipCount(false);
+                long dangerousAIShipCount = obj.CurrentPlanet.GetDangerousAIShipCount(false);
                 // Health shown as a rounded percentage. For example, 450 of 600 is 75%. A count of
                 // dangerous AI ships on the planet is appended when there are any.
                 double Percent = (float)obj.Health / (float)obj.UnitData.MaxHealth * 100.0;
-                str = Percent.ToString("##0") + "%";
-                if (int64 > 0L)
-                    str = str + " **** " + int64 + Language.Command_Station;
+                addendum = Percent.ToString("##0") + "%";
+                if (dangerousAIShipCount > 0L)
+                    addendum = addendum + " **** " + dangerousAIShipCount + Language.Command_Station;
             }
         }
         else if (obj.UnitData.Immutable.IsScout && obj.UnitData.MoveSpeed > 0)
         {
             if (obj.CurrentCommands == null || obj.CurrentCommands.Count <= 0)
             {
-                str = Language.EngIdle;
+                addendum = Language.EngIdle;
             }
             else
             {
@@ -1957,14 +1957,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // command is a wormhole jump with a target planet.
                 UnitCommand currentCommand = obj.CurrentCommands[obj.CurrentCommands.Count - 1];
                 if (currentCommand.Type == UnitCommandType.Wormhole && currentCommand.TargetPlanet != null)
-                    str = Language.ScoutDest + currentCommand.TargetPlanet.Name;
+                    addendum = Language.ScoutDest + currentCommand.TargetPlanet.Name;
             }
         }
         if (obj.UnitData.Immutable.HasBuildQueue && obj.UnitData.Immutable.BuyCategories.Length > 0)
         {
             if (obj.BuyQueue == null || obj.BuyQueue.Count == 0)
             {
-                str = Language.BuildQEmpty;
+                addendum = Language.BuildQEmpty;
             }
             else
             {
@@ -1972,19 +1972,19 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 {
                     if (obj.IsBuyQueueLooping)
                     {
-                        str = Language.BuildQLoop;
+                        addendum = Language.BuildQLoop;
                     }
                     else
                     {
-                        str = Language.BuildQBuild;
+                        addendum = Language.BuildQBuild;
                     }
 
                     if (obj.PerSecondMetalGathered > 0)
                     {
-                        str += " (";
+                        addendum += " (";
                         if (obj.PerSecondMetalGathered > 0)
-                            str = str + "-" + obj.PerSecondMetalGathered.IntValue + Language.PerSecond + " " + Language.Abbrev_metal;
-                        str += ")";
+                            addendum = addendum + "-" + obj.PerSecondMetalGathered.IntValue + Language.PerSecond + " " + Language.Abbrev_metal;
+                        addendum += ")";
                     }
                 }
             }
@@ -1993,14 +1993,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         // rated output shows poor efficiency.
         if (!obj.IsBuyQueueEnabled)
         {
-            str = Language.PausedShips;
+            addendum = Language.PausedShips;
         }
         else
         {
             if (obj.LastEnergyProduced > 0 && obj.UnitData.EnergyProduction > obj.LastEnergyProduced)
-                str = Language.PoorEfficiency;
+                addendum = Language.PoorEfficiency;
         }
-        return str;
+        return addendum;
     }
 
     /// <summary>
@@ -2009,19 +2009,19 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
     /// </summary>
     private void ShowHoverForShipList(System.Collections.Generic.List<ForegroundObject> Ships, string Title, bool IsForLowPowerList)
     {
-        int num1 = 0;
-        int num2 = 0;
-        int num3 = 0;
+        int shipCount = 0;
+        int lowPowerCount = 0;
+        int nonLowPowerCount = 0;
         GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Clear();
         GameButton.PopulateListboxForParentShipList_UnitTypes.Clear();
         foreach (ForegroundObject ship in Ships)
         {
             if ((ship.CurrentPlanet != null || ship.TransportingObject != null && ship.TransportingObject.CurrentPlanet != null) && ship.Health > 0)
             {
-                ++num1;
+                ++shipCount;
                 if (ship.IsBuyQueueEnabled)
                 {
-                    ++num3;
+                    ++nonLowPowerCount;
                     if (!GameButton.PopulateListboxForParentShipList_UnitTypeCounts.ContainsKey(ship.UnitData))
                     {
                         GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Add(ship.UnitData, 1);
@@ -2032,7 +2032,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 }
                 else
                 {
-                    ++num2;
+                    ++lowPowerCount;
                     if (IsForLowPowerList)
                     {
                         if (!GameButton.PopulateListboxForParentShipList_UnitTypeCounts.ContainsKey(ship.UnitData))
@@ -2055,38 +2055,38 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         // At most 37 per-type lines are shown, or 39 for the low-power list, which has no summary
         // lines at the end.
-        int num4 = IsForLowPowerList ? 39 : 37;
-        int num5 = 0;
-        if (num1 > 0)
+        int typeLinesLeft = IsForLowPowerList ? 39 : 37;
+        int lineCount = 0;
+        if (shipCount > 0)
         {
-            stringBuilder.Append(Language.BAll + " (" + num1 + ")");
-            ++num5;
+            stringBuilder.Append(Language.BAll + " (" + shipCount + ")");
+            ++lineCount;
         }
         foreach (ForegroundUnitType unitType in GameButton.PopulateListboxForParentShipList_UnitTypes)
         {
             if (stringBuilder.Length != 0)
                 stringBuilder.Append("\n");
             stringBuilder.Append(unitType.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType] + ")");
-            ++num5;
-            --num4;
-            if (num4 <= 0)
+            ++lineCount;
+            --typeLinesLeft;
+            if (typeLinesLeft <= 0)
                 break;
         }
         if (!IsForLowPowerList)
         {
-            if (num2 > 0)
+            if (lowPowerCount > 0)
             {
                 if (stringBuilder.Length != 0)
                     stringBuilder.Append("\n");
-                stringBuilder.Append(Language.ParentShipListLowPower + " (" + num2 + ")");
-                ++num5;
+                stringBuilder.Append(Language.ParentShipListLowPower + " (" + lowPowerCount + ")");
+                ++lineCount;
             }
-            if (num3 > 0)
+            if (nonLowPowerCount > 0)
             {
                 if (stringBuilder.Length != 0)
                     stringBuilder.Append("\n");
-                stringBuilder.Append(Language.ParentShipListNonLowPower + " (" + num3 + ")");
-                ++num5;
+                stringBuilder.Append(Language.ParentShipListNonLowPower + " (" + nonLowPowerCount + ")");
+                ++lineCount;
             }
         }
         // With no ships at all, the tooltip shows the zero-count text instead of an empty body.
