@@ -2149,20 +2149,20 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             case GameButtonType.BuyQueueType:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject1 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject1.IsBuyQueueLooping ? Language.IsLooping : Language.IsNotLooping, TooltipLinePriorityType.Normal);
+                ForegroundObject loopObject = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(loopObject.IsBuyQueueLooping ? Language.IsLooping : Language.IsNotLooping, TooltipLinePriorityType.Normal);
                 return;
             case GameButtonType.BuyQueuePlayPause:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject2 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject2.IsBuyQueueEnabled ? Language.DockIsNotPaused : Language.DockIsPaused, TooltipLinePriorityType.Normal);
+                ForegroundObject pauseObject = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(pauseObject.IsBuyQueueEnabled ? Language.DockIsNotPaused : Language.DockIsPaused, TooltipLinePriorityType.Normal);
                 return;
             case GameButtonType.ProductionPlayPause:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject3 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject3.IsBuyQueueEnabled ? Language.IsNotLowPower : Language.IsLowPower, TooltipLinePriorityType.Normal);
+                ForegroundObject productionObject = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(productionObject.IsBuyQueueEnabled ? Language.IsNotLowPower : Language.IsLowPower, TooltipLinePriorityType.Normal);
                 return;
             case GameButtonType.BuyQueueReset:
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.DockClear, TooltipLinePriorityType.Normal);
@@ -2185,8 +2185,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 {
                     if (this.Tag == null || !(this.Tag is TechType))
                         return;
-                    TechType Type1 = (TechType)(int)this.Tag;
-                    Tech techPrototype = DatabaseContent.TechPrototypes[(int)Type1];
+                    TechType techType = (TechType)(int)this.Tag;
+                    Tech techPrototype = DatabaseContent.TechPrototypes[(int)techType];
                     Tech tech = (Tech)null;
                     if (this.ParentButton != null && this.ParentButton.Tag != null && this.ParentButton.Tag is TechType)
                         tech = DatabaseContent.TechPrototypes[(int)this.ParentButton.Tag];
@@ -2237,8 +2237,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 break;
             case GameButtonType.Unload:
                 System.Collections.Generic.Dictionary<ForegroundObjectType, long[]> wantToBeHere = new System.Collections.Generic.Dictionary<ForegroundObjectType, long[]>();
-                Player player1 = Game.Instance.players[Game.Instance.relatedPlayer];
-                int num = 0;
+                Player relatedPlayer = Game.Instance.players[Game.Instance.relatedPlayer];
+                int carriedCount = 0;
                 foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
                 {
                     if (selectObject.TransportObjects != null && selectObject.TransportObjects.Count != 0)
@@ -2254,7 +2254,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             ++longArray[0];
                             longArray[1] += (long)transportObject.UnitData.MaxHealth;
                             longArray[2] += (long)transportObject.Health;
-                            ++num;
+                            ++carriedCount;
                         }
                     }
                 }
@@ -2262,54 +2262,54 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 foreach (System.Collections.Generic.KeyValuePair<ForegroundObjectType, long[]> keyValuePair in wantToBeHere)
                 {
                     keyValuePair.Value[3] = (int)System.Math.Round((double)keyValuePair.Value[2] / (double)keyValuePair.Value[1] * 100.0);
-                    stringList.Add(player1.UnitTypes[(int)keyValuePair.Key].Immutable.ShortName + "       x" + keyValuePair.Value[0] + "          " + keyValuePair.Value[3] + "%");
+                    stringList.Add(relatedPlayer.UnitTypes[(int)keyValuePair.Key].Immutable.ShortName + "       x" + keyValuePair.Value[0] + "          " + keyValuePair.Value[3] + "%");
                 }
                 stringList.Sort();
-                int num1 = 1;
-                string str = string.Empty;
+                int lineNumber = 1;
+                string unitLines = string.Empty;
                 foreach (string line in stringList)
                 {
-                    if (str != string.Empty)
-                        str += "\n";
-                    str += line;
-                    ++num1;
+                    if (unitLines != string.Empty)
+                        unitLines += "\n";
+                    unitLines += line;
+                    ++lineNumber;
                     // Shows at most 30 unit lines. The count in the header still covers every
                     // carried unit.
-                    if (num1 > 30)
+                    if (lineNumber > 30)
                         break;
                 }
-                if (num1 > 1)
-                    --num1;
-                if (str == string.Empty)
-                    str = Language.NoSelectedShips;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.TransportUnload1 + num + Language.TransportUnload2 + "\n" + str, TooltipLinePriorityType.Normal);
+                if (lineNumber > 1)
+                    --lineNumber;
+                if (unitLines == string.Empty)
+                    unitLines = Language.NoSelectedShips;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.TransportUnload1 + carriedCount + Language.TransportUnload2 + "\n" + unitLines, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.ConstructorQueue:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject4 = (ForegroundObject)this.Tag;
-                string Str1 = string.Empty;
-                int num2 = 0;
-                bool flag = true;
-                if (foregroundObject4.BuyQueue != null)
+                ForegroundObject queueOwner = (ForegroundObject)this.Tag;
+                string queueText = string.Empty;
+                int queueItemCount = 0;
+                bool isFirstItem = true;
+                if (queueOwner.BuyQueue != null)
                 {
-                    foreach (BuyQueueItem buyQueueItem in foregroundObject4.BuyQueue)
+                    foreach (BuyQueueItem buyQueueItem in queueOwner.BuyQueue)
                     {
-                        if (Str1 != string.Empty)
-                            Str1 += "\n";
+                        if (queueText != string.Empty)
+                            queueText += "\n";
                         // Only the first queue item shows built/scheduled. The rest show just the
                         // number scheduled.
-                        Str1 = Str1 + DatabaseContent.FgPrototypes[(int)buyQueueItem.TypeToBuild].UnitData.Immutable.ShortName + "     (" + (flag ? (buyQueueItem.NumberBuilt.ToString() + "/" + buyQueueItem.NumberScheduled) : buyQueueItem.NumberScheduled.ToString()) + ")";
-                        flag = false;
-                        ++num2;
+                        queueText = queueText + DatabaseContent.FgPrototypes[(int)buyQueueItem.TypeToBuild].UnitData.Immutable.ShortName + "     (" + (isFirstItem ? (buyQueueItem.NumberBuilt.ToString() + "/" + buyQueueItem.NumberScheduled) : buyQueueItem.NumberScheduled.ToString()) + ")";
+                        isFirstItem = false;
+                        ++queueItemCount;
                     }
                 }
-                if (num2 == 0)
+                if (queueItemCount == 0)
                 {
-                    Str1 = Language.EmptyQ;
-                    num2 = 1;
+                    queueText = Language.EmptyQ;
+                    queueItemCount = 1;
                 }
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject4.UnitData.Immutable.TypeName + Language.DockBuildQ + "\n" + Str1, TooltipLinePriorityType.Normal);
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(queueOwner.UnitData.Immutable.TypeName + Language.DockBuildQ + "\n" + queueText, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.OpenStatsWindow:
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.GameButton_OpenStatsWindow_Tooltip, TooltipLinePriorityType.Normal);
