@@ -2612,8 +2612,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 caseNumber = 28;
                 // The texture is drawn 11 pixels left of and 18 pixels above the button rectangle,
                 // at its own size, so the art can extend past the clickable area.
-                Rect buttonRect1 = new Rect(buttonRect.xMin - 11f, buttonRect.yMin - 18f, (float)Texture.width, (float)Texture.height);
-                Game.Instance.renderer.DrawGUITexture(Texture, buttonRect1, ScaleMode.ScaleAndCrop, true);
+                Rect textureRect = new Rect(buttonRect.xMin - 11f, buttonRect.yMin - 18f, (float)Texture.width, (float)Texture.height);
+                Game.Instance.renderer.DrawGUITexture(Texture, textureRect, ScaleMode.ScaleAndCrop, true);
             }
             caseNumber = 29;
             if (this.CenterText != string.Empty)
@@ -2627,7 +2627,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             int height = -1;
             Color color = ColorMath.White;
             FontType fontType = FontType.TinyBold;
-            int num1 = -15;
+            int xOffset = -15;
             int baseYDownFromTop = 36;
             bool drawBackground = false;
             bool drawLineBreaks = true;
@@ -2660,15 +2660,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.BuyType:
                     caseNumber = 35;
-                    ForegroundUnitType shopUnitType1 = (ForegroundUnitType)this.Tag;
+                    ForegroundUnitType shopUnitType = (ForegroundUnitType)this.Tag;
                     ModularShipTemplate moduleTemplate = (ModularShipTemplate)null;
                     if (this.SecondaryTag != null && this.SecondaryTag is int)
                     {
                         caseNumber = 36;
-                        moduleTemplate = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(shopUnitType1, (int)this.SecondaryTag);
+                        moduleTemplate = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(shopUnitType, (int)this.SecondaryTag);
                     }
                     Player player = Game.Instance.players[Game.Instance.relatedPlayer];
-                    shopUnitType1 = player.UnitTypes[(int)shopUnitType1.Immutable.Type];
+                    shopUnitType = player.UnitTypes[(int)shopUnitType.Immutable.Type];
                     if (this.IsEnabled)
                     {
                         caseNumber = 37;
@@ -2676,22 +2676,22 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         // Ship modules always show a remaining count: the lowest cap among the
                         // selected ships. Other units show one only when they use the ship cap and
                         // the option is on. Negative values show as 0.
-                        if (shopUnitType1.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap || shopUnitType1.Immutable.ShipType == ShipType.ShipModule)
+                        if (shopUnitType.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap || shopUnitType.Immutable.ShipType == ShipType.ShipModule)
                         {
                             caseNumber = 38;
-                            if (shopUnitType1.Immutable.ShipType == ShipType.ShipModule)
-                                ShipCapRemaining = ShipModuleFunctions.GetLowestModuleCapAmongShips(Game.Instance.selectedObjs, shopUnitType1.Immutable.Type, false);
+                            if (shopUnitType.Immutable.ShipType == ShipType.ShipModule)
+                                ShipCapRemaining = ShipModuleFunctions.GetLowestModuleCapAmongShips(Game.Instance.selectedObjs, shopUnitType.Immutable.Type, false);
                             else if (Game.Instance.selectedObjs.Count > 0 && Game.Instance.selectedObjs[0] != null)
-                                ShipCapRemaining = shopUnitType1.GetShipCapRemaining(Game.Instance.selectedObjs[0].CurrentPlanet);
+                                ShipCapRemaining = shopUnitType.GetShipCapRemaining(Game.Instance.selectedObjs[0].CurrentPlanet);
                             else
-                                ShipCapRemaining = shopUnitType1.GetShipCapRemaining((Planet)null);
+                                ShipCapRemaining = shopUnitType.GetShipCapRemaining((Planet)null);
                             if (ShipCapRemaining < 0)
                                 ShipCapRemaining = 0;
                         }
                         // The energy warning replaces the cap count only when the unit needs more
                         // energy than the player has beyond the buffer, a resource event has
                         // happened, and the cap is not exhausted.
-                        if (shopUnitType1.EnergyUse > player.GetNetEnergyMinusBuffer() && shopUnitType1.EnergyUse > 0 && (player.HasHadResourceEvent && ShipCapRemaining != 0))
+                        if (shopUnitType.EnergyUse > player.GetNetEnergyMinusBuffer() && shopUnitType.EnergyUse > 0 && (player.HasHadResourceEvent && ShipCapRemaining != 0))
                         {
                             caseNumber = 39;
                             Text = Language.NotEnoughEnergyButtons;
@@ -2708,7 +2708,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             {
                                 this.CenterText = moduleTemplate.Abbreviation;
                                 this.CenterTextFont = FontType.SmallBold;
-                                this.BgColorToUse = shopUnitType1.Immutable.TemplateTextColor;
+                                this.BgColorToUse = shopUnitType.Immutable.TemplateTextColor;
                             }
                             // Three digits, with 0 in dark red. For example, 7 shows as 007.
                             Text = ShipCapRemaining.ToString("000");
@@ -2722,7 +2722,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 case GameButtonType.TechType:
                     caseNumber = 41;
                     Tech techPrototype = DatabaseContent.TechPrototypes[(int)this.Tag];
-                    Player player1 = Game.Instance.players[Game.Instance.relatedPlayer];
+                    Player relatedPlayer = Game.Instance.players[Game.Instance.relatedPlayer];
                     if (this.IsEnabled)
                     {
                         caseNumber = 42;
@@ -2730,7 +2730,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         {
                             // The shortage text is skipped when the parent category's tech tag is
                             // 216.
-                            if (techPrototype.PurchaseCost > player1.GetAvailableModuleUnlockPoints() && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
+                            if (techPrototype.PurchaseCost > relatedPlayer.GetAvailableModuleUnlockPoints() && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
                             {
                                 caseNumber = 43;
                                 Text = Language.Current.GetValue("NotEnoughUnlockPointsButtons");
@@ -2740,7 +2740,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             }
                             break;
                         }
-                        if ((long)techPrototype.PurchaseCost > player1.StoredKnowledge && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
+                        if ((long)techPrototype.PurchaseCost > relatedPlayer.StoredKnowledge && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
                         {
                             caseNumber = 43;
                             Text = Language.NotEnoughKnowledgeButtons;
@@ -2755,42 +2755,42 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.BuyQueueItemDisplay:
                     caseNumber = 44;
-                    BuyQueueItem tag1 = (BuyQueueItem)this.Tag;
-                    if (tag1 == null)
+                    BuyQueueItem queueItem = (BuyQueueItem)this.Tag;
+                    if (queueItem == null)
                         return;
                     caseNumber = 45;
-                    ForegroundUnitType foregroundUnitType1 = Game.Instance.players[Game.Instance.relatedPlayer].UnitTypes[(int)tag1.TypeToBuild];
-                    bool flag1 = true;
+                    ForegroundUnitType queuedUnitType = Game.Instance.players[Game.Instance.relatedPlayer].UnitTypes[(int)queueItem.TypeToBuild];
+                    bool canAddMore = true;
                     // Red when no more can be added: no free attachment points for a module, or no
                     // ship cap left.
-                    if (foregroundUnitType1.Immutable.ShipType == ShipType.ShipModule)
-                        flag1 = ShipModuleFunctions.GetNumberOfAttachmentPointsAvailableForModuleType(tag1.Parent, foregroundUnitType1.Immutable.Type, true) > 0;
-                    else if (foregroundUnitType1.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap)
-                        flag1 = foregroundUnitType1.GetShipCapRemaining(tag1.Parent.CurrentPlanet) > 0;
-                    ModularShipTemplate moduleTemplate1 = (ModularShipTemplate)null;
+                    if (queuedUnitType.Immutable.ShipType == ShipType.ShipModule)
+                        canAddMore = ShipModuleFunctions.GetNumberOfAttachmentPointsAvailableForModuleType(queueItem.Parent, queuedUnitType.Immutable.Type, true) > 0;
+                    else if (queuedUnitType.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap)
+                        canAddMore = queuedUnitType.GetShipCapRemaining(queueItem.Parent.CurrentPlanet) > 0;
+                    ModularShipTemplate queuedModuleTemplate = (ModularShipTemplate)null;
                     if (this.SecondaryTag != null && this.SecondaryTag is int)
-                        moduleTemplate1 = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(foregroundUnitType1, (int)this.SecondaryTag);
-                    string str = tag1.NumberBuilt.ToString("##0") + "/" + tag1.NumberScheduled.ToString("##0");
-                    string Str = moduleTemplate1 == null ? str : moduleTemplate1.Abbreviation + "\n" + str;
-                    Text = Str;
-                    color = flag1 ? ColorMath.LightBlue : ColorMath.Red;
+                        queuedModuleTemplate = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(queuedUnitType, (int)this.SecondaryTag);
+                    string countText = queueItem.NumberBuilt.ToString("##0") + "/" + queueItem.NumberScheduled.ToString("##0");
+                    string itemText = queuedModuleTemplate == null ? countText : queuedModuleTemplate.Abbreviation + "\n" + countText;
+                    Text = itemText;
+                    color = canAddMore ? ColorMath.LightBlue : ColorMath.Red;
                     fontType = FontType.TinyBold;
                     // A timer is drawn only on the item currently being built, which is matched by
                     // type and by the first queue entry's template.
-                    if (tag1.TypeToBuild == tag1.Parent.NextBuildType && (tag1.Parent.BuyQueue == null || tag1.Parent.BuyQueue.Count == 0 || tag1.TemplateIndex == tag1.Parent.BuyQueue[0].TemplateIndex))
+                    if (queueItem.TypeToBuild == queueItem.Parent.NextBuildType && (queueItem.Parent.BuyQueue == null || queueItem.Parent.BuyQueue.Count == 0 || queueItem.TemplateIndex == queueItem.Parent.BuyQueue[0].TemplateIndex))
                     {
                         caseNumber = 46;
-                        FInt buildPercent = tag1.Parent.UnitData.GetBuildPercent(tag1.Parent.StoredBuildMetal);
+                        FInt buildPercent = queueItem.Parent.UnitData.GetBuildPercent(queueItem.Parent.StoredBuildMetal);
                         if (buildPercent < 0)
                             buildPercent = Mat.Zero;
                         if (buildPercent > 1)
                             buildPercent = Mat.One;
-                        if (tag1.Parent.StoredBuildMetal > Mat.Zero && tag1.Parent.IsBuyQueueEnabled)
+                        if (queueItem.Parent.StoredBuildMetal > Mat.Zero && queueItem.Parent.IsBuyQueueEnabled)
                         {
                             caseNumber = 47;
-                            int num2 = tag1.Parent.NextBuildUnitData.GetBuildSecondsDisplayOnly(tag1.Parent, tag1.Parent.AssistingObjects, tag1.Parent.StoredBuildMetal);
-                            string Str1 = Configuration.ToMinutesString(num2);
-                            ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y - 10f, buttonRect.width, buttonRect.height), Str1, FontType.TinyBold, true, false, ColorMath.White);
+                            int buildSeconds = queueItem.Parent.NextBuildUnitData.GetBuildSecondsDisplayOnly(queueItem.Parent, queueItem.Parent.AssistingObjects, queueItem.Parent.StoredBuildMetal);
+                            string buildTimeText = Configuration.ToMinutesString(buildSeconds);
+                            ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y - 10f, buttonRect.width, buttonRect.height), buildTimeText, FontType.TinyBold, true, false, ColorMath.White);
                             break;
                         }
                         break;
@@ -2801,29 +2801,29 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (this.Tag != null && this.Tag is ForegroundObject)
                     {
                         caseNumber = 49;
-                        ForegroundObject tag2 = (ForegroundObject)this.Tag;
-                        int num2 = 0;
-                        double num4 = 0.0;
-                        if (tag2.BuyQueue != null)
+                        ForegroundObject builder = (ForegroundObject)this.Tag;
+                        int unitsToBuild = 0;
+                        double nextBuildPercent = 0.0;
+                        if (builder.BuyQueue != null)
                         {
                             caseNumber = 50;
-                            foreach (BuyQueueItem buyQueueItem in tag2.BuyQueue)
-                                num2 += buyQueueItem.NumberScheduled - (tag2.IsBuyQueueLooping ? 0 : buyQueueItem.NumberBuilt);
+                            foreach (BuyQueueItem buyQueueItem in builder.BuyQueue)
+                                unitsToBuild += buyQueueItem.NumberScheduled - (builder.IsBuyQueueLooping ? 0 : buyQueueItem.NumberBuilt);
                         }
-                        if (tag2.NextBuildUnitData != null)
+                        if (builder.NextBuildUnitData != null)
                         {
                             caseNumber = 51;
-                            num4 = tag2.NextBuildUnitData.GetBuildPercent(tag2.StoredBuildMetal).ToDoubleNonSim();
-                            if (num4 < 0.0)
-                                num4 = 0.0;
-                            if (num4 > 1.0)
-                                num4 = 1.0;
-                            num4 *= 100.0;
+                            nextBuildPercent = builder.NextBuildUnitData.GetBuildPercent(builder.StoredBuildMetal).ToDoubleNonSim();
+                            if (nextBuildPercent < 0.0)
+                                nextBuildPercent = 0.0;
+                            if (nextBuildPercent > 1.0)
+                                nextBuildPercent = 1.0;
+                            nextBuildPercent *= 100.0;
                         }
                         caseNumber = 52;
-                        Text = num2.ToString("#,##0");
+                        Text = unitsToBuild.ToString("#,##0");
                         color = ColorMath.White;
-                        ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y, buttonRect.width, buttonRect.height), System.Math.Round(num4).ToString() + "%", FontType.MediumInfo, true, true, ColorMath.White);
+                        ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y, buttonRect.width, buttonRect.height), System.Math.Round(nextBuildPercent).ToString() + "%", FontType.MediumInfo, true, true, ColorMath.White);
                         break;
                     }
                     break;
@@ -2847,7 +2847,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     fontType = FontType.LightSmall;
                     width = 10000;
                     height = 10000;
-                    num1 = 0;
+                    xOffset = 0;
                     color = ColorMath.White;
                     drawLineBreaks = false;
                     baseYDownFromTop = 0;
@@ -2861,14 +2861,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipColony:
                     caseNumber = 56;
-                    int num8 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ColonyShips.Count;
+                    int colonyShipCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ColonyShips.Count;
                     // Ship list buttons enable themselves while drawing, from the current count,
                     // and show that count.
-                    this.IsEnabled = num8 > 0;
+                    this.IsEnabled = colonyShipCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 57;
-                        Text = num8.ToString("#,##0");
+                        Text = colonyShipCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2876,12 +2876,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipCommand:
                     caseNumber = 58;
-                    int num9 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).CommandStations.Count;
-                    this.IsEnabled = num9 > 0;
+                    int commandStationCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).CommandStations.Count;
+                    this.IsEnabled = commandStationCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 59;
-                        Text = num9.ToString("#,##0");
+                        Text = commandStationCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2889,12 +2889,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipEngineer:
                     caseNumber = 60;
-                    int num10 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).Engineers.Count;
-                    this.IsEnabled = num10 > 0;
+                    int engineerCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).Engineers.Count;
+                    this.IsEnabled = engineerCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 61;
-                        Text = num10.ToString("#,##0");
+                        Text = engineerCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2902,12 +2902,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipMobileBuilder:
                     caseNumber = 62;
-                    int num11 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).MobileBuilders.Count;
-                    this.IsEnabled = num11 > 0;
+                    int mobileBuilderCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).MobileBuilders.Count;
+                    this.IsEnabled = mobileBuilderCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 63;
-                        Text = num11.ToString("#,##0");
+                        Text = mobileBuilderCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2915,12 +2915,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipScience:
                     caseNumber = 64;
-                    int num12 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScienceLabs.Count;
-                    this.IsEnabled = num12 > 0;
+                    int scienceLabCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScienceLabs.Count;
+                    this.IsEnabled = scienceLabCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 65;
-                        Text = num12.ToString("#,##0");
+                        Text = scienceLabCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2928,12 +2928,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipSpaceDock:
                     caseNumber = 66;
-                    int num13 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).SpaceDocks.Count;
-                    this.IsEnabled = num13 > 0;
+                    int spaceDockCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).SpaceDocks.Count;
+                    this.IsEnabled = spaceDockCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 67;
-                        Text = num13.ToString("#,##0");
+                        Text = spaceDockCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2941,12 +2941,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.Reactors:
                     caseNumber = 68;
-                    int num14 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanReactors.Count;
-                    this.IsEnabled = num14 > 0;
+                    int reactorCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanReactors.Count;
+                    this.IsEnabled = reactorCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 69;
-                        Text = num14.ToString("#,##0");
+                        Text = reactorCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2954,12 +2954,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.LowPower:
                     caseNumber = 70;
-                    int num15 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanLowPower.Count;
-                    this.IsEnabled = num15 > 0;
+                    int lowPowerCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanLowPower.Count;
+                    this.IsEnabled = lowPowerCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 71;
-                        Text = num15.ToString("#,##0");
+                        Text = lowPowerCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2967,12 +2967,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipScouts:
                     caseNumber = 74;
-                    int num17 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScoutsAndMissiles.Count;
-                    this.IsEnabled = num17 > 0;
+                    int scoutCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScoutsAndMissiles.Count;
+                    this.IsEnabled = scoutCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 75;
-                        Text = num17.ToString("#,##0");
+                        Text = scoutCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2989,7 +2989,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 if (height == -1)
                     height = Mathf.RoundToInt(buttonRect.height);
                 caseNumber = 77;
-                ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x + (float)num1, buttonRect.y + (float)baseYDownFromTop, (float)width, (float)height), Text, fontType, drawLineBreaks, drawBackground, color);
+                ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x + (float)xOffset, buttonRect.y + (float)baseYDownFromTop, (float)width, (float)height), Text, fontType, drawLineBreaks, drawBackground, color);
             }
         }
         catch (System.Exception ex)
