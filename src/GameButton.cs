@@ -3013,27 +3013,27 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             return 0;
         ForegroundObject foregroundObject = Game.Instance.selectedObjs[0];
         Player player = Game.Instance.players[Game.Instance.relatedPlayer];
-        int num1 = 0;
-        bool flag = true;
+        int columnNumber = 0;
+        bool isFirst = true;
         ShipType shipType = ShipType.None;
         foreach (ForegroundObjectType subType in buyCategory.SubTypes)
         {
             ForegroundUnitType unit = player.UnitTypes[(int)subType];
             if (this.HelperGetShouldActuallyIncludeBuyButtonFor(foregroundObject, unit, player))
             {
-                if (flag)
-                    flag = false;
+                if (isFirst)
+                    isFirst = false;
                 else if (!unit.Immutable.IsStackedOnPriorBuyEntry && (!unit.Immutable.IsTriangleOrBonusFleetShip && unit.Immutable.ShipType != ShipType.Scout || unit.Immutable.ShipType != shipType))
-                    ++num1;
+                    ++columnNumber;
                 shipType = unit.Immutable.ShipType;
             }
         }
-        int num2 = num1 + 1;
-        int num3 = num2 % 20;
-        int num4 = num2 / 20;
-        if (num3 > 0)
-            ++num4;
-        return num4;
+        int columnCount = columnNumber + 1;
+        int columnsOnLastPage = columnCount % 20;
+        int pageCount = columnCount / 20;
+        if (columnsOnLastPage > 0)
+            ++pageCount;
+        return pageCount;
     }
 
     private class TypeText
