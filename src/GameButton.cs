@@ -237,13 +237,13 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         if (this.Tag == null || !(this.Tag is ForegroundUnitType))
                             return;
                         ForegroundUnitType tag = (ForegroundUnitType)this.Tag;
-                        int num = -1;
+                        int templateIndex = -1;
                         if (this.SecondaryTag != null && this.SecondaryTag is int)
-                            num = (int)this.SecondaryTag;
+                            templateIndex = (int)this.SecondaryTag;
                         this.ClickSound = "ButtonClick";
                         this.BgImage = GameButton.imgBuy;
                         this.CenterText = tag.Immutable.ButtonText;
-                        this.IsEnabled = Game.Instance.players[Game.Instance.relatedPlayer].GetHasTechForShipDesign(tag, num);
+                        this.IsEnabled = Game.Instance.players[Game.Instance.relatedPlayer].GetHasTechForShipDesign(tag, templateIndex);
                         this.Image = Game.Instance.GetGameImage("Buy/" + tag.Immutable.BuyText, TextureWrapMode.Clamp);
                         // Units without their own buy icon get the Fighter icon with the short
                         // name as text, so the button is never blank.
@@ -287,35 +287,35 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             if (tag.Group == "Hero" && tag.Type.ToString().Contains("Modules") && !Game.Instance.GameSettings.ShowBuildMenuForModularShipsInsteadOfShipDesignButton)
                             {
                                 int Row = 2;
-                                int num = 0;
-                                GameButton gameButton1 = Game.Instance.ButtonRows[Row][num];
-                                gameButton1.Tag = null;
-                                gameButton1.SecondaryTag = null;
-                                gameButton1.ParentButton = this;
-                                gameButton1.Type = GameButtonType.ChampionModuleMenuText;
-                                ++num;
-                                GameButton gameButton2 = Game.Instance.ButtonRows[Row][num];
-                                gameButton2.Tag = null;
-                                gameButton2.SecondaryTag = null;
-                                gameButton2.ParentButton = this;
-                                gameButton2.Type = GameButtonType.BuyMenuSpacer;
-                                ++num;
-                                GameButton gameButton3 = Game.Instance.ButtonRows[Row][num];
-                                gameButton3.Tag = null;
-                                gameButton3.SecondaryTag = null;
-                                gameButton3.ParentButton = this;
-                                gameButton3.Type = GameButtonType.BuyMenuSpacer;
-                                ++num;
+                                int column = 0;
+                                GameButton menuTextButton = Game.Instance.ButtonRows[Row][column];
+                                menuTextButton.Tag = null;
+                                menuTextButton.SecondaryTag = null;
+                                menuTextButton.ParentButton = this;
+                                menuTextButton.Type = GameButtonType.ChampionModuleMenuText;
+                                ++column;
+                                GameButton firstSpacerButton = Game.Instance.ButtonRows[Row][column];
+                                firstSpacerButton.Tag = null;
+                                firstSpacerButton.SecondaryTag = null;
+                                firstSpacerButton.ParentButton = this;
+                                firstSpacerButton.Type = GameButtonType.BuyMenuSpacer;
+                                ++column;
+                                GameButton secondSpacerButton = Game.Instance.ButtonRows[Row][column];
+                                secondSpacerButton.Tag = null;
+                                secondSpacerButton.SecondaryTag = null;
+                                secondSpacerButton.ParentButton = this;
+                                secondSpacerButton.Type = GameButtonType.BuyMenuSpacer;
+                                ++column;
                             }
                             else
                             {
-                                // Layout cursor. col is the row a new column restarts at, row/num1
-                                // is the current grid cell, and num2 is the deepest row used,
+                                // Layout cursor. col is the row a new column restarts at, row/column
+                                // is the current grid cell, and maxShopY is the deepest row used,
                                 // which ends up in MaxShopY.
                                 int col = 2;
                                 int row = 2;
-                                int num1 = 0;
-                                int num2 = 2;
+                                int column = 0;
+                                int maxShopY = 2;
                                 bool templateMode = false;
                                 // Template mode is chosen when any eligible subtype has modular
                                 // templates or a player design built on it. In that mode each unit
@@ -351,79 +351,79 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 ForegroundUnitType unitData = (ForegroundUnitType)null;
                                 if (templateMode)
                                 {
-                                    num2 = row;
-                                    bool flag1 = true;
-                                    for (int index1 = 0; index1 < tag.SubTypes.Count; ++index1)
+                                    maxShopY = row;
+                                    bool isFirst = true;
+                                    for (int subTypeIndex = 0; subTypeIndex < tag.SubTypes.Count; ++subTypeIndex)
                                     {
-                                        ForegroundObjectType subType = tag.SubTypes[index1];
+                                        ForegroundObjectType subType = tag.SubTypes[subTypeIndex];
                                         unitData = buildingPlayer.UnitTypes[(int)subType];
                                         if (this.HelperGetShouldActuallyIncludeBuyButtonFor(buildingObject, unitData, buildingPlayer))
                                         {
-                                            ++num2;
-                                            if (flag1)
+                                            ++maxShopY;
+                                            if (isFirst)
                                             {
-                                                flag1 = false;
+                                                isFirst = false;
                                             }
                                             else
                                             {
                                                 ++row;
-                                                num1 = 0;
+                                                column = 0;
                                             }
                                             if (Game.Instance.ButtonRows.Count <= row)
                                             {
                                                 this.Helper_LogNotEnoughRowsFor(this.type, templateMode, subType);
                                                 break;
                                             }
-                                            else if (Game.Instance.ButtonRows[row].Length <= num1)
+                                            else if (Game.Instance.ButtonRows[row].Length <= column)
                                             {
                                                 this.Helper_LogNotEnoughColumnsFor(this.type, templateMode, subType);
                                                 break;
                                             }
                                             else
                                             {
-                                                GameButton gameButton = Game.Instance.ButtonRows[row][num1];
+                                                GameButton gameButton = Game.Instance.ButtonRows[row][column];
                                                 gameButton.Tag = unitData;
                                                 gameButton.SecondaryTag = null;
                                                 gameButton.ParentButton = this;
                                                 gameButton.Type = GameButtonType.BuyType;
-                                                ++num1;
+                                                ++column;
                                                 // Cells after the base unit hold the templates that
                                                 // are not AI-only. SecondaryTag is set to the
-                                                // template index, which is num1 - 1. AI-only
+                                                // template index, which is column - 1. AI-only
                                                 // templates still use up a column and leave that
                                                 // cell empty.
                                                 if (unitData.Immutable.ModularShipTemplates != null && !unitData.Immutable.BuiltViaDirectPlacement)
                                                 {
-                                                    while (num1 - 1 < unitData.Immutable.ModularShipTemplates.Length && num1 < Game.Instance.ButtonRows[row].Length)
+                                                    while (column - 1 < unitData.Immutable.ModularShipTemplates.Length && column < Game.Instance.ButtonRows[row].Length)
                                                     {
-                                                        if (!unitData.Immutable.ModularShipTemplates[num1 - 1].GetIsAIOnly())
+                                                        if (!unitData.Immutable.ModularShipTemplates[column - 1].GetIsAIOnly())
                                                         {
-                                                            GameButton gameButton2 = Game.Instance.ButtonRows[row][num1];
-                                                            gameButton2.Tag = unitData;
-                                                            gameButton2.SecondaryTag = num1 - 1;
-                                                            gameButton2.ParentButton = this;
-                                                            gameButton2.Type = GameButtonType.BuyType;
+                                                            GameButton templateButton = Game.Instance.ButtonRows[row][column];
+                                                            templateButton.Tag = unitData;
+                                                            templateButton.SecondaryTag = column - 1;
+                                                            templateButton.ParentButton = this;
+                                                            templateButton.Type = GameButtonType.BuyType;
                                                         }
-                                                        ++num1;
+                                                        ++column;
                                                     }
-                                                    int num3 = 0;
+                                                    int designOrdinal = 0;
                                                     // Player designs are tagged -((player number + 1) *
                                                     // 100 + design ordinal). For example, player 0's
                                                     // third matching design becomes -(100 + 2) = -102.
                                                     // Player 2's first becomes -300.
-                                                    int num4 = (buildingPlayer.Number + 1) * 100;
-                                                    for (int index2 = 0; index2 < buildingPlayer.GalaxySettings.ShipDesigns.Count && num1 < Game.Instance.ButtonRows[row].Length; ++index2)
+                                                    int designTagBase = (buildingPlayer.Number + 1) * 100;
+                                                    for (int designIndex = 0; designIndex < buildingPlayer.GalaxySettings.ShipDesigns.Count && column < Game.Instance.ButtonRows[row].Length; ++designIndex)
                                                     {
-                                                        ModularShipTemplate design = buildingPlayer.GalaxySettings.ShipDesigns[index2].Design;
+                                                        ModularShipTemplate design = buildingPlayer.GalaxySettings.ShipDesigns[designIndex].Design;
                                                         if (design.ParentShipType == unitData.Immutable.Type)
                                                         {
-                                                            GameButton gameButton2 = Game.Instance.ButtonRows[row][num1];
-                                                            gameButton2.Tag = unitData;
-                                                            gameButton2.SecondaryTag = -(num4 + num3);
-                                                            gameButton2.ParentButton = this;
-                                                            gameButton2.Type = GameButtonType.BuyType;
-                                                            ++num1;
-                                                            ++num3;
+                                                            GameButton designButton = Game.Instance.ButtonRows[row][column];
+                                                            designButton.Tag = unitData;
+                                                            designButton.SecondaryTag = -(designTagBase + designOrdinal);
+                                                            designButton.ParentButton = this;
+                                                            designButton.Type = GameButtonType.BuyType;
+                                                            ++column;
+                                                            ++designOrdinal;
                                                         }
                                                     }
                                                 }
@@ -444,45 +444,45 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     // Interleaved layout: each subcategory gets its own row, and
                                     // the nth entry of every subcategory shares column n. The
                                     // number of columns comes from the first subcategory only.
-                                    int num3 = tag.SubCategoryBuys[0].SubTypes.Count;
-                                    for (int index1 = 0; index1 < num3; ++index1)
+                                    int columnCount = tag.SubCategoryBuys[0].SubTypes.Count;
+                                    for (int entryIndex = 0; entryIndex < columnCount; ++entryIndex)
                                     {
-                                        for (int index2 = 0; index2 < tag.SubCategoryBuys.Length; ++index2)
+                                        for (int subCategoryIndex = 0; subCategoryIndex < tag.SubCategoryBuys.Length; ++subCategoryIndex)
                                         {
-                                            if (tag.SubCategoryBuys.Length > index2 && tag.SubCategoryBuys[index2].SubTypes.Count > index1)
+                                            if (tag.SubCategoryBuys.Length > subCategoryIndex && tag.SubCategoryBuys[subCategoryIndex].SubTypes.Count > entryIndex)
                                             {
-                                                ForegroundObjectType subType = tag.SubCategoryBuys[index2].SubTypes[index1];
+                                                ForegroundObjectType subType = tag.SubCategoryBuys[subCategoryIndex].SubTypes[entryIndex];
                                                 unitData = buildingPlayer.UnitTypes[(int)subType];
                                                 if (this.HelperGetShouldActuallyIncludeBuyButtonFor(buildingObject, unitData, buildingPlayer))
                                                 {
                                                     // The next subcategory goes one row down in the same
                                                     // column. The first subcategory of the next index
                                                     // starts a new column back at row 2.
-                                                    if (index1 > 0 || index2 > 0)
+                                                    if (entryIndex > 0 || subCategoryIndex > 0)
                                                     {
-                                                        if (index2 > 0)
+                                                        if (subCategoryIndex > 0)
                                                             ++row;
                                                         else
                                                         {
                                                             row = col;
-                                                            ++num1;
+                                                            ++column;
                                                         }
                                                     }
-                                                    if (row > num2)
-                                                        num2 = row;
+                                                    if (row > maxShopY)
+                                                        maxShopY = row;
                                                     if (Game.Instance.ButtonRows.Count <= row)
                                                     {
                                                         this.Helper_LogNotEnoughRowsFor(this.type, templateMode, subType);
                                                         break;
                                                     }
-                                                    else if (Game.Instance.ButtonRows[row].Length <= num1)
+                                                    else if (Game.Instance.ButtonRows[row].Length <= column)
                                                     {
                                                         this.Helper_LogNotEnoughColumnsFor(this.type, templateMode, subType);
                                                         break;
                                                     }
                                                     else
                                                     {
-                                                        GameButton gameButton = Game.Instance.ButtonRows[row][num1];
+                                                        GameButton gameButton = Game.Instance.ButtonRows[row][column];
                                                         gameButton.Tag = unitData;
                                                         gameButton.SecondaryTag = null;
                                                         gameButton.ParentButton = this;
@@ -495,64 +495,64 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 }
                                 else
                                 {
-                                    bool flag1 = true;
+                                    bool isFirst = true;
                                     // Paged layout: PageOffset * 20 columns are skipped before
                                     // anything is placed. For example, PageOffset 1 skips the
                                     // first 20 columns. GetNumberOfPagesInThisButtonBuyMenu counts
                                     // columns the same way.
-                                    int num3 = tag.PageOffset * 20;
-                                    int num4 = 0;
-                                    ShipType shipType1 = ShipType.None;
-                                    bool flag2 = true;
+                                    int pageStartColumn = tag.PageOffset * 20;
+                                    int columnNumber = 0;
+                                    ShipType previousShipType = ShipType.None;
+                                    bool isFirstPlaced = true;
                                     foreach (ForegroundObjectType subType in tag.SubTypes)
                                     {
                                         unitData = buildingPlayer.UnitTypes[(int)subType];
                                         // This flag is computed but not read below.
-                                        bool flag3 = unitData.Immutable.ShipType == ShipType.Fleet_Starship || unitData.Immutable.ShipType == ShipType.ZenithStarship || unitData.Immutable.ShipType == ShipType.SpireStarship;
+                                        bool isStarship = unitData.Immutable.ShipType == ShipType.Fleet_Starship || unitData.Immutable.ShipType == ShipType.ZenithStarship || unitData.Immutable.ShipType == ShipType.SpireStarship;
                                         if (this.HelperGetShouldActuallyIncludeBuyButtonFor(buildingObject, unitData, buildingPlayer))
                                         {
-                                            bool flag4 = false;
-                                            if (flag1)
+                                            bool startsNewColumn = false;
+                                            if (isFirst)
                                             {
-                                                flag1 = false;
+                                                isFirst = false;
                                             }
-                                            else if (unitData.Immutable.IsStackedOnPriorBuyEntry || (unitData.Immutable.IsTriangleOrBonusFleetShip || unitData.Immutable.ShipType == ShipType.Scout) && unitData.Immutable.ShipType == shipType1)
+                                            else if (unitData.Immutable.IsStackedOnPriorBuyEntry || (unitData.Immutable.IsTriangleOrBonusFleetShip || unitData.Immutable.ShipType == ShipType.Scout) && unitData.Immutable.ShipType == previousShipType)
                                             {
                                                 ++row;
                                             }
                                             else
                                             {
                                                 row = col;
-                                                ++num4;
-                                                flag4 = true;
+                                                ++columnNumber;
+                                                startsNewColumn = true;
                                             }
-                                            shipType1 = unitData.Immutable.ShipType;
+                                            previousShipType = unitData.Immutable.ShipType;
                                             // Columns before the page start are counted but not
                                             // placed. The first placed column stays at column 0 no
                                             // matter how many were skipped.
-                                            if (num4 >= num3)
+                                            if (columnNumber >= pageStartColumn)
                                             {
-                                                if (flag2)
+                                                if (isFirstPlaced)
                                                 {
-                                                    flag2 = false;
+                                                    isFirstPlaced = false;
                                                 }
-                                                else if (flag4)
-                                                    ++num1;
-                                                if (row > num2)
-                                                    num2 = row;
+                                                else if (startsNewColumn)
+                                                    ++column;
+                                                if (row > maxShopY)
+                                                    maxShopY = row;
                                                 if (Game.Instance.ButtonRows.Count <= row)
                                                 {
                                                     this.Helper_LogNotEnoughRowsFor(this.type, templateMode, subType);
                                                     break;
                                                 }
-                                                else if (Game.Instance.ButtonRows[row].Length <= num1)
+                                                else if (Game.Instance.ButtonRows[row].Length <= column)
                                                 {
                                                     this.Helper_LogNotEnoughColumnsFor(this.type, templateMode, subType);
                                                     break;
                                                 }
                                                 else
                                                 {
-                                                    GameButton gameButton = Game.Instance.ButtonRows[row][num1];
+                                                    GameButton gameButton = Game.Instance.ButtonRows[row][column];
                                                     gameButton.Tag = unitData;
                                                     gameButton.SecondaryTag = null;
                                                     gameButton.ParentButton = this;
@@ -562,7 +562,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         }
                                     }
                                 }
-                                this.MaxShopY = num2;
+                                this.MaxShopY = maxShopY;
                                 break;
                             }
                         }
@@ -589,48 +589,48 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         if (this.IsHighlighted)
                         {
                             this.ClearButtonRowAndAbove(2);
-                            ForegroundUnitType foregroundUnitType1;
+                            ForegroundUnitType unitType;
                             Player player = Game.Instance.players[Game.Instance.relatedPlayer];
                             int col = 2;
                             int row = 2;
-                            int num2 = 0;
-                            int num3 = 2;
+                            int column = 0;
+                            int maxShopY = 2;
                             bool isFirst = true;
-                            // num4 counts subtypes consumed. Together with OmniIndex it forms a
-                            // horizontal scroll window five entries wide per column.
-                            int num4 = 0;
+                            // subTypesConsumed counts subtypes consumed. Together with OmniIndex it
+                            // forms a horizontal scroll window five entries wide per column.
+                            int subTypesConsumed = 0;
                             // Rows 2 and 3 of column 0 hold the scroll-left buttons. Tag 1 moves
                             // by one column and tag 3 moves by ten (see the Scroll case in
                             // DoTypeClicked).
-                            GameButton gameButton1 = Game.Instance.ButtonRows[2][0];
-                            gameButton1.ParentButton = this;
-                            gameButton1.Tag = 1;
-                            gameButton1.SecondaryTag = null;
-                            gameButton1.Type = GameButtonType.Scroll;
-                            gameButton1.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
-                            GameButton gameButton2 = Game.Instance.ButtonRows[3][0];
-                            gameButton2.ParentButton = this;
-                            gameButton2.Tag = 3;
-                            gameButton2.SecondaryTag = null;
-                            gameButton2.Type = GameButtonType.Scroll;
-                            gameButton2.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
-                            ++num2;
+                            GameButton scrollLeftButton = Game.Instance.ButtonRows[2][0];
+                            scrollLeftButton.ParentButton = this;
+                            scrollLeftButton.Tag = 1;
+                            scrollLeftButton.SecondaryTag = null;
+                            scrollLeftButton.Type = GameButtonType.Scroll;
+                            scrollLeftButton.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
+                            GameButton scrollLeftTenButton = Game.Instance.ButtonRows[3][0];
+                            scrollLeftTenButton.ParentButton = this;
+                            scrollLeftTenButton.Tag = 3;
+                            scrollLeftTenButton.SecondaryTag = null;
+                            scrollLeftTenButton.Type = GameButtonType.Scroll;
+                            scrollLeftTenButton.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
+                            ++column;
                             foreach (ForegroundObjectType subType in _group.SubTypes)
                             {
                                 // Skips the five entries of each column scrolled past. For
                                 // example, OmniIndex 3 skips the first 15 subtypes.
-                                if (num4 < 5 * GameButton.OmniIndex)
+                                if (subTypesConsumed < 5 * GameButton.OmniIndex)
                                 {
-                                    ++num4;
+                                    ++subTypesConsumed;
                                 }
                                 else
                                 {
                                     // Stops after about OmniColumns columns past the scroll start,
                                     // so at most 10 columns of five go between the scroll buttons.
-                                    if (num4 > 5 * (GameButton.OmniColumns + GameButton.OmniIndex))
+                                    if (subTypesConsumed > 5 * (GameButton.OmniColumns + GameButton.OmniIndex))
                                         break;
-                                    foregroundUnitType1 = player.UnitTypes[(int)subType];
-                                    if (!this.HelperGetShouldActuallyIncludeBuyButtonFor((ForegroundObject)null, foregroundUnitType1, player))
+                                    unitType = player.UnitTypes[(int)subType];
+                                    if (!this.HelperGetShouldActuallyIncludeBuyButtonFor((ForegroundObject)null, unitType, player))
                                         continue;
                                     if (isFirst)
                                     {
@@ -643,40 +643,40 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     else
                                     {
                                         row = col;
-                                        ++num2;
+                                        ++column;
                                     }
-                                    if (row > num3)
-                                        num3 = row;
-                                    if (Game.Instance.ButtonRows[row].Length <= num2)
+                                    if (row > maxShopY)
+                                        maxShopY = row;
+                                    if (Game.Instance.ButtonRows[row].Length <= column)
                                         break;
                                     // Fighters are only placed when they fall in row 2. A Fighter
                                     // that lands in a lower row leaves its cell empty.
-                                    if (foregroundUnitType1.Immutable.Type != ForegroundObjectType.Fighter || row <= 2)
+                                    if (unitType.Immutable.Type != ForegroundObjectType.Fighter || row <= 2)
                                     {
-                                        GameButton gameButton3 = Game.Instance.ButtonRows[row][num2];
-                                        gameButton3.Tag = foregroundUnitType1;
-                                        gameButton3.SecondaryTag = null;
-                                        gameButton3.ParentButton = this;
-                                        gameButton3.Type = GameButtonType.BuyType;
+                                        GameButton buyButton = Game.Instance.ButtonRows[row][column];
+                                        buyButton.Tag = unitType;
+                                        buyButton.SecondaryTag = null;
+                                        buyButton.ParentButton = this;
+                                        buyButton.Type = GameButtonType.BuyType;
                                     }
-                                    ++num4;
+                                    ++subTypesConsumed;
                                 }
                             }
                             // Column 11 holds the scroll-right buttons: tag 2 moves by one and tag
                             // 4 moves by ten. This needs each row to have at least 12 buttons.
-                            GameButton gameButton5 = Game.Instance.ButtonRows[2][11];
-                            gameButton5.ParentButton = this;
-                            gameButton5.Tag = 2;
-                            gameButton5.SecondaryTag = null;
-                            gameButton5.Type = GameButtonType.Scroll;
-                            gameButton5.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
-                            GameButton gameButton6 = Game.Instance.ButtonRows[3][11];
-                            gameButton6.ParentButton = this;
-                            gameButton6.Tag = 4;
-                            gameButton6.SecondaryTag = null;
-                            gameButton6.Type = GameButtonType.Scroll;
-                            gameButton6.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
-                            this.MaxShopY = num3;
+                            GameButton scrollRightButton = Game.Instance.ButtonRows[2][11];
+                            scrollRightButton.ParentButton = this;
+                            scrollRightButton.Tag = 2;
+                            scrollRightButton.SecondaryTag = null;
+                            scrollRightButton.Type = GameButtonType.Scroll;
+                            scrollRightButton.Image = Game.Instance.GetGameImage("BuyQueuePlay", TextureWrapMode.Clamp);
+                            GameButton scrollRightTenButton = Game.Instance.ButtonRows[3][11];
+                            scrollRightTenButton.ParentButton = this;
+                            scrollRightTenButton.Tag = 4;
+                            scrollRightTenButton.SecondaryTag = null;
+                            scrollRightTenButton.Type = GameButtonType.Scroll;
+                            scrollRightTenButton.Image = Game.Instance.GetGameImage("BuyQueueOnce", TextureWrapMode.Clamp);
+                            this.MaxShopY = maxShopY;
                         }
                         break;
                     }
@@ -771,10 +771,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         {
                             this.ClearButtonRowAndAbove(2);
                             int Row = 2;
-                            int num1 = 0;
+                            int column = 0;
                             int col = 2;
                             int num2 = 0;
-                            int num3 = 2;
+                            int maxRow = 2;
                             System.Collections.Generic.List<TechType> subTypes = techPrototype.SubTypes;
                             // Ship-design-hacking categories list only the subtypes available on
                             // the planet currently shown.
@@ -782,7 +782,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 subTypes = (System.Collections.Generic.List<TechType>)techPrototype.GetEffectiveSubTypeListForPlanet(Game.Instance.LocalCurrentPlanetNonSim);
                             if (subTypes != null)
                             {
-                                bool flag = true;
+                                bool isFirst = true;
                                 foreach (TechType techType in subTypes)
                                 {
                                     // Techs without a ship type are skipped. Bonus ship techs are
@@ -794,9 +794,9 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         ShipType techShipType = DatabaseContent.TechShipTypes[(int)techType];
                                         if (!techPrototype.IsShipDesignHackingCategory && DatabaseContent.BonusShipTypeDictionary[(int)techShipType] && !p.GetCanUseBonusType(techShipType))
                                             continue;
-                                        if (flag)
+                                        if (isFirst)
                                         {
-                                            flag = false;
+                                            isFirst = false;
                                         }
                                         else if (tech.IsStackedOnPriorBuyEntry)
                                         {
@@ -805,13 +805,13 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         else
                                         {
                                             Row = col;
-                                            ++num1;
+                                            ++column;
                                         }
-                                        if (Row > num3)
-                                            num3 = Row;
-                                        if (Game.Instance.ButtonRows[Row].Length <= num1)
+                                        if (Row > maxRow)
+                                            maxRow = Row;
+                                        if (Game.Instance.ButtonRows[Row].Length <= column)
                                             break;
-                                        GameButton gameButton = Game.Instance.ButtonRows[Row][num1];
+                                        GameButton gameButton = Game.Instance.ButtonRows[Row][column];
                                         gameButton.Tag = techType;
                                         gameButton.SecondaryTag = null;
                                         gameButton.Type = GameButtonType.TechType;
@@ -1048,10 +1048,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     }
                     ForegroundObject foregroundObject = Game.Instance.selectedObjs[0];
                     BuyCategory[] buyCategories = foregroundObject.UnitData.Immutable.BuyCategories;
-                    int num1 = 0;
-                    // num2 is the deepest row used by the highlighted category's buttons. It
+                    int column = 0;
+                    // maxShopY is the deepest row used by the highlighted category's buttons. It
                     // starts at 2, and the queue row goes one row below it.
-                    int num2 = 2;
+                    int maxShopY = 2;
                     Player local = Game.Instance.players[Game.Instance.relatedPlayer];
                     foreach (BuyCategory type in buyCategories)
                     {
@@ -1087,25 +1087,25 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 // local player's team.
                                 if (group.OnlyShowsIfAnyCoreTurretControllerHeldByTeam)
                                 {
-                                    bool flag1 = false;
-                                    for (int number1 = 0; number1 < Game.Instance.players.Length; ++number1)
+                                    bool isCoreTurretControllerHeld = false;
+                                    for (int playerNumber = 0; playerNumber < Game.Instance.players.Length; ++playerNumber)
                                     {
-                                        if (Player.AreSameTeam(Game.Instance.relatedPlayer, number1))
+                                        if (Player.AreSameTeam(Game.Instance.relatedPlayer, playerNumber))
                                         {
-                                            Player player = Game.Instance.players[number1];
+                                            Player player = Game.Instance.players[playerNumber];
                                             for (int index = 0; index < player.Fabricators.Count; ++index)
                                             {
                                                 ForegroundObject fabricator = player.Fabricators[index];
                                                 if (fabricator.UnitData.Immutable.LoadedDescriptionType == ForegroundObjectType.CoreNeedlerTurretController)
-                                                    flag1 = true;
+                                                    isCoreTurretControllerHeld = true;
                                             }
                                         }
                                     }
-                                    if (!flag1)
+                                    if (!isCoreTurretControllerHeld)
                                         continue;
                                 }
                             }
-                            GameButton gameButton = Game.Instance.ButtonRows[1][num1];
+                            GameButton gameButton = Game.Instance.ButtonRows[1][column];
                             gameButton.Tag = group;
                             gameButton.SecondaryTag = null;
                             gameButton.ParentButton = this;
@@ -1117,31 +1117,31 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             else
                                 gameButton.Type = GameButtonType.BuyTypeCategory;
                             if (gameButton.IsHighlighted)
-                                num2 = gameButton.MaxShopY;
-                            ++num1;
+                                maxShopY = gameButton.MaxShopY;
+                            ++column;
                             // Categories whose menu runs past one page (more than 20 columns) are
                             // followed by their overflow category button.
                             if ((int)group.OverflowCategory != 0 && gameButton.GetNumberOfPagesInThisButtonBuyMenu() > 1)
                             {
                                 Buy buyCategory = DatabaseContent.BuyCategories[(int)group.OverflowCategory];
-                                GameButton gameButton2 = Game.Instance.ButtonRows[1][num1];
-                                gameButton2.Tag = buyCategory;
-                                gameButton2.SecondaryTag = null;
-                                gameButton2.ParentButton = this;
-                                gameButton2.Type = GameButtonType.BuyTypeCategory;
-                                if (gameButton2.IsHighlighted)
-                                    num2 = gameButton2.MaxShopY;
-                                ++num1;
+                                GameButton overflowButton = Game.Instance.ButtonRows[1][column];
+                                overflowButton.Tag = buyCategory;
+                                overflowButton.SecondaryTag = null;
+                                overflowButton.ParentButton = this;
+                                overflowButton.Type = GameButtonType.BuyTypeCategory;
+                                if (overflowButton.IsHighlighted)
+                                    maxShopY = overflowButton.MaxShopY;
+                                ++column;
                             }
                         }
                     }
 
                     // For example, children reaching row 4 put the queue row at row 5. With no
                     // highlighted category it lands on row 3.
-                    ++num2;
+                    ++maxShopY;
 
                     ForegroundObject buildingObject = Game.Instance.selectedObjs[0];
-                    GameButton[] gameButtonArray = Game.Instance.ButtonRows[num2];
+                    GameButton[] gameButtonArray = Game.Instance.ButtonRows[maxShopY];
                     if (buildingObject.UnitData.Immutable.HasBuildQueue)
                     {
                         int index = 0;
@@ -1295,7 +1295,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         int count = Game.Instance.ActiveKeyBinds[141] ? 5 : (Game.Instance.ActiveKeyBinds[142] ? 10 : 1);
                         if (!IsLeftClick)
                             count *= -1;
-                        bool flag = false;
+                        bool listsUnit = false;
                         foreach (ForegroundObject foregroundObject in Game.Instance.selectedObjs)
                         {
                             // A command goes only to selected builders that have a queue, have the
@@ -1303,7 +1303,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             // categories or cached subcategories.
                             if (foregroundObject.UnitData.Immutable.BuyCategories != null && foregroundObject.UnitData.Immutable.HasBuildQueue)
                             {
-                                flag = false;
+                                listsUnit = false;
                                 if (foregroundObject.UnitData.Player.GetHasTechForShipDesign(unitData, templateIndex))
                                 {
                                     foreach (BuyCategory buyCategory in foregroundObject.UnitData.Immutable.BuyCategories)
@@ -1311,7 +1311,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         Buy buy = DatabaseContent.BuyCategories[(int)buyCategory];
                                         if (buy.SubTypes.Contains(unitData.Immutable.Type))
                                         {
-                                            flag = true;
+                                            listsUnit = true;
                                             break;
                                         }
                                         if (buy.SubCategoryBuys != null)
@@ -1320,15 +1320,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                             {
                                                 if (subCategoryBuy.SubTypes.Contains(unitData.Immutable.Type))
                                                 {
-                                                    flag = true;
+                                                    listsUnit = true;
                                                     break;
                                                 }
                                             }
-                                            if (flag)
+                                            if (listsUnit)
                                                 break;
                                         }
                                     }
-                                    if (flag)
+                                    if (listsUnit)
                                     {
                                         GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
                                         c.Fill(foregroundObject.FGObjectNumber, (int)unitData.Immutable.Type, count, 0, templateIndex, 0);
@@ -1410,14 +1410,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (this.Tag == null || !(this.Tag is ForegroundObject))
                         return;
                     ForegroundObject foregroundObject = (ForegroundObject)this.Tag;
-                    foreach (ForegroundObject foregroundObject1 in Game.Instance.selectedObjs)
+                    foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
                     {
                         // Objects that cannot pause are skipped. The others all get the inverse of
                         // the tagged object's state.
-                        if (!foregroundObject1.GetEffectiveCanPause())
+                        if (!selectObject.GetEffectiveCanPause())
                             continue;
                         GameCommand c = GameCommand.Create(GameCommandType.SetBuyQueueEnabled, false);
-                        c.Fill(foregroundObject1.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
+                        c.Fill(selectObject.FGObjectNumber, foregroundObject.IsBuyQueueEnabled ? 0 : 1);
                         Game.Instance.RequestGameCommand(c);
                     }
                     break;
@@ -1443,21 +1443,21 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (this.Tag == null || !(this.Tag is BuyQueueItem))
                         return;
                     ForegroundObjectType type = ((BuyQueueItem)this.Tag).TypeToBuild;
-                    int TemplateIndex1 = -1;
+                    int templateIndex = -1;
                     if (this.SecondaryTag != null && this.SecondaryTag is int)
-                        TemplateIndex1 = (int)this.SecondaryTag;
-                    bool local = false;
+                        templateIndex = (int)this.SecondaryTag;
+                    bool listsUnit = false;
                     foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
                     {
                         if (!(selectObject.UnitData.Immutable.BuyCategories == null) && selectObject.UnitData.Immutable.HasBuildQueue)
                         {
-                            local = false;
+                            listsUnit = false;
                             foreach (BuyCategory buyCategory in selectObject.UnitData.Immutable.BuyCategories)
                             {
                                 Buy buy = DatabaseContent.BuyCategories[(int)buyCategory];
                                 if (buy.SubTypes.Contains(type))
                                 {
-                                    local = true;
+                                    listsUnit = true;
                                     break;
                                 }
                                 if (buy.SubCategoryBuys != null)
@@ -1466,15 +1466,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     {
                                         if (subCategoryBuy.SubTypes.Contains(type))
                                         {
-                                            local = true;
+                                            listsUnit = true;
                                             break;
                                         }
                                     }
-                                    if (local)
+                                    if (listsUnit)
                                         break;
                                 }
                             }
-                            if (local)
+                            if (listsUnit)
                             {
                                 // With key bind 8 held, the count is 0 and the fourth argument
                                 // carries +1 (left click) or -1 (right click) instead of a count
@@ -1482,7 +1482,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 if (Game.Instance.ActiveKeyBinds[8])
                                 {
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                                    c.Fill(selectObject.FGObjectNumber, (int)type, 0, (IsLeftClick ? 1 : -1), TemplateIndex1, 0);
+                                    c.Fill(selectObject.FGObjectNumber, (int)type, 0, (IsLeftClick ? 1 : -1), templateIndex, 0);
                                     Game.Instance.RequestGameCommand(c);
                                 }
                                 else
@@ -1491,7 +1491,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                     if (!IsLeftClick)
                                         count *= -1;
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
-                                    c.Fill(selectObject.FGObjectNumber, (int)type, count, 0, TemplateIndex1, 0);
+                                    c.Fill(selectObject.FGObjectNumber, (int)type, count, 0, templateIndex, 0);
                                     Game.Instance.RequestGameCommand(c);
                                 }
                             }
@@ -1533,7 +1533,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         // every such player when the local player is omnipotent.
                         if (player.GetMayBeGivenResourcesOrShips() && (Player.AreSameTeam(player.Number, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)) || Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).IsOmnipotent))
                         {
-                            int num = 0;
+                            int giftableCount = 0;
                             int count = 0;
                             System.Collections.Generic.Dictionary<ForegroundObjectType, int> dictionary = new System.Collections.Generic.Dictionary<ForegroundObjectType, int>();
                             foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
@@ -1561,11 +1561,11 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                         if (dictionary[selectObject.UnitData.Immutable.Type] < 0)
                                             continue;
                                     }
-                                    ++num;
+                                    ++giftableCount;
                                 }
                             }
 
-                            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GiftShips, player, player.Name + (count <= 0 ? string.Empty : " (" + Language.Current.GetValue("CanGift") + num + " / " + count + ")")));
+                            Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GiftShips, player, player.Name + (count <= 0 ? string.Empty : " (" + Language.Current.GetValue("CanGift") + giftableCount + " / " + count + ")")));
                         }
                     }
                     GameButtonWindow buttonWindow = this.GetGameButtonWindow();
@@ -1718,9 +1718,9 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         // refilled on each call.
         GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Clear();
         GameButton.PopulateListboxForParentShipList_UnitTypes.Clear();
-        int num1 = 0;
-        int num2 = 0;
-        int num4 = 0;
+        int shipCount = 0;
+        int lowPowerCount = 0;
+        int nonLowPowerCount = 0;
         using (System.Collections.Generic.List<ForegroundObject>.Enumerator enumerator = Ships.GetEnumerator())
         {
             while (enumerator.MoveNext())
@@ -1730,10 +1730,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // Ships with the buy queue disabled are counted as low power.
                 if ((current.CurrentPlanet != null || current.TransportingObject != null && current.TransportingObject.CurrentPlanet != null) && current.Health > 0)
                 {
-                    ++num1;
+                    ++shipCount;
                     if (current.IsBuyQueueEnabled)
                     {
-                        ++num4;
+                        ++nonLowPowerCount;
                         if (!GameButton.PopulateListboxForParentShipList_UnitTypeCounts.ContainsKey(current.UnitData))
                         {
                             GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Add(current.UnitData, 1);
@@ -1744,7 +1744,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     }
                     else
                     {
-                        ++num2;
+                        ++lowPowerCount;
                         // The per-type rows of a normal list count only non-low-power ships. The
                         // low-power list counts only ships with the buy queue disabled.
                         if (IsForLowPowerList)
@@ -1769,38 +1769,38 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             return LeftItem.Immutable.ShipLevel != RightItem.Immutable.ShipLevel ? LeftItem.Immutable.ShipLevel.CompareTo(RightItem.Immutable.ShipLevel) : LeftItem.Immutable.ShortName.CompareTo(RightItem.Immutable.ShortName);
         }));
         Game.Instance.PopupListbox.StartAddingItems(Title, (IGameButton)this);
-        string caption1 = Language.BAll + " (" + num1 + ")";
+        string allCaption = Language.BAll + " (" + shipCount + ")";
         Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
         {
             Game.Instance.PopupListbox.ClearItems();
             this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, true, true);
-        }), caption1));
-        foreach (ForegroundUnitType unitType1 in GameButton.PopulateListboxForParentShipList_UnitTypes)
+        }), allCaption));
+        foreach (ForegroundUnitType unitType in GameButton.PopulateListboxForParentShipList_UnitTypes)
         {
             // Each delegate gets its own copy of the loop variable, so every entry filters by its
             // own unit type.
-            ForegroundUnitType unitTypeForDelegate = unitType1;
-            string caption2 = unitType1.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType1] + ")";
+            ForegroundUnitType unitTypeForDelegate = unitType;
+            string unitTypeCaption = unitType.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType] + ")";
             Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, unitTypeForDelegate, IsForLowPowerList, !IsForLowPowerList);
-            }), caption2));
+            }), unitTypeCaption));
         }
         if (!IsForLowPowerList)
         {
-            string caption2 = Language.ParentShipListLowPower + " (" + num2 + ")";
+            string lowPowerCaption = Language.ParentShipListLowPower + " (" + lowPowerCount + ")";
             Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, true, false);
-            }), caption2));
-            string caption3 = Language.ParentShipListNonLowPower + " (" + num4 + ")";
+            }), lowPowerCaption));
+            string nonLowPowerCaption = Language.ParentShipListNonLowPower + " (" + nonLowPowerCount + ")";
             Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ExecuteDelegate, (ZenmevelProcedureDelegate)(() =>
             {
                 Game.Instance.PopupListbox.ClearItems();
                 this.PopulateListboxForShipList(Ships, Title, (ForegroundUnitType)null, false, true);
-            }), caption3));
+            }), nonLowPowerCaption));
         }
         GameButtonWindow buttonWindow = this.GetGameButtonWindow();
         ZenmevelPoint Point = buttonWindow == null ? ZenmevelPoint.Create(0, Game.Instance.ViewportBaseHeight - 8) : ZenmevelPoint.Create(Mathf.RoundToInt(buttonWindow.Bounds.x), Mathf.RoundToInt(buttonWindow.Bounds.y) - 8);
@@ -1820,7 +1820,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             Game.Instance.PopupListbox.ClearItems();
             return;
         }
-        int num1 = 1;
+        int listNumber = 1;
         Game.Instance.PopupListbox.StartAddingItems(Title, (IGameButton)this);
         string addendum = string.Empty;
         foreach (ForegroundObject foregroundObject in Ships)
@@ -1828,8 +1828,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             if ((foregroundObject.CurrentPlanet != null || foregroundObject.TransportingObject != null && foregroundObject.TransportingObject.CurrentPlanet != null) && foregroundObject.Health > 0 && (UnitType == null || foregroundObject.UnitData == UnitType) && (AllowLowPower || foregroundObject.IsBuyQueueEnabled) && (AllowNonLowPower || !foregroundObject.IsBuyQueueEnabled))
             {
                 addendum = this.GetShipAddendumString(foregroundObject);
-                Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GotoShip, foregroundObject, this, "#" + num1 + ":     " + (foregroundObject.CurrentPlanet == null ? (foregroundObject.TransportingObject == null || foregroundObject.TransportingObject.CurrentPlanet == null ? string.Empty : foregroundObject.TransportingObject.CurrentPlanet.Name) : foregroundObject.CurrentPlanet.Name) + "    " + foregroundObject.UnitData.Immutable.TypeName + (addendum != string.Empty ? " - " + addendum : string.Empty)));
-                ++num1;
+                Game.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.GotoShip, foregroundObject, this, "#" + listNumber + ":     " + (foregroundObject.CurrentPlanet == null ? (foregroundObject.TransportingObject == null || foregroundObject.TransportingObject.CurrentPlanet == null ? string.Empty : foregroundObject.TransportingObject.CurrentPlanet.Name) : foregroundObject.CurrentPlanet.Name) + "    " + foregroundObject.UnitData.Immutable.TypeName + (addendum != string.Empty ? " - " + addendum : string.Empty)));
+                ++listNumber;
             }
         }
         GameButtonWindow buttonWindow = this.GetGameButtonWindow();
@@ -1844,22 +1844,22 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
     /// </summary>
     private string GetShipAddendumString(ForegroundObject obj)
     {
-        string str = string.Empty;
+        string addendum = string.Empty;
         if (obj.IsSelfBuilding)
         {
-            str = Language.IsSelfBuilding;
-            return str;
+            addendum = Language.IsSelfBuilding;
+            return addendum;
         }
         if (obj.TransportingObject != null)
         {
-            str = Language.ShipTransported;
-            return str;
+            addendum = Language.ShipTransported;
+            return addendum;
         }
         switch (obj.UnitData.Immutable.Type)
         {
             case ForegroundObjectType.TransportShip:
             case ForegroundObjectType.TransportShipII:
-                str = "(" + (obj.TransportObjects == null ? 0 : obj.TransportObjects.Count) + " / " + obj.UnitData.Immutable.TransportCapacity + ")";
+                addendum = "(" + (obj.TransportObjects == null ? 0 : obj.TransportObjects.Count) + " / " + obj.UnitData.Immutable.TransportCapacity + ")";
                 break;
             case ForegroundObjectType.ScienceLab:
             case ForegroundObjectType.ScienceLabII:
@@ -1873,15 +1873,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     // planet reaches its own gathering limit.
                     if (obj.UnitData.Immutable.BaseKnowledgeProduction > 0 && !obj.IsSelfBuilding && (obj.CurrentPlanet != null && obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber] >= obj.GetEffectiveMaxKnowledgeCanGather()))
                     {
-                        str = Language.LabExhausted;
+                        addendum = Language.LabExhausted;
                         break;
                     }
                     if (obj.CurrentPlanet != null)
                     {
-                        string str2 = "0";
+                        string knowledgeText = "0";
                         if (obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber] > 0L)
-                            str2 = obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber].ToString("#,##0");
-                        str = str2;
+                            knowledgeText = obj.UnitData.Player.KnowledgeFromPlanets[obj.CurrentPlanet.PlanetNumber].ToString("#,##0");
+                        addendum = knowledgeText;
                         break;
                     }
                     break;
@@ -1895,39 +1895,39 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 {
                     if (obj.ObjectToAssist.Health < obj.ObjectToAssist.UnitData.MaxHealth)
                     {
-                        str = Language.EngRepairing;
+                        addendum = Language.EngRepairing;
                     }
                     else
                     {
                         if (obj.ObjectToAssistSetByPlayer && obj.ObjectToAssist.UnitData.Immutable.BuyCategories.Length > 0 && obj.ObjectToAssist.UnitData.Immutable.HasBuildQueue)
                         {
-                            str = Language.EngAccelingQ;
+                            addendum = Language.EngAccelingQ;
                         }
                     }
                 }
                 else if (!Mat.IsPointEmpty(obj.DestinationPoint))
                 {
-                    str = Language.EngMoving;
+                    addendum = Language.EngMoving;
                 }
                 else
                 {
-                    str = Language.EngIdle;
+                    addendum = Language.EngIdle;
                 }
 
                 // Free-roaming and attack-move tags are appended with a slash. For example, the
                 // text reads "Idle/" followed by the free-roaming text.
                 if (obj.IsFreeRoaming)
                 {
-                    if (str != string.Empty)
-                        str = str + "/";
-                    str += Language.EngFRD;
+                    if (addendum != string.Empty)
+                        addendum = addendum + "/";
+                    addendum += Language.EngFRD;
                     break;
                 }
                 else if (obj.IsAttackMoving)
                 {
-                    if (str != string.Empty)
-                        str = str + "/";
-                    str += Language.EngAMove;
+                    if (addendum != string.Empty)
+                        addendum = addendum + "/";
+                    addendum += Language.EngAMove;
                     break;
                 }
                 break;
@@ -1936,20 +1936,20 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         {
             if (obj.CurrentPlanet != null)
             {
-                long int64 = obj.CurrentPlanet.GetDangerousAIShipCount(false);
+                long dangerousAIShipCount = obj.CurrentPlanet.GetDangerousAIShipCount(false);
                 // Health shown as a rounded percentage. For example, 450 of 600 is 75%. A count of
                 // dangerous AI ships on the planet is appended when there are any.
                 double Percent = (float)obj.Health / (float)obj.UnitData.MaxHealth * 100.0;
-                str = Percent.ToString("##0") + "%";
-                if (int64 > 0L)
-                    str = str + " **** " + int64 + Language.Command_Station;
+                addendum = Percent.ToString("##0") + "%";
+                if (dangerousAIShipCount > 0L)
+                    addendum = addendum + " **** " + dangerousAIShipCount + Language.Command_Station;
             }
         }
         else if (obj.UnitData.Immutable.IsScout && obj.UnitData.MoveSpeed > 0)
         {
             if (obj.CurrentCommands == null || obj.CurrentCommands.Count <= 0)
             {
-                str = Language.EngIdle;
+                addendum = Language.EngIdle;
             }
             else
             {
@@ -1957,14 +1957,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 // command is a wormhole jump with a target planet.
                 UnitCommand currentCommand = obj.CurrentCommands[obj.CurrentCommands.Count - 1];
                 if (currentCommand.Type == UnitCommandType.Wormhole && currentCommand.TargetPlanet != null)
-                    str = Language.ScoutDest + currentCommand.TargetPlanet.Name;
+                    addendum = Language.ScoutDest + currentCommand.TargetPlanet.Name;
             }
         }
         if (obj.UnitData.Immutable.HasBuildQueue && obj.UnitData.Immutable.BuyCategories.Length > 0)
         {
             if (obj.BuyQueue == null || obj.BuyQueue.Count == 0)
             {
-                str = Language.BuildQEmpty;
+                addendum = Language.BuildQEmpty;
             }
             else
             {
@@ -1972,19 +1972,19 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 {
                     if (obj.IsBuyQueueLooping)
                     {
-                        str = Language.BuildQLoop;
+                        addendum = Language.BuildQLoop;
                     }
                     else
                     {
-                        str = Language.BuildQBuild;
+                        addendum = Language.BuildQBuild;
                     }
 
                     if (obj.PerSecondMetalGathered > 0)
                     {
-                        str += " (";
+                        addendum += " (";
                         if (obj.PerSecondMetalGathered > 0)
-                            str = str + "-" + obj.PerSecondMetalGathered.IntValue + Language.PerSecond + " " + Language.Abbrev_metal;
-                        str += ")";
+                            addendum = addendum + "-" + obj.PerSecondMetalGathered.IntValue + Language.PerSecond + " " + Language.Abbrev_metal;
+                        addendum += ")";
                     }
                 }
             }
@@ -1993,14 +1993,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         // rated output shows poor efficiency.
         if (!obj.IsBuyQueueEnabled)
         {
-            str = Language.PausedShips;
+            addendum = Language.PausedShips;
         }
         else
         {
             if (obj.LastEnergyProduced > 0 && obj.UnitData.EnergyProduction > obj.LastEnergyProduced)
-                str = Language.PoorEfficiency;
+                addendum = Language.PoorEfficiency;
         }
-        return str;
+        return addendum;
     }
 
     /// <summary>
@@ -2009,19 +2009,19 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
     /// </summary>
     private void ShowHoverForShipList(System.Collections.Generic.List<ForegroundObject> Ships, string Title, bool IsForLowPowerList)
     {
-        int num1 = 0;
-        int num2 = 0;
-        int num3 = 0;
+        int shipCount = 0;
+        int lowPowerCount = 0;
+        int nonLowPowerCount = 0;
         GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Clear();
         GameButton.PopulateListboxForParentShipList_UnitTypes.Clear();
         foreach (ForegroundObject ship in Ships)
         {
             if ((ship.CurrentPlanet != null || ship.TransportingObject != null && ship.TransportingObject.CurrentPlanet != null) && ship.Health > 0)
             {
-                ++num1;
+                ++shipCount;
                 if (ship.IsBuyQueueEnabled)
                 {
-                    ++num3;
+                    ++nonLowPowerCount;
                     if (!GameButton.PopulateListboxForParentShipList_UnitTypeCounts.ContainsKey(ship.UnitData))
                     {
                         GameButton.PopulateListboxForParentShipList_UnitTypeCounts.Add(ship.UnitData, 1);
@@ -2032,7 +2032,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 }
                 else
                 {
-                    ++num2;
+                    ++lowPowerCount;
                     if (IsForLowPowerList)
                     {
                         if (!GameButton.PopulateListboxForParentShipList_UnitTypeCounts.ContainsKey(ship.UnitData))
@@ -2055,38 +2055,38 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         // At most 37 per-type lines are shown, or 39 for the low-power list, which has no summary
         // lines at the end.
-        int num4 = IsForLowPowerList ? 39 : 37;
-        int num5 = 0;
-        if (num1 > 0)
+        int typeLinesLeft = IsForLowPowerList ? 39 : 37;
+        int lineCount = 0;
+        if (shipCount > 0)
         {
-            stringBuilder.Append(Language.BAll + " (" + num1 + ")");
-            ++num5;
+            stringBuilder.Append(Language.BAll + " (" + shipCount + ")");
+            ++lineCount;
         }
         foreach (ForegroundUnitType unitType in GameButton.PopulateListboxForParentShipList_UnitTypes)
         {
             if (stringBuilder.Length != 0)
                 stringBuilder.Append("\n");
             stringBuilder.Append(unitType.Immutable.ShortName + " (" + GameButton.PopulateListboxForParentShipList_UnitTypeCounts[unitType] + ")");
-            ++num5;
-            --num4;
-            if (num4 <= 0)
+            ++lineCount;
+            --typeLinesLeft;
+            if (typeLinesLeft <= 0)
                 break;
         }
         if (!IsForLowPowerList)
         {
-            if (num2 > 0)
+            if (lowPowerCount > 0)
             {
                 if (stringBuilder.Length != 0)
                     stringBuilder.Append("\n");
-                stringBuilder.Append(Language.ParentShipListLowPower + " (" + num2 + ")");
-                ++num5;
+                stringBuilder.Append(Language.ParentShipListLowPower + " (" + lowPowerCount + ")");
+                ++lineCount;
             }
-            if (num3 > 0)
+            if (nonLowPowerCount > 0)
             {
                 if (stringBuilder.Length != 0)
                     stringBuilder.Append("\n");
-                stringBuilder.Append(Language.ParentShipListNonLowPower + " (" + num3 + ")");
-                ++num5;
+                stringBuilder.Append(Language.ParentShipListNonLowPower + " (" + nonLowPowerCount + ")");
+                ++lineCount;
             }
         }
         // With no ships at all, the tooltip shows the zero-count text instead of an empty body.
@@ -2149,20 +2149,20 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             case GameButtonType.BuyQueueType:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject1 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject1.IsBuyQueueLooping ? Language.IsLooping : Language.IsNotLooping, TooltipLinePriorityType.Normal);
+                ForegroundObject loopObject = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(loopObject.IsBuyQueueLooping ? Language.IsLooping : Language.IsNotLooping, TooltipLinePriorityType.Normal);
                 return;
             case GameButtonType.BuyQueuePlayPause:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject2 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject2.IsBuyQueueEnabled ? Language.DockIsNotPaused : Language.DockIsPaused, TooltipLinePriorityType.Normal);
+                ForegroundObject pauseObject = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(pauseObject.IsBuyQueueEnabled ? Language.DockIsNotPaused : Language.DockIsPaused, TooltipLinePriorityType.Normal);
                 return;
             case GameButtonType.ProductionPlayPause:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject3 = (ForegroundObject)this.Tag;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject3.IsBuyQueueEnabled ? Language.IsNotLowPower : Language.IsLowPower, TooltipLinePriorityType.Normal);
+                ForegroundObject productionObject = (ForegroundObject)this.Tag;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(productionObject.IsBuyQueueEnabled ? Language.IsNotLowPower : Language.IsLowPower, TooltipLinePriorityType.Normal);
                 return;
             case GameButtonType.BuyQueueReset:
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.DockClear, TooltipLinePriorityType.Normal);
@@ -2185,8 +2185,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 {
                     if (this.Tag == null || !(this.Tag is TechType))
                         return;
-                    TechType Type1 = (TechType)(int)this.Tag;
-                    Tech techPrototype = DatabaseContent.TechPrototypes[(int)Type1];
+                    TechType techType = (TechType)(int)this.Tag;
+                    Tech techPrototype = DatabaseContent.TechPrototypes[(int)techType];
                     Tech tech = (Tech)null;
                     if (this.ParentButton != null && this.ParentButton.Tag != null && this.ParentButton.Tag is TechType)
                         tech = DatabaseContent.TechPrototypes[(int)this.ParentButton.Tag];
@@ -2237,8 +2237,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 break;
             case GameButtonType.Unload:
                 System.Collections.Generic.Dictionary<ForegroundObjectType, long[]> wantToBeHere = new System.Collections.Generic.Dictionary<ForegroundObjectType, long[]>();
-                Player player1 = Game.Instance.players[Game.Instance.relatedPlayer];
-                int num = 0;
+                Player relatedPlayer = Game.Instance.players[Game.Instance.relatedPlayer];
+                int carriedCount = 0;
                 foreach (ForegroundObject selectObject in Game.Instance.selectedObjs)
                 {
                     if (selectObject.TransportObjects != null && selectObject.TransportObjects.Count != 0)
@@ -2254,7 +2254,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             ++longArray[0];
                             longArray[1] += (long)transportObject.UnitData.MaxHealth;
                             longArray[2] += (long)transportObject.Health;
-                            ++num;
+                            ++carriedCount;
                         }
                     }
                 }
@@ -2262,54 +2262,54 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 foreach (System.Collections.Generic.KeyValuePair<ForegroundObjectType, long[]> keyValuePair in wantToBeHere)
                 {
                     keyValuePair.Value[3] = (int)System.Math.Round((double)keyValuePair.Value[2] / (double)keyValuePair.Value[1] * 100.0);
-                    stringList.Add(player1.UnitTypes[(int)keyValuePair.Key].Immutable.ShortName + "       x" + keyValuePair.Value[0] + "          " + keyValuePair.Value[3] + "%");
+                    stringList.Add(relatedPlayer.UnitTypes[(int)keyValuePair.Key].Immutable.ShortName + "       x" + keyValuePair.Value[0] + "          " + keyValuePair.Value[3] + "%");
                 }
                 stringList.Sort();
-                int num1 = 1;
-                string str = string.Empty;
+                int lineNumber = 1;
+                string unitLines = string.Empty;
                 foreach (string line in stringList)
                 {
-                    if (str != string.Empty)
-                        str += "\n";
-                    str += line;
-                    ++num1;
+                    if (unitLines != string.Empty)
+                        unitLines += "\n";
+                    unitLines += line;
+                    ++lineNumber;
                     // Shows at most 30 unit lines. The count in the header still covers every
                     // carried unit.
-                    if (num1 > 30)
+                    if (lineNumber > 30)
                         break;
                 }
-                if (num1 > 1)
-                    --num1;
-                if (str == string.Empty)
-                    str = Language.NoSelectedShips;
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.TransportUnload1 + num + Language.TransportUnload2 + "\n" + str, TooltipLinePriorityType.Normal);
+                if (lineNumber > 1)
+                    --lineNumber;
+                if (unitLines == string.Empty)
+                    unitLines = Language.NoSelectedShips;
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.TransportUnload1 + carriedCount + Language.TransportUnload2 + "\n" + unitLines, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.ConstructorQueue:
                 if (this.Tag == null || !(this.Tag is ForegroundObject))
                     return;
-                ForegroundObject foregroundObject4 = (ForegroundObject)this.Tag;
-                string Str1 = string.Empty;
-                int num2 = 0;
-                bool flag = true;
-                if (foregroundObject4.BuyQueue != null)
+                ForegroundObject queueOwner = (ForegroundObject)this.Tag;
+                string queueText = string.Empty;
+                int queueItemCount = 0;
+                bool isFirstItem = true;
+                if (queueOwner.BuyQueue != null)
                 {
-                    foreach (BuyQueueItem buyQueueItem in foregroundObject4.BuyQueue)
+                    foreach (BuyQueueItem buyQueueItem in queueOwner.BuyQueue)
                     {
-                        if (Str1 != string.Empty)
-                            Str1 += "\n";
+                        if (queueText != string.Empty)
+                            queueText += "\n";
                         // Only the first queue item shows built/scheduled. The rest show just the
                         // number scheduled.
-                        Str1 = Str1 + DatabaseContent.FgPrototypes[(int)buyQueueItem.TypeToBuild].UnitData.Immutable.ShortName + "     (" + (flag ? (buyQueueItem.NumberBuilt.ToString() + "/" + buyQueueItem.NumberScheduled) : buyQueueItem.NumberScheduled.ToString()) + ")";
-                        flag = false;
-                        ++num2;
+                        queueText = queueText + DatabaseContent.FgPrototypes[(int)buyQueueItem.TypeToBuild].UnitData.Immutable.ShortName + "     (" + (isFirstItem ? (buyQueueItem.NumberBuilt.ToString() + "/" + buyQueueItem.NumberScheduled) : buyQueueItem.NumberScheduled.ToString()) + ")";
+                        isFirstItem = false;
+                        ++queueItemCount;
                     }
                 }
-                if (num2 == 0)
+                if (queueItemCount == 0)
                 {
-                    Str1 = Language.EmptyQ;
-                    num2 = 1;
+                    queueText = Language.EmptyQ;
+                    queueItemCount = 1;
                 }
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip(foregroundObject4.UnitData.Immutable.TypeName + Language.DockBuildQ + "\n" + Str1, TooltipLinePriorityType.Normal);
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(queueOwner.UnitData.Immutable.TypeName + Language.DockBuildQ + "\n" + queueText, TooltipLinePriorityType.Normal);
                 break;
             case GameButtonType.OpenStatsWindow:
                 ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.GameButton_OpenStatsWindow_Tooltip, TooltipLinePriorityType.Normal);
@@ -2612,8 +2612,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 caseNumber = 28;
                 // The texture is drawn 11 pixels left of and 18 pixels above the button rectangle,
                 // at its own size, so the art can extend past the clickable area.
-                Rect buttonRect1 = new Rect(buttonRect.xMin - 11f, buttonRect.yMin - 18f, (float)Texture.width, (float)Texture.height);
-                Game.Instance.renderer.DrawGUITexture(Texture, buttonRect1, ScaleMode.ScaleAndCrop, true);
+                Rect textureRect = new Rect(buttonRect.xMin - 11f, buttonRect.yMin - 18f, (float)Texture.width, (float)Texture.height);
+                Game.Instance.renderer.DrawGUITexture(Texture, textureRect, ScaleMode.ScaleAndCrop, true);
             }
             caseNumber = 29;
             if (this.CenterText != string.Empty)
@@ -2627,7 +2627,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             int height = -1;
             Color color = ColorMath.White;
             FontType fontType = FontType.TinyBold;
-            int num1 = -15;
+            int xOffset = -15;
             int baseYDownFromTop = 36;
             bool drawBackground = false;
             bool drawLineBreaks = true;
@@ -2660,15 +2660,15 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.BuyType:
                     caseNumber = 35;
-                    ForegroundUnitType shopUnitType1 = (ForegroundUnitType)this.Tag;
+                    ForegroundUnitType shopUnitType = (ForegroundUnitType)this.Tag;
                     ModularShipTemplate moduleTemplate = (ModularShipTemplate)null;
                     if (this.SecondaryTag != null && this.SecondaryTag is int)
                     {
                         caseNumber = 36;
-                        moduleTemplate = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(shopUnitType1, (int)this.SecondaryTag);
+                        moduleTemplate = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(shopUnitType, (int)this.SecondaryTag);
                     }
                     Player player = Game.Instance.players[Game.Instance.relatedPlayer];
-                    shopUnitType1 = player.UnitTypes[(int)shopUnitType1.Immutable.Type];
+                    shopUnitType = player.UnitTypes[(int)shopUnitType.Immutable.Type];
                     if (this.IsEnabled)
                     {
                         caseNumber = 37;
@@ -2676,22 +2676,22 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         // Ship modules always show a remaining count: the lowest cap among the
                         // selected ships. Other units show one only when they use the ship cap and
                         // the option is on. Negative values show as 0.
-                        if (shopUnitType1.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap || shopUnitType1.Immutable.ShipType == ShipType.ShipModule)
+                        if (shopUnitType.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap || shopUnitType.Immutable.ShipType == ShipType.ShipModule)
                         {
                             caseNumber = 38;
-                            if (shopUnitType1.Immutable.ShipType == ShipType.ShipModule)
-                                ShipCapRemaining = ShipModuleFunctions.GetLowestModuleCapAmongShips(Game.Instance.selectedObjs, shopUnitType1.Immutable.Type, false);
+                            if (shopUnitType.Immutable.ShipType == ShipType.ShipModule)
+                                ShipCapRemaining = ShipModuleFunctions.GetLowestModuleCapAmongShips(Game.Instance.selectedObjs, shopUnitType.Immutable.Type, false);
                             else if (Game.Instance.selectedObjs.Count > 0 && Game.Instance.selectedObjs[0] != null)
-                                ShipCapRemaining = shopUnitType1.GetShipCapRemaining(Game.Instance.selectedObjs[0].CurrentPlanet);
+                                ShipCapRemaining = shopUnitType.GetShipCapRemaining(Game.Instance.selectedObjs[0].CurrentPlanet);
                             else
-                                ShipCapRemaining = shopUnitType1.GetShipCapRemaining((Planet)null);
+                                ShipCapRemaining = shopUnitType.GetShipCapRemaining((Planet)null);
                             if (ShipCapRemaining < 0)
                                 ShipCapRemaining = 0;
                         }
                         // The energy warning replaces the cap count only when the unit needs more
                         // energy than the player has beyond the buffer, a resource event has
                         // happened, and the cap is not exhausted.
-                        if (shopUnitType1.EnergyUse > player.GetNetEnergyMinusBuffer() && shopUnitType1.EnergyUse > 0 && (player.HasHadResourceEvent && ShipCapRemaining != 0))
+                        if (shopUnitType.EnergyUse > player.GetNetEnergyMinusBuffer() && shopUnitType.EnergyUse > 0 && (player.HasHadResourceEvent && ShipCapRemaining != 0))
                         {
                             caseNumber = 39;
                             Text = Language.NotEnoughEnergyButtons;
@@ -2708,7 +2708,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             {
                                 this.CenterText = moduleTemplate.Abbreviation;
                                 this.CenterTextFont = FontType.SmallBold;
-                                this.BgColorToUse = shopUnitType1.Immutable.TemplateTextColor;
+                                this.BgColorToUse = shopUnitType.Immutable.TemplateTextColor;
                             }
                             // Three digits, with 0 in dark red. For example, 7 shows as 007.
                             Text = ShipCapRemaining.ToString("000");
@@ -2722,7 +2722,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 case GameButtonType.TechType:
                     caseNumber = 41;
                     Tech techPrototype = DatabaseContent.TechPrototypes[(int)this.Tag];
-                    Player player1 = Game.Instance.players[Game.Instance.relatedPlayer];
+                    Player relatedPlayer = Game.Instance.players[Game.Instance.relatedPlayer];
                     if (this.IsEnabled)
                     {
                         caseNumber = 42;
@@ -2730,7 +2730,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                         {
                             // The shortage text is skipped when the parent category's tech tag is
                             // 216.
-                            if (techPrototype.PurchaseCost > player1.GetAvailableModuleUnlockPoints() && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
+                            if (techPrototype.PurchaseCost > relatedPlayer.GetAvailableModuleUnlockPoints() && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
                             {
                                 caseNumber = 43;
                                 Text = Language.Current.GetValue("NotEnoughUnlockPointsButtons");
@@ -2740,7 +2740,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             }
                             break;
                         }
-                        if ((long)techPrototype.PurchaseCost > player1.StoredKnowledge && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
+                        if ((long)techPrototype.PurchaseCost > relatedPlayer.StoredKnowledge && (this.ParentButton == null || this.ParentButton.Tag == null || !(this.ParentButton.Tag is TechType) || (int)this.ParentButton.Tag != 216))
                         {
                             caseNumber = 43;
                             Text = Language.NotEnoughKnowledgeButtons;
@@ -2755,42 +2755,42 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.BuyQueueItemDisplay:
                     caseNumber = 44;
-                    BuyQueueItem tag1 = (BuyQueueItem)this.Tag;
-                    if (tag1 == null)
+                    BuyQueueItem queueItem = (BuyQueueItem)this.Tag;
+                    if (queueItem == null)
                         return;
                     caseNumber = 45;
-                    ForegroundUnitType foregroundUnitType1 = Game.Instance.players[Game.Instance.relatedPlayer].UnitTypes[(int)tag1.TypeToBuild];
-                    bool flag1 = true;
+                    ForegroundUnitType queuedUnitType = Game.Instance.players[Game.Instance.relatedPlayer].UnitTypes[(int)queueItem.TypeToBuild];
+                    bool canAddMore = true;
                     // Red when no more can be added: no free attachment points for a module, or no
                     // ship cap left.
-                    if (foregroundUnitType1.Immutable.ShipType == ShipType.ShipModule)
-                        flag1 = ShipModuleFunctions.GetNumberOfAttachmentPointsAvailableForModuleType(tag1.Parent, foregroundUnitType1.Immutable.Type, true) > 0;
-                    else if (foregroundUnitType1.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap)
-                        flag1 = foregroundUnitType1.GetShipCapRemaining(tag1.Parent.CurrentPlanet) > 0;
-                    ModularShipTemplate moduleTemplate1 = (ModularShipTemplate)null;
+                    if (queuedUnitType.Immutable.ShipType == ShipType.ShipModule)
+                        canAddMore = ShipModuleFunctions.GetNumberOfAttachmentPointsAvailableForModuleType(queueItem.Parent, queuedUnitType.Immutable.Type, true) > 0;
+                    else if (queuedUnitType.Immutable.UsesShipCap && Game.Instance.Options.UseShipCap)
+                        canAddMore = queuedUnitType.GetShipCapRemaining(queueItem.Parent.CurrentPlanet) > 0;
+                    ModularShipTemplate queuedModuleTemplate = (ModularShipTemplate)null;
                     if (this.SecondaryTag != null && this.SecondaryTag is int)
-                        moduleTemplate1 = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(foregroundUnitType1, (int)this.SecondaryTag);
-                    string str = tag1.NumberBuilt.ToString("##0") + "/" + tag1.NumberScheduled.ToString("##0");
-                    string Str = moduleTemplate1 == null ? str : moduleTemplate1.Abbreviation + "\n" + str;
-                    Text = Str;
-                    color = flag1 ? ColorMath.LightBlue : ColorMath.Red;
+                        queuedModuleTemplate = ModularShipTemplate.GetModuleTemplateObjectFromTemplateIndex(queuedUnitType, (int)this.SecondaryTag);
+                    string countText = queueItem.NumberBuilt.ToString("##0") + "/" + queueItem.NumberScheduled.ToString("##0");
+                    string itemText = queuedModuleTemplate == null ? countText : queuedModuleTemplate.Abbreviation + "\n" + countText;
+                    Text = itemText;
+                    color = canAddMore ? ColorMath.LightBlue : ColorMath.Red;
                     fontType = FontType.TinyBold;
                     // A timer is drawn only on the item currently being built, which is matched by
                     // type and by the first queue entry's template.
-                    if (tag1.TypeToBuild == tag1.Parent.NextBuildType && (tag1.Parent.BuyQueue == null || tag1.Parent.BuyQueue.Count == 0 || tag1.TemplateIndex == tag1.Parent.BuyQueue[0].TemplateIndex))
+                    if (queueItem.TypeToBuild == queueItem.Parent.NextBuildType && (queueItem.Parent.BuyQueue == null || queueItem.Parent.BuyQueue.Count == 0 || queueItem.TemplateIndex == queueItem.Parent.BuyQueue[0].TemplateIndex))
                     {
                         caseNumber = 46;
-                        FInt buildPercent = tag1.Parent.UnitData.GetBuildPercent(tag1.Parent.StoredBuildMetal);
+                        FInt buildPercent = queueItem.Parent.UnitData.GetBuildPercent(queueItem.Parent.StoredBuildMetal);
                         if (buildPercent < 0)
                             buildPercent = Mat.Zero;
                         if (buildPercent > 1)
                             buildPercent = Mat.One;
-                        if (tag1.Parent.StoredBuildMetal > Mat.Zero && tag1.Parent.IsBuyQueueEnabled)
+                        if (queueItem.Parent.StoredBuildMetal > Mat.Zero && queueItem.Parent.IsBuyQueueEnabled)
                         {
                             caseNumber = 47;
-                            int num2 = tag1.Parent.NextBuildUnitData.GetBuildSecondsDisplayOnly(tag1.Parent, tag1.Parent.AssistingObjects, tag1.Parent.StoredBuildMetal);
-                            string Str1 = Configuration.ToMinutesString(num2);
-                            ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y - 10f, buttonRect.width, buttonRect.height), Str1, FontType.TinyBold, true, false, ColorMath.White);
+                            int buildSeconds = queueItem.Parent.NextBuildUnitData.GetBuildSecondsDisplayOnly(queueItem.Parent, queueItem.Parent.AssistingObjects, queueItem.Parent.StoredBuildMetal);
+                            string buildTimeText = Configuration.ToMinutesString(buildSeconds);
+                            ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y - 10f, buttonRect.width, buttonRect.height), buildTimeText, FontType.TinyBold, true, false, ColorMath.White);
                             break;
                         }
                         break;
@@ -2801,29 +2801,29 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     if (this.Tag != null && this.Tag is ForegroundObject)
                     {
                         caseNumber = 49;
-                        ForegroundObject tag2 = (ForegroundObject)this.Tag;
-                        int num2 = 0;
-                        double num4 = 0.0;
-                        if (tag2.BuyQueue != null)
+                        ForegroundObject builder = (ForegroundObject)this.Tag;
+                        int unitsToBuild = 0;
+                        double nextBuildPercent = 0.0;
+                        if (builder.BuyQueue != null)
                         {
                             caseNumber = 50;
-                            foreach (BuyQueueItem buyQueueItem in tag2.BuyQueue)
-                                num2 += buyQueueItem.NumberScheduled - (tag2.IsBuyQueueLooping ? 0 : buyQueueItem.NumberBuilt);
+                            foreach (BuyQueueItem buyQueueItem in builder.BuyQueue)
+                                unitsToBuild += buyQueueItem.NumberScheduled - (builder.IsBuyQueueLooping ? 0 : buyQueueItem.NumberBuilt);
                         }
-                        if (tag2.NextBuildUnitData != null)
+                        if (builder.NextBuildUnitData != null)
                         {
                             caseNumber = 51;
-                            num4 = tag2.NextBuildUnitData.GetBuildPercent(tag2.StoredBuildMetal).ToDoubleNonSim();
-                            if (num4 < 0.0)
-                                num4 = 0.0;
-                            if (num4 > 1.0)
-                                num4 = 1.0;
-                            num4 *= 100.0;
+                            nextBuildPercent = builder.NextBuildUnitData.GetBuildPercent(builder.StoredBuildMetal).ToDoubleNonSim();
+                            if (nextBuildPercent < 0.0)
+                                nextBuildPercent = 0.0;
+                            if (nextBuildPercent > 1.0)
+                                nextBuildPercent = 1.0;
+                            nextBuildPercent *= 100.0;
                         }
                         caseNumber = 52;
-                        Text = num2.ToString("#,##0");
+                        Text = unitsToBuild.ToString("#,##0");
                         color = ColorMath.White;
-                        ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y, buttonRect.width, buttonRect.height), System.Math.Round(num4).ToString() + "%", FontType.MediumInfo, true, true, ColorMath.White);
+                        ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x, buttonRect.y, buttonRect.width, buttonRect.height), System.Math.Round(nextBuildPercent).ToString() + "%", FontType.MediumInfo, true, true, ColorMath.White);
                         break;
                     }
                     break;
@@ -2847,7 +2847,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     fontType = FontType.LightSmall;
                     width = 10000;
                     height = 10000;
-                    num1 = 0;
+                    xOffset = 0;
                     color = ColorMath.White;
                     drawLineBreaks = false;
                     baseYDownFromTop = 0;
@@ -2861,14 +2861,14 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipColony:
                     caseNumber = 56;
-                    int num8 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ColonyShips.Count;
+                    int colonyShipCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ColonyShips.Count;
                     // Ship list buttons enable themselves while drawing, from the current count,
                     // and show that count.
-                    this.IsEnabled = num8 > 0;
+                    this.IsEnabled = colonyShipCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 57;
-                        Text = num8.ToString("#,##0");
+                        Text = colonyShipCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2876,12 +2876,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipCommand:
                     caseNumber = 58;
-                    int num9 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).CommandStations.Count;
-                    this.IsEnabled = num9 > 0;
+                    int commandStationCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).CommandStations.Count;
+                    this.IsEnabled = commandStationCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 59;
-                        Text = num9.ToString("#,##0");
+                        Text = commandStationCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2889,12 +2889,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipEngineer:
                     caseNumber = 60;
-                    int num10 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).Engineers.Count;
-                    this.IsEnabled = num10 > 0;
+                    int engineerCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).Engineers.Count;
+                    this.IsEnabled = engineerCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 61;
-                        Text = num10.ToString("#,##0");
+                        Text = engineerCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2902,12 +2902,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipMobileBuilder:
                     caseNumber = 62;
-                    int num11 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).MobileBuilders.Count;
-                    this.IsEnabled = num11 > 0;
+                    int mobileBuilderCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).MobileBuilders.Count;
+                    this.IsEnabled = mobileBuilderCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 63;
-                        Text = num11.ToString("#,##0");
+                        Text = mobileBuilderCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2915,12 +2915,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipScience:
                     caseNumber = 64;
-                    int num12 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScienceLabs.Count;
-                    this.IsEnabled = num12 > 0;
+                    int scienceLabCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScienceLabs.Count;
+                    this.IsEnabled = scienceLabCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 65;
-                        Text = num12.ToString("#,##0");
+                        Text = scienceLabCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2928,12 +2928,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipSpaceDock:
                     caseNumber = 66;
-                    int num13 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).SpaceDocks.Count;
-                    this.IsEnabled = num13 > 0;
+                    int spaceDockCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).SpaceDocks.Count;
+                    this.IsEnabled = spaceDockCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 67;
-                        Text = num13.ToString("#,##0");
+                        Text = spaceDockCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2941,12 +2941,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.Reactors:
                     caseNumber = 68;
-                    int num14 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanReactors.Count;
-                    this.IsEnabled = num14 > 0;
+                    int reactorCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanReactors.Count;
+                    this.IsEnabled = reactorCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 69;
-                        Text = num14.ToString("#,##0");
+                        Text = reactorCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2954,12 +2954,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.LowPower:
                     caseNumber = 70;
-                    int num15 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanLowPower.Count;
-                    this.IsEnabled = num15 > 0;
+                    int lowPowerCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanLowPower.Count;
+                    this.IsEnabled = lowPowerCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 71;
-                        Text = num15.ToString("#,##0");
+                        Text = lowPowerCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2967,12 +2967,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     break;
                 case GameButtonType.ShipScouts:
                     caseNumber = 74;
-                    int num17 = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScoutsAndMissiles.Count;
-                    this.IsEnabled = num17 > 0;
+                    int scoutCount = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).ScoutsAndMissiles.Count;
+                    this.IsEnabled = scoutCount > 0;
                     if (this.IsEnabled)
                     {
                         caseNumber = 75;
-                        Text = num17.ToString("#,##0");
+                        Text = scoutCount.ToString("#,##0");
                         color = ColorMath.White;
                         fontType = FontType.TinyBold;
                         break;
@@ -2989,7 +2989,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                 if (height == -1)
                     height = Mathf.RoundToInt(buttonRect.height);
                 caseNumber = 77;
-                ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x + (float)num1, buttonRect.y + (float)baseYDownFromTop, (float)width, (float)height), Text, fontType, drawLineBreaks, drawBackground, color);
+                ZenmevelGUIManager.Instance.DrawTextViaRenderer(new Rect(buttonRect.x + (float)xOffset, buttonRect.y + (float)baseYDownFromTop, (float)width, (float)height), Text, fontType, drawLineBreaks, drawBackground, color);
             }
         }
         catch (System.Exception ex)
@@ -3013,27 +3013,27 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
             return 0;
         ForegroundObject foregroundObject = Game.Instance.selectedObjs[0];
         Player player = Game.Instance.players[Game.Instance.relatedPlayer];
-        int num1 = 0;
-        bool flag = true;
+        int columnNumber = 0;
+        bool isFirst = true;
         ShipType shipType = ShipType.None;
         foreach (ForegroundObjectType subType in buyCategory.SubTypes)
         {
             ForegroundUnitType unit = player.UnitTypes[(int)subType];
             if (this.HelperGetShouldActuallyIncludeBuyButtonFor(foregroundObject, unit, player))
             {
-                if (flag)
-                    flag = false;
+                if (isFirst)
+                    isFirst = false;
                 else if (!unit.Immutable.IsStackedOnPriorBuyEntry && (!unit.Immutable.IsTriangleOrBonusFleetShip && unit.Immutable.ShipType != ShipType.Scout || unit.Immutable.ShipType != shipType))
-                    ++num1;
+                    ++columnNumber;
                 shipType = unit.Immutable.ShipType;
             }
         }
-        int num2 = num1 + 1;
-        int num3 = num2 % 20;
-        int num4 = num2 / 20;
-        if (num3 > 0)
-            ++num4;
-        return num4;
+        int columnCount = columnNumber + 1;
+        int columnsOnLastPage = columnCount % 20;
+        int pageCount = columnCount / 20;
+        if (columnsOnLastPage > 0)
+            ++pageCount;
+        return pageCount;
     }
 
     private class TypeText
