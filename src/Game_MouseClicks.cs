@@ -21,7 +21,7 @@ public partial class Game
 		// matching MouseUp from also acting on this click.
 		SkipNextMouseUp = false;
 
-		if (ActiveKeyBinds[161] && ClickType == global::ClickType.Right)
+		if (ActiveKeyBinds[(int)KeyBind.ContextMenuOnRightClick] && ClickType == global::ClickType.Right)
 		{
 			ContextMenuWindow.Instance.ShowDefaultIfAny(ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X, ZenmevelMouseInput.NonGUIInstance.ScreenPoint.Y, false);
 			return;
@@ -65,9 +65,9 @@ public partial class Game
 
 				inGalaxyMap = true;
 
-				if (Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && (ActiveKeyBinds[8] || ActiveKeyBinds[9]) && ClickType == global::ClickType.Left)
+				if (Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && (ActiveKeyBinds[(int)KeyBind.Ctrl] || ActiveKeyBinds[(int)KeyBind.Shift]) && ClickType == global::ClickType.Left)
 				{
-					if (ActiveKeyBinds[9])
+					if (ActiveKeyBinds[(int)KeyBind.Shift])
 					{
 						Instance.PlanetCurrentlyBeingDragged = planet;
 					}
@@ -99,9 +99,9 @@ public partial class Game
 						GameCommand priorityCommand = GameCommand.Create(GameCommandType.SetPlanetPriority, false);
 						priorityCommand.Fill(Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor), newPriority, planet.PlanetNumber);
 						RequestGameCommand(priorityCommand);
-						// While key bind 9 is held, the mode stays active so several planets can
+						// While the Shift bind is held, the mode stays active so several planets can
 						// be set in a row. The same rule applies in the flare and placement modes.
-						if (!ActiveKeyBinds[9])
+						if (!ActiveKeyBinds[(int)KeyBind.Shift])
 							InputMode = InputMode.Normal;
 						break;
 					case InputMode.PlanetNotes:
@@ -117,7 +117,7 @@ public partial class Game
 							int flareCoordinate = 600000;
 							command.Fill(Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor), flareCoordinate, flareCoordinate, planet.PlanetNumber);
 							RequestGameCommand(command);
-							if (!ActiveKeyBinds[9])
+							if (!ActiveKeyBinds[(int)KeyBind.Shift])
 								InputMode = InputMode.Normal;
 						}
 						else
@@ -136,7 +136,7 @@ public partial class Game
 								string pathString = string.Empty;
 								GameCommand command;
 								// If both modifiers are held, 2 takes precedence over 1.
-								int priorityFlags = ActiveKeyBinds[130] ? 2 : ActiveKeyBinds[131] ? 1 : 0;
+								int priorityFlags = ActiveKeyBinds[(int)KeyBind.FindShipsOverrideModifier] ? 2 : ActiveKeyBinds[(int)KeyBind.FindShipsQueueModifier] ? 1 : 0;
 								foreach (Planet otherPlanet in planets)
 								{
 									if (otherPlanet.FindCount <= 0 || !otherPlanet.IsFindSelected)
@@ -196,7 +196,7 @@ public partial class Game
 								List<ForegroundObject> foundObjectsOnPlanet;
 								string pathString = string.Empty;
 								GameCommand command;
-								int priorityFlags = ActiveKeyBinds[130] ? 2 : ActiveKeyBinds[131] ? 1 : 0;
+								int priorityFlags = ActiveKeyBinds[(int)KeyBind.FindShipsOverrideModifier] ? 2 : ActiveKeyBinds[(int)KeyBind.FindShipsQueueModifier] ? 1 : 0;
 								foreach (Planet otherPlanet in planets)
 								{
 									if (otherPlanet.FindCount <= 0 || !otherPlanet.IsFindSelected)
@@ -286,7 +286,7 @@ public partial class Game
 					// While this key is held, a wormhole under the cursor takes over the click. A
 					// left click moves the view through it, if the link is visible, and then
 					// returns. A right click remembers the endpoint for a jump order.
-					if (ActiveKeyBinds[144])
+					if (ActiveKeyBinds[(int)KeyBind.WormholeTargetingModifier])
 					{
 						foreach (OtherObject wormhole in LocalCurrentPlanetNonSim.FgWormholes)
 						{
@@ -374,7 +374,7 @@ public partial class Game
 							{
 								SendAttackCommand(ZenmevelMouseInput.NonGUIInstance.WorldPoint);
 							}
-							else if(!ActiveKeyBinds[133])
+							else if(!ActiveKeyBinds[(int)KeyBind.NoMoveOnRightClick])
 							{
 								SendMoveCommand(ZenmevelMouseInput.NonGUIInstance.WorldPoint, friendlyFocusUnit);
 							}
@@ -440,9 +440,9 @@ public partial class Game
 									if (rect.Right < ViewportX || rect.Bottom < ViewportY || rect.X > viewportRight || rect.Y > viewportBottom)
 										continue;
 									wasSelected = candidateUnit.IsSelectedNonSim;
-									// Holding key bind 8 deselects the matched units instead of
+									// Holding the Ctrl bind deselects the matched units instead of
 									// selecting them.
-									candidateUnit.IsSelectedNonSim = !ActiveKeyBinds[8];
+									candidateUnit.IsSelectedNonSim = !ActiveKeyBinds[(int)KeyBind.Ctrl];
 									if (wasSelected != candidateUnit.IsSelectedNonSim)
 										PlaySoundIfNotPlaying("SelectUnits", SoundType.Interface);
 								}
@@ -473,7 +473,7 @@ public partial class Game
 							GameCommand command = GameCommand.Create(GameCommandType.CreateFlare, false);
 							command.Fill(Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor), ZenmevelMouseInput.NonGUIInstance.WorldPoint.X, ZenmevelMouseInput.NonGUIInstance.WorldPoint.Y, LocalCurrentPlanetNonSim.PlanetNumber);
 							RequestGameCommand(command);
-							if (!ActiveKeyBinds[9])
+							if (!ActiveKeyBinds[(int)KeyBind.Shift])
 								InputMode = InputMode.Normal;
 						}
 					}
@@ -506,7 +506,7 @@ public partial class Game
 				return;
 			if (Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).GetMaySelectHomeworlds())
 			{
-				if (ActiveKeyBinds[39])
+				if (ActiveKeyBinds[(int)KeyBind.ClaimOrReleaseAllHomeworlds])
 				{
 					// -999 means "no assignment". A right click yields -1, which releases every
 					// unclaimed valid start planet. A left click claims them all for the local
@@ -589,7 +589,7 @@ public partial class Game
 									bool zoomed = GetIsFarZoom();
 									bool wasInRectangle;
 									bool prioritizedASingleValue = false;
-									bool removeFromSelectionInsteadMode = ActiveKeyBinds[8];
+									bool removeFromSelectionInsteadMode = ActiveKeyBinds[(int)KeyBind.Ctrl];
 									for (int itr = fgPlayerUnits.Count - 1; itr >= 0; --itr)
 									{
 										foregroundObject = fgPlayerUnits[itr];
@@ -613,7 +613,7 @@ public partial class Game
 												prioritizedASingleValue = true;
 											}
 										}
-										else if (ActiveKeyBinds[9])
+										else if (ActiveKeyBinds[(int)KeyBind.Shift])
 										{
 											// In additive mode a single click adds at most one
 											// unit, because newlySelected is filled only after
@@ -636,7 +636,7 @@ public partial class Game
 									// the cursor, even if several overlap.
 									if (isSingleClick)
 									{
-										if (totallySelected.Count > 0 && !ActiveKeyBinds[9] && !removeFromSelectionInsteadMode)
+										if (totallySelected.Count > 0 && !ActiveKeyBinds[(int)KeyBind.Shift] && !removeFromSelectionInsteadMode)
 										{
 											ForegroundObject closestUnit = null;
 											int closestDistance = -1;
@@ -713,7 +713,7 @@ public partial class Game
 										{
 											// The modifiers place 5 or 10 copies at the cursor.
 											// Types that forbid multi-placement are held to 1.
-											int max = ActiveKeyBinds[141] ? 5 : ActiveKeyBinds[142] ? 10 : 1;
+											int max = ActiveKeyBinds[(int)KeyBind.ModifierIfPressIsHundreds] ? 5 : ActiveKeyBinds[(int)KeyBind.ModifierIfPressIsThousands] ? 10 : 1;
 											ForegroundObjectType type = Instance.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem;
 											ForegroundUnitType unitType = null;
 											if (DatabaseContent.UnitTypes[(int)type] != null)
@@ -730,7 +730,7 @@ public partial class Game
 										// The timestamp is moved 5 minutes back so the next click
 										// passes the 300 ms gate immediately.
 										LastShipPlacementModeTime = DateTime.Now.AddMinutes(-5.0);
-										if (!ActiveKeyBinds[9])
+										if (!ActiveKeyBinds[(int)KeyBind.Shift])
 										{
 											InputMode = InputMode.Normal;
 											// Leaving the mode also resets the single-placement
@@ -769,24 +769,24 @@ public partial class Game
 		// stay in that range.
 		bool[] excludedShipLevels = new bool[6];
 		bool wasAlreadySet = false;
-		if (ActiveKeyBinds[23])
+		if (ActiveKeyBinds[(int)KeyBind.SelectionFilterModifier])
 		{
-			if (ActiveKeyBinds[24] || ActiveKeyBinds[25] || (ActiveKeyBinds[LAYER_SECONDARY] || ActiveKeyBinds[27]) || (ActiveKeyBinds[28] || ActiveKeyBinds[29]))
+			if (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel0] || ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel1] || (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel2] || ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel3]) || (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel4] || ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel5]))
 			{
 				wasAlreadySet = true;
 				for (int index = 0; index < excludedShipLevels.Length; ++index)
 					excludedShipLevels[index] = true;
-				if (ActiveKeyBinds[24])
+				if (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel0])
 					excludedShipLevels[0] = false;
-				if (ActiveKeyBinds[25])
+				if (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel1])
 					excludedShipLevels[1] = false;
-				if (ActiveKeyBinds[LAYER_SECONDARY])
+				if (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel2])
 					excludedShipLevels[2] = false;
-				if (ActiveKeyBinds[27])
+				if (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel3])
 					excludedShipLevels[3] = false;
-				if (ActiveKeyBinds[28])
+				if (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel4])
 					excludedShipLevels[4] = false;
-				if (ActiveKeyBinds[29])
+				if (ActiveKeyBinds[(int)KeyBind.SelectionFilterShipLevel5])
 					excludedShipLevels[5] = false;
 			}
 		}
@@ -799,13 +799,13 @@ public partial class Game
 			}
 		}
 
-		if (ActiveKeyBinds[23] && ActiveKeyBinds[30])
+		if (ActiveKeyBinds[(int)KeyBind.SelectionFilterModifier] && ActiveKeyBinds[(int)KeyBind.SelectionFilterEngineDamage])
 		{
 			foreach (ForegroundObject newlySelected in NewlySelected)
 			{
-				// With LAYER_HIDDEN held, only undamaged engines are kept. Otherwise only units
-				// with engine damage are kept.
-				if (ActiveKeyBinds[LAYER_HIDDEN])
+				// With SelectionFilterUndamagedEngines held, only undamaged engines are kept.
+				// Otherwise only units with engine damage are kept.
+				if (ActiveKeyBinds[(int)KeyBind.SelectionFilterUndamagedEngines])
 				{
 					if (newlySelected.EngineDamage > 0)
 						newlySelected.IsSelectedNonSim = false;
@@ -816,11 +816,11 @@ public partial class Game
 		}
 
 		FInt healthThreshold = Mat.Zero;
-		if (ActiveKeyBinds[23])
+		if (ActiveKeyBinds[(int)KeyBind.SelectionFilterModifier])
 		{
-			if (ActiveKeyBinds[MAX_ONSCREEN_ALERTS])
+			if (ActiveKeyBinds[(int)KeyBind.SelectionFilterHealthBelowOneThird])
 				healthThreshold = FInt.FromParts(0, 333);
-			else if (ActiveKeyBinds[33])
+			else if (ActiveKeyBinds[(int)KeyBind.SelectionFilterHealthBelowTwoThirds])
 				healthThreshold = FInt.FromParts(0, 666);
 		}
 		if (healthThreshold > 0)
@@ -834,7 +834,7 @@ public partial class Game
 
 		// An explicit key or a health filter turns off the military preference, so damaged support
 		// units can still be picked.
-		if (ActiveKeyBinds[145])
+		if (ActiveKeyBinds[(int)KeyBind.SelectionKeepsNonMilitary])
 			TryFilterToMilitary = false;
 		if (healthThreshold > 0)
 			TryFilterToMilitary = false;
