@@ -740,11 +740,11 @@ public partial class Game
         {
             DrawGame();
             miniMap.DrewMiniMapLastFrame = false;
-            // Key binds 160 and 159 stand as given. The minimap opens when 160 is active, when the
-            // context menu forces it, or when the middle button is held with 159 active.
-            if ( ActiveKeyBinds[160]
+            // The minimap opens when ShowMinimap is active, when the context menu forces it, or when
+            // the middle button is held with ShowMinimapWhileMiddleButtonHeld active.
+            if ( ActiveKeyBinds[(int)KeyBind.ShowMinimap]
                  || MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen
-                 || ( ZenmevelMouseInput.NonGUIInstance.MiddleBeingHeldDown && ActiveKeyBinds[159] ) )
+                 || ( ZenmevelMouseInput.NonGUIInstance.MiddleBeingHeldDown && ActiveKeyBinds[(int)KeyBind.ShowMinimapWhileMiddleButtonHeld] ) )
             {
                 DrawMinimap();
 

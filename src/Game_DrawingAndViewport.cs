@@ -165,7 +165,7 @@ private void DrawDebugText()
 
 		//Make sure it gets set correctly every time.
 		miniMap.OverridePlanet = null;
-		if ( Instance.ActiveKeyBinds[160] && Instance.ShowGalaxyView )
+		if ( Instance.ActiveKeyBinds[(int)KeyBind.ShowMinimap] && Instance.ShowGalaxyView )
 			miniMap.OverridePlanet = Instance.HoverPlanet;
 
 		miniMap.Render( this.renderer );
@@ -480,8 +480,8 @@ private void SetZoomInner( FInt value )
 
 public void CheckZoom()
 {
-	bool canIncrease = ActiveKeyBinds[10];
-	bool canDecrease = ActiveKeyBinds[11];
+	bool canIncrease = ActiveKeyBinds[(int)KeyBind.ZoomIn];
+	bool canDecrease = ActiveKeyBinds[(int)KeyBind.ZoomOut];
 
 	if ( canIncrease || canDecrease )
 	{
@@ -492,12 +492,12 @@ public void CheckZoom()
 		FInt speed = this.GameSettings.KeyboardDirectZoomSpeed;
 		if ( this.GameSettings.ReverseZoomSpeed )
 		{
-			if ( !ActiveKeyBinds[9] )
+			if ( !ActiveKeyBinds[(int)KeyBind.Shift] )
 				speed *= 2;
 		}
 		else
 		{
-			if ( ActiveKeyBinds[9] )
+			if ( ActiveKeyBinds[(int)KeyBind.Shift] )
 				speed *= 2;
 		}
 
@@ -530,7 +530,7 @@ public void CheckZoom()
 			FInt newValue = this.Zoom + speed;
 			this.SetZoomInner( newValue );
 
-			if ( this.GameSettings.ZoomInHotkeysCenterOnCursor && !ActiveKeyBinds[34] )
+			if ( this.GameSettings.ZoomInHotkeysCenterOnCursor && !ActiveKeyBinds[(int)KeyBind.ZoomWithoutCenteringOnCursor] )
 			{
 				ZenmevelPoint movedTo = Instance.PointFromCursor( ZenmevelMouseInput.NonGUIInstance.ScreenPoint );
 				int newX = this.ViewportCenterX + startedAt.X - movedTo.X;
@@ -587,7 +587,7 @@ public void CheckZoom()
 			// the flag set below.
 			if ( !this.isCenterZooming )
 			{
-				if ( !ActiveKeyBinds[34] )
+				if ( !ActiveKeyBinds[(int)KeyBind.ZoomWithoutCenteringOnCursor] )
 				{
 					ZenmevelPoint movedTo = Instance.PointFromCursor( this.nonCenterZoomScreenPoint );
 					int newX = this.ViewportCenterX + startedAt.X - movedTo.X;
