@@ -363,10 +363,10 @@ public partial class ForegroundObject
     }
 	else
 	{
-      // Control-group icons are shown only for the local player's own units, and only while key
-      // bind 146 is active.
+      // Control-group icons are shown only for the local player's own units, and only while
+      // ShowControlGroups is active.
       if ( this.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) &&
-		Game.Instance.ActiveKeyBinds[146] )
+		Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowControlGroups] )
 	  {
 		ShipLevelImagesToDraw.Clear();
 		if ( this.ControlGroup != null )
@@ -399,9 +399,9 @@ public partial class ForegroundObject
 		}
 	  }
 
-	  // Everything below is skipped while key bind 148 is active: energy, knowledge, countdowns,
+	  // Everything below is skipped while HideUnitStatusText is active: energy, knowledge, countdowns,
 	  // cargo and rally markers.
-	  if ( Game.Instance.ActiveKeyBinds[148] )
+	  if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.HideUnitStatusText] )
         return; //dont want to obscure the CTRL text for manual kill
 
 	  // Status text is shown only for the local team's units with no special action status.
