@@ -94,12 +94,12 @@ public class ZenmevelMouseInput
     } 
 
 	/// <summary>
-	/// Only valid while Event.current is set, i.e. inside GUI event handling. When keybind 207 is
+	/// Only valid while Event.current is set, i.e. inside GUI event handling. When SwapMouseButtons is
 	/// active, buttons 0 and 1 are reported swapped; button 2 stays Middle either way.
 	/// </summary>
 	public ClickType ForGUI_GetClickType()
 	{
-        if (Game.Instance.ActiveKeyBinds[207])
+        if (Game.Instance.ActiveKeyBinds[(int)KeyBind.SwapMouseButtons])
         {
             switch (Event.current.button)
             {
