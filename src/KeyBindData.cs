@@ -5,7 +5,7 @@ public class KeyBindData
   public readonly string Description;
 
   //Registry of every key bind that exists
-  private static readonly KeyBindData[] internalArray = new KeyBindData[249];
+  private static readonly KeyBindData[] internalArray = new KeyBindData[(int)KeyBind.MAX_KEYBIND];
 
   /// <summary>
   /// Immediately call this upon loading in order to load all information about key binds into memory.
@@ -14,7 +14,7 @@ public class KeyBindData
   {
     // This assumes KeyBind values are contiguous from None; a gap would produce data for a value
     // that has no name.
-    for (KeyBind bind = KeyBind.None; (int)bind < 249; bind++)
+    for (KeyBind bind = KeyBind.None; bind < KeyBind.MAX_KEYBIND; bind++)
     {
       internalArray[(int)bind] = new KeyBindData(bind);
     }
