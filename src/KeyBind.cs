@@ -1,11 +1,8 @@
 /// <summary>
 /// Every key binding of the game. Indexes Game.ActiveKeyBinds, KeyBindData's table and the
 /// bindings file (by name), so the values run contiguously from None to MAX_KEYBIND.
-/// Several places index ActiveKeyBinds with plain numbers (8 and 9 as the selection modifiers, 141
-/// and 142 as the x5 and x10 count modifiers, and 10, 11, 23 to 34, 39, 130, 131, 133, 140, 144 to
-/// 146, 148, 159 to 161 and 207): those values keep their place, named for what the code that reads
-/// them does. Values that nothing reads are named by their number; four of them carry the chat, game
-/// speed and pause binds (99 to 102).
+/// Values that code reads are named for what that code does. Values that nothing reads are named by
+/// their number; four of them carry the chat, game speed and pause binds (99 to 102).
 /// </summary>
 public enum KeyBind
 {
