@@ -8,9 +8,6 @@ public partial class Game
     //Screen
     public const int MIN_WIDTH = 1024;                          //the layout is made for MIN_WIDTH by 768 and scaled to the real screen
     private const int LAYER_NORMAL = 20;
-    private const int LAYER_SECONDARY = 26;
-    private const int LAYER_HIDDEN = 31;
-    private const int MAX_ONSCREEN_ALERTS = 32;
     public UnityRenderer renderer = null;
     public int ActualWidth = 0;
     public int ActualHeight = 0;
