@@ -1243,10 +1243,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     {
                         if (!IsLeftClick)
                             return;
-                        // With key bind 140 held, an auto-placeable harvester or shield gets one
+                        // With AutoPlaceAtEverySpotOnPlanet held, an auto-placeable harvester or shield gets one
                         // placement command at every energy capsule (metal harvesters) or every
                         // harvester (exo shield) on the shown planet.
-                        if (unitData.Immutable.CanAutoPlaceAtPlanet && Game.Instance.ActiveKeyBinds[140] && Game.Instance.LocalCurrentPlanetNonSim != null)
+                        if (unitData.Immutable.CanAutoPlaceAtPlanet && Game.Instance.ActiveKeyBinds[(int)KeyBind.AutoPlaceAtEverySpotOnPlanet] && Game.Instance.LocalCurrentPlanetNonSim != null)
                         {
 
                             System.Collections.Generic.List<ForegroundObject> fgHarvesters = null;
@@ -1290,9 +1290,9 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                     }
                     else
                     {
-                        // Key bind 141 sets the step to 5 and 142 sets it to 10, otherwise 1. A
-                        // right click makes the step negative and removes from the queue.
-                        int count = Game.Instance.ActiveKeyBinds[141] ? 5 : (Game.Instance.ActiveKeyBinds[142] ? 10 : 1);
+                        // ModifierIfPressIsHundreds sets the step to 5 and ModifierIfPressIsThousands sets it
+                        // to 10, otherwise 1. A right click makes the step negative and removes from the queue.
+                        int count = Game.Instance.ActiveKeyBinds[(int)KeyBind.ModifierIfPressIsHundreds] ? 5 : (Game.Instance.ActiveKeyBinds[(int)KeyBind.ModifierIfPressIsThousands] ? 10 : 1);
                         if (!IsLeftClick)
                             count *= -1;
                         bool listsUnit = false;
@@ -1476,10 +1476,10 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                             }
                             if (listsUnit)
                             {
-                                // With key bind 8 held, the count is 0 and the fourth argument
+                                // With the Ctrl bind held, the count is 0 and the fourth argument
                                 // carries +1 (left click) or -1 (right click) instead of a count
                                 // change.
-                                if (Game.Instance.ActiveKeyBinds[8])
+                                if (Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl])
                                 {
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
                                     c.Fill(selectObject.FGObjectNumber, (int)type, 0, (IsLeftClick ? 1 : -1), templateIndex, 0);
@@ -1487,7 +1487,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer
                                 }
                                 else
                                 {
-                                    int count = Game.Instance.ActiveKeyBinds[141] ? 5 : (Game.Instance.ActiveKeyBinds[142] ? 10 : 1);
+                                    int count = Game.Instance.ActiveKeyBinds[(int)KeyBind.ModifierIfPressIsHundreds] ? 5 : (Game.Instance.ActiveKeyBinds[(int)KeyBind.ModifierIfPressIsThousands] ? 10 : 1);
                                     if (!IsLeftClick)
                                         count *= -1;
                                     GameCommand c = GameCommand.Create(GameCommandType.AdjustBuyQueue, false);
