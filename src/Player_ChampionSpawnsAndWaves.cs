@@ -9,47 +9,47 @@ public partial class Player {
     /// callers that read the buffer get this trail as part of their output.
     /// </summary>
     public FInt GetHackingResponsePulseBaseStrength_NonSuperterminal(bool IsForSim, bool IsForPostResponse) {
-        FInt fInt = FInt.FromParts(14, 0);
+        FInt spawnStrength = FInt.FromParts(14, 0);
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength = base value = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength = base value = ").Add(spawnStrength.ReadableString);
         }
-        fInt *= GetHandicapMultiplier(false);
+        spawnStrength *= GetHandicapMultiplier(false);
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= handicap = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= handicap = ").Add(spawnStrength.ReadableString);
         }
-        fInt *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier(true);
+        spawnStrength *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier(true);
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier = ").Add(spawnStrength.ReadableString);
         }
         // The two flags only pass through to the knowledge-raid multiplier; this method itself
         // treats sim and non-sim requests the same. For example, 14 with every multiplier at 1
         // stays 14, and a knowledge-raid multiplier of 0.5 then gives 7.
         FInt multiplierForKnowledgeRaidSpawns = HackingLogic.Instance.GetMultiplierForKnowledgeRaidSpawns(IsForSim, IsForPostResponse);
-        fInt *= multiplierForKnowledgeRaidSpawns;
+        spawnStrength *= multiplierForKnowledgeRaidSpawns;
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= multiplierForSabotageResponseSpawn = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= multiplierForSabotageResponseSpawn = ").Add(spawnStrength.ReadableString);
         }
-        return fInt;
+        return spawnStrength;
     }
 
     /// <summary>
     /// Runs its outer check only when GameSecond is a multiple of 25, so ChampionCounter grows by
     /// exactly 25 per check once past second 60. A spawn fires once the counter reaches 1200, which
     /// is 48 checks or about 20 minutes of game time, and then the counter resets to 0. The local
-    /// flag is a bypass switch that is always false here.
+    /// forceSpawn is a bypass switch that is always false here.
     /// </summary>
     private void CheckForHeroicAIChampionSpawn() {
-        bool flag = false;
-        int num = 25;
-        if (Game.Instance.GameSecond % num == 0 || flag) {
-            int num2 = 60;
-            if (Game.Instance.GameSecond > num2 || flag) {
-                ChampionCounter += num;
-                int num3 = 1200;
-                if (ChampionCounter >= num3 || flag) {
+        bool forceSpawn = false;
+        int checkIntervalSeconds = 25;
+        if (Game.Instance.GameSecond % checkIntervalSeconds == 0 || forceSpawn) {
+            int minimumGameSecond = 60;
+            if (Game.Instance.GameSecond > minimumGameSecond || forceSpawn) {
+                ChampionCounter += checkIntervalSeconds;
+                int spawnThreshold = 1200;
+                if (ChampionCounter >= spawnThreshold || forceSpawn) {
                     CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
-                    bool flag2 = false;
-                    bool flag3 = false;
+                    bool foundOwnPlanet = false;
+                    bool foundOwnHomePlanet = false;
                     // Builds the candidate list by priority, clearing it whenever a better tier
                     // appears. Any planet this player controls beats planets owned by others, and
                     // among its own planets, original home planets beat the rest. Planets
@@ -59,19 +59,19 @@ public partial class Player {
                             continue;
                         }
                         if (planet.ControllingPlayer == Number) {
-                            if (!flag2) {
+                            if (!foundOwnPlanet) {
                                 CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
-                                flag2 = true;
+                                foundOwnPlanet = true;
                             }
                             if (planet.WasOriginallyHomePlanet) {
-                                if (!flag3) {
+                                if (!foundOwnHomePlanet) {
                                     CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
-                                    flag3 = true;
+                                    foundOwnHomePlanet = true;
                                 }
-                            } else if (flag3) {
+                            } else if (foundOwnHomePlanet) {
                                 continue;
                             }
-                        } else if (flag2) {
+                        } else if (foundOwnPlanet) {
                             continue;
                         }
                         CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Add(planet);
@@ -81,21 +81,21 @@ public partial class Player {
                     if (CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 0) {
                         return;
                     }
-                    Planet planet2;
+                    Planet spawnPlanet;
                     if (CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 1) {
-                        planet2 = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[0];
+                        spawnPlanet = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[0];
                     } else {
-                        planet2 = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[Game.Instance.GameRandomSim.Next(0, CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count)];
+                        spawnPlanet = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[Game.Instance.GameRandomSim.Next(0, CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count)];
                     }
                     CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
                     ForegroundObjectType foregroundObjectType = ForegroundObjectType.None;
                     // The roll covers 1 to 4 inclusive and picks one of four hero races.
                     // AITechLevel sets the hull size: 1 gives frigates, 2 destroyers, 3 cruisers,
                     // and any other value, 0 included, gives battleships.
-                    int num4 = Game.Instance.GameRandomSim.NextWithInclusiveUpperBound(1, 4);
+                    int raceRoll = Game.Instance.GameRandomSim.NextWithInclusiveUpperBound(1, 4);
                     switch (AITechLevel) {
                         case 1:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIFreeAgentBasicCommandShip;
                                     break;
@@ -111,7 +111,7 @@ public partial class Player {
                             }
                             break;
                         case 2:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIHeroHumanDestroyer;
                                     break;
@@ -127,7 +127,7 @@ public partial class Player {
                             }
                             break;
                         case 3:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIHeroHumanCruiser;
                                     break;
@@ -143,7 +143,7 @@ public partial class Player {
                             }
                             break;
                         default:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIHeroHumanBattleship;
                                     break;
@@ -165,11 +165,11 @@ public partial class Player {
                         // still resets. Only the non-sim host issues the buy commands, so the
                         // coordinates may use NonSimRandom without breaking sim determinism; other
                         // machines get the ships through the requested command.
-                        int intValue = Game.Instance.Options.TotalSpecialDifficultyModifier.IntValue;
-                        for (int i = 0; i < intValue; i++) {
+                        int championsToSpawn = Game.Instance.Options.TotalSpecialDifficultyModifier.IntValue;
+                        for (int i = 0; i < championsToSpawn; i++) {
                             if (Game.Instance.IsGameHostNonSim) {
                                 GameCommand gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
-                                gameCommand.Fill(-1, (int)foregroundObjectType, Number, planet2.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -33);
+                                gameCommand.Fill(-1, (int)foregroundObjectType, Number, spawnPlanet.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -33);
                                 Game.Instance.RequestGameCommand(gameCommand);
                             }
                         }
@@ -185,38 +185,38 @@ public partial class Player {
     /// 55 plus Number staggers AI players so they do not all check on the same second.
     /// </summary>
     private void CheckForDefensiveNemesisChampionSpawn() {
-        bool flag = false;
-        int num = 55 + Number;
-        if (Game.Instance.GameSecond % num == 0 || flag) {
+        bool forceSpawn = false;
+        int checkIntervalSeconds = 55 + Number;
+        if (Game.Instance.GameSecond % checkIntervalSeconds == 0 || forceSpawn) {
             // The target is champion count times AIDifficulty times the highest unlocked champion
             // mark, halved. It is then scaled down as effective AI progression rises, and at 150
             // or more it is forced to exactly 1. The result never drops below 1. For example, 4
             // champions at difficulty 7 with mark 2 give 56, halved to 28; at AIP 60 that becomes
             // 28 × 0.7 = 19.6.
-            FInt a = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * AIDifficulty * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
-            if (a <= Mat.Zero) {
+            FInt targetCount = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * AIDifficulty * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
+            if (targetCount <= Mat.Zero) {
                 return;
             }
-            a /= 2;
+            targetCount /= 2;
             if (AIProgressionLevelEffective >= 150) {
-                a = Mat.One;
+                targetCount = Mat.One;
             } else if (AIProgressionLevelEffective >= 130) {
-                a *= FInt.FromParts(0, 100);
+                targetCount *= FInt.FromParts(0, 100);
             } else if (AIProgressionLevelEffective >= 110) {
-                a *= FInt.FromParts(0, 250);
+                targetCount *= FInt.FromParts(0, 250);
             } else if (AIProgressionLevelEffective >= 90) {
-                a *= FInt.FromParts(0, 400);
+                targetCount *= FInt.FromParts(0, 400);
             } else if (AIProgressionLevelEffective >= 70) {
-                a *= FInt.FromParts(0, 550);
+                targetCount *= FInt.FromParts(0, 550);
             } else if (AIProgressionLevelEffective >= 50) {
-                a *= FInt.FromParts(0, 700);
+                targetCount *= FInt.FromParts(0, 700);
             } else if (AIProgressionLevelEffective >= 30) {
-                a *= FInt.FromParts(0, 850);
+                targetCount *= FInt.FromParts(0, 850);
             }
-            if (a < Mat.One) {
-                a = Mat.One;
+            if (targetCount < Mat.One) {
+                targetCount = Mat.One;
             }
-            int num2 = 0;
+            int reserveHeroCount = 0;
             Planet planet = AIPlayerOnly_GetHomeworld();
             if (planet == null) {
                 return;
@@ -237,9 +237,9 @@ public partial class Player {
                     case ForegroundObjectType.AIHeroSpireFrigate:
                         break;
                 }
-                num2++;
+                reserveHeroCount++;
             }
-            if (!(num2 < a) && !flag) {
+            if (!(reserveHeroCount < targetCount) && !forceSpawn) {
                 return;
             }
             ForegroundObjectType foregroundObjectType;
@@ -266,15 +266,15 @@ public partial class Player {
             // by at least 1 per check. For example, a target of 19.6 with 5 present gives a
             // shortfall of 14, capped at 1, so the pool fills by one ship per cycle. Bigger
             // targets refill faster.
-            int intValue = (a - num2).IntValue;
-            int num3 = (a / 10).IntValue;
-            if (num3 < 1) {
-                num3 = 1;
+            int shipsToSpawn = (targetCount - reserveHeroCount).IntValue;
+            int maxSpawnsPerCheck = (targetCount / 10).IntValue;
+            if (maxSpawnsPerCheck < 1) {
+                maxSpawnsPerCheck = 1;
             }
-            if (intValue > num3) {
-                intValue = num3;
+            if (shipsToSpawn > maxSpawnsPerCheck) {
+                shipsToSpawn = maxSpawnsPerCheck;
             }
-            for (int j = 0; j < intValue; j++) {
+            for (int j = 0; j < shipsToSpawn; j++) {
                 if (Game.Instance.IsGameHostNonSim) {
                     GameCommand gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
                     gameCommand.Fill(-1, (int)foregroundObjectType, Number, planet.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -460);
@@ -290,28 +290,28 @@ public partial class Player {
     /// or failed.
     /// </summary>
     private void CheckForOffensiveNemesisChampionSpawn() {
-        bool flag = false;
-        if (Game.Instance.GameSecond < 3600 && !flag) {
+        bool forceSpawn = false;
+        if (Game.Instance.GameSecond < 3600 && !forceSpawn) {
             return;
         }
-        if (OffroadScenarioLogic.Instance.GetNumberOfScenariosCompletedSuccessfullyOrUnsuccessfully() <= 0 && Game.Instance.GameSecond < 10800 && !flag) {
+        if (OffroadScenarioLogic.Instance.GetNumberOfScenariosCompletedSuccessfullyOrUnsuccessfully() <= 0 && Game.Instance.GameSecond < 10800 && !forceSpawn) {
             return;
         }
-        int num = 289 + Number;
-        if (Game.Instance.GameSecond % num == 0 || flag) {
+        int checkIntervalSeconds = 289 + Number;
+        if (Game.Instance.GameSecond % checkIntervalSeconds == 0 || forceSpawn) {
             // AIDifficulty is divided by 7 before multiplying, so the target is much smaller than
             // the defensive one. Only player 8 gets a floor of 1 when the halved value falls below
             // 1; other players keep the fraction, and a fraction below 1 still lets a single spawn
             // through while the count is 0.
-            FInt a = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * (AIDifficulty / 7) * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
-            if (a <= Mat.Zero) {
+            FInt targetCount = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * (AIDifficulty / 7) * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
+            if (targetCount <= Mat.Zero) {
                 return;
             }
-            a /= 2;
-            if (a < Mat.One && Number == 8) {
-                a = Mat.One;
+            targetCount /= 2;
+            if (targetCount < Mat.One && Number == 8) {
+                targetCount = Mat.One;
             }
-            int num2 = 0;
+            int offensiveChampionCount = 0;
             Planet planet = AIPlayerOnly_GetHomeworld();
             if (planet == null) {
                 return;
@@ -322,14 +322,14 @@ public partial class Player {
                 ForegroundObject foregroundObject = Champions[i];
                 switch (foregroundObject.AIBehaviorType) {
                     default:
-                        num2++;
+                        offensiveChampionCount++;
                         break;
                     case AIBehaviorType.SpecialForces:
                     case AIBehaviorType.StrategicReserve:
                         break;
                 }
             }
-            if (!(num2 < a) && !flag) {
+            if (!(offensiveChampionCount < targetCount) && !forceSpawn) {
                 return;
             }
             ForegroundObjectType foregroundObjectType;
@@ -352,15 +352,15 @@ public partial class Player {
             }
             // The same top-up rule as the defensive spawn applies: the shortfall is capped at a
             // tenth of the target, with at least 1 per check. The ships spawn at the homeworld.
-            int intValue = (a - num2).IntValue;
-            int num3 = (a / 10).IntValue;
-            if (num3 < 1) {
-                num3 = 1;
+            int shipsToSpawn = (targetCount - offensiveChampionCount).IntValue;
+            int maxSpawnsPerCheck = (targetCount / 10).IntValue;
+            if (maxSpawnsPerCheck < 1) {
+                maxSpawnsPerCheck = 1;
             }
-            if (intValue > num3) {
-                intValue = num3;
+            if (shipsToSpawn > maxSpawnsPerCheck) {
+                shipsToSpawn = maxSpawnsPerCheck;
             }
-            for (int j = 0; j < intValue; j++) {
+            for (int j = 0; j < shipsToSpawn; j++) {
                 if (Game.Instance.IsGameHostNonSim) {
                     GameCommand gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
                     gameCommand.Fill(-1, (int)foregroundObjectType, Number, planet.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -570);
