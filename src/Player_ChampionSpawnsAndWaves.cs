@@ -404,49 +404,49 @@ public partial class Player {
     private void DoRespawn(ForegroundObjectType placementType, bool IsHeroRespawn) {
         LastHomeCoreCreatedSecond = Game.Instance.GameSecond;
         Planet planet = null;
-        Planet planet2 = null;
-        int num = 100000;
-        Planet planet3 = null;
-        int num2 = 100000;
-        Planet planet4 = null;
-        int num3 = 100000;
-        int num4 = 0;
+        Planet homeStationPlanet = null;
+        int homeStationEnemyCount = 100000;
+        Planet otherStationPlanet = null;
+        int otherStationEnemyCount = 100000;
+        Planet noStationPlanet = null;
+        int noStationEnemyCount = 100000;
+        int enemyCount = 0;
         // The spawn point stays (0,0) unless the chosen planet has a command station. That is
         // always true for the first two tiers and never for the last.
         ZenmevelPoint losCenter = ZenmevelPoint.Create(0, 0);
-        foreach (Planet planet5 in Game.Instance.planets) {
-            if (planet5.IsObstacle) {
+        foreach (Planet candidate in Game.Instance.planets) {
+            if (candidate.IsObstacle) {
                 continue;
             }
-            num4 = planet5.TeamUnits[0].EnemyUnits.Count;
-            if (planet5.OrbitalCommandStation != null) {
-                if (AreSameTeam(planet5.ControllingPlayer, Number)) {
-                    if (planet5.OrbitalCommandStation.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome) {
-                        if (IsHeroRespawn && planet5.OrbitalCommandStation.UnitData.PlayerNumber == Number) {
-                            num = num4;
-                            planet2 = planet5;
+            enemyCount = candidate.TeamUnits[0].EnemyUnits.Count;
+            if (candidate.OrbitalCommandStation != null) {
+                if (AreSameTeam(candidate.ControllingPlayer, Number)) {
+                    if (candidate.OrbitalCommandStation.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome) {
+                        if (IsHeroRespawn && candidate.OrbitalCommandStation.UnitData.PlayerNumber == Number) {
+                            homeStationEnemyCount = enemyCount;
+                            homeStationPlanet = candidate;
                             break;
                         }
-                        if (num4 < num) {
-                            num = num4;
-                            planet2 = planet5;
+                        if (enemyCount < homeStationEnemyCount) {
+                            homeStationEnemyCount = enemyCount;
+                            homeStationPlanet = candidate;
                         }
-                    } else if (num4 < num2) {
-                        num2 = num4;
-                        planet3 = planet5;
+                    } else if (enemyCount < otherStationEnemyCount) {
+                        otherStationEnemyCount = enemyCount;
+                        otherStationPlanet = candidate;
                     }
                 }
-            } else if (num4 < num3) {
-                num3 = num4;
-                planet4 = planet5;
+            } else if (enemyCount < noStationEnemyCount) {
+                noStationEnemyCount = enemyCount;
+                noStationPlanet = candidate;
             }
         }
-        if (planet2 != null) {
-            planet = planet2;
-        } else if (planet3 != null) {
-            planet = planet3;
+        if (homeStationPlanet != null) {
+            planet = homeStationPlanet;
+        } else if (otherStationPlanet != null) {
+            planet = otherStationPlanet;
         } else {
-            planet = planet4;
+            planet = noStationPlanet;
         }
         if (planet != null && planet.OrbitalCommandStation != null) {
             losCenter = planet.OrbitalCommandStation.LocationCenter;
@@ -471,70 +471,70 @@ public partial class Player {
         if (Game.Instance.GameSecond % 80 != 0) {
             return;
         }
-        int num = 14400;
-        int num2 = 3000;
-        int num3 = 2;
+        int intervalSeconds = 14400;
+        int intervalJitter = 3000;
+        int spawnCount = 2;
         switch (Game.Instance.Options.AIMinorFactions[4]) {
             case 1:
-                num = 57600;
-                num2 = 12000;
-                num3 = 1;
+                intervalSeconds = 57600;
+                intervalJitter = 12000;
+                spawnCount = 1;
                 break;
             case 2:
-                num = 28800;
-                num2 = 6000;
-                num3 = 1;
+                intervalSeconds = 28800;
+                intervalJitter = 6000;
+                spawnCount = 1;
                 break;
             case 3:
-                num = 28800;
-                num2 = 6000;
-                num3 = 2;
+                intervalSeconds = 28800;
+                intervalJitter = 6000;
+                spawnCount = 2;
                 break;
             case 4:
-                num = 14400;
-                num2 = 3000;
-                num3 = 2;
+                intervalSeconds = 14400;
+                intervalJitter = 3000;
+                spawnCount = 2;
                 break;
             case 5:
-                num = 10000;
-                num2 = 2100;
-                num3 = 2;
+                intervalSeconds = 10000;
+                intervalJitter = 2100;
+                spawnCount = 2;
                 break;
             case 6:
-                num = 10000;
-                num2 = 2100;
-                num3 = 3;
+                intervalSeconds = 10000;
+                intervalJitter = 2100;
+                spawnCount = 3;
                 break;
             case 7:
-                num = 8000;
-                num2 = 1680;
-                num3 = 3;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 3;
                 break;
             case 8:
-                num = 8000;
-                num2 = 1680;
-                num3 = 4;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 4;
                 break;
             case 9:
-                num = 8000;
-                num2 = 1680;
-                num3 = 5;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 5;
                 break;
             case 10:
-                num = 8000;
-                num2 = 1680;
-                num3 = 6;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 6;
                 break;
         }
         // A spawn is due once LastMiningGolemGameSecond is older than the interval plus a random
         // offset in the half-open range from minus jitter to plus jitter. For example, level 4
         // with a last spawn at second 0 becomes due somewhere between second 11400 and about
         // second 17400.
-        if (LastMiningGolemGameSecond >= Game.Instance.GameSecond - num + Game.Instance.GameRandomSim.Next(-num2, num2)) {
+        if (LastMiningGolemGameSecond >= Game.Instance.GameSecond - intervalSeconds + Game.Instance.GameRandomSim.Next(-intervalJitter, intervalJitter)) {
             return;
         }
-        List<Planet> list = new List<Planet>();
-        List<Planet> list2 = new List<Planet>();
+        List<Planet> candidatePlanets = new List<Planet>();
+        List<Planet> nonAlliedPlanets = new List<Planet>();
         foreach (Planet planet in Game.Instance.planets) {
             if (planet.IsObstacle || planet.IsOffroad || planet.IsDestroyed) {
                 continue;
@@ -543,40 +543,40 @@ public partial class Player {
                 continue;
             }
             if (!AreSameTeam(Number, planet.ControllingPlayer)) {
-                list2.Add(planet);
+                nonAlliedPlanets.Add(planet);
             }
-            list.Add(planet);
+            candidatePlanets.Add(planet);
         }
         // Computes hop distance from the non-allied planets and then keeps only candidates at most
         // 1 hop from one. Non-allied planets are themselves candidates at distance 0.
-        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, list2.ToArray());
-        for (int i = 0; i < list.Count; i++) {
-            if (list[i].DistanceFromOtherPlanet > 1) {
-                list.RemoveAt(i);
+        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, nonAlliedPlanets.ToArray());
+        for (int i = 0; i < candidatePlanets.Count; i++) {
+            if (candidatePlanets[i].DistanceFromOtherPlanet > 1) {
+                candidatePlanets.RemoveAt(i);
                 i--;
             }
         }
         // When candidates exist, LastMiningGolemGameSecond is not changed here. When none exist,
-        // the timer resets so the next try waits a full interval. The loop runs num3 + 1 times
+        // the timer resets so the next try waits a full interval. The loop runs spawnCount + 1 times
         // over distinct planets, and each planet gets one golem per counted player, with at least
         // one.
-        if (list.Count > 0) {
-            int num4 = 0;
+        if (candidatePlanets.Count > 0) {
+            int golemsPerPlanet = 0;
             for (int j = 0; j < Game.Instance.players.Length; j++) {
                 Player player = Game.Instance.players[j];
                 if (player.GetShouldCountForNumberOfMiningGolemsPerSpawn()) {
-                    num4++;
+                    golemsPerPlanet++;
                 }
             }
-            if (num4 < 1) {
-                num4 = 1;
+            if (golemsPerPlanet < 1) {
+                golemsPerPlanet = 1;
             }
-            for (int k = 0; k <= num3; k++) {
-                if (list.Count > 0) {
-                    Planet planet2 = list[Game.Instance.GameRandomSim.Next(0, list.Count)];
-                    list.Remove(planet2);
-                    for (int l = 0; l < num4; l++) {
-                        SpawnMiningGolem(planet2);
+            for (int k = 0; k <= spawnCount; k++) {
+                if (candidatePlanets.Count > 0) {
+                    Planet spawnPlanet = candidatePlanets[Game.Instance.GameRandomSim.Next(0, candidatePlanets.Count)];
+                    candidatePlanets.Remove(spawnPlanet);
+                    for (int l = 0; l < golemsPerPlanet; l++) {
+                        SpawnMiningGolem(spawnPlanet);
                     }
                     continue;
                 }
@@ -602,55 +602,55 @@ public partial class Player {
         if (LastRebelColonyGameSecond < 1700) {
             LastRebelColonyGameSecond = 2700 + Game.Instance.GameRandomSim.Next(-1000, 1000);
         }
-        int num = 36000;
-        int num2 = 8000;
+        int intervalSeconds = 36000;
+        int intervalJitter = 8000;
         switch (Game.Instance.Options.AIMinorFactions[2]) {
             case 1:
-                num = 60000;
-                num2 = 14000;
+                intervalSeconds = 60000;
+                intervalJitter = 14000;
                 break;
             case 2:
-                num = 52000;
-                num2 = 12000;
+                intervalSeconds = 52000;
+                intervalJitter = 12000;
                 break;
             case 3:
-                num = 44000;
-                num2 = 10000;
+                intervalSeconds = 44000;
+                intervalJitter = 10000;
                 break;
             case 4:
-                num = 36000;
-                num2 = 8000;
+                intervalSeconds = 36000;
+                intervalJitter = 8000;
                 break;
             case 5:
-                num = 32000;
-                num2 = 7000;
+                intervalSeconds = 32000;
+                intervalJitter = 7000;
                 break;
             case 6:
-                num = 28000;
-                num2 = 6000;
+                intervalSeconds = 28000;
+                intervalJitter = 6000;
                 break;
             case 7:
-                num = 24000;
-                num2 = 5000;
+                intervalSeconds = 24000;
+                intervalJitter = 5000;
                 break;
             case 8:
-                num = 20000;
-                num2 = 4000;
+                intervalSeconds = 20000;
+                intervalJitter = 4000;
                 break;
             case 9:
-                num = 16000;
-                num2 = 3000;
+                intervalSeconds = 16000;
+                intervalJitter = 3000;
                 break;
             case 10:
-                num = 12000;
-                num2 = 2000;
+                intervalSeconds = 12000;
+                intervalJitter = 2000;
                 break;
         }
-        if (LastRebelColonyGameSecond >= Game.Instance.GameSecond - num + Game.Instance.GameRandomSim.Next(-num2, num2)) {
+        if (LastRebelColonyGameSecond >= Game.Instance.GameSecond - intervalSeconds + Game.Instance.GameRandomSim.Next(-intervalJitter, intervalJitter)) {
             return;
         }
-        List<Planet> list = new List<Planet>();
-        List<Planet> list2 = new List<Planet>();
+        List<Planet> candidatePlanets = new List<Planet>();
+        List<Planet> otherTeamPlanets = new List<Planet>();
         foreach (Planet planet in Game.Instance.planets) {
             // Rebels rise only on allied non-home, non-core planets of tech level 2 or lower.
             // Planets controlled by other teams serve only as the distance sources.
@@ -658,37 +658,37 @@ public partial class Player {
                 continue;
             }
             if (!AreSameTeam(Number, planet.ControllingPlayer)) {
-                list2.Add(planet);
+                otherTeamPlanets.Add(planet);
                 continue;
             }
             if (planet.WasOriginallyHomePlanet || planet.IsCoreAIPlanet || planet.AIOriginalTechLevel > 2) {
                 continue;
             }
-            list.Add(planet);
+            candidatePlanets.Add(planet);
         }
-        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, list2.ToArray());
+        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, otherTeamPlanets.ToArray());
         // The lower bound is the farthest candidate distance below 4, and the upper bound is the
         // nearest candidate distance above 5, or 10000 if there is none. Only candidates between
         // them survive. For example, distances {1,2,3,6,8} give the range 3 to 6 and keep the
         // planets at 3 and 6.
-        int num3 = 0;
-        int num4 = 10000;
-        foreach (Planet planet2 in list) {
-            if (planet2.DistanceFromOtherPlanet > num3 && planet2.DistanceFromOtherPlanet < 4) {
-                num3 = planet2.DistanceFromOtherPlanet;
+        int minDistance = 0;
+        int maxDistance = 10000;
+        foreach (Planet candidate in candidatePlanets) {
+            if (candidate.DistanceFromOtherPlanet > minDistance && candidate.DistanceFromOtherPlanet < 4) {
+                minDistance = candidate.DistanceFromOtherPlanet;
             }
-            if (planet2.DistanceFromOtherPlanet < num4 && planet2.DistanceFromOtherPlanet > 5) {
-                num4 = planet2.DistanceFromOtherPlanet;
+            if (candidate.DistanceFromOtherPlanet < maxDistance && candidate.DistanceFromOtherPlanet > 5) {
+                maxDistance = candidate.DistanceFromOtherPlanet;
             }
         }
-        for (int i = 0; i < list.Count; i++) {
-            if (list[i].DistanceFromOtherPlanet < num3 || list[i].DistanceFromOtherPlanet > num4) {
-                list.RemoveAt(i);
+        for (int i = 0; i < candidatePlanets.Count; i++) {
+            if (candidatePlanets[i].DistanceFromOtherPlanet < minDistance || candidatePlanets[i].DistanceFromOtherPlanet > maxDistance) {
+                candidatePlanets.RemoveAt(i);
                 i--;
             }
         }
-        if (list.Count > 0) {
-            SpawnRebelColony(list[Game.Instance.GameRandomSim.Next(0, list.Count)]);
+        if (candidatePlanets.Count > 0) {
+            SpawnRebelColony(candidatePlanets[Game.Instance.GameRandomSim.Next(0, candidatePlanets.Count)]);
         } else {
             LastRebelColonyGameSecond = Game.Instance.GameSecond;
         }
