@@ -724,7 +724,7 @@ public partial class Player {
     /// forced wave fires at most once. It skips the accumulation path and emerges one second later.
     /// </summary>
     private void CheckForWave() {
-        bool flag = ForceWaveOnNextCheck;
+        bool isForcedWave = ForceWaveOnNextCheck;
         ForegroundObjectType fgObjectType = ForceWaveFGObjectType;
         int forcedPlanetNumber = ForceWavePlanetNumber;
         FInt forcedStrength = ForceWaveAmount;
@@ -733,7 +733,7 @@ public partial class Player {
         ForceWavePlanetNumber = -1;
         ForceWaveAmount = -1;
         FInt keyedWaveStrength;
-        if (flag) {
+        if (isForcedWave) {
             keyedWaveStrength = forcedStrength;
         } else {
             if (Game.Instance.Options.Campaign.IsDefender && Game.Instance.GameSecond <= 20) {
@@ -748,16 +748,16 @@ public partial class Player {
             // 1.5 times longer for player 9. At difficulty 7 that is 420 seconds, or 630 for
             // player 9.
             FInt normalWaveStrength = GetNormalWaveStrength(null);
-            FInt fInt3;
+            FInt firstWaveDelaySeconds;
             if (Game.Instance.Options.Campaign.IsDefender) {
-                fInt3 = 20;
+                firstWaveDelaySeconds = 20;
             } else {
-                fInt3 = (14 - AIDifficulty) * 60;
+                firstWaveDelaySeconds = (14 - AIDifficulty) * 60;
                 if (Number == 9) {
-                    fInt3 *= FInt.FromParts(1, 500);
+                    firstWaveDelaySeconds *= FInt.FromParts(1, 500);
                 }
             }
-            if (Game.Instance.GameSecond < fInt3) {
+            if (Game.Instance.GameSecond < firstWaveDelaySeconds) {
                 AccumulatedStrengthForNextWave = normalWaveStrength;
                 return;
             }
@@ -801,7 +801,7 @@ public partial class Player {
             }
         }
         int gameSecondToEmerge;
-        if (flag) {
+        if (isForcedWave) {
             gameSecondToEmerge = Game.Instance.GameSecond + 1;
         } else {
             gameSecondToEmerge = Game.Instance.GameSecond + GetNormalWaveAnnouncementLeadTime();
@@ -812,9 +812,9 @@ public partial class Player {
             for (int i = 0; i < Game.Instance.InboundWaves.Count; i++) {
                 InboundWave inboundWave = Game.Instance.InboundWaves[i];
                 if (inboundWave.IsCrossPlanetAttack) {
-                    int gameSecondToEmerge2 = inboundWave.GameSecondToEmerge;
-                    if (gameSecondToEmerge < gameSecondToEmerge2 + 90) {
-                        gameSecondToEmerge = gameSecondToEmerge2 + 90;
+                    int existingWaveGameSecondToEmerge = inboundWave.GameSecondToEmerge;
+                    if (gameSecondToEmerge < existingWaveGameSecondToEmerge + 90) {
+                        gameSecondToEmerge = existingWaveGameSecondToEmerge + 90;
                     }
                     break;
                 }
@@ -823,7 +823,7 @@ public partial class Player {
         bool isCrossPlanetWave = false;
         // Roughly an 11% chance applies, because Next(0,100) is at most 10 for 11 of its 100
         // values. Forced waves are never turned into cross-planet waves.
-        if (!flag && Game.Instance.Options.GetPlayerPlotIntensity(Number, AIPlot.EXP3_Beachheads) >= 1 && Game.Instance.GameRandomSim.Next(0, 100) <= 10) {
+        if (!isForcedWave && Game.Instance.Options.GetPlayerPlotIntensity(Number, AIPlot.EXP3_Beachheads) >= 1 && Game.Instance.GameRandomSim.Next(0, 100) <= 10) {
             isCrossPlanetWave = true;
         }
         WaveLogic.TriggerNormalWave(this, fgObjectType, forcedPlanetNumber, gameSecondToEmerge, isCrossPlanetWave, keyedWaveStrength, false, -1, string.Empty, WaveOverrideType.NoOverride);
@@ -842,37 +842,37 @@ public partial class Player {
     /// or the division fails.
     /// </summary>
     private FInt GetNormalWaveStrengthGainedPerSecond() {
-        FInt fInt = GetBaseWaveStrength(null);
-        int fInt2 = GetNumberOfSecondsBetweenNormalWaves(null);
-        FInt fInt3 = fInt / fInt2;
-        return fInt3;
+        FInt baseWaveStrength = GetBaseWaveStrength(null);
+        int normalWaveIntervalInSeconds = GetNumberOfSecondsBetweenNormalWaves(null);
+        FInt amountToGainPerSecond = baseWaveStrength / normalWaveIntervalInSeconds;
+        return amountToGainPerSecond;
     }
 
     public int GetNumberOfSecondsBetweenNormalWaves(ZenmevelCharacterBuffer LogTarget) {
-        int num;
+        int interval;
         if (Game.Instance.Options.Campaign.IsDefender) {
-            num = GetNormalWaveAnnouncementLeadTime();
-            LogTarget?.Add(Environment.NewLine).Add("since defender mode, interval = GetNormalWaveAnnouncementLeadTime() = ").Add(num);
+            interval = GetNormalWaveAnnouncementLeadTime();
+            LogTarget?.Add(Environment.NewLine).Add("since defender mode, interval = GetNormalWaveAnnouncementLeadTime() = ").Add(interval);
         } else {
             // Outside defender mode the interval is (14 − difficulty) × 180 seconds, so difficulty
             // 7 gives 1260 seconds. The double-waves and half-waves mods are mutually exclusive,
             // and double-waves takes precedence. The AI-type multiplier is applied last and
             // truncated to whole seconds.
-            num = ((14 - AIDifficulty) * 3 * 60).IntValue;
-            LogTarget?.Add(Environment.NewLine).Add("interval = floor( ( 14 - this.AIDifficulty ) * 3 * 60 ) = ").Add(num);
+            interval = ((14 - AIDifficulty) * 3 * 60).IntValue;
+            LogTarget?.Add(Environment.NewLine).Add("interval = floor( ( 14 - this.AIDifficulty ) * 3 * 60 ) = ").Add(interval);
         }
         if (Game.Instance.Options.AIMods[2]) {
-            num /= 2;
-            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.DoubleWaves, interval /= 2 = ").Add(num);
+            interval /= 2;
+            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.DoubleWaves, interval /= 2 = ").Add(interval);
         } else if (Game.Instance.Options.AIMods[3]) {
-            num *= 2;
-            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.HalfWaves, interval *= 2 = ").Add(num);
+            interval *= 2;
+            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.HalfWaves, interval *= 2 = ").Add(interval);
         }
         if (AITypeData.WaveIntervalMultiplier != Mat.One) {
-            num = ((FInt)num * AITypeData.WaveIntervalMultiplier).IntValue;
+            interval = ((FInt)interval * AITypeData.WaveIntervalMultiplier).IntValue;
             LogTarget?.Add(Environment.NewLine).Add("Due to AITypeData.WaveIntervalMultiplier, interval *= ").Add(AITypeData.WaveIntervalMultiplier.ReadableString).Add(" = ")
-                .Add(num);
+                .Add(interval);
         }
-        return num;
+        return interval;
     }
 }
