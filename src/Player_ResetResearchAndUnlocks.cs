@@ -57,10 +57,10 @@ public partial class Player
                         // The overflow is split evenly. For example, 900 extra among 3 teammates
                         // gives 300 each. Each teammate's own setter clips again at their cap, and
                         // anything clipped there is dropped, not passed on.
-                        FInt nextFInt = FIntTooMuch / this.workingPlayers.Count;
+                        FInt sharePerTeammate = FIntTooMuch / this.workingPlayers.Count;
                         foreach(Player worker in this.workingPlayers)
                         {
-                            worker.StoredMetal += nextFInt;
+                            worker.StoredMetal += sharePerTeammate;
                         }
                     }
                     // The list must be cleared so the next overflow can redistribute again, since
@@ -100,15 +100,15 @@ public partial class Player
     /// </summary>
     public int GetEffectiveResourceCap()
     {
-        int num = 0;
+        int effectiveCap = 0;
         for (int index = 0; index < this.CommandStations.Count; ++index)
-            num += this.CommandStations[index].UnitData.Immutable.MetalStorage;
+            effectiveCap += this.CommandStations[index].UnitData.Immutable.MetalStorage;
         int unitTypeCount = this.GetUnitTypeCount(ForegroundObjectType.FallenSpire_SpireCityHub);
         if (unitTypeCount > 0)
-            num += unitTypeCount * DatabaseContent.ImmutableUnitTypes[949].MetalStorage;
-        if (num < 2000000)
-            num = 2000000;
-        return num;
+            effectiveCap += unitTypeCount * DatabaseContent.ImmutableUnitTypes[949].MetalStorage;
+        if (effectiveCap < 2000000)
+            effectiveCap = 2000000;
+        return effectiveCap;
     }
 
     public int StoredKnowledge
@@ -121,16 +121,16 @@ public partial class Player
         {
             // There is no lower bound here. Callers such as ResearchTech check the cost before
             // subtracting.
-            int num = value - this.storedKnowledge;
+            int diff = value - this.storedKnowledge;
             this.storedKnowledge = value;
-            if (num > 0)
+            if (diff > 0)
             {
-                this.Stats.KnowledgeGathered += num;
+                this.Stats.KnowledgeGathered += diff;
             }
             else
             {
                 // A change of zero lands in this branch and adds nothing to spent.
-                this.Stats.KnowledgeSpent += -num;
+                this.Stats.KnowledgeSpent += -diff;
             }
         }
     }
@@ -152,7 +152,7 @@ public partial class Player
         // this planet. That way the same planet is not rewarded twice across players.
         if (Game.Instance.Options.AIMinorFactions[25] > 0)
         {
-            int num1 = this.KnowledgeFromPlanets[PlanetNumber];
+            int highestKnowledgeFromPlanet = this.KnowledgeFromPlanets[PlanetNumber];
             // Only player slots 0 to 7 are compared, which are the human-side numbers under
             // PlayerToTeam.
             for (int PlayerNumber = 0; PlayerNumber < 8; ++PlayerNumber)
@@ -160,15 +160,15 @@ public partial class Player
                 if (PlayerNumber != this.Number)
                 {
                     Player player = Game.Instance.players[PlayerNumber];
-                    int num2 = player.KnowledgeFromPlanets[PlanetNumber];
-                    if (num2 > num1)
-                        num1 = num2;
+                    int otherPlayerKnowledgeFromPlanet = player.KnowledgeFromPlanets[PlanetNumber];
+                    if (otherPlayerKnowledgeFromPlanet > highestKnowledgeFromPlanet)
+                        highestKnowledgeFromPlanet = otherPlayerKnowledgeFromPlanet;
                 }
             }
-            int num3 = num1 - this.KnowledgeFromPlanets[PlanetNumber];
+            int knowledgeGap = highestKnowledgeFromPlanet - this.KnowledgeFromPlanets[PlanetNumber];
             // For example, if another player already took 300 here, this player has 100, and adds
             // 250, the gap is 200. Only 50 XP units are granted, multiplied by the option value.
-            int XPToAdd = KnowledgeToAdd - num3;
+            int XPToAdd = KnowledgeToAdd - knowledgeGap;
             if (XPToAdd > 0)
             {
                 OffroadScenarioLogic.Instance.GrantBonusExperienceToAllChampions(XPToAdd * Game.Instance.Options.AIMinorFactions[25]);
