@@ -294,15 +294,15 @@ public partial class Player
         // the clears above.
         if ( this.Type == PlayerType.AI )
         {//populate these per-player lists, for the AI to have refer to as shopping lists
-            for ( int index1 = 0; index1 < 226; ++index1 )
+            for ( int buyCategoryIndex = 0; buyCategoryIndex < 226; ++buyCategoryIndex )
             {
                 // Each category gets two lists, one for waves and one for base defense, told apart
                 // by the third argument. Both read this player's current unlock lists.
-                Buy Buy = new Buy( (BuyCategory)index1, true, false, this.AIDifficulty, this.AITypeData, this.Number,
+                Buy Buy = new Buy( (BuyCategory)buyCategoryIndex, true, false, this.AIDifficulty, this.AITypeData, this.Number,
                                       this.UnlockedBonusShipTypes, this.CorruptedBonusShipTypes, this.UnlockedCoreBonusTypes,
                                       this.UnlockedSpecialTypes );
                 this.AIBuyCategoriesWave[(int)Buy.Type] = Buy;
-                Buy = new Buy( (BuyCategory)index1, true, true, this.AIDifficulty, this.AITypeData, this.Number,
+                Buy = new Buy( (BuyCategory)buyCategoryIndex, true, true, this.AIDifficulty, this.AITypeData, this.Number,
                                 this.UnlockedBonusShipTypes, this.CorruptedBonusShipTypes, this.UnlockedCoreBonusTypes,
                                 this.UnlockedSpecialTypes );
                 this.AIBuyCategoriesBase[(int)Buy.Type] = Buy;
@@ -815,8 +815,8 @@ public partial class Player
         {
             // Guardian thresholds are 50, 150, and so on up to 1950, which is 20 steps. A single
             // large increment can cross several of them, and each crossing unlocks once.
-            for (int key = 50; key < 2000; key += 100)
-                NewGuardianTypeThresholds.Add(key);
+            for (int threshold = 50; threshold < 2000; threshold += 100)
+                NewGuardianTypeThresholds.Add(threshold);
         }
         for (int index = 0; index < NewGuardianTypeThresholds.Count; ++index)
         {
@@ -840,8 +840,8 @@ public partial class Player
         if (NewBonusShipTypeThresholds.Count <= 0)
         {
             // Bonus ship thresholds are 100, 250, and so on up to 1900, which is 13 steps.
-            for (int key = 100; key < 2000; key += 150)
-                NewBonusShipTypeThresholds.Add(key);
+            for (int threshold = 100; threshold < 2000; threshold += 150)
+                NewBonusShipTypeThresholds.Add(threshold);
         }
         for (int index = 0; index < NewBonusShipTypeThresholds.Count; ++index)
         {
@@ -911,9 +911,9 @@ public partial class Player
       return false;
     if (PlayerNumber1 == PlayerNumber2)
       return true;
-    bool flag1 = PlayerNumber1 < 8;
-    bool flag2 = PlayerNumber2 < 8;
-    if (flag1 == flag2)
+    bool isPlayer1HumanSide = PlayerNumber1 < 8;
+    bool isPlayer2HumanSide = PlayerNumber2 < 8;
+    if (isPlayer1HumanSide == isPlayer2HumanSide)
       return true;
     return false;
   }
