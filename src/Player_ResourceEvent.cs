@@ -461,29 +461,29 @@ public partial class Player
                     //alright, so now try to locate a valid planet...
                     //maintain a list. pick a planet with the fewest things tied to it to start with; then pick random from all with an equivalent value
                     List<Planet> temp_FindBestPlanetForTied = new List<Planet>();
-                    Planet planet2;
+                    Planet candidatePlanet;
                     for (Int32 n = 0; n < Game.Instance.planets.Count; n++)
                     {
-                        planet2 = Game.Instance.planets[n];
-                        if (planet2.OrbitalCommandStation == null)
+                        candidatePlanet = Game.Instance.planets[n];
+                        if (candidatePlanet.OrbitalCommandStation == null)
                         {
                             continue;
                         }
-                        if (planet2.OrbitalCommandStation.UnitData.PlayerNumber != this.Number)
+                        if (candidatePlanet.OrbitalCommandStation.UnitData.PlayerNumber != this.Number)
                         {
                             continue;
                         }
-                        if (planet2.WasOriginallyHomePlanet)
+                        if (candidatePlanet.WasOriginallyHomePlanet)
                         {
                             continue;
                         }
-                        if (planet2.PreviouslyPerformedHackingTypes.Contains(HackerType.ShipDesignCorruptor)
-                            || planet2.PreviouslyPerformedHackingTypes.Contains(HackerType.ShipDesignDownloader))
+                        if (candidatePlanet.PreviouslyPerformedHackingTypes.Contains(HackerType.ShipDesignCorruptor)
+                            || candidatePlanet.PreviouslyPerformedHackingTypes.Contains(HackerType.ShipDesignDownloader))
                         {
                             continue;
                         }
 
-                        temp_FindBestPlanetForTied.Add(planet2);
+                        temp_FindBestPlanetForTied.Add(candidatePlanet);
                     }
 
                     // Uses the same filter as the eligibility loop, so the list cannot be empty
@@ -504,8 +504,8 @@ public partial class Player
                     Int32 lastBestIndex = temp_FindBestPlanetForTied.Count - 1;//to know where the tie point is
                     for (Int32 n = 0; n < temp_FindBestPlanetForTied.Count; n++)
                     {
-                        planet2 = temp_FindBestPlanetForTied[n];
-                        if (planet2.AIBonusTypesTiedToThisPlanet.Count > temp_FindBestPlanetForTied[0].AIBonusTypesTiedToThisPlanet.Count)//the tie has been broken at this index, so lastBestIndex is where last tie was
+                        candidatePlanet = temp_FindBestPlanetForTied[n];
+                        if (candidatePlanet.AIBonusTypesTiedToThisPlanet.Count > temp_FindBestPlanetForTied[0].AIBonusTypesTiedToThisPlanet.Count)//the tie has been broken at this index, so lastBestIndex is where last tie was
                         {
                             lastBestIndex = n - 1;//so, total of lastBestIndex + 1
                             break;
@@ -839,8 +839,8 @@ public partial class Player
                                             break;
                                         case Hacking_WildRollResultType.TriggerExo:
                                             EventAttackLogic.Instance.TriggerQuickExo(25000, false, null);
-                                            TextLine line2 = new TextLine(string.Empty, Language.Current.GetValue("HackingResponse_NonSmallExo"), FontType.ChatText, ColorMath.LightRed);
-                                            ZenmevelGUIManager.Instance.AddLocalMessage(line2);
+                                            TextLine exoLine = new TextLine(string.Empty, Language.Current.GetValue("HackingResponse_NonSmallExo"), FontType.ChatText, ColorMath.LightRed);
+                                            ZenmevelGUIManager.Instance.AddLocalMessage(exoLine);
                                             break;
                                         case Hacking_WildRollResultType.ShortRangeWarpJump:
                                             // A nonzero target point means a warp jump already
@@ -1014,7 +1014,7 @@ public partial class Player
 
                             HackingLogic.temp_HackingResponseTypesSpawned.Clear();
 
-                            ForegroundObjectType type2;
+                            ForegroundObjectType spawnType;
                             ForegroundUnitType ut;
                             ZenmevelPoint spawnPoint = ZenmevelPoint.ZeroZeroInstance;
                             FInt spawnAngle = (FInt)45;
@@ -1028,10 +1028,10 @@ public partial class Player
                             // positive.
                             while(spawnStrength > Mat.Zero)
                             {
-                                type2 = buy.SubTypes[Game.Instance.GameRandomSim.Next(0, buy.SubTypes.Count)];
-                                ut = UnitTypes[(Int32)type2];
-                                HackingLogic.temp_HackingResponseTypesSpawned.SetItemForKey(type2,
-                                    HackingLogic.temp_HackingResponseTypesSpawned.GetItemForKey(type2) + 1);
+                                spawnType = buy.SubTypes[Game.Instance.GameRandomSim.Next(0, buy.SubTypes.Count)];
+                                ut = UnitTypes[(Int32)spawnType];
+                                HackingLogic.temp_HackingResponseTypesSpawned.SetItemForKey(spawnType,
+                                    HackingLogic.temp_HackingResponseTypesSpawned.GetItemForKey(spawnType) + 1);
                                 spawnStrength -= ut.StrengthIgnoringMark;
                                 // With a raid target chosen, ships are tallied but not spawned one
                                 // by one. They are sent as a single event attack afterwards.
@@ -1042,7 +1042,7 @@ public partial class Player
                                         GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
                                         command.Fill(
                                             -1,
-                                            (int)(type2),
+                                            (int)(spawnType),
                                             this.Number,
                                             sameplanet_likeseekingprobe_but_changeifthingshappen.PlanetNumber,
                                             targetPoint.X + spawnPoint.X,
