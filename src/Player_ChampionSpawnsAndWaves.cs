@@ -9,47 +9,47 @@ public partial class Player {
     /// callers that read the buffer get this trail as part of their output.
     /// </summary>
     public FInt GetHackingResponsePulseBaseStrength_NonSuperterminal(bool IsForSim, bool IsForPostResponse) {
-        FInt fInt = FInt.FromParts(14, 0);
+        FInt spawnStrength = FInt.FromParts(14, 0);
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength = base value = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength = base value = ").Add(spawnStrength.ReadableString);
         }
-        fInt *= GetHandicapMultiplier(false);
+        spawnStrength *= GetHandicapMultiplier(false);
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= handicap = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= handicap = ").Add(spawnStrength.ReadableString);
         }
-        fInt *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier(true);
+        spawnStrength *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier(true);
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= Game.Instance.Options.GetDifficultyCausedSpecialDifficultyModifier = ").Add(spawnStrength.ReadableString);
         }
         // The two flags only pass through to the knowledge-raid multiplier; this method itself
         // treats sim and non-sim requests the same. For example, 14 with every multiplier at 1
         // stays 14, and a knowledge-raid multiplier of 0.5 then gives 7.
         FInt multiplierForKnowledgeRaidSpawns = HackingLogic.Instance.GetMultiplierForKnowledgeRaidSpawns(IsForSim, IsForPostResponse);
-        fInt *= multiplierForKnowledgeRaidSpawns;
+        spawnStrength *= multiplierForKnowledgeRaidSpawns;
         if (Game.Instance.GameSettings.EnableAdvancedLogging) {
-            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= multiplierForSabotageResponseSpawn = ").Add(fInt.ReadableString);
+            HackingLogic.temp_HackingResponseLoggingBuffer.Add(Environment.NewLine).Add("spawnStrength *= multiplierForSabotageResponseSpawn = ").Add(spawnStrength.ReadableString);
         }
-        return fInt;
+        return spawnStrength;
     }
 
     /// <summary>
     /// Runs its outer check only when GameSecond is a multiple of 25, so ChampionCounter grows by
     /// exactly 25 per check once past second 60. A spawn fires once the counter reaches 1200, which
     /// is 48 checks or about 20 minutes of game time, and then the counter resets to 0. The local
-    /// flag is a bypass switch that is always false here.
+    /// forceSpawn is a bypass switch that is always false here.
     /// </summary>
     private void CheckForHeroicAIChampionSpawn() {
-        bool flag = false;
-        int num = 25;
-        if (Game.Instance.GameSecond % num == 0 || flag) {
-            int num2 = 60;
-            if (Game.Instance.GameSecond > num2 || flag) {
-                ChampionCounter += num;
-                int num3 = 1200;
-                if (ChampionCounter >= num3 || flag) {
+        bool forceSpawn = false;
+        int checkIntervalSeconds = 25;
+        if (Game.Instance.GameSecond % checkIntervalSeconds == 0 || forceSpawn) {
+            int minimumGameSecond = 60;
+            if (Game.Instance.GameSecond > minimumGameSecond || forceSpawn) {
+                ChampionCounter += checkIntervalSeconds;
+                int spawnThreshold = 1200;
+                if (ChampionCounter >= spawnThreshold || forceSpawn) {
                     CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
-                    bool flag2 = false;
-                    bool flag3 = false;
+                    bool foundOwnPlanet = false;
+                    bool foundOwnHomePlanet = false;
                     // Builds the candidate list by priority, clearing it whenever a better tier
                     // appears. Any planet this player controls beats planets owned by others, and
                     // among its own planets, original home planets beat the rest. Planets
@@ -59,19 +59,19 @@ public partial class Player {
                             continue;
                         }
                         if (planet.ControllingPlayer == Number) {
-                            if (!flag2) {
+                            if (!foundOwnPlanet) {
                                 CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
-                                flag2 = true;
+                                foundOwnPlanet = true;
                             }
                             if (planet.WasOriginallyHomePlanet) {
-                                if (!flag3) {
+                                if (!foundOwnHomePlanet) {
                                     CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
-                                    flag3 = true;
+                                    foundOwnHomePlanet = true;
                                 }
-                            } else if (flag3) {
+                            } else if (foundOwnHomePlanet) {
                                 continue;
                             }
-                        } else if (flag2) {
+                        } else if (foundOwnPlanet) {
                             continue;
                         }
                         CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Add(planet);
@@ -81,21 +81,21 @@ public partial class Player {
                     if (CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 0) {
                         return;
                     }
-                    Planet planet2;
+                    Planet spawnPlanet;
                     if (CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count == 1) {
-                        planet2 = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[0];
+                        spawnPlanet = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[0];
                     } else {
-                        planet2 = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[Game.Instance.GameRandomSim.Next(0, CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count)];
+                        spawnPlanet = CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets[Game.Instance.GameRandomSim.Next(0, CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Count)];
                     }
                     CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
                     ForegroundObjectType foregroundObjectType = ForegroundObjectType.None;
                     // The roll covers 1 to 4 inclusive and picks one of four hero races.
                     // AITechLevel sets the hull size: 1 gives frigates, 2 destroyers, 3 cruisers,
                     // and any other value, 0 included, gives battleships.
-                    int num4 = Game.Instance.GameRandomSim.NextWithInclusiveUpperBound(1, 4);
+                    int raceRoll = Game.Instance.GameRandomSim.NextWithInclusiveUpperBound(1, 4);
                     switch (AITechLevel) {
                         case 1:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIFreeAgentBasicCommandShip;
                                     break;
@@ -111,7 +111,7 @@ public partial class Player {
                             }
                             break;
                         case 2:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIHeroHumanDestroyer;
                                     break;
@@ -127,7 +127,7 @@ public partial class Player {
                             }
                             break;
                         case 3:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIHeroHumanCruiser;
                                     break;
@@ -143,7 +143,7 @@ public partial class Player {
                             }
                             break;
                         default:
-                            switch (num4) {
+                            switch (raceRoll) {
                                 case 1:
                                     foregroundObjectType = ForegroundObjectType.AIHeroHumanBattleship;
                                     break;
@@ -165,11 +165,11 @@ public partial class Player {
                         // still resets. Only the non-sim host issues the buy commands, so the
                         // coordinates may use NonSimRandom without breaking sim determinism; other
                         // machines get the ships through the requested command.
-                        int intValue = Game.Instance.Options.TotalSpecialDifficultyModifier.IntValue;
-                        for (int i = 0; i < intValue; i++) {
+                        int championsToSpawn = Game.Instance.Options.TotalSpecialDifficultyModifier.IntValue;
+                        for (int i = 0; i < championsToSpawn; i++) {
                             if (Game.Instance.IsGameHostNonSim) {
                                 GameCommand gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
-                                gameCommand.Fill(-1, (int)foregroundObjectType, Number, planet2.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -33);
+                                gameCommand.Fill(-1, (int)foregroundObjectType, Number, spawnPlanet.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -33);
                                 Game.Instance.RequestGameCommand(gameCommand);
                             }
                         }
@@ -185,38 +185,38 @@ public partial class Player {
     /// 55 plus Number staggers AI players so they do not all check on the same second.
     /// </summary>
     private void CheckForDefensiveNemesisChampionSpawn() {
-        bool flag = false;
-        int num = 55 + Number;
-        if (Game.Instance.GameSecond % num == 0 || flag) {
+        bool forceSpawn = false;
+        int checkIntervalSeconds = 55 + Number;
+        if (Game.Instance.GameSecond % checkIntervalSeconds == 0 || forceSpawn) {
             // The target is champion count times AIDifficulty times the highest unlocked champion
             // mark, halved. It is then scaled down as effective AI progression rises, and at 150
             // or more it is forced to exactly 1. The result never drops below 1. For example, 4
             // champions at difficulty 7 with mark 2 give 56, halved to 28; at AIP 60 that becomes
             // 28 × 0.7 = 19.6.
-            FInt a = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * AIDifficulty * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
-            if (a <= Mat.Zero) {
+            FInt targetCount = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * AIDifficulty * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
+            if (targetCount <= Mat.Zero) {
                 return;
             }
-            a /= 2;
+            targetCount /= 2;
             if (AIProgressionLevelEffective >= 150) {
-                a = Mat.One;
+                targetCount = Mat.One;
             } else if (AIProgressionLevelEffective >= 130) {
-                a *= FInt.FromParts(0, 100);
+                targetCount *= FInt.FromParts(0, 100);
             } else if (AIProgressionLevelEffective >= 110) {
-                a *= FInt.FromParts(0, 250);
+                targetCount *= FInt.FromParts(0, 250);
             } else if (AIProgressionLevelEffective >= 90) {
-                a *= FInt.FromParts(0, 400);
+                targetCount *= FInt.FromParts(0, 400);
             } else if (AIProgressionLevelEffective >= 70) {
-                a *= FInt.FromParts(0, 550);
+                targetCount *= FInt.FromParts(0, 550);
             } else if (AIProgressionLevelEffective >= 50) {
-                a *= FInt.FromParts(0, 700);
+                targetCount *= FInt.FromParts(0, 700);
             } else if (AIProgressionLevelEffective >= 30) {
-                a *= FInt.FromParts(0, 850);
+                targetCount *= FInt.FromParts(0, 850);
             }
-            if (a < Mat.One) {
-                a = Mat.One;
+            if (targetCount < Mat.One) {
+                targetCount = Mat.One;
             }
-            int num2 = 0;
+            int reserveHeroCount = 0;
             Planet planet = AIPlayerOnly_GetHomeworld();
             if (planet == null) {
                 return;
@@ -237,9 +237,9 @@ public partial class Player {
                     case ForegroundObjectType.AIHeroSpireFrigate:
                         break;
                 }
-                num2++;
+                reserveHeroCount++;
             }
-            if (!(num2 < a) && !flag) {
+            if (!(reserveHeroCount < targetCount) && !forceSpawn) {
                 return;
             }
             ForegroundObjectType foregroundObjectType;
@@ -266,15 +266,15 @@ public partial class Player {
             // by at least 1 per check. For example, a target of 19.6 with 5 present gives a
             // shortfall of 14, capped at 1, so the pool fills by one ship per cycle. Bigger
             // targets refill faster.
-            int intValue = (a - num2).IntValue;
-            int num3 = (a / 10).IntValue;
-            if (num3 < 1) {
-                num3 = 1;
+            int shipsToSpawn = (targetCount - reserveHeroCount).IntValue;
+            int maxSpawnsPerCheck = (targetCount / 10).IntValue;
+            if (maxSpawnsPerCheck < 1) {
+                maxSpawnsPerCheck = 1;
             }
-            if (intValue > num3) {
-                intValue = num3;
+            if (shipsToSpawn > maxSpawnsPerCheck) {
+                shipsToSpawn = maxSpawnsPerCheck;
             }
-            for (int j = 0; j < intValue; j++) {
+            for (int j = 0; j < shipsToSpawn; j++) {
                 if (Game.Instance.IsGameHostNonSim) {
                     GameCommand gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
                     gameCommand.Fill(-1, (int)foregroundObjectType, Number, planet.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -460);
@@ -290,28 +290,28 @@ public partial class Player {
     /// or failed.
     /// </summary>
     private void CheckForOffensiveNemesisChampionSpawn() {
-        bool flag = false;
-        if (Game.Instance.GameSecond < 3600 && !flag) {
+        bool forceSpawn = false;
+        if (Game.Instance.GameSecond < 3600 && !forceSpawn) {
             return;
         }
-        if (OffroadScenarioLogic.Instance.GetNumberOfScenariosCompletedSuccessfullyOrUnsuccessfully() <= 0 && Game.Instance.GameSecond < 10800 && !flag) {
+        if (OffroadScenarioLogic.Instance.GetNumberOfScenariosCompletedSuccessfullyOrUnsuccessfully() <= 0 && Game.Instance.GameSecond < 10800 && !forceSpawn) {
             return;
         }
-        int num = 289 + Number;
-        if (Game.Instance.GameSecond % num == 0 || flag) {
+        int checkIntervalSeconds = 289 + Number;
+        if (Game.Instance.GameSecond % checkIntervalSeconds == 0 || forceSpawn) {
             // AIDifficulty is divided by 7 before multiplying, so the target is much smaller than
             // the defensive one. Only player 8 gets a floor of 1 when the halved value falls below
             // 1; other players keep the fraction, and a fraction below 1 still lets a single spawn
             // through while the count is 0.
-            FInt a = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * (AIDifficulty / 7) * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
-            if (a <= Mat.Zero) {
+            FInt targetCount = OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() * (AIDifficulty / 7) * OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
+            if (targetCount <= Mat.Zero) {
                 return;
             }
-            a /= 2;
-            if (a < Mat.One && Number == 8) {
-                a = Mat.One;
+            targetCount /= 2;
+            if (targetCount < Mat.One && Number == 8) {
+                targetCount = Mat.One;
             }
-            int num2 = 0;
+            int offensiveChampionCount = 0;
             Planet planet = AIPlayerOnly_GetHomeworld();
             if (planet == null) {
                 return;
@@ -322,14 +322,14 @@ public partial class Player {
                 ForegroundObject foregroundObject = Champions[i];
                 switch (foregroundObject.AIBehaviorType) {
                     default:
-                        num2++;
+                        offensiveChampionCount++;
                         break;
                     case AIBehaviorType.SpecialForces:
                     case AIBehaviorType.StrategicReserve:
                         break;
                 }
             }
-            if (!(num2 < a) && !flag) {
+            if (!(offensiveChampionCount < targetCount) && !forceSpawn) {
                 return;
             }
             ForegroundObjectType foregroundObjectType;
@@ -352,15 +352,15 @@ public partial class Player {
             }
             // The same top-up rule as the defensive spawn applies: the shortfall is capped at a
             // tenth of the target, with at least 1 per check. The ships spawn at the homeworld.
-            int intValue = (a - num2).IntValue;
-            int num3 = (a / 10).IntValue;
-            if (num3 < 1) {
-                num3 = 1;
+            int shipsToSpawn = (targetCount - offensiveChampionCount).IntValue;
+            int maxSpawnsPerCheck = (targetCount / 10).IntValue;
+            if (maxSpawnsPerCheck < 1) {
+                maxSpawnsPerCheck = 1;
             }
-            if (intValue > num3) {
-                intValue = num3;
+            if (shipsToSpawn > maxSpawnsPerCheck) {
+                shipsToSpawn = maxSpawnsPerCheck;
             }
-            for (int j = 0; j < intValue; j++) {
+            for (int j = 0; j < shipsToSpawn; j++) {
                 if (Game.Instance.IsGameHostNonSim) {
                     GameCommand gameCommand = GameCommand.Create(GameCommandType.AIBuyShip, false);
                     gameCommand.Fill(-1, (int)foregroundObjectType, Number, planet.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -570);
@@ -404,49 +404,49 @@ public partial class Player {
     private void DoRespawn(ForegroundObjectType placementType, bool IsHeroRespawn) {
         LastHomeCoreCreatedSecond = Game.Instance.GameSecond;
         Planet planet = null;
-        Planet planet2 = null;
-        int num = 100000;
-        Planet planet3 = null;
-        int num2 = 100000;
-        Planet planet4 = null;
-        int num3 = 100000;
-        int num4 = 0;
+        Planet homeStationPlanet = null;
+        int homeStationEnemyCount = 100000;
+        Planet otherStationPlanet = null;
+        int otherStationEnemyCount = 100000;
+        Planet noStationPlanet = null;
+        int noStationEnemyCount = 100000;
+        int enemyCount = 0;
         // The spawn point stays (0,0) unless the chosen planet has a command station. That is
         // always true for the first two tiers and never for the last.
         ZenmevelPoint losCenter = ZenmevelPoint.Create(0, 0);
-        foreach (Planet planet5 in Game.Instance.planets) {
-            if (planet5.IsObstacle) {
+        foreach (Planet candidate in Game.Instance.planets) {
+            if (candidate.IsObstacle) {
                 continue;
             }
-            num4 = planet5.TeamUnits[0].EnemyUnits.Count;
-            if (planet5.OrbitalCommandStation != null) {
-                if (AreSameTeam(planet5.ControllingPlayer, Number)) {
-                    if (planet5.OrbitalCommandStation.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome) {
-                        if (IsHeroRespawn && planet5.OrbitalCommandStation.UnitData.PlayerNumber == Number) {
-                            num = num4;
-                            planet2 = planet5;
+            enemyCount = candidate.TeamUnits[0].EnemyUnits.Count;
+            if (candidate.OrbitalCommandStation != null) {
+                if (AreSameTeam(candidate.ControllingPlayer, Number)) {
+                    if (candidate.OrbitalCommandStation.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome) {
+                        if (IsHeroRespawn && candidate.OrbitalCommandStation.UnitData.PlayerNumber == Number) {
+                            homeStationEnemyCount = enemyCount;
+                            homeStationPlanet = candidate;
                             break;
                         }
-                        if (num4 < num) {
-                            num = num4;
-                            planet2 = planet5;
+                        if (enemyCount < homeStationEnemyCount) {
+                            homeStationEnemyCount = enemyCount;
+                            homeStationPlanet = candidate;
                         }
-                    } else if (num4 < num2) {
-                        num2 = num4;
-                        planet3 = planet5;
+                    } else if (enemyCount < otherStationEnemyCount) {
+                        otherStationEnemyCount = enemyCount;
+                        otherStationPlanet = candidate;
                     }
                 }
-            } else if (num4 < num3) {
-                num3 = num4;
-                planet4 = planet5;
+            } else if (enemyCount < noStationEnemyCount) {
+                noStationEnemyCount = enemyCount;
+                noStationPlanet = candidate;
             }
         }
-        if (planet2 != null) {
-            planet = planet2;
-        } else if (planet3 != null) {
-            planet = planet3;
+        if (homeStationPlanet != null) {
+            planet = homeStationPlanet;
+        } else if (otherStationPlanet != null) {
+            planet = otherStationPlanet;
         } else {
-            planet = planet4;
+            planet = noStationPlanet;
         }
         if (planet != null && planet.OrbitalCommandStation != null) {
             losCenter = planet.OrbitalCommandStation.LocationCenter;
@@ -471,70 +471,70 @@ public partial class Player {
         if (Game.Instance.GameSecond % 80 != 0) {
             return;
         }
-        int num = 14400;
-        int num2 = 3000;
-        int num3 = 2;
+        int intervalSeconds = 14400;
+        int intervalJitter = 3000;
+        int spawnCount = 2;
         switch (Game.Instance.Options.AIMinorFactions[4]) {
             case 1:
-                num = 57600;
-                num2 = 12000;
-                num3 = 1;
+                intervalSeconds = 57600;
+                intervalJitter = 12000;
+                spawnCount = 1;
                 break;
             case 2:
-                num = 28800;
-                num2 = 6000;
-                num3 = 1;
+                intervalSeconds = 28800;
+                intervalJitter = 6000;
+                spawnCount = 1;
                 break;
             case 3:
-                num = 28800;
-                num2 = 6000;
-                num3 = 2;
+                intervalSeconds = 28800;
+                intervalJitter = 6000;
+                spawnCount = 2;
                 break;
             case 4:
-                num = 14400;
-                num2 = 3000;
-                num3 = 2;
+                intervalSeconds = 14400;
+                intervalJitter = 3000;
+                spawnCount = 2;
                 break;
             case 5:
-                num = 10000;
-                num2 = 2100;
-                num3 = 2;
+                intervalSeconds = 10000;
+                intervalJitter = 2100;
+                spawnCount = 2;
                 break;
             case 6:
-                num = 10000;
-                num2 = 2100;
-                num3 = 3;
+                intervalSeconds = 10000;
+                intervalJitter = 2100;
+                spawnCount = 3;
                 break;
             case 7:
-                num = 8000;
-                num2 = 1680;
-                num3 = 3;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 3;
                 break;
             case 8:
-                num = 8000;
-                num2 = 1680;
-                num3 = 4;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 4;
                 break;
             case 9:
-                num = 8000;
-                num2 = 1680;
-                num3 = 5;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 5;
                 break;
             case 10:
-                num = 8000;
-                num2 = 1680;
-                num3 = 6;
+                intervalSeconds = 8000;
+                intervalJitter = 1680;
+                spawnCount = 6;
                 break;
         }
         // A spawn is due once LastMiningGolemGameSecond is older than the interval plus a random
         // offset in the half-open range from minus jitter to plus jitter. For example, level 4
         // with a last spawn at second 0 becomes due somewhere between second 11400 and about
         // second 17400.
-        if (LastMiningGolemGameSecond >= Game.Instance.GameSecond - num + Game.Instance.GameRandomSim.Next(-num2, num2)) {
+        if (LastMiningGolemGameSecond >= Game.Instance.GameSecond - intervalSeconds + Game.Instance.GameRandomSim.Next(-intervalJitter, intervalJitter)) {
             return;
         }
-        List<Planet> list = new List<Planet>();
-        List<Planet> list2 = new List<Planet>();
+        List<Planet> candidatePlanets = new List<Planet>();
+        List<Planet> nonAlliedPlanets = new List<Planet>();
         foreach (Planet planet in Game.Instance.planets) {
             if (planet.IsObstacle || planet.IsOffroad || planet.IsDestroyed) {
                 continue;
@@ -543,40 +543,40 @@ public partial class Player {
                 continue;
             }
             if (!AreSameTeam(Number, planet.ControllingPlayer)) {
-                list2.Add(planet);
+                nonAlliedPlanets.Add(planet);
             }
-            list.Add(planet);
+            candidatePlanets.Add(planet);
         }
         // Computes hop distance from the non-allied planets and then keeps only candidates at most
         // 1 hop from one. Non-allied planets are themselves candidates at distance 0.
-        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, list2.ToArray());
-        for (int i = 0; i < list.Count; i++) {
-            if (list[i].DistanceFromOtherPlanet > 1) {
-                list.RemoveAt(i);
+        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, nonAlliedPlanets.ToArray());
+        for (int i = 0; i < candidatePlanets.Count; i++) {
+            if (candidatePlanets[i].DistanceFromOtherPlanet > 1) {
+                candidatePlanets.RemoveAt(i);
                 i--;
             }
         }
         // When candidates exist, LastMiningGolemGameSecond is not changed here. When none exist,
-        // the timer resets so the next try waits a full interval. The loop runs num3 + 1 times
+        // the timer resets so the next try waits a full interval. The loop runs spawnCount + 1 times
         // over distinct planets, and each planet gets one golem per counted player, with at least
         // one.
-        if (list.Count > 0) {
-            int num4 = 0;
+        if (candidatePlanets.Count > 0) {
+            int golemsPerPlanet = 0;
             for (int j = 0; j < Game.Instance.players.Length; j++) {
                 Player player = Game.Instance.players[j];
                 if (player.GetShouldCountForNumberOfMiningGolemsPerSpawn()) {
-                    num4++;
+                    golemsPerPlanet++;
                 }
             }
-            if (num4 < 1) {
-                num4 = 1;
+            if (golemsPerPlanet < 1) {
+                golemsPerPlanet = 1;
             }
-            for (int k = 0; k <= num3; k++) {
-                if (list.Count > 0) {
-                    Planet planet2 = list[Game.Instance.GameRandomSim.Next(0, list.Count)];
-                    list.Remove(planet2);
-                    for (int l = 0; l < num4; l++) {
-                        SpawnMiningGolem(planet2);
+            for (int k = 0; k <= spawnCount; k++) {
+                if (candidatePlanets.Count > 0) {
+                    Planet spawnPlanet = candidatePlanets[Game.Instance.GameRandomSim.Next(0, candidatePlanets.Count)];
+                    candidatePlanets.Remove(spawnPlanet);
+                    for (int l = 0; l < golemsPerPlanet; l++) {
+                        SpawnMiningGolem(spawnPlanet);
                     }
                     continue;
                 }
@@ -602,55 +602,55 @@ public partial class Player {
         if (LastRebelColonyGameSecond < 1700) {
             LastRebelColonyGameSecond = 2700 + Game.Instance.GameRandomSim.Next(-1000, 1000);
         }
-        int num = 36000;
-        int num2 = 8000;
+        int intervalSeconds = 36000;
+        int intervalJitter = 8000;
         switch (Game.Instance.Options.AIMinorFactions[2]) {
             case 1:
-                num = 60000;
-                num2 = 14000;
+                intervalSeconds = 60000;
+                intervalJitter = 14000;
                 break;
             case 2:
-                num = 52000;
-                num2 = 12000;
+                intervalSeconds = 52000;
+                intervalJitter = 12000;
                 break;
             case 3:
-                num = 44000;
-                num2 = 10000;
+                intervalSeconds = 44000;
+                intervalJitter = 10000;
                 break;
             case 4:
-                num = 36000;
-                num2 = 8000;
+                intervalSeconds = 36000;
+                intervalJitter = 8000;
                 break;
             case 5:
-                num = 32000;
-                num2 = 7000;
+                intervalSeconds = 32000;
+                intervalJitter = 7000;
                 break;
             case 6:
-                num = 28000;
-                num2 = 6000;
+                intervalSeconds = 28000;
+                intervalJitter = 6000;
                 break;
             case 7:
-                num = 24000;
-                num2 = 5000;
+                intervalSeconds = 24000;
+                intervalJitter = 5000;
                 break;
             case 8:
-                num = 20000;
-                num2 = 4000;
+                intervalSeconds = 20000;
+                intervalJitter = 4000;
                 break;
             case 9:
-                num = 16000;
-                num2 = 3000;
+                intervalSeconds = 16000;
+                intervalJitter = 3000;
                 break;
             case 10:
-                num = 12000;
-                num2 = 2000;
+                intervalSeconds = 12000;
+                intervalJitter = 2000;
                 break;
         }
-        if (LastRebelColonyGameSecond >= Game.Instance.GameSecond - num + Game.Instance.GameRandomSim.Next(-num2, num2)) {
+        if (LastRebelColonyGameSecond >= Game.Instance.GameSecond - intervalSeconds + Game.Instance.GameRandomSim.Next(-intervalJitter, intervalJitter)) {
             return;
         }
-        List<Planet> list = new List<Planet>();
-        List<Planet> list2 = new List<Planet>();
+        List<Planet> candidatePlanets = new List<Planet>();
+        List<Planet> otherTeamPlanets = new List<Planet>();
         foreach (Planet planet in Game.Instance.planets) {
             // Rebels rise only on allied non-home, non-core planets of tech level 2 or lower.
             // Planets controlled by other teams serve only as the distance sources.
@@ -658,37 +658,37 @@ public partial class Player {
                 continue;
             }
             if (!AreSameTeam(Number, planet.ControllingPlayer)) {
-                list2.Add(planet);
+                otherTeamPlanets.Add(planet);
                 continue;
             }
             if (planet.WasOriginallyHomePlanet || planet.IsCoreAIPlanet || planet.AIOriginalTechLevel > 2) {
                 continue;
             }
-            list.Add(planet);
+            candidatePlanets.Add(planet);
         }
-        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, list2.ToArray());
+        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(Number, false, false, false, otherTeamPlanets.ToArray());
         // The lower bound is the farthest candidate distance below 4, and the upper bound is the
         // nearest candidate distance above 5, or 10000 if there is none. Only candidates between
         // them survive. For example, distances {1,2,3,6,8} give the range 3 to 6 and keep the
         // planets at 3 and 6.
-        int num3 = 0;
-        int num4 = 10000;
-        foreach (Planet planet2 in list) {
-            if (planet2.DistanceFromOtherPlanet > num3 && planet2.DistanceFromOtherPlanet < 4) {
-                num3 = planet2.DistanceFromOtherPlanet;
+        int minDistance = 0;
+        int maxDistance = 10000;
+        foreach (Planet candidate in candidatePlanets) {
+            if (candidate.DistanceFromOtherPlanet > minDistance && candidate.DistanceFromOtherPlanet < 4) {
+                minDistance = candidate.DistanceFromOtherPlanet;
             }
-            if (planet2.DistanceFromOtherPlanet < num4 && planet2.DistanceFromOtherPlanet > 5) {
-                num4 = planet2.DistanceFromOtherPlanet;
+            if (candidate.DistanceFromOtherPlanet < maxDistance && candidate.DistanceFromOtherPlanet > 5) {
+                maxDistance = candidate.DistanceFromOtherPlanet;
             }
         }
-        for (int i = 0; i < list.Count; i++) {
-            if (list[i].DistanceFromOtherPlanet < num3 || list[i].DistanceFromOtherPlanet > num4) {
-                list.RemoveAt(i);
+        for (int i = 0; i < candidatePlanets.Count; i++) {
+            if (candidatePlanets[i].DistanceFromOtherPlanet < minDistance || candidatePlanets[i].DistanceFromOtherPlanet > maxDistance) {
+                candidatePlanets.RemoveAt(i);
                 i--;
             }
         }
-        if (list.Count > 0) {
-            SpawnRebelColony(list[Game.Instance.GameRandomSim.Next(0, list.Count)]);
+        if (candidatePlanets.Count > 0) {
+            SpawnRebelColony(candidatePlanets[Game.Instance.GameRandomSim.Next(0, candidatePlanets.Count)]);
         } else {
             LastRebelColonyGameSecond = Game.Instance.GameSecond;
         }
@@ -724,7 +724,7 @@ public partial class Player {
     /// forced wave fires at most once. It skips the accumulation path and emerges one second later.
     /// </summary>
     private void CheckForWave() {
-        bool flag = ForceWaveOnNextCheck;
+        bool isForcedWave = ForceWaveOnNextCheck;
         ForegroundObjectType fgObjectType = ForceWaveFGObjectType;
         int forcedPlanetNumber = ForceWavePlanetNumber;
         FInt forcedStrength = ForceWaveAmount;
@@ -733,7 +733,7 @@ public partial class Player {
         ForceWavePlanetNumber = -1;
         ForceWaveAmount = -1;
         FInt keyedWaveStrength;
-        if (flag) {
+        if (isForcedWave) {
             keyedWaveStrength = forcedStrength;
         } else {
             if (Game.Instance.Options.Campaign.IsDefender && Game.Instance.GameSecond <= 20) {
@@ -748,16 +748,16 @@ public partial class Player {
             // 1.5 times longer for player 9. At difficulty 7 that is 420 seconds, or 630 for
             // player 9.
             FInt normalWaveStrength = GetNormalWaveStrength(null);
-            FInt fInt3;
+            FInt firstWaveDelaySeconds;
             if (Game.Instance.Options.Campaign.IsDefender) {
-                fInt3 = 20;
+                firstWaveDelaySeconds = 20;
             } else {
-                fInt3 = (14 - AIDifficulty) * 60;
+                firstWaveDelaySeconds = (14 - AIDifficulty) * 60;
                 if (Number == 9) {
-                    fInt3 *= FInt.FromParts(1, 500);
+                    firstWaveDelaySeconds *= FInt.FromParts(1, 500);
                 }
             }
-            if (Game.Instance.GameSecond < fInt3) {
+            if (Game.Instance.GameSecond < firstWaveDelaySeconds) {
                 AccumulatedStrengthForNextWave = normalWaveStrength;
                 return;
             }
@@ -801,7 +801,7 @@ public partial class Player {
             }
         }
         int gameSecondToEmerge;
-        if (flag) {
+        if (isForcedWave) {
             gameSecondToEmerge = Game.Instance.GameSecond + 1;
         } else {
             gameSecondToEmerge = Game.Instance.GameSecond + GetNormalWaveAnnouncementLeadTime();
@@ -812,9 +812,9 @@ public partial class Player {
             for (int i = 0; i < Game.Instance.InboundWaves.Count; i++) {
                 InboundWave inboundWave = Game.Instance.InboundWaves[i];
                 if (inboundWave.IsCrossPlanetAttack) {
-                    int gameSecondToEmerge2 = inboundWave.GameSecondToEmerge;
-                    if (gameSecondToEmerge < gameSecondToEmerge2 + 90) {
-                        gameSecondToEmerge = gameSecondToEmerge2 + 90;
+                    int existingWaveGameSecondToEmerge = inboundWave.GameSecondToEmerge;
+                    if (gameSecondToEmerge < existingWaveGameSecondToEmerge + 90) {
+                        gameSecondToEmerge = existingWaveGameSecondToEmerge + 90;
                     }
                     break;
                 }
@@ -823,7 +823,7 @@ public partial class Player {
         bool isCrossPlanetWave = false;
         // Roughly an 11% chance applies, because Next(0,100) is at most 10 for 11 of its 100
         // values. Forced waves are never turned into cross-planet waves.
-        if (!flag && Game.Instance.Options.GetPlayerPlotIntensity(Number, AIPlot.EXP3_Beachheads) >= 1 && Game.Instance.GameRandomSim.Next(0, 100) <= 10) {
+        if (!isForcedWave && Game.Instance.Options.GetPlayerPlotIntensity(Number, AIPlot.EXP3_Beachheads) >= 1 && Game.Instance.GameRandomSim.Next(0, 100) <= 10) {
             isCrossPlanetWave = true;
         }
         WaveLogic.TriggerNormalWave(this, fgObjectType, forcedPlanetNumber, gameSecondToEmerge, isCrossPlanetWave, keyedWaveStrength, false, -1, string.Empty, WaveOverrideType.NoOverride);
@@ -842,37 +842,37 @@ public partial class Player {
     /// or the division fails.
     /// </summary>
     private FInt GetNormalWaveStrengthGainedPerSecond() {
-        FInt fInt = GetBaseWaveStrength(null);
-        int fInt2 = GetNumberOfSecondsBetweenNormalWaves(null);
-        FInt fInt3 = fInt / fInt2;
-        return fInt3;
+        FInt baseWaveStrength = GetBaseWaveStrength(null);
+        int normalWaveIntervalInSeconds = GetNumberOfSecondsBetweenNormalWaves(null);
+        FInt amountToGainPerSecond = baseWaveStrength / normalWaveIntervalInSeconds;
+        return amountToGainPerSecond;
     }
 
     public int GetNumberOfSecondsBetweenNormalWaves(ZenmevelCharacterBuffer LogTarget) {
-        int num;
+        int interval;
         if (Game.Instance.Options.Campaign.IsDefender) {
-            num = GetNormalWaveAnnouncementLeadTime();
-            LogTarget?.Add(Environment.NewLine).Add("since defender mode, interval = GetNormalWaveAnnouncementLeadTime() = ").Add(num);
+            interval = GetNormalWaveAnnouncementLeadTime();
+            LogTarget?.Add(Environment.NewLine).Add("since defender mode, interval = GetNormalWaveAnnouncementLeadTime() = ").Add(interval);
         } else {
             // Outside defender mode the interval is (14 − difficulty) × 180 seconds, so difficulty
             // 7 gives 1260 seconds. The double-waves and half-waves mods are mutually exclusive,
             // and double-waves takes precedence. The AI-type multiplier is applied last and
             // truncated to whole seconds.
-            num = ((14 - AIDifficulty) * 3 * 60).IntValue;
-            LogTarget?.Add(Environment.NewLine).Add("interval = floor( ( 14 - this.AIDifficulty ) * 3 * 60 ) = ").Add(num);
+            interval = ((14 - AIDifficulty) * 3 * 60).IntValue;
+            LogTarget?.Add(Environment.NewLine).Add("interval = floor( ( 14 - this.AIDifficulty ) * 3 * 60 ) = ").Add(interval);
         }
         if (Game.Instance.Options.AIMods[2]) {
-            num /= 2;
-            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.DoubleWaves, interval /= 2 = ").Add(num);
+            interval /= 2;
+            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.DoubleWaves, interval /= 2 = ").Add(interval);
         } else if (Game.Instance.Options.AIMods[3]) {
-            num *= 2;
-            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.HalfWaves, interval *= 2 = ").Add(num);
+            interval *= 2;
+            LogTarget?.Add(Environment.NewLine).Add("Due to AIModifier.HalfWaves, interval *= 2 = ").Add(interval);
         }
         if (AITypeData.WaveIntervalMultiplier != Mat.One) {
-            num = ((FInt)num * AITypeData.WaveIntervalMultiplier).IntValue;
+            interval = ((FInt)interval * AITypeData.WaveIntervalMultiplier).IntValue;
             LogTarget?.Add(Environment.NewLine).Add("Due to AITypeData.WaveIntervalMultiplier, interval *= ").Add(AITypeData.WaveIntervalMultiplier.ReadableString).Add(" = ")
-                .Add(num);
+                .Add(interval);
         }
-        return num;
+        return interval;
     }
 }

@@ -57,10 +57,10 @@ public partial class Player
                         // The overflow is split evenly. For example, 900 extra among 3 teammates
                         // gives 300 each. Each teammate's own setter clips again at their cap, and
                         // anything clipped there is dropped, not passed on.
-                        FInt nextFInt = FIntTooMuch / this.workingPlayers.Count;
+                        FInt sharePerTeammate = FIntTooMuch / this.workingPlayers.Count;
                         foreach(Player worker in this.workingPlayers)
                         {
-                            worker.StoredMetal += nextFInt;
+                            worker.StoredMetal += sharePerTeammate;
                         }
                     }
                     // The list must be cleared so the next overflow can redistribute again, since
@@ -100,15 +100,15 @@ public partial class Player
     /// </summary>
     public int GetEffectiveResourceCap()
     {
-        int num = 0;
+        int effectiveCap = 0;
         for (int index = 0; index < this.CommandStations.Count; ++index)
-            num += this.CommandStations[index].UnitData.Immutable.MetalStorage;
+            effectiveCap += this.CommandStations[index].UnitData.Immutable.MetalStorage;
         int unitTypeCount = this.GetUnitTypeCount(ForegroundObjectType.FallenSpire_SpireCityHub);
         if (unitTypeCount > 0)
-            num += unitTypeCount * DatabaseContent.ImmutableUnitTypes[949].MetalStorage;
-        if (num < 2000000)
-            num = 2000000;
-        return num;
+            effectiveCap += unitTypeCount * DatabaseContent.ImmutableUnitTypes[949].MetalStorage;
+        if (effectiveCap < 2000000)
+            effectiveCap = 2000000;
+        return effectiveCap;
     }
 
     public int StoredKnowledge
@@ -121,16 +121,16 @@ public partial class Player
         {
             // There is no lower bound here. Callers such as ResearchTech check the cost before
             // subtracting.
-            int num = value - this.storedKnowledge;
+            int diff = value - this.storedKnowledge;
             this.storedKnowledge = value;
-            if (num > 0)
+            if (diff > 0)
             {
-                this.Stats.KnowledgeGathered += num;
+                this.Stats.KnowledgeGathered += diff;
             }
             else
             {
                 // A change of zero lands in this branch and adds nothing to spent.
-                this.Stats.KnowledgeSpent += -num;
+                this.Stats.KnowledgeSpent += -diff;
             }
         }
     }
@@ -152,7 +152,7 @@ public partial class Player
         // this planet. That way the same planet is not rewarded twice across players.
         if (Game.Instance.Options.AIMinorFactions[25] > 0)
         {
-            int num1 = this.KnowledgeFromPlanets[PlanetNumber];
+            int highestKnowledgeFromPlanet = this.KnowledgeFromPlanets[PlanetNumber];
             // Only player slots 0 to 7 are compared, which are the human-side numbers under
             // PlayerToTeam.
             for (int PlayerNumber = 0; PlayerNumber < 8; ++PlayerNumber)
@@ -160,15 +160,15 @@ public partial class Player
                 if (PlayerNumber != this.Number)
                 {
                     Player player = Game.Instance.players[PlayerNumber];
-                    int num2 = player.KnowledgeFromPlanets[PlanetNumber];
-                    if (num2 > num1)
-                        num1 = num2;
+                    int otherPlayerKnowledgeFromPlanet = player.KnowledgeFromPlanets[PlanetNumber];
+                    if (otherPlayerKnowledgeFromPlanet > highestKnowledgeFromPlanet)
+                        highestKnowledgeFromPlanet = otherPlayerKnowledgeFromPlanet;
                 }
             }
-            int num3 = num1 - this.KnowledgeFromPlanets[PlanetNumber];
+            int knowledgeGap = highestKnowledgeFromPlanet - this.KnowledgeFromPlanets[PlanetNumber];
             // For example, if another player already took 300 here, this player has 100, and adds
             // 250, the gap is 200. Only 50 XP units are granted, multiplied by the option value.
-            int XPToAdd = KnowledgeToAdd - num3;
+            int XPToAdd = KnowledgeToAdd - knowledgeGap;
             if (XPToAdd > 0)
             {
                 OffroadScenarioLogic.Instance.GrantBonusExperienceToAllChampions(XPToAdd * Game.Instance.Options.AIMinorFactions[25]);
@@ -294,15 +294,15 @@ public partial class Player
         // the clears above.
         if ( this.Type == PlayerType.AI )
         {//populate these per-player lists, for the AI to have refer to as shopping lists
-            for ( int index1 = 0; index1 < 226; ++index1 )
+            for ( int buyCategoryIndex = 0; buyCategoryIndex < 226; ++buyCategoryIndex )
             {
                 // Each category gets two lists, one for waves and one for base defense, told apart
                 // by the third argument. Both read this player's current unlock lists.
-                Buy Buy = new Buy( (BuyCategory)index1, true, false, this.AIDifficulty, this.AITypeData, this.Number,
+                Buy Buy = new Buy( (BuyCategory)buyCategoryIndex, true, false, this.AIDifficulty, this.AITypeData, this.Number,
                                       this.UnlockedBonusShipTypes, this.CorruptedBonusShipTypes, this.UnlockedCoreBonusTypes,
                                       this.UnlockedSpecialTypes );
                 this.AIBuyCategoriesWave[(int)Buy.Type] = Buy;
-                Buy = new Buy( (BuyCategory)index1, true, true, this.AIDifficulty, this.AITypeData, this.Number,
+                Buy = new Buy( (BuyCategory)buyCategoryIndex, true, true, this.AIDifficulty, this.AITypeData, this.Number,
                                 this.UnlockedBonusShipTypes, this.CorruptedBonusShipTypes, this.UnlockedCoreBonusTypes,
                                 this.UnlockedSpecialTypes );
                 this.AIBuyCategoriesBase[(int)Buy.Type] = Buy;
@@ -815,8 +815,8 @@ public partial class Player
         {
             // Guardian thresholds are 50, 150, and so on up to 1950, which is 20 steps. A single
             // large increment can cross several of them, and each crossing unlocks once.
-            for (int key = 50; key < 2000; key += 100)
-                NewGuardianTypeThresholds.Add(key);
+            for (int threshold = 50; threshold < 2000; threshold += 100)
+                NewGuardianTypeThresholds.Add(threshold);
         }
         for (int index = 0; index < NewGuardianTypeThresholds.Count; ++index)
         {
@@ -840,8 +840,8 @@ public partial class Player
         if (NewBonusShipTypeThresholds.Count <= 0)
         {
             // Bonus ship thresholds are 100, 250, and so on up to 1900, which is 13 steps.
-            for (int key = 100; key < 2000; key += 150)
-                NewBonusShipTypeThresholds.Add(key);
+            for (int threshold = 100; threshold < 2000; threshold += 150)
+                NewBonusShipTypeThresholds.Add(threshold);
         }
         for (int index = 0; index < NewBonusShipTypeThresholds.Count; ++index)
         {
@@ -911,9 +911,9 @@ public partial class Player
       return false;
     if (PlayerNumber1 == PlayerNumber2)
       return true;
-    bool flag1 = PlayerNumber1 < 8;
-    bool flag2 = PlayerNumber2 < 8;
-    if (flag1 == flag2)
+    bool isPlayer1HumanSide = PlayerNumber1 < 8;
+    bool isPlayer2HumanSide = PlayerNumber2 < 8;
+    if (isPlayer1HumanSide == isPlayer2HumanSide)
       return true;
     return false;
   }
