@@ -121,16 +121,16 @@ public partial class Player
         {
             // There is no lower bound here. Callers such as ResearchTech check the cost before
             // subtracting.
-            int diff = value - this.storedKnowledge;
+            int Diff = value - this.storedKnowledge;
             this.storedKnowledge = value;
-            if (diff > 0)
+            if (Diff > 0)
             {
-                this.Stats.KnowledgeGathered += diff;
+                this.Stats.KnowledgeGathered += Diff;
             }
             else
             {
                 // A change of zero lands in this branch and adds nothing to spent.
-                this.Stats.KnowledgeSpent += -diff;
+                this.Stats.KnowledgeSpent += -Diff;
             }
         }
     }
