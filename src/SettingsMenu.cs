@@ -844,6 +844,7 @@ public class SettingsMenu : AbstractZenmevelWindow
         this.farZoomThresholdSlider.SetSelectedItem(settings.ShowIconsAt);
         this.iconGroupingDistanceSelect.SetSelectedItem(settings.IconGroupingDistance);
         this.useGameWindowSizeToggle.SetIsOn(settings.SizeWindow);
+        this.showShipRechargeBarsToggle.SetIsOn(settings.ShowShipRechargeBars);
         this.hideShipBarsInFarZoomToggle.SetIsOn(settings.HideShipBarsInFarZoom);
         this.omitNumeralFromMarkIShipIconsToggle.SetIsOn(settings.OmitMarkINumerals);
         this.showInGameScoreByDefaultToggle.SetIsOn(settings.ShowScoreByDefault);
@@ -857,9 +858,9 @@ public class SettingsMenu : AbstractZenmevelWindow
         this.disableGravWellDisplayToggle.SetIsOn(settings.DisableGravWellDisplay);
         this.disablePauseOnLostFocusToggle.SetIsOn(settings.DisablePauseOnLostFocus);
         this.showFPSInChatLogToggle.SetIsOn(settings.ShowFPSInChatLog);
-        // Fullscreen, window size and recharge-bar controls are loaded only here, so on platforms
-        // without in-game resolution changes these controls keep whatever they held before, and
-        // Save still writes their contents back.
+        // Fullscreen and window size controls are loaded only here, so on platforms without
+        // in-game resolution changes these controls keep whatever they held before, and Save
+        // still writes their contents back.
         if( Game.Instance.PlatformSupportsInGameResolutionChanges )
         {
             this.isFullscreenToggle.SetIsOn(settings.IsFullscreen);
@@ -892,7 +893,6 @@ public class SettingsMenu : AbstractZenmevelWindow
             this.fullscreenRefreshSlider.SetSelectedItem(settings.FullscreenPreferredRefreshRate);
             this.gameWindowWidthTextbox.SetText(settings.WindowWidth.ToString());
             this.gameWindowHeightTextbox.SetText(settings.WindowHeight.ToString());
-            this.showShipRechargeBarsToggle.SetIsOn(settings.ShowShipRechargeBars);
         }
 
         this.sortShipTexturesToggle.SetIsOn(settings.SortShipTextures);
