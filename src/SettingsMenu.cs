@@ -844,6 +844,8 @@ public class SettingsMenu : AbstractZenmevelWindow
         this.farZoomThresholdSlider.SetSelectedItem(settings.ShowIconsAt);
         this.iconGroupingDistanceSelect.SetSelectedItem(settings.IconGroupingDistance);
         this.useGameWindowSizeToggle.SetIsOn(settings.SizeWindow);
+        this.gameWindowWidthTextbox.SetText(settings.WindowWidth.ToString());
+        this.gameWindowHeightTextbox.SetText(settings.WindowHeight.ToString());
         this.showShipRechargeBarsToggle.SetIsOn(settings.ShowShipRechargeBars);
         this.hideShipBarsInFarZoomToggle.SetIsOn(settings.HideShipBarsInFarZoom);
         this.omitNumeralFromMarkIShipIconsToggle.SetIsOn(settings.OmitMarkINumerals);
@@ -858,9 +860,9 @@ public class SettingsMenu : AbstractZenmevelWindow
         this.disableGravWellDisplayToggle.SetIsOn(settings.DisableGravWellDisplay);
         this.disablePauseOnLostFocusToggle.SetIsOn(settings.DisablePauseOnLostFocus);
         this.showFPSInChatLogToggle.SetIsOn(settings.ShowFPSInChatLog);
-        // Fullscreen and window size controls are loaded only here, so on platforms without
-        // in-game resolution changes these controls keep whatever they held before, and Save
-        // still writes their contents back.
+        // Fullscreen controls are loaded only here, so on platforms without in-game resolution
+        // changes these controls keep whatever they held before, and Save still writes their
+        // contents back.
         if( Game.Instance.PlatformSupportsInGameResolutionChanges )
         {
             this.isFullscreenToggle.SetIsOn(settings.IsFullscreen);
@@ -891,8 +893,6 @@ public class SettingsMenu : AbstractZenmevelWindow
             this.fullscreenResolutionDropdown.SetItems(ScreenResolutionData.List);
             this.fullscreenResolutionDropdown.SetSelectedItem(this.currentlySelectedFullscreenResolutionData);
             this.fullscreenRefreshSlider.SetSelectedItem(settings.FullscreenPreferredRefreshRate);
-            this.gameWindowWidthTextbox.SetText(settings.WindowWidth.ToString());
-            this.gameWindowHeightTextbox.SetText(settings.WindowHeight.ToString());
         }
 
         this.sortShipTexturesToggle.SetIsOn(settings.SortShipTextures);
