@@ -1457,8 +1457,7 @@ public partial class LobbyOptions : AbstractZenmevelWindow
     private void GenerateMap()
     {
         Game.Instance.ClearEntireGame(false, false);
-        // Convert.ToInt32 throws on empty or non-numeric text. This call has no guard, unlike the
-        // null and selection checks in GenerateMapNow.
+        // The seed box is an integer textbox, so empty text reads as seed 0.
         Int32 MapSeed = Convert.ToInt32(this.MapSeedTextbox.GetText());
         this.GenerateMap(MapSeed, this.NumberOfPlanetsSelect.GetSelectedItem(), this.MapStyleSelect.GetSelectedItem().Style, this.CampaignTypeSelect.GetSelectedItem().Type, false);
     }

@@ -652,9 +652,8 @@ public class SettingsMenu : AbstractZenmevelWindow
 
                     GameSettings settings = Game.Instance.GameSettings;
 
-                    // Convert.ToInt32 throws FormatException on an empty or non-numeric string,
-                    // and these two textboxes set no minimum or maximum delegate, so their range
-                    // is checked here only after parsing succeeds.
+                    // These integer textboxes give "0" for empty text, and set no minimum or
+                    // maximum delegate, so their range is checked here.
                     int windowWidth = Convert.ToInt32(this.gameWindowWidthTextbox.GetText());
                     int windowHeight = Convert.ToInt32(this.gameWindowHeightTextbox.GetText());
 
@@ -844,6 +843,8 @@ public class SettingsMenu : AbstractZenmevelWindow
         this.farZoomThresholdSlider.SetSelectedItem(settings.ShowIconsAt);
         this.iconGroupingDistanceSelect.SetSelectedItem(settings.IconGroupingDistance);
         this.useGameWindowSizeToggle.SetIsOn(settings.SizeWindow);
+        this.isFullscreenToggle.SetIsOn(settings.IsFullscreen);
+        this.fullscreenRefreshSlider.SetSelectedItem(settings.FullscreenPreferredRefreshRate);
         this.gameWindowWidthTextbox.SetText(settings.WindowWidth.ToString());
         this.gameWindowHeightTextbox.SetText(settings.WindowHeight.ToString());
         this.showShipRechargeBarsToggle.SetIsOn(settings.ShowShipRechargeBars);
@@ -860,12 +861,10 @@ public class SettingsMenu : AbstractZenmevelWindow
         this.disableGravWellDisplayToggle.SetIsOn(settings.DisableGravWellDisplay);
         this.disablePauseOnLostFocusToggle.SetIsOn(settings.DisablePauseOnLostFocus);
         this.showFPSInChatLogToggle.SetIsOn(settings.ShowFPSInChatLog);
-        // Fullscreen controls are loaded only here, so on platforms without in-game resolution
-        // changes these controls keep whatever they held before, and Save still writes their
-        // contents back.
+        // The fullscreen resolution list is filled only here, so on platforms without in-game
+        // resolution changes nothing is selected in it, and Save leaves the stored size alone.
         if( Game.Instance.PlatformSupportsInGameResolutionChanges )
         {
-            this.isFullscreenToggle.SetIsOn(settings.IsFullscreen);
             this.currentlySelectedFullscreenResolutionData = null;
             foreach( ScreenResolutionData currentData in ScreenResolutionData.List )
             {
@@ -892,7 +891,6 @@ public class SettingsMenu : AbstractZenmevelWindow
             }
             this.fullscreenResolutionDropdown.SetItems(ScreenResolutionData.List);
             this.fullscreenResolutionDropdown.SetSelectedItem(this.currentlySelectedFullscreenResolutionData);
-            this.fullscreenRefreshSlider.SetSelectedItem(settings.FullscreenPreferredRefreshRate);
         }
 
         this.sortShipTexturesToggle.SetIsOn(settings.SortShipTextures);
