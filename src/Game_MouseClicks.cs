@@ -393,8 +393,8 @@ public partial class Game
 							for (int itr = fgPlayerUnits.Count - 1; itr >= 0; itr--)
 							{
 								unit = fgPlayerUnits[itr];
-								if (unit.IsSelectedNonSim)
-									unit.IsSelectedNonSim = true;
+								if (unit.IsSelectedNonSim && !ActiveKeyBinds[(int)KeyBind.Ctrl] && !ActiveKeyBinds[(int)KeyBind.Shift])
+									unit.IsSelectedNonSim = false;
 							}
 							if (objectWithCursorOver != null)
 							{

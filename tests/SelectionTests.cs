@@ -45,6 +45,16 @@ public class SelectionTests {
     }
 
     [Fact]
+    public void ADoubleClickReplacesTheSelectionWithTheKindUnderTheCursor() {
+        // The click picks the space dock, the nearest unit; the starship constructor there is the
+        // one under the cursor, so the double-click picks its kind and drops the dock.
+        HostRun run = RunWithSpaceDockSelected( 200, "170 dclick 640 400", "175 screen" );
+        string picked = run.Screen( "frame 175" );
+        Assert.Contains( "StarshipConstructor_Short x1", picked );
+        Assert.DoesNotMatch( @"\] SpaceDock_Short", picked );
+    }
+
+    [Fact]
     public void GiveListsThePlayersThatMayReceiveTheSelection() {
         HostRun run = RunWithSpaceDockSelected( 200, "170 click 72 682", "180 screen" );
         Assert.Matches( @"Label \[\d+,610 [0-9x]+\] Tester", run.Screen( "frame 180" ) );
