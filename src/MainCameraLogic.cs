@@ -82,8 +82,7 @@ public class MainCameraLogic : MonoBehaviour {
         try {
             Game.Instance.DoFirstFixedUpdateInitialization();
 
-            // Each list takes a width, half the width, a height and half the height. The one
-            // exception is sn768x384, whose last value is 174 rather than 192.
+            // Each list takes a width, half the width, a height and half the height.
             Game.Instance.sn2x2    = new SpriteObjectList(2, 1, 2, 1); 
             Game.Instance.sn4x4    = new SpriteObjectList(4, 2, 4, 2); 
             Game.Instance.sn4x128  = new SpriteObjectList(4, 2, 128, 64); 
@@ -166,7 +165,7 @@ public class MainCameraLogic : MonoBehaviour {
             Game.Instance.sn2048x1024= new SpriteObjectList(2048, 1024, 1024, 512); 
             Game.Instance.sn3072x3072= new SpriteObjectList(3072, 1536, 3072, 1536); 
             Game.Instance.sn768x512= new SpriteObjectList(768, 384, 512, 256); 
-            Game.Instance.sn768x384 = new SpriteObjectList(768, 384, 384, 174); 
+            Game.Instance.sn768x384 = new SpriteObjectList(768, 384, 384, 192); 
             Game.Instance.sn768x768= new SpriteObjectList(768, 384, 768, 384);
             Game.Instance.sn256x768= new SpriteObjectList(256, 128, 768, 384);
             Game.Instance.sn768x256= new SpriteObjectList(768, 384, 256, 128); 
