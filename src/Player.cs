@@ -630,8 +630,8 @@ public partial class Player {
             var HandicapDifference = PlayerHandicap - AIHandicap;
             // A player handicap above the AI's divides the score down. For example, a difference
             // of 50 gives resultInt * 100 / 50, which doubles it. A difference between 0 and 1
-            // truncates to IntValue 0 here.
-            if ( HandicapDifference > 0 )
+            // truncates to IntValue 0 and leaves the score as it is.
+            if ( HandicapDifference.IntValue > 0 )
                 resultInt = resultInt * 100 / HandicapDifference.IntValue;
             else if ( HandicapDifference < 0 )
                 resultInt = resultInt * -HandicapDifference.IntValue / 100;

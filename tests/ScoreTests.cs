@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -31,5 +33,29 @@ public class ScoreTests {
         Assert.True( name.Success );
         Assert.Matches( @"Label \[247," + Regex.Escape( name.Groups[1].Value ) + @" [0-9x.]+\] [^\n]*[0-9]{4}", run.Screen( "frame 406" ) );
         Assert.Contains( "(1/4 Achievements_Header_Total", run.Screen( "frame 406" ) );
+    }
+
+    [Fact]
+    public void ScoresShowWhenTheHumansHandicapIsUnderOneAboveTheAIs() {
+        HostRun run = new HostRun();
+        // Lobby: my handicap 40%, the first AI's 10% (its dropdown 4000 frames on); start; Esc menu,
+        // Manage Players. Six more seats become active humans (a name, Active, Normal), each row
+        // and mine a colour of its own; a dropdown opens only 0.2 s after the last, so 1200
+        // frames apart. Seven humans average 40/7 against the AIs' 5: a difference under one.
+        List<string> script = HostRun.FirstProfileAndNewGame.Take( 5 ).Concat( new string[] { "84 click 1238 175", "86 click 1238 577",
+            "4000 click 1236 399", "4002 click 1236 723", "4010 click 930 746", "4200 key Escape", "4203 click 639 359" } ).ToList();
+        int frame = 4300;
+        for ( int row = 0; row < 7; row++, frame += 3630 ) {
+            int top = 278 + 28 * row;
+            if ( row > 0 )
+                script.AddRange( new string[] { frame + " click 509 " + ( top + 13 ) }.Concat( Enumerable.Range( frame + 1, 10 ).Select( f => f + " key Backspace" ) )
+                    .Concat( new string[] { ( frame + 11 ) + " type P" + row, ( frame + 20 ) + " click 636 " + ( top + 13 ), ( frame + 22 ) + " click 636 " + ( top + 51 ),
+                        ( frame + 1220 ) + " click 753 " + ( top + 13 ), ( frame + 1222 ) + " click 753 " + ( top + 77 ) } ) );
+            // The colour list opens below rows 0 to 3 and at the top of the screen for the rest.
+            script.AddRange( new string[] { ( frame + 2420 ) + " click 832 " + ( top + 13 ), ( frame + 2422 ) + " click 832 " + ( ( row <= 3 ? top + 38 : 12 ) + 13 + 26 * ( row + 3 ) ) } );
+        }
+        run.Run( frame + 20, script.Concat( new string[] { frame + " click 664 522", ( frame + 10 ) + " click 72 757", ( frame + 15 ) + " screen" } ).ToArray() ); // Save; the stats window
+        Assert.Contains( "Label [167,275 251x21] P6\n", run.Screen( "frame " + ( frame + 15 ) ) );
+        Assert.Matches( @"Label \[419,143 101x21\] [0-9,]+\n", run.Screen( "frame " + ( frame + 15 ) ) ); // my score
     }
 }
