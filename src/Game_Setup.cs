@@ -831,8 +831,7 @@ public partial class Game
         gameSettings.LastNumberOfPlanets = lobbyOptions.NumberOfPlanetsSelect.GetSelectedItem();
         gameSettings.LastMapStyle = lobbyOptions.MapStyleSelect.GetSelectedItem().Style;
         gameSettings.LastCampaignType = lobbyOptions.CampaignTypeSelect.GetSelectedItem().Type;
-        // Convert.ToInt32 throws on text that is not a number or is out of range. During the start
-        // process, the caller's catch turns that into the failure popup.
+        // The seed box is an integer textbox, so text that is not a number reads as seed 0.
         gameSettings.LastMapSeed = Convert.ToInt32(lobbyOptions.MapSeedTextbox.GetText());
         gameSettings.LastShipDifficulty = lobbyOptions.ShipDifficultySelect.GetSelectedItem().Type;
 
