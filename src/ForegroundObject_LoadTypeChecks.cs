@@ -193,7 +193,7 @@ public partial class ForegroundObject
             case ForegroundObjectType.LightningTorpedoFrigateIII:
             case ForegroundObjectType.LightningTorpedoFrigateIV:
             case ForegroundObjectType.CoreLightningTorpedoFrigate:
-                if (FGVersion < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS)
+                if (FGVersion < 10)
                 {
                     return true;
                 }
