@@ -795,13 +795,11 @@ public partial class Player
                                 if (this.Type != PlayerType.AI)
                                     repObj.IsFailingToAssist = false;
                             }
-                            // Engine repair happens even when the metal cost is unaffordable. Its
-                            // rate multiplies by the frame fraction twice.
+                            // Engine repair happens even when the metal cost is unaffordable.
                             if (repObj.ObjectToAssist.EngineDamage > 0)
                             {
                                 int shipEngineRepairThisCycle =
                                     (repObj.ObjectToAssist.UnitData.SelfEngineRepairPerSecond *
-                                     Game.Instance.Options.Performance.PercentOfSecondPerFrame *
                                      repObj.UnitData.Immutable.RepairBoostRate * ratio).IntValue;
                                 if (shipEngineRepairThisCycle < 1)
                                     shipEngineRepairThisCycle = 1;
