@@ -215,7 +215,7 @@ public class SpecialLogic_CoreGameShenanigans
         if (Game.Instance.IsGameHostNonSim)
         {
           GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip);
-          command.Fill(new object[] { -1, (int)ForegroundObjectType.DEBUG_WARPDISABLED, 8,
+          command.Fill(new object[] { -1, (int)ForegroundObjectType.WarpRelay, 8,
           planet.PlanetNumber, Configuration.NonSimRandom.Next(4000, 10000), Configuration.NonSimRandom.Next(4000, 10000), -33 });
           Game.Instance.RequestGameCommand(command);
         }
