@@ -558,8 +558,8 @@ public partial class ForegroundUnitTypeImmutable
                     return false;
             case PlayerAutoTargetLevel.DirectOnly:
                 // AI players may always auto-target DirectOnly units. Anyone else needs a known
-                // ship that is not still reinforcing, and then the decision depends on that ship's
-                // minor faction stance.
+                // ship that is not an ordinary one (a minor faction or zombie ship), and then the
+                // decision depends on that ship's minor faction stance.
                 if (PlayerDoingTheTargeting != null && PlayerDoingTheTargeting.Type == PlayerType.AI)
                     return true;
                 if (ShipDoingTheTargetingOrNull != null && ShipDoingTheTargetingOrNull.ActionStatus != ActionStatus.Normal)

@@ -981,8 +981,8 @@ public partial class Player
                     randomType = global::AITypeData.WorkingList[Configuration.NonSimRandom.Next(0, global::AITypeData.WorkingList.Count)].AITypes[0];
 
                     // Redraws until the pick is not denied. If every working-list entry is denied,
-                    // this loop never ends.
-                    while (global::AITypeData.WorkingList.Count > 0 && denyList.Contains(randomType))
+                    // the first pick stands.
+                    while (global::AITypeData.WorkingList.Exists(d => !denyList.Contains(d.AITypes[0])) && denyList.Contains(randomType))
                     {
                         randomType = global::AITypeData.WorkingList[Configuration.NonSimRandom.Next(0, global::AITypeData.WorkingList.Count)].AITypes[0];
                     }

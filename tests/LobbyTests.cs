@@ -46,6 +46,17 @@ public class LobbyTests {
         Assert.Contains( "AI2 - Random_Easier (2 DifficultyAbbr)", run.Screen( "frame 4122" ) );
     }
 
+    [Fact( Timeout = 120000 )]
+    public async System.Threading.Tasks.Task TwoRandomAIsStartWhenTheUsersDisabledListLeavesThemOneType() {
+        // Turtle is the one easier type left; each AI denies the other's pick, so the second AI
+        // finds nothing else to draw and keeps Turtle.
+        HostRun run = new HostRun();
+        File.WriteAllLines( Path.Combine( run.OwnData(), "disabledaitypes.txt" ), new string[] { "Entrenched_Homeworlder", "Sledge_Hammer", "Fortress_Baron",
+            "The_Tank", "Train_Master", "Mine_Enthusiast", "GravDriller", "ShieldNinny", "NeinzulViralEnthusiast", "Vanilla", "SupportCorps", "Chivalric", "Bouncer", "Cowardly" } );
+        await System.Threading.Tasks.Task.Run( () => run.Run( 210, HostRun.Script( HostRun.FirstProfileAndNewGame, "200 screen" ) ) );
+        run.Clock( "frame 200" );
+    }
+
     [Fact]
     public void ALobbyChatLineShows() {
         HostRun run = new HostRun();
