@@ -18,6 +18,16 @@ public class HostRun {
         "60 click 640 239", "80 click 640 430", "100 click 930 746", // new game, close the lobby note, start
     };
 
+    /// <summary>The first profile, then Load Game and the first save listed.</summary>
+    public static readonly string[] FirstProfileAndLoadTheFirstSave = {
+        "40 click 640 375", "41 type Tester", "43 click 700 452", "60 click 640 279", "70 click 440 212", "75 click 968 615",
+    };
+
+    /// <summary>From frame 300 on: the Esc menu, Save, the name and Save.</summary>
+    public static string[] SaveAs( string Name ) {
+        return new string[] { "300 key Escape", "310 click 639 319", "313 click 500 600", "315 type " + Name, "320 click 744 628" };
+    }
+
     /// <summary>The stats window's chat tab (the window open), from Frame on: the tab, the text box, the text, Send.</summary>
     public static IEnumerable<string> Chat( int Frame, string Text ) {
         return new string[] { Frame + " click 593 78", ( Frame + 2 ) + " click 400 586", ( Frame + 3 ) + " type " + Text, ( Frame + 5 ) + " click 719 586" };

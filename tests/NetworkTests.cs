@@ -20,15 +20,14 @@ public class NetworkTests {
         string save = "networktest-" + Guid.NewGuid().ToString( "N" );
         string saveFile = Path.Combine( HostRun.Root, "data", "RuntimeData", "Save", save + ".sav" );
         List<string> saving = new List<string>( HostRun.FirstProfileAndNewGame );
-        saving.AddRange( new string[] { "300 key Escape", "310 click 639 319", "313 click 500 600", "315 type " + save, "320 click 744 628" } );
+        saving.AddRange( HostRun.SaveAs( save ) );
         HostRun loading = new HostRun();
         // The load menu lists the newest save first.
         File.AppendAllText( loading.LocalFile( "settings.dat" ), "LastShowSaveLoadByDate:1\n" );
         try {
             new HostRun().Run( 330, saving.ToArray() );
             Assert.True( File.Exists( saveFile ) );
-            loading.Run( 900, "40 click 640 375", "41 type Tester", "43 click 700 452", "60 click 640 279", "70 click 440 212", "75 click 968 615",
-                "300 screen", "800 click 70 757", "810 screen" );
+            loading.Run( 900, HostRun.Script( HostRun.FirstProfileAndLoadTheFirstSave, "300 screen", "800 click 70 757", "810 screen" ) );
         } finally {
             File.Delete( saveFile );
         }

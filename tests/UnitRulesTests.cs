@@ -14,16 +14,14 @@ public class UnitRulesTests {
         string saves = Path.Combine( saving.OwnData(), "Save" );
         loading.Data = saving.Data;
         File.AppendAllText( saving.LocalFile( "settings.dat" ), "CompressSavegames:0\n" );
-        saving.Run( 330, HostRun.Script( HostRun.FirstProfileAndNewGame,
-            "300 key Escape", "310 click 639 319", "313 click 500 600", "315 type engines", "320 click 744 628" ) );
+        saving.Run( 330, HostRun.FirstProfileAndNewGame.Concat( HostRun.SaveAs( "engines" ) ).ToArray() );
         // The two starting scouts (type 127) get 99 of their 100 engine points damaged (prefix 22).
         string save = Path.Combine( saves, "engines.sav" );
         File.WriteAllText( save, Regex.Replace( File.ReadAllText( save ), @"^(8\|00\d+:-?\d+:-?\d+:\d+:127:0:.*?)\r?$", "$1|2299", RegexOptions.Multiline ) );
         // Loaded, paused at once, scout #1 under the cursor, then let run: the two engineer drones by
         // the scouts mend its engine.
         string[] hover = { "move 640 400", "move 641 400", "screen" };
-        loading.Run( 435, new[] { "40 click 640 375", "41 type Tester", "43 click 700 452", "60 click 640 279", "70 click 440 212", "75 click 968 615",
-            "98 key Pause", "150 click 352 757", "152 click 200 655", "154 click 200 673", "320 key Pause" }
+        loading.Run( 435, HostRun.Script( HostRun.FirstProfileAndLoadTheFirstSave, "98 key Pause", "150 click 352 757", "152 click 200 655", "154 click 200 673", "320 key Pause" )
             .Concat( hover.Select( ( line, i ) => ( 300 + i ) + " " + line ) ).Concat( hover.Select( ( line, i ) => ( 430 + i ) + " " + line ) ).ToArray() );
         Assert.Matches( @"Engine:\s+\d+%", loading.Screen( "frame 302" ) );
         // Scaled by the tick's share of a second once, the repair is done well before this frame;
