@@ -21,9 +21,12 @@ public class AITests {
             .Concat( HostRun.Chat( 4600, "spawn specific fg type,forcefieldgenerator,40000,40000" ) ).ToArray() );
         string log = run.LocalFile( "LogicLog_AIIssuedCommands_AIThread.txt" );
         Assert.True( File.Exists( log ), "the AI gave no orders\n" + run.Screen( "last frame" ) );
+        // The most ships that the first pass sent at one enemy: the field draws every idle ship on
+        // the planet, while those within reach of some enemy come a few at a time.
         int ordered = File.ReadAllLines( log ).Skip( 1 ).TakeWhile( line => line.Length > 0 ).Where( line => line.StartsWith( "SetAttackTarget (AI " ) )
-            .SelectMany( line => line.Split( ':' )[1].Split( '@' )[0].Split( ',' ) ).Distinct().Count();
-        Assert.True( ordered > 25, ordered + " AI ships were ordered to attack in the AI's first pass" );
+            .Select( line => line.Split( ':' )[1].Split( '@' ) ).GroupBy( fields => fields[1] )
+            .Max( orders => orders.SelectMany( fields => fields[0].Split( ',' ) ).Distinct().Count() );
+        Assert.True( ordered > 18, ordered + " AI ships at most were ordered to attack one enemy in the AI's first pass" );
         Assert.False( File.Exists( run.LocalFile( "AIErrors.txt" ) ) );
     }
 }
