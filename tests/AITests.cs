@@ -14,7 +14,7 @@ public class AITests {
         // (from its 60th game second on, on a clock of its own), a force field of ours goes up at a
         // corner of the planet, far from its idle ships. The AI logs each pass's orders under a
         // time line.
-        run.Run( 30000, HostRun.Script( HostRun.FirstProfileAndNewGame.Concat( new string[] { "200 click 72 757" } ) // stats
+        run.Run( 60000, HostRun.Script( HostRun.FirstProfileAndNewGame.Concat( new string[] { "200 click 72 757" } ) // stats
             .Concat( HostRun.Chat( 204, "cmd:enable cheats" ) ).Concat( HostRun.Chat( 220, "cmd:log ai commands" ) )
             .Concat( HostRun.Chat( 230, "scout all planets" ) ),
             "400 click 471 78", "405 click 600 191", "410 click 1038 586", "420 click 72 757" ) // Objectives, the first AI home; stats
