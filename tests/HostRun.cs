@@ -33,6 +33,13 @@ public class HostRun {
         return new string[] { Frame + " click 593 78", ( Frame + 2 ) + " click 400 586", ( Frame + 3 ) + " type " + Text, ( Frame + 5 ) + " click 719 586" };
     }
 
+    public static readonly string[] Backspaces = Enumerable.Repeat( "key Backspace", 10 ).ToArray();
+
+    /// <summary>The lines, one a frame from Frame on.</summary>
+    public static IEnumerable<string> From( int Frame, params string[] Lines ) {
+        return Lines.Select( ( line, i ) => ( Frame + i ) + " " + line );
+    }
+
     /// <summary>A script: the lines of Start (say FirstProfileAndNewGame), then the rest.</summary>
     public static string[] Script( IEnumerable<string> Start, params string[] Rest ) {
         return Start.Concat( Rest ).ToArray();

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostRun;
 
 /// <summary>
 /// Jobs of a running game (HostRun.FirstProfileAndNewGame has it running by frame 200): autosave,
@@ -10,13 +11,6 @@ using Xunit;
 /// the stats window and the alerts.
 /// </summary>
 public class InGameTests {
-    private static readonly string[] Backspaces = Enumerable.Repeat( "key Backspace", 10 ).ToArray();
-
-    /// <summary>The lines, one a frame from Frame on.</summary>
-    private static IEnumerable<string> From( int Frame, params string[] Lines ) {
-        return Lines.Select( ( line, i ) => ( Frame + i ) + " " + line );
-    }
-
     private static string[] Script( params IEnumerable<string>[] Parts ) {
         return Parts.SelectMany( part => part ).ToArray();
     }

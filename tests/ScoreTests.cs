@@ -48,7 +48,7 @@ public class ScoreTests {
         for ( int row = 0; row < 7; row++, frame += 3630 ) {
             int top = 278 + 28 * row;
             if ( row > 0 )
-                script.AddRange( new string[] { frame + " click 509 " + ( top + 13 ) }.Concat( Enumerable.Range( frame + 1, 10 ).Select( f => f + " key Backspace" ) )
+                script.AddRange( new string[] { frame + " click 509 " + ( top + 13 ) }.Concat( HostRun.From( frame + 1, HostRun.Backspaces ) )
                     .Concat( new string[] { ( frame + 11 ) + " type P" + row, ( frame + 20 ) + " click 636 " + ( top + 13 ), ( frame + 22 ) + " click 636 " + ( top + 51 ),
                         ( frame + 1220 ) + " click 753 " + ( top + 13 ), ( frame + 1222 ) + " click 753 " + ( top + 77 ) } ) );
             // The colour list opens below rows 0 to 3 and at the top of the screen for the rest.

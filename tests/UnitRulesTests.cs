@@ -22,7 +22,7 @@ public class UnitRulesTests {
         // the scouts mend its engine.
         string[] hover = { "move 640 400", "move 641 400", "screen" };
         loading.Run( 435, HostRun.Script( HostRun.FirstProfileAndLoadTheFirstSave, "98 key Pause", "150 click 352 757", "152 click 200 655", "154 click 200 673", "320 key Pause" )
-            .Concat( hover.Select( ( line, i ) => ( 300 + i ) + " " + line ) ).Concat( hover.Select( ( line, i ) => ( 430 + i ) + " " + line ) ).ToArray() );
+            .Concat( HostRun.From( 300, hover ) ).Concat( HostRun.From( 430, hover ) ).ToArray() );
         Assert.Matches( @"Engine:\s+\d+%", loading.Screen( "frame 302" ) );
         // Scaled by the tick's share of a second once, the repair is done well before this frame;
         // scaled twice, it falls to one point a tick and the engine is still under half.
